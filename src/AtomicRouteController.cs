@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System;
+
+public class AtomicRouteController : BaseController {
+    private List<Request> requests = new List<Request>();
+    private Dictionary<string, List<Request>> inFlight = new Dictionary<string, List<Request>>();
+    private Dictionary<string, Action> dispatchCallBacks = new Dictionary<string, Action>();
+    
+    public void QueueAtomicRequest(string path, UkenRequestType requestType, Dictionary<string, object> parameters,
+                                   Action<UkenRequest> complete = null, Action<UkenRequest> error = null, Dictionary<string, string> headers = null,
+                                   int? maxAttempts = null, int? secondsBetweenAttempts = null, bool parseJSONResponse = false)
+    {
+        Request request = new Request(path, requestType, parameters, complete, error, headers,
+                           maxAttempts, secondsBetweenAttempts, parseJSONResponse);
+        this.requests.Add(request);
+    }
+
+    public void DispatchRequest(Action callback = null)
+    {
+        if (this.requests.Count == 0)
+        {
+            if (callback != null)
+            {
+                callback();
+            }
+            return;
+        }
+        
+        Dictionary<string, object> combinedParameters = new Dictionary<string, object>();
+        Dictionary<string, string> combinedHeaders = null;
+        foreach (Request r in this.requests)
+        {
+            combinedParameters[r.path] = r.parameters;
+            this.mergeHeaders(ref combinedHeaders, r.headers);
+        }
+
+        string requestID = Guid.NewGuid().ToString();
+        this.inFlight[requestID] = this.requests;
+        this.requests = new List<Request>();
+        if (callback != null)
+        {
+            this.dispatchCallBacks[requestID] = callback;
+        }
+
+        Action<UkenRequest> onSuccess = this.constructOnSuccess(requestID);
+        Action<UkenRequest> onFailure = this.constructOnFailure(requestID);
+
+        UkenWeb.MakeRequest(
+            Singleton<BingoPop>.Instance.userController.Endpoints.Atomic,
+            UkenRequestType.POST,
+            combinedParameters,
+            onSuccess,
+            onFailure,
+            combinedHeaders,
+            null, null, true
+        );
+    }
+
+    private void mergeHeaders(ref Dictionary<string, string> headers, Dictionary<string, string> headersToMerge)
+    {
+        if (headersToMerge == null) 
+        {
+            return;
+        }
+
+        if (headers == null)
+        {
+            headers = new Dictionary<string, string>();
+        }
+        foreach (KeyValuePair<string, string> kvp in headersToMerge)
+        {
+            headers[kvp.Key] = kvp.Value;
+        }
+    }
+
+    private void fireCallbacksForRequest(string requestID, UkenRequest ukenRequest, Request.CallbackType callbackType)
+    {
+        if (!this.inFlight.ContainsKeyAndValueNotNull(requestID))
+        {
+            UkenDebug.LogError("AtomicRouteController#fireCallbacksForRequest: called without any inFlight requests.");
+            return;
+        }
+
+        Dictionary<string, object> jsonResponse = (Dictionary<string, object>)ukenRequest.json;
+        foreach (Request r in this.inFlight[requestID])
+        {
+            UkenRequest requestForRequester = this.constructUkenRequestForResponseToRequester(ukenRequest, r, jsonResponse);
+            r.fireCallback(callbackType, requestForRequester);
+        }
+        this.fireDispatchCallbackForRequest(requestID);
+        this.inFlight.Remove(requestID);
+    }
+
+    private UkenRequest constructUkenRequestForResponseToRequester(UkenRequest ukenRequest, Request request, Dictionary<string, object> jsonResponse)
+    {
+        object responseObject = null;
+        if (jsonResponse.ContainsKeyAndValueNotNull(request.path))
+        {
+            responseObject = jsonResponse[request.path];
+        }
+        UkenRequest requestForRequester = ukenRequest.Clone();
+        requestForRequester.json = responseObject;
+        return requestForRequester;
+    }
+
+    private void fireDispatchCallbackForRequest(string requestID)
+    {
+        if (!this.inFlight.ContainsKeyAndValueNotNull(requestID))
+        {
+            UkenDebug.LogError("AtomicRouteController#fireDispatchCallbackForRequest: called without any inFlight requests.");
+            return;
+        }
+        if (this.dispatchCallBacks.ContainsKeyAndValueNotNull(requestID))
+        {
+            Action callback = this.dispatchCallBacks[requestID];
+            this.dispatchCallBacks.Remove(requestID);
+            callback();
+        }
+    }
+
+    private Action<UkenRequest> constructOnSuccess(string requestID)
+    {
+        return delegate(UkenRequest request) {
+            this.fireCallbacksForRequest(requestID, request, Request.CallbackType.Complete);
+        };
+    }
+    
+    private Action<UkenRequest> constructOnFailure(string requestID)
+    {
+        return delegate(UkenRequest request) {
+            this.fireCallbacksForRequest(requestID, request, Request.CallbackType.Error);
+        };
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using BansheeGz.BGSpline.Curve;
+using BansheeGz.BGSpline.Components;
+
+public class BDBuyLimitedTimeOffer : ButtonDelegate {
+    public LimitedTimeOfferView offerView;
+    public ButtonFlipper buttonFlipper;
+
+    public override void OnClick() {
+        // Virtual Currency offer is different than buying real time money!
+        if (offerView.eventData.limitedTimeOfferVirtualCurrency != null) {
+            DoBuyVirtualCurrency();
+        } else {
+            DoBuyRealMoney();
+        }
+        
+    }
+
+    private void DoBuyRealMoney() {
+
+    }
+
+    public void OnPurchaseComplete(TalleTec.UkenPurchaseResult result, TalleTec.UkenPaymentProduct product) {
+        switch(result) {
+            case TalleTec.UkenPurchaseResult.Cancelled:
+                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Cancelled);
+                button.state = BPButton.State.Normal;
+                break;
+            case TalleTec.UkenPurchaseResult.Success:
+                AcceptOffer();
+                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Success);
+                button.state = BPButton.State.Normal;
+                break;
+            case TalleTec.UkenPurchaseResult.Failed:
+            default:
+                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Failed);
+                button.state = BPButton.State.Normal;
+                break;
+        }
+    }
+
+    private void AcceptOffer() {
+        offerView.AcceptOffer((request) => {
+            CompleteAcceptance();
+        });
+    }
+
+    private void DoBuyVirtualCurrency() {
+        string currency = offerView.eventData.limitedTimeOfferVirtualCurrency.currency;
+        int cost = Convert.ToInt32(offerView.eventData.limitedTimeOfferVirtualCurrency.cost);
+
+        offerView.AcceptOffer((request) => {
+            Singleton<BingoPop>.Instance.userController.store.PurchaseItemsWithVirtualCurrency(offerView.eventData.limitedTimeOfferVirtualCurrency.rewards, currency, -cost, (_) => {
+                CompleteAcceptance();
+            }, "lto_purchase", offerView.eventData.eventName);
+
+            if(offerView.eventData.limitedTimeOfferVirtualCurrency != null)
+                buttonFlipper.Deselect();
+        });
+    }
+
+    private void CompleteAcceptance()
+    {
+        Singleton<BingoPop>.Instance.userController.events.GetEvent(offerView.eventData.eventName).forceDisable = true;
+        offerView.Hide(3f);
+
+        Singleton<BingoPop>.Instance.lobbyController.lobbySceneController.CheckForUpdates();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BDBuyPowerupsHighStakes : ButtonDelegate 
+{
+	public HighStakesBuyPowerupsView highStakesBuyPowerupsView;
+
+	public override void OnClick()
+	{
+		highStakesBuyPowerupsView.BuyPowerupsClicked();
+	}
+}

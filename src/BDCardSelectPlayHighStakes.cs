@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BDCardSelectPlayHighStakes : ButtonDelegate 
+{
+	public HighStakesCardSelectView highStakesCardSelectView;
+	
+	public override void OnClick()
+	{
+		highStakesCardSelectView.PlayButtonClicked();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BDFishingCardSelect : BDCardSelect
+{
+	public GoneFishingCardSelectView FishCardSelectView;
+
+	public override void OnClick()
+	{
+		FishCardSelectView.SelectNumberOfCards(numberOfCards);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BDGameSummarySkip : ButtonDelegate
+{
+  public GameSummaryView view;
+
+  public override void OnClick()
+  {
+    view.SkipButtonPressed();
+  }
+}

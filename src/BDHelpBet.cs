@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class BDHelpBet : ButtonDelegate {
+  PowerCardsHelpView view;
+
+  public override void OnClick()
+  {
+    view = BDBetPerCard.ShowBetHelp();
+  }
+
+  void OnDestroy()
+  {
+    if (view != null)
+    {
+      Destroy (view);
+    }
+  }
+}

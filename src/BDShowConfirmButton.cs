@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using BansheeGz.BGSpline.Curve;
+using BansheeGz.BGSpline.Components;
+
+public class BDShowConfirmButton : ButtonDelegate {
+    public GameObject storeProductInterfaceObject;
+    public ButtonFlipper buttonFlipper;
+    public override void OnClick() {
+        IStoreProductView viewData = storeProductInterfaceObject.GetComponent(typeof(IStoreProductView)) as IStoreProductView;
+
+		if (storeProductInterfaceObject != null)
+        	(new StoreLogger.StorePurchaseLogger(viewData.GetViewProductData())).LogBuyClick();
+		
+        
+        buttonFlipper.Select();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using BansheeGz.BGSpline.Curve;
+using BansheeGz.BGSpline.Components;
+
+public class BDShowPowerUpTooltip : ButtonDelegate {
+    public PowerUpQuantityView powerUpQuantityView;
+
+    public override void OnClick() {
+		Tooltip t = Tooltip.InstantiateTooltip(new Vector2(300,100));
+		t.direction = Tooltip.Direction.Above;
+		t.text = powerUpQuantityView.GetPowerUpData().Description(true);
+		t.AdjustPosition(this.GetRectTransform());
+	}
+
+}

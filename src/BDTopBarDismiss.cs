@@ -1,0 +1,7 @@
+public class BDTopBarDismiss : ButtonDelegate
+{
+    public override void OnClick()
+    {
+        Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController.DismissTransitoryState();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BetPerCardCount : MonoBehaviour
+{
+	public BPText text;
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class EnableByFeature : MonoBehaviour
+  {
+    public string featureName;
+    public bool reversed;
+    public GameObject objectToEnable;
+
+    private void Awake()
+    {
+      this.EnableObjectBasedOnFeature();
+    }
+
+    public void EnableObjectBasedOnFeature()
+    {
+      if ((UnityEngine.Object) this.objectToEnable == (UnityEngine.Object) null)
+        return;
+      if (string.IsNullOrEmpty(this.featureName))
+      {
+        this.objectToEnable.SetActive(false);
+      }
+      else
+      {
+        bool active = BingoPop.Instance.userController.features.IsFeatureEnabled(this.featureName);
+        this.objectToEnable.SetActive(this.reversed ^ active);
+      }
+    }
+  }

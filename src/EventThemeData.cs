@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class EventThemeData : EventInfo
+{
+	public List<string> extraPrefabs;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GameView : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+	
+	void Update ()
+	{
+		
+	}
+}

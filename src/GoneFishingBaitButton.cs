@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GoneFishingBaitButton : ButtonDelegate
+{
+    public GoneFishingBaitPanel BaitPanel;
+    public override void OnClick()
+    {
+        BaitPanel.BaitButtonPressed();
+        base.OnClick();
+    }
+}

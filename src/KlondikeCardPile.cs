@@ -1,0 +1,7 @@
+public class KlondikeCardPile : SolitaireCardPile
+  {
+    public KlondikeCardPile(ISolitaireCardPileBehaviour aBehaviour)
+      : base(aBehaviour)
+    {
+    }
+  }

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class RelaunchGame : MonoBehaviour
+{
+    void OnLevelWasLoaded(int id)
+    {
+        SceneManager.LoadScene("StartUp");
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RuleIconListViewItem : MonoBehaviour 
+{
+    public BPDynamicImage image;
+    public TransitionView transitionView;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RuleLabelListViewItem : MonoBehaviour 
+{
+    public BPText text;
+    public TransitionView transitionView;
+}

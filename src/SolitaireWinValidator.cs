@@ -1,0 +1,7 @@
+public class SolitaireWinValidator
+{
+	public virtual bool IsGameComplete()
+	{
+		return false; //default
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class TBOfflineNotificationView : TopBarView 
+{
+	public BPText label;
+
+	private Color baseLabelColor;
+	
+	private void Awake()
+	{
+		baseLabelColor = label.GetTextComponent().color;
+	}
+	
+	public override void AnimateIn(float duration, float delay = 0.0f)
+	{
+		label.GetTextComponent().color = new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, TopBarView.AnimationAlpha);
+		Go.to(label.GetTextComponent(), duration, new GoTweenConfig().colorProp("color", baseLabelColor).setEaseType(GoEaseType.QuadOut).setDelay(delay));
+		base.AnimateIn(duration, delay);
+	}
+	
+	public override void AnimateOut(float duration, float delay)
+	{
+		Go.to(label.GetTextComponent(), duration, new GoTweenConfig().colorProp("color", new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, TopBarView.AnimationAlpha)).setEaseType(GoEaseType.QuadIn).setDelay(delay));
+		base.AnimateOut(duration, delay);
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class TBRoundOverView : TopBarView
+{
+    public BPText label;
+
+	private Color baseLabelColor;
+	
+	private void Awake()
+	{
+		baseLabelColor = label.GetTextComponent().color;
+	}
+
+	public void Update()
+	{
+		if (BingoPop.Instance.gameController != null && BingoPop.Instance.gameController.logic != null)
+		{
+			float timeUntilEnd = BingoPop.Instance.gameController.logic.roundOverEndTime - Time.time;
+			int countDown = Mathf.CeilToInt(Mathf.Max(timeUntilEnd, 0f));
+
+			label.SetText(LM.FixArabic(string.Format(LM.TextRoman("BP#ROUND ENDS IN 0:{0:D2}"), countDown)));
+
+            // Finish the round over once its time has run out
+            if (timeUntilEnd < 0f)
+            {
+                BingoPop.Instance.gameController.logic.FinalizeRoundOver();
+            }
+		}
+	}
+
+	public override void AnimateIn(float duration, float delay = 0.0f)
+	{
+        label.GetTextComponent().color = new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, TopBarView.AnimationAlpha);
+        Go.to(label.GetTextComponent(), duration, new GoTweenConfig().colorProp("color", baseLabelColor).setEaseType(GoEaseType.QuadOut).setDelay(delay));
+        base.AnimateIn(duration, delay);
+	}
+	
+	public override void AnimateOut(float duration, float delay)
+	{
+		Go.to(label.GetTextComponent(), duration, new GoTweenConfig().colorProp("color", new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, TopBarView.AnimationAlpha)).setEaseType(GoEaseType.QuadIn).setDelay(delay));
+		base.AnimateOut(duration, delay);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UnityCardHint : MonoBehaviour
+{
+	public RectTransform referenceTransform;
+}
