@@ -77,7 +77,7 @@ public class AssetBundleController : BaseController {
             }
             else
             {
-                UkenDebug.LogError ("Error local asset metadata is invalid [" + assetText.name + "]: " + assetText);
+                VelrilixDebug.LogError ("Error local asset metadata is invalid [" + assetText.name + "]: " + assetText);
             }
         }
         base.LoadContent();
@@ -86,14 +86,14 @@ public class AssetBundleController : BaseController {
     public void QueryServer(Action<bool> onComplete)
     {
         Dictionary<string, object> metaData = new Dictionary<string, object>();
-        metaData.Add("app_version", UkenSettings.BuildVersion);
+        metaData.Add("app_version", VelrilixSettings.BuildVersion);
         metaData.Add("culture_code", Singleton<BingoPop>.Instance.localizationManager.CurrentCulture());
         
         Dictionary<string, object> parameters = new Dictionary<string, object>(){
             { "user_data", metaData }
         };
 
-        UkenWeb.MakeRequest("/asset_packs", UkenRequestType.GET, parameters, (request) => {
+        VelrilixWeb.MakeRequest("/asset_packs", VelrilixRequestType.GET, parameters, (request) => {
             this.OnQueryComplete(request);
             onComplete(true);
         }, (request) => {
@@ -103,11 +103,11 @@ public class AssetBundleController : BaseController {
         );
     }
 
-    private void OnQueryComplete(UkenRequest request)
+    private void OnQueryComplete(VelrilixRequest request)
     {
         if (request.HasError())
         {
-            UkenDebug.LogError("Error fetching asset_bundle list from server {" + request.Error + "}");
+            VelrilixDebug.LogError("Error fetching asset_bundle list from server {" + request.Error + "}");
             return;
         }
         this.ParseAssetJSON(request.Www.text);
@@ -117,7 +117,7 @@ public class AssetBundleController : BaseController {
     {
         if (bundleData == null)
         {
-            UkenDebug.LogError("AssetBundleController: Error, null bundle data sent to AssetBundleController");
+            VelrilixDebug.LogError("AssetBundleController: Error, null bundle data sent to AssetBundleController");
             return;
         }
 
@@ -131,7 +131,7 @@ public class AssetBundleController : BaseController {
         }
         else
         {
-            UkenDebug.LogWarning("AssetBundleController: Warning duplicate assetbundle not added to registry");
+            VelrilixDebug.LogWarning("AssetBundleController: Warning duplicate assetbundle not added to registry");
         }
     }
 
@@ -146,7 +146,7 @@ public class AssetBundleController : BaseController {
                 var dictionary = result[i] as Dictionary<string, object>;
                 if (dictionary == null)
                 {
-                    UkenDebug.LogError("Invalid json bundle data in server package: " + result[i].ToString());
+                    VelrilixDebug.LogError("Invalid json bundle data in server package: " + result[i].ToString());
                     continue;
                 }
                 else if (!IsValidAssetDefinition(dictionary))
@@ -159,7 +159,7 @@ public class AssetBundleController : BaseController {
 
                 if (!assetBundles.ContainsKey(assetData.bundleName))
                 {
-                    UkenDebug.Log("No previous bundle data found for " + assetData.bundleName + ", creating. . .");
+                    VelrilixDebug.Log("No previous bundle data found for " + assetData.bundleName + ", creating. . .");
                     assetData.SetLocalVersionUpToDate(false);
                     assetBundles [assetData.bundleName] = assetData;
                 }
@@ -169,12 +169,12 @@ public class AssetBundleController : BaseController {
                     {
                         assetData.SetLocalVersionUpToDate(false);
                         assetBundles [assetData.bundleName] = assetData;
-                        UkenDebug.Log("Server has newer version of " + assetData.bundleName);
+                        VelrilixDebug.Log("Server has newer version of " + assetData.bundleName);
                     }
                     else
                     {
                         assetBundles [assetData.bundleName].SetLocalVersionUpToDate(true);
-                        UkenDebug.Log("Local file system has newer or up to date version of " + assetData.bundleName);
+                        VelrilixDebug.Log("Local file system has newer or up to date version of " + assetData.bundleName);
                     }
                 }
 
@@ -186,7 +186,7 @@ public class AssetBundleController : BaseController {
         }
         catch(Exception e)
         {
-            UkenDebug.LogError(e.ToString());
+            VelrilixDebug.LogError(e.ToString());
         }
     }
 
@@ -194,22 +194,22 @@ public class AssetBundleController : BaseController {
     {
         if (!assetBundleData.ContainsKeyAndValueNotNull("name"))
         {
-            UkenDebug.LogError("JSON Asset bundle missing name");
+            VelrilixDebug.LogError("JSON Asset bundle missing name");
             return false;
         }
         if (!assetBundleData.ContainsKeyAndValueNotNull("bundle_version"))
         {
-            UkenDebug.LogError("JSON Asset bundle missing bundle_version");
+            VelrilixDebug.LogError("JSON Asset bundle missing bundle_version");
             return false;
         }
         if (!assetBundleData.ContainsKeyAndValueNotNull("global"))
         {
-            UkenDebug.LogError("JSON Asset bundle missing global");
+            VelrilixDebug.LogError("JSON Asset bundle missing global");
             return false;
         }
         if (!assetBundleData.ContainsKeyAndValueNotNull("recommended"))
         {
-            UkenDebug.LogError("JSON Asset bundle missing recommended");
+            VelrilixDebug.LogError("JSON Asset bundle missing recommended");
             return false;
         }
         return true;
@@ -230,13 +230,13 @@ public class AssetBundleController : BaseController {
 
         if (!queuedAssetBundleDownloads.Contains(bundleData))
         {
-            UkenDebug.Log("Queuing " + bundleName + " for download.");
+            VelrilixDebug.Log("Queuing " + bundleName + " for download.");
             queuedAssetBundleDownloads.Enqueue(bundleData);
             totalRequestedPackages++;
         }
         else
         {
-            UkenDebug.Log("Skipping bundle {" + bundleData.bundleName + "}, it's already in the queue");
+            VelrilixDebug.Log("Skipping bundle {" + bundleData.bundleName + "}, it's already in the queue");
         }
     }
 
@@ -330,7 +330,7 @@ public class AssetBundleController : BaseController {
             {          
                 if (!string.IsNullOrEmpty(currentLoader.loader.error))
                 {
-                    UkenDebug.LogError("Error loading asset bundle: " + currentLoader.loader.url);
+                    VelrilixDebug.LogError("Error loading asset bundle: " + currentLoader.loader.url);
                     currentLoader.callback(false, null);
                 }
                 else
@@ -381,7 +381,7 @@ public class AssetBundleController : BaseController {
                 }
                 else
                 {
-                    UkenDebug.LogError("Error downloading bundle [" + currentDownload.bundleName + " @ " + assetBundleDownloader.url + "]: " + assetBundleDownloader.error);
+                    VelrilixDebug.LogError("Error downloading bundle [" + currentDownload.bundleName + " @ " + assetBundleDownloader.url + "]: " + assetBundleDownloader.error);
                     currentDownload.status = AssetBundleData.Status.Error;
                     if (currentDownload.isShippedWithBuild && this.assetBundleDownloader.url != currentDownload.GetLocalDownloadURL()) 
                     { //a bundle shipped with the build failed to download from the server, fall back to the streamingAssets copy
@@ -394,7 +394,7 @@ public class AssetBundleController : BaseController {
 
                 if (bundleFromStreamingAssets!=null)
                 {
-                    UkenDebug.Log("Trying to load local asset copy of: [" + bundleFromStreamingAssets.bundleName + " @ " + bundleFromStreamingAssets.GetLocalDownloadURL() + "]");
+                    VelrilixDebug.Log("Trying to load local asset copy of: [" + bundleFromStreamingAssets.bundleName + " @ " + bundleFromStreamingAssets.GetLocalDownloadURL() + "]");
                     //ok try again from local streaming assets folder path, we know if you can hit it there you already tried the server
                     //so just change the url to get the local version since you must have passed something in that you didn't have locally.
                 StartDownload(bundleFromStreamingAssets.GetLocalDownloadURL(),bundleFromStreamingAssets);                    
@@ -407,7 +407,7 @@ public class AssetBundleController : BaseController {
     {
         if (assetBundleDownloader != null)
         {
-            UkenDebug.LogError("ERROR, New download started before last one was complete!");
+            VelrilixDebug.LogError("ERROR, New download started before last one was complete!");
             return;
         }
 
@@ -415,7 +415,7 @@ public class AssetBundleController : BaseController {
         {
             AssetBundleData nextDownload = this.queuedAssetBundleDownloads.Dequeue();
             string assetDownloadURL = String.Empty;
-            UkenDebug.Log("Downloading asset bundle: " + nextDownload.bundleName);
+            VelrilixDebug.Log("Downloading asset bundle: " + nextDownload.bundleName);
             if (nextDownload.IsLocalVersionUpToDate())
             {
                 assetDownloadURL = nextDownload.GetLocalDownloadURL();
@@ -433,7 +433,7 @@ public class AssetBundleController : BaseController {
     {
         if (assetBundleDownloader != null)
         {
-            UkenDebug.LogError("ERROR, New download started before last one was complete!");
+            VelrilixDebug.LogError("ERROR, New download started before last one was complete!");
             return;
         }                
 

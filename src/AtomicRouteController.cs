@@ -6,8 +6,8 @@ public class AtomicRouteController : BaseController {
     private Dictionary<string, List<Request>> inFlight = new Dictionary<string, List<Request>>();
     private Dictionary<string, Action> dispatchCallBacks = new Dictionary<string, Action>();
     
-    public void QueueAtomicRequest(string path, UkenRequestType requestType, Dictionary<string, object> parameters,
-                                   Action<UkenRequest> complete = null, Action<UkenRequest> error = null, Dictionary<string, string> headers = null,
+    public void QueueAtomicRequest(string path, VelrilixRequestType requestType, Dictionary<string, object> parameters,
+                                   Action<VelrilixRequest> complete = null, Action<VelrilixRequest> error = null, Dictionary<string, string> headers = null,
                                    int? maxAttempts = null, int? secondsBetweenAttempts = null, bool parseJSONResponse = false)
     {
         Request request = new Request(path, requestType, parameters, complete, error, headers,
@@ -42,12 +42,12 @@ public class AtomicRouteController : BaseController {
             this.dispatchCallBacks[requestID] = callback;
         }
 
-        Action<UkenRequest> onSuccess = this.constructOnSuccess(requestID);
-        Action<UkenRequest> onFailure = this.constructOnFailure(requestID);
+        Action<VelrilixRequest> onSuccess = this.constructOnSuccess(requestID);
+        Action<VelrilixRequest> onFailure = this.constructOnFailure(requestID);
 
-        UkenWeb.MakeRequest(
+        VelrilixWeb.MakeRequest(
             Singleton<BingoPop>.Instance.userController.Endpoints.Atomic,
-            UkenRequestType.POST,
+            VelrilixRequestType.POST,
             combinedParameters,
             onSuccess,
             onFailure,
@@ -73,32 +73,32 @@ public class AtomicRouteController : BaseController {
         }
     }
 
-    private void fireCallbacksForRequest(string requestID, UkenRequest ukenRequest, Request.CallbackType callbackType)
+    private void fireCallbacksForRequest(string requestID, VelrilixRequest ukenRequest, Request.CallbackType callbackType)
     {
         if (!this.inFlight.ContainsKeyAndValueNotNull(requestID))
         {
-            UkenDebug.LogError("AtomicRouteController#fireCallbacksForRequest: called without any inFlight requests.");
+            VelrilixDebug.LogError("AtomicRouteController#fireCallbacksForRequest: called without any inFlight requests.");
             return;
         }
 
         Dictionary<string, object> jsonResponse = (Dictionary<string, object>)ukenRequest.json;
         foreach (Request r in this.inFlight[requestID])
         {
-            UkenRequest requestForRequester = this.constructUkenRequestForResponseToRequester(ukenRequest, r, jsonResponse);
+            VelrilixRequest requestForRequester = this.constructUkenRequestForResponseToRequester(ukenRequest, r, jsonResponse);
             r.fireCallback(callbackType, requestForRequester);
         }
         this.fireDispatchCallbackForRequest(requestID);
         this.inFlight.Remove(requestID);
     }
 
-    private UkenRequest constructUkenRequestForResponseToRequester(UkenRequest ukenRequest, Request request, Dictionary<string, object> jsonResponse)
+    private VelrilixRequest constructUkenRequestForResponseToRequester(VelrilixRequest ukenRequest, Request request, Dictionary<string, object> jsonResponse)
     {
         object responseObject = null;
         if (jsonResponse.ContainsKeyAndValueNotNull(request.path))
         {
             responseObject = jsonResponse[request.path];
         }
-        UkenRequest requestForRequester = ukenRequest.Clone();
+        VelrilixRequest requestForRequester = ukenRequest.Clone();
         requestForRequester.json = responseObject;
         return requestForRequester;
     }
@@ -107,7 +107,7 @@ public class AtomicRouteController : BaseController {
     {
         if (!this.inFlight.ContainsKeyAndValueNotNull(requestID))
         {
-            UkenDebug.LogError("AtomicRouteController#fireDispatchCallbackForRequest: called without any inFlight requests.");
+            VelrilixDebug.LogError("AtomicRouteController#fireDispatchCallbackForRequest: called without any inFlight requests.");
             return;
         }
         if (this.dispatchCallBacks.ContainsKeyAndValueNotNull(requestID))
@@ -118,16 +118,16 @@ public class AtomicRouteController : BaseController {
         }
     }
 
-    private Action<UkenRequest> constructOnSuccess(string requestID)
+    private Action<VelrilixRequest> constructOnSuccess(string requestID)
     {
-        return delegate(UkenRequest request) {
+        return delegate(VelrilixRequest request) {
             this.fireCallbacksForRequest(requestID, request, Request.CallbackType.Complete);
         };
     }
     
-    private Action<UkenRequest> constructOnFailure(string requestID)
+    private Action<VelrilixRequest> constructOnFailure(string requestID)
     {
-        return delegate(UkenRequest request) {
+        return delegate(VelrilixRequest request) {
             this.fireCallbacksForRequest(requestID, request, Request.CallbackType.Error);
         };
     }

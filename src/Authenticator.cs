@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using Facebook.Unity;
 
-using Uken.Framework;
-using UkenDebug;
+using Velrilix.Framework;
 
-using ProtocolBuffers;
 
 using UnityEngine.UI;
-using ProtocolBuffers.Collections;
 
 public class Authenticator : BaseController
 {
-	public UkenCredential credential;
+	public VelrilixCredential credential;
 
 	private GameObject Overlay;
 
@@ -81,14 +78,14 @@ public class Authenticator : BaseController
 			}
 			else
 			{
-				UkenDebug.UkenDebug.LogError("Authenticator::Login - Network not available");
+				VelrilixDebug.LogError("Authenticator::Login - Network not available");
 				authenticationStatus = AuthenticationStatus.NotAuthenticated;
 				onComplete?.Invoke(false);
 			}
 		}
 		catch(Exception e)
 		{
-			UkenDebug.UkenDebug.LogError("Authenticator::Login - " + e.ToString());
+			VelrilixDebug.LogError("Authenticator::Login - " + e.ToString());
 			authenticationStatus = AuthenticationStatus.NotAuthenticated;
 			onComplete?.Invoke(false);
 		}
@@ -97,7 +94,7 @@ public class Authenticator : BaseController
 	public void LoadCredentials()
 	{
 		//Load the local credentials, if any. A guest account won't have any.
-		credential = UkenCredential.Load();
+		credential = VelrilixCredential.Load();
 		
 		if(credential.UserId == null)
 		{
@@ -125,7 +122,7 @@ public class Authenticator : BaseController
 
 	public void InitializeFacebook(Action<bool> onComplete = null)
 	{
-		UkenDebug.UkenDebug.Log("Authenticatior::InitializeFacebook");
+		VelrilixDebug.Log("Authenticatior::InitializeFacebook");
 		
 		facebookInitData = new FacebookInitCallbackData();
 		facebookInitData.onCompleteCaller					= onComplete;
@@ -240,13 +237,13 @@ public class Authenticator : BaseController
 	{
 		authenticationStatus = AuthenticationStatus.AttemptingAuthentication;
 
-        UkenWeb.Config = new UkenWebConfig();
+        VelrilixWeb.Config = new VelrilixWebConfig();
 
         Dictionary<string, object> query = new Dictionary<string, object>();
 		query["user_id"]                 = credential.UserId;
 		query["credential_token"]        = credential.Token;
 
-		query["usys_device_info"] = new UkenDevice().UsysDeviceInfoParam();
+		query["usys_device_info"] = new VelrilixDevice().UsysDeviceInfoParam();
 		
 		if(!string.IsNullOrEmpty(facebookId))
 		{
@@ -260,15 +257,15 @@ public class Authenticator : BaseController
 		
 		querySentTime				= Time.realtimeSinceStartup;
 
-		UkenWeb.MakeRequest(
+		VelrilixWeb.MakeRequest(
             "users/login_with_credential",
-            UkenRequestType.POST, query,
-            delegate(UkenRequest request)
+            VelrilixRequestType.POST, query,
+            delegate(VelrilixRequest request)
             {
                 OnComplete(request);
-                UkenAb.FetchTestData(completion);
+                VelrilixAb.FetchTestData(completion);
             },
-            delegate(UkenRequest request)
+            delegate(VelrilixRequest request)
             {
                 OnError(request);
                 completion?.Invoke(false);
@@ -276,7 +273,7 @@ public class Authenticator : BaseController
             null, null, 5, true);
     }
 	
-	private void OnComplete(UkenRequest request)
+	private void OnComplete(VelrilixRequest request)
 	{
 		if(!string.IsNullOrEmpty(facebookId))
 		{
@@ -316,9 +313,9 @@ public class Authenticator : BaseController
 		BingoPop.Instance.time.Configure(querySentTime, resetTime, Convert.ToInt64(jsonObj["time"]));
 	}
 	
-	void OnError(UkenRequest request)
+	void OnError(VelrilixRequest request)
 	{
-		UkenDebug.UkenDebug.LogWarning("Authenticator:OnError - " + request.Www.error);
+		VelrilixDebug.LogWarning("Authenticator:OnError - " + request.Www.error);
 
 		authenticationStatus = AuthenticationStatus.FailedAuthentication;
 	}

@@ -3,8 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using BansheeGz.BGSpline.Curve;
-using BansheeGz.BGSpline.Components;
 
 public class BDBuyLimitedTimeOffer : ButtonDelegate {
     public LimitedTimeOfferView offerView;
@@ -24,20 +22,20 @@ public class BDBuyLimitedTimeOffer : ButtonDelegate {
 
     }
 
-    public void OnPurchaseComplete(TalleTec.UkenPurchaseResult result, TalleTec.UkenPaymentProduct product) {
+    public void OnPurchaseComplete(TalleTec.VelrilixPurchaseResult result, TalleTec.VelrilixPaymentProduct product) {
         switch(result) {
-            case TalleTec.UkenPurchaseResult.Cancelled:
-                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Cancelled);
+            case TalleTec.VelrilixPurchaseResult.Cancelled:
+                GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.Cancelled);
                 button.state = BPButton.State.Normal;
                 break;
-            case TalleTec.UkenPurchaseResult.Success:
+            case TalleTec.VelrilixPurchaseResult.Success:
                 AcceptOffer();
-                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Success);
+                GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.Success);
                 button.state = BPButton.State.Normal;
                 break;
-            case TalleTec.UkenPurchaseResult.Failed:
+            case TalleTec.VelrilixPurchaseResult.Failed:
             default:
-                GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.Failed);
+                GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.Failed);
                 button.state = BPButton.State.Normal;
                 break;
         }

@@ -12,7 +12,7 @@ public class BDCrashButtonGlobal : ButtonDelegate {
 	}
 
 	public void TryToCrash() {
-		UkenDebug.LogError("CRASH THIS PLANE!");
+		VelrilixDebug.LogError("CRASH THIS PLANE!");
 		StartCoroutine(crash(0));
 	}
 

@@ -32,7 +32,7 @@ public class BDCrashHidden : ButtonDelegate {
 
   public void TryToCrash()
   {
-    UkenDebug.LogError ("CRASH THIS PLANE!");
+    VelrilixDebug.LogError ("CRASH THIS PLANE!");
     
     StartCoroutine(crash(0));
   }

@@ -69,7 +69,7 @@ public class BDDauberListViewItem : ButtonDelegate {
 				}
 				break;				
             case DauberListViewItem.State.BuyCash:
-                UkenDebug.LogError("Daubers for cash is no longer supported!");
+                VelrilixDebug.LogError("Daubers for cash is no longer supported!");
 				break;
 			default:
 				break;
@@ -78,10 +78,10 @@ public class BDDauberListViewItem : ButtonDelegate {
 		item.UpdateState();
     }
 
-    private void OnPurchaseComplete(TalleTec.UkenPurchaseResult result, TalleTec.UkenPaymentProduct product) {
+    private void OnPurchaseComplete(TalleTec.VelrilixPurchaseResult result, TalleTec.VelrilixPaymentProduct product) {
         switch (result) {
-            case TalleTec.UkenPurchaseResult.Cancelled:
-            case TalleTec.UkenPurchaseResult.Failed:
+            case TalleTec.VelrilixPurchaseResult.Cancelled:
+            case TalleTec.VelrilixPurchaseResult.Failed:
                 item.UpdateState();
                 break;
             default:

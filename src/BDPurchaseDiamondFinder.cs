@@ -28,14 +28,14 @@ public class BDPurchaseDiamondFinder : ButtonDelegate
 			bpuiButton = (BPUIButton)uiButton;
 
 			if (diamondFinderProducts.Count > 1) {
-				UkenDebug.LogError("WARNING: BDPurchaseDiamondFinder: found more than one diamond_finder product!");
+				VelrilixDebug.LogError("WARNING: BDPurchaseDiamondFinder: found more than one diamond_finder product!");
 			}
 
 			if (diamondFinderProducts.Count > 0) {
 				storeData = diamondFinderProducts[0];
 
 				string formattedPrice = diamondFinderProducts[0].formattedPrice;
-				TalleTec.UkenPaymentProduct product = Singleton<BingoPop>.Instance.purchaseController.GetProduct(storeData.vendorProductId);
+				TalleTec.VelrilixPaymentProduct product = Singleton<BingoPop>.Instance.purchaseController.GetProduct(storeData.vendorProductId);
 				if (product != null) {
 					formattedPrice = product.GetFormattedPrice();
 				}
@@ -142,7 +142,7 @@ public class BDPurchaseDiamondFinder : ButtonDelegate
 			bpuiButton.SetBackgroundColor (BPButtonColor.BPButtonColors.Grey);
 			bpuiButton.interactable = false;
 
-			var purchasePendingWindow = GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.InProgress);
+			var purchasePendingWindow = GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.InProgress);
 
 			Singleton<BingoPop>.Instance.purchaseController.Purchase(storeData.vendorProductId, storeData.rewardGroupName, (result, product) => {
 
@@ -153,12 +153,12 @@ public class BDPurchaseDiamondFinder : ButtonDelegate
 			});
 		}
 
-		void OnPurchaseComplete (TalleTec.UkenPurchaseResult result, TalleTec.UkenPaymentProduct product)
+		void OnPurchaseComplete (TalleTec.VelrilixPurchaseResult result, TalleTec.VelrilixPaymentProduct product)
 		{
 				GenericWindowView.ShowTransactionResult(result);
 
 				switch (result) {
-				case TalleTec.UkenPurchaseResult.Success:
+				case TalleTec.VelrilixPurchaseResult.Success:
 						SetStateWaiting ();
 						bpuiButton.SetBackgroundColor (BPButtonColor.BPButtonColors.Blue);
 						uiButton.interactable = true;
@@ -173,8 +173,8 @@ public class BDPurchaseDiamondFinder : ButtonDelegate
 								"expires_at", expireDate.ToString ());
 						break;
 
-				case TalleTec.UkenPurchaseResult.Failed:
-				case TalleTec.UkenPurchaseResult.Cancelled:
+				case TalleTec.VelrilixPurchaseResult.Failed:
+				case TalleTec.VelrilixPurchaseResult.Cancelled:
 				default:
 						bpuiButton.SetBackgroundColor (BPButtonColor.BPButtonColors.Blue);
 						uiButton.interactable = true;

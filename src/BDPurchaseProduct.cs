@@ -1,4 +1,3 @@
-using BingoProto;
 using UnityEngine;
 
 public class BDPurchaseProduct : ButtonDelegate
@@ -12,7 +11,7 @@ public class BDPurchaseProduct : ButtonDelegate
         listViewItem = listViewItemObject.GetComponent<CurrencyStoreListViewItem>();
 
         button.state = BPButton.State.Disabled;
-        GenericWindowView purchasePendingWindow = GenericWindowView.ShowTransactionResult(TalleTec.UkenPurchaseResult.InProgress);
+        GenericWindowView purchasePendingWindow = GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.InProgress);
 
         Singleton<BingoPop>.Instance.purchaseController.Purchase(listViewItem.Product.vendorProductId, listViewItem.Product.rewardGroupName, (result, product) => {
             if(purchasePendingWindow != null)
@@ -24,7 +23,7 @@ public class BDPurchaseProduct : ButtonDelegate
         });
     }
 
-    void OnPurchaseComplete(TalleTec.UkenPurchaseResult result, TalleTec.UkenPaymentProduct product)
+    void OnPurchaseComplete(TalleTec.VelrilixPurchaseResult result, TalleTec.VelrilixPaymentProduct product)
     {
         GenericWindowView.ShowTransactionResult(result);
         button.state = BPButton.State.Normal;
@@ -32,7 +31,7 @@ public class BDPurchaseProduct : ButtonDelegate
         switch(result)
         {
             //do nothing if cancelled
-            case TalleTec.UkenPurchaseResult.Success:
+            case TalleTec.VelrilixPurchaseResult.Success:
                 BPTimerController.ScheduleTimer(4f, () => {
                                                                                                                        Singleton<BingoPop>.Instance.lobbyController.lobbySceneController.CheckForUpdates();
                                                                                                                    });

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BansheeGz.BGSpline.Curve;
-using BansheeGz.BGSpline.Components;
 
 public class BDShowConfirmButton : ButtonDelegate {
     public GameObject storeProductInterfaceObject;

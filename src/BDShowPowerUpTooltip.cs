@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using BansheeGz.BGSpline.Curve;
-using BansheeGz.BGSpline.Components;
 
 public class BDShowPowerUpTooltip : ButtonDelegate {
     public PowerUpQuantityView powerUpQuantityView;

@@ -82,8 +82,8 @@ public class BPAudioManager : BaseController
 	                      bool allowStopping = false,
 						  OverrideSoundConfig soundConfig = null)
 	{
-		if( ( !UkenEnvironment<BingoEnvironment>.Instance.MusicEnabled && category == BPAudioManager.Category.BGM) ||
-		    ( !UkenEnvironment<BingoEnvironment>.Instance.SoundEnabled && category == BPAudioManager.Category.SFX) )
+		if( ( !VelrilixEnvironment<BingoEnvironment>.Instance.MusicEnabled && category == BPAudioManager.Category.BGM) ||
+		    ( !VelrilixEnvironment<BingoEnvironment>.Instance.SoundEnabled && category == BPAudioManager.Category.SFX) )
 		{
 			return;
 		}
@@ -95,20 +95,20 @@ public class BPAudioManager : BaseController
 			return;
 		}
 
-		UkenSoundBank soundBank = null;
-		UkenSoundEvent soundEvent = null;
-		UkenSound soundToPlay = null;
+		VelrilixSoundBank soundBank = null;
+		VelrilixSoundEvent soundEvent = null;
+		VelrilixSound soundToPlay = null;
 
-		if( UkenSoundData.SoundBanks.ContainsKey(soundBankKey))
-			soundBank = UkenSoundData.SoundBanks[soundBankKey];
+		if( VelrilixSoundData.SoundBanks.ContainsKey(soundBankKey))
+			soundBank = VelrilixSoundData.SoundBanks[soundBankKey];
 
 		if( soundBank == null )
 		{
 			if( forceAdd )
 			{
-				UkenSoundData.SoundBanks.Add(soundBankKey, new UkenSoundBank(soundBankKey));
-				soundBank = UkenSoundData.SoundBanks[soundBankKey];
-				UkenSoundData.DirtyEditor();
+				VelrilixSoundData.SoundBanks.Add(soundBankKey, new VelrilixSoundBank(soundBankKey));
+				soundBank = VelrilixSoundData.SoundBanks[soundBankKey];
+				VelrilixSoundData.DirtyEditor();
 			}
 			else
 			{
@@ -125,9 +125,9 @@ public class BPAudioManager : BaseController
 
 			if( soundEvent == null && forceAdd )
 			{
-				soundBank.soundEvents.Add(taggedEventKey, new UkenSoundEvent(taggedEventKey));
+				soundBank.soundEvents.Add(taggedEventKey, new VelrilixSoundEvent(taggedEventKey));
 				soundEvent = soundBank.soundEvents[taggedEventKey];
-				UkenSoundData.DirtyEditor();
+				VelrilixSoundData.DirtyEditor();
 			}
 		}
 
@@ -138,9 +138,9 @@ public class BPAudioManager : BaseController
 		{
 			if( forceAdd )
 			{
-				soundBank.soundEvents.Add(key, new UkenSoundEvent(key));
+				soundBank.soundEvents.Add(key, new VelrilixSoundEvent(key));
 				soundEvent = soundBank.soundEvents[key];
-				UkenSoundData.DirtyEditor();
+				VelrilixSoundData.DirtyEditor();
 			}
 			else
 			{
@@ -155,7 +155,7 @@ public class BPAudioManager : BaseController
 		// Create an override
 		if( soundConfig != null )
 		{
-			soundEvent = new UkenSoundEvent(soundEvent);
+			soundEvent = new VelrilixSoundEvent(soundEvent);
 			soundConfig.ApplyToSoundEvent(soundEvent);
 		}
 		// play the audio
@@ -281,14 +281,14 @@ public class BPAudioManager : BaseController
 			}
 			else
 			{
-				UkenDebug.Log ("BPAudioManager::DoPlaySound: couldn't find asset: " + resourcePath);
+				VelrilixDebug.Log ("BPAudioManager::DoPlaySound: couldn't find asset: " + resourcePath);
 			}
 		},false);
 	}
 
 	private void _PlaySound(AudioSource source, AudioClip clip, SoundRandomizer randomizer)
 	{
-		if( !UkenEnvironment<BingoEnvironment>.Instance.SoundEnabled ) { return; }
+		if( !VelrilixEnvironment<BingoEnvironment>.Instance.SoundEnabled ) { return; }
 
 		if( randomizer != null )
 		{
@@ -323,7 +323,7 @@ public class BPAudioManager : BaseController
 
 	public void SetBackgroundMusic(string resourcePath, bool crossfade = true, float fadeDuration = Unset)
 	{
-		if( !UkenEnvironment<BingoEnvironment>.Instance.MusicEnabled )
+		if( !VelrilixEnvironment<BingoEnvironment>.Instance.MusicEnabled )
 			return;
 
 		if( currentMusicPath == resourcePath )
@@ -388,7 +388,7 @@ public class BPAudioManager : BaseController
 			}
 			else
 			{
-				UkenDebug.LogWarning ("BPAudioManager::SetBackgroundMusic: couldn't find asset: " + resourcePath);
+				VelrilixDebug.LogWarning ("BPAudioManager::SetBackgroundMusic: couldn't find asset: " + resourcePath);
 				Destroy(newSource);
 			}
 		}, false);
@@ -728,7 +728,7 @@ public class BPAudioManager : BaseController
 		public float pitchMin = 1;
 		public float pitchMax = 1;
 
-		public void ApplyToSoundEvent(UkenSoundEvent soundEvent)
+		public void ApplyToSoundEvent(VelrilixSoundEvent soundEvent)
 		{
 			for(int i = 0; i < soundEvent.sounds.Count; ++i)
 			{

@@ -121,7 +121,7 @@ public class BPButton : MonoBehaviour,
         SetClickOnMouseDown(ClickOnMouseDown);
 		if (!string.IsNullOrEmpty(disabledSpritePath))
 		{
-			UkenDebug.LogWarning("Missing sprite asset for " + disabledSpritePath);
+			VelrilixDebug.LogWarning("Missing sprite asset for " + disabledSpritePath);
 			ResourceHelper.LoadSprite(disabledSpritePath, (success, dSprite) =>
 			{
 				if (success)

@@ -86,7 +86,7 @@ public class BPDynamicImage : MonoBehaviour
             // On failure the same base path is retried under the "default" theme; if that also
             // fails, only a warning is logged and the previous sprite stays.
             string defaultPath = ImageHelper.GenerateThemedResourcePath(resourcePath, "default");
-            UkenDebug.Log("THEME SPRITE NOT FOUND, LOADING DEFAULT: " + defaultPath);
+            VelrilixDebug.Log("THEME SPRITE NOT FOUND, LOADING DEFAULT: " + defaultPath);
             ResourceHelper.LoadSprite(defaultPath, OnDefaultSpriteLoaded);
         }
     }
@@ -99,7 +99,7 @@ public class BPDynamicImage : MonoBehaviour
         }
         else
         {
-            UkenDebug.LogWarning("SetTheme: NOT FOUND - " + theme);
+            VelrilixDebug.LogWarning("SetTheme: NOT FOUND - " + theme);
         }
     }
 
@@ -143,7 +143,7 @@ public class BPDynamicImage : MonoBehaviour
             {
                 if(sprite == null)
                 {
-                    UkenDebug.LogError("Nonsprite loaded into BPDynamicImage: " + path);
+                    VelrilixDebug.LogError("Nonsprite loaded into BPDynamicImage: " + path);
                     ResourceHelper.LoadSprite(path, (bool a, Sprite b) => 
                     {
                     });

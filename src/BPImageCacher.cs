@@ -82,7 +82,7 @@ public class BPImageCacher : MonoBehaviour
 		catch
 		{
 			//Signal to the callback there was an error with the download.
-			UkenDebug.UkenDebug.LogError("Download Failed: " + url);
+			VelrilixDebug.LogError("Download Failed: " + url);
 			success = false;
 		}
 		

@@ -56,7 +56,7 @@ public class BPItemVisibilityView : MonoBehaviour
 				if (this != null) {
 						gameObject.SetActive (quantity > 0);
 				} else {
-						UkenDebug.LogError("BPItemVisibilityView: QuantityChanged Error: object was destroyed, but is still observing the key: " + key);
+						VelrilixDebug.LogError("BPItemVisibilityView: QuantityChanged Error: object was destroyed, but is still observing the key: " + key);
 				}
 		}
 }

@@ -214,7 +214,7 @@ public class BPText : MonoBehaviour
                     // a missing key stays visible instead of blank.
                     if (string.IsNullOrEmpty(text.text))
                     {
-                        UkenDebug.LogWarning("WARNING, Unlocalized text detected (" + m_LocalizedTag + ")", this);
+                        VelrilixDebug.LogWarning("WARNING, Unlocalized text detected (" + m_LocalizedTag + ")", this);
                         text.text = m_LocalizedTag;
                     }
                 }

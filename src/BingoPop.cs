@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TalleTec;
-using Uken.Framework.Animation;
+using Velrilix.Framework.Animation;
 using UnityEngine.SceneManagement;
 using fastJSON;
 using Facebook.Unity;
@@ -14,7 +14,7 @@ public class BingoPop : Singleton<BingoPop> {
 	//temp for ANRs
 	public static bool hasCheckedCrashInfos = false;
 
-	public UkenAnim ukenAnim;
+	public VelrilixAnim velrilixAnim;
 	public OverlayManager overlayManager;
 
 	public static string LoadingEventType = "LoadingEvent";
@@ -79,7 +79,7 @@ public class BingoPop : Singleton<BingoPop> {
 	
 	public Watchdog watchdog;
 	
-	public UkenObjectPoolController ukenObjectPoolController;
+	public VelrilixObjectPoolController ukenObjectPoolController;
 	
 	public ServerVersionMonitor serverVersionMonitor;
 
@@ -111,12 +111,12 @@ public class BingoPop : Singleton<BingoPop> {
 	
 	public DebugLogController debugLogController;
 	
-	public UkenPaymentProvider purchaseController;
+	public VelrilixPaymentProvider purchaseController;
 
 	public BPTime time;
 
 	public double session_id;
-    public UkenDevice ukenDevice;
+    public VelrilixDevice velrilixDevice;
     
 	private struct ActionSet
 	{
@@ -138,7 +138,7 @@ public class BingoPop : Singleton<BingoPop> {
 	BingoPop()
 	{
         loadingState = LoadingState.Invalid;
-		ukenAnim 					= new UkenAnim ();
+		velrilixAnim 					= new VelrilixAnim ();
 		overlayManager 				= new OverlayManager ();
         dauberController            = new DauberController();
 		audioManager				= new BPAudioManager();
@@ -155,7 +155,7 @@ public class BingoPop : Singleton<BingoPop> {
 		hudItemManager 				= new HudItemManager();
 		localizationManager 		= new LocalizationManager();
 		dialogManager				= new DialogManager();
-		ukenObjectPoolController 	= new UkenObjectPoolController();
+		ukenObjectPoolController 	= new VelrilixObjectPoolController();
 		serverVersionMonitor		= new ServerVersionMonitor();
 		debugging					= new Debugging();
 		timerController				= new BPTimerController();
@@ -169,7 +169,7 @@ public class BingoPop : Singleton<BingoPop> {
 		itemCatalogue				= new ItemCatalogue ();
 		atomicRouteController		= new AtomicRouteController ();
 		debugLogController			= new DebugLogController ();
-		adController				= new HyprAdsController();
+		adController				= new UnityAdsController();
 		purchaseController			= new UnityIAP_PaymentProvider ();
 		purchaseController.SetPaymentValidator (new BPPaymentValidator ());
 		gameController				= new GameController();
@@ -192,7 +192,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
 		if(bDebugStartup)
 		{
-			UkenDebug.LogError("Initializing BingoPop...");
+			VelrilixDebug.LogError("Initializing BingoPop...");
 		}
 
 		//force restore screen layout. 
@@ -231,7 +231,7 @@ public class BingoPop : Singleton<BingoPop> {
 		commandQueueController.Initialize ();
 		timerController.Initialize ();
 
-		ukenDevice = new UkenDevice();
+		velrilixDevice = new VelrilixDevice();
         
 		loadingState = LoadingState.WaitingToLoad;
 		session_id = Singleton<BingoPop>.Instance.time.UnixMillisecondsSinceEpoch();
@@ -245,7 +245,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
 		if(bDebugStartup)
 		{
-			UkenDebug.LogError("Loading BingoPop Content...");
+			VelrilixDebug.LogError("Loading BingoPop Content...");
 		}
 		loadingState = LoadingState.LoadingContent;
 
@@ -299,7 +299,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop:Login");
+		    VelrilixDebug.LogError("BingoPop:Login");
         }
         loadingState = LoadingState.PreLogin;
 
@@ -325,7 +325,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop:UpdateUserData");
+		    VelrilixDebug.LogError("BingoPop:UpdateUserData");
         }
 		loadingState = LoadingState.UpdatingNetworkData;
 		
@@ -342,7 +342,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-            UkenDebug.LogError("BingoPop:StartDownloadingPackages");
+            VelrilixDebug.LogError("BingoPop:StartDownloadingPackages");
         }
 		loadingState = LoadingState.LoadingPackages;
 		if(onPackageDownloadStarted != null)
@@ -397,7 +397,7 @@ public class BingoPop : Singleton<BingoPop> {
 			audioManager.Update();
 		}
 		
-		ukenAnim.Update (Time.deltaTime);
+		velrilixAnim.Update (Time.deltaTime);
 		
 		if(loadingState == LoadingState.LoadingPackages)
 		{
@@ -414,7 +414,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
 		{
-			UkenDebug.LogError("BingoPop:ReloadUserData");
+			VelrilixDebug.LogError("BingoPop:ReloadUserData");
 		}
         Cleanup();
 
@@ -436,7 +436,7 @@ public class BingoPop : Singleton<BingoPop> {
     {
         if(bDebugStartup)
 		{
-			UkenDebug.LogError("BingoPop:ReloadUserData");
+			VelrilixDebug.LogError("BingoPop:ReloadUserData");
 		}
 		viewStackController.TransitionTo("LoadingView", true);
         loadingState = LoadingState.UpdatingNetworkData;
@@ -513,7 +513,7 @@ public class BingoPop : Singleton<BingoPop> {
 
 		if(bDebugStartup)
 		{
-			UkenDebug.LogError(LoadingEventType + " : " + eventName);
+			VelrilixDebug.LogError(LoadingEventType + " : " + eventName);
 		}
 	}
 	
@@ -523,7 +523,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::Login");
+		    VelrilixDebug.LogError("BingoPop::Login");
         }
 		loadingState = LoadingState.Login;
 		
@@ -535,7 +535,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::OnLoginComplete");
+		    VelrilixDebug.LogError("BingoPop::OnLoginComplete");
         }
 		LogLoadingEvent (LoadingState.Login, false);
 		RunNextSequence();
@@ -554,7 +554,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::OnNetworkDataRefreshed");
+		    VelrilixDebug.LogError("BingoPop::OnNetworkDataRefreshed");
         }
 		LogLoadingEvent (LoadingState.UpdatingNetworkData, false);
 		loadingState = LoadingState.UpdatingNetworkDataComplete;
@@ -574,7 +574,7 @@ public class BingoPop : Singleton<BingoPop> {
 		LogLoadingEvent (LoadingState.UpdatingPackageList, true);
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::UpdateAssetBundleData");
+		    VelrilixDebug.LogError("BingoPop::UpdateAssetBundleData");
         }
 		assetController.QueryServer(OnAssetBundleDataComplete);
 	}
@@ -583,7 +583,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::OnAssetBundleDataComplete");
+		    VelrilixDebug.LogError("BingoPop::OnAssetBundleDataComplete");
         }
 		LogLoadingEvent (LoadingState.UpdatingPackageList, false);
 		loadingState = LoadingState.UpdatingPackageListComplete;
@@ -592,14 +592,14 @@ public class BingoPop : Singleton<BingoPop> {
 	
 	void OnLoadPackagesComplete(bool success)
 	{
-		UkenDebug.LogError ("BingoPop::OnLoadPackagesComplete - " + success);
+		VelrilixDebug.LogError ("BingoPop::OnLoadPackagesComplete - " + success);
 	}
 	
 	void ServerVersionChanged(System.Object sender, System.Object key)
 	{
         if(bDebugStartup)
         {
-            UkenDebug.LogError("BingoPop::ServerVersionChanged");
+            VelrilixDebug.LogError("BingoPop::ServerVersionChanged");
         }
 	}
 	
@@ -607,7 +607,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::RefreshReferenceData");
+		    VelrilixDebug.LogError("BingoPop::RefreshReferenceData");
         }
 	}
 	
@@ -615,7 +615,7 @@ public class BingoPop : Singleton<BingoPop> {
 	{
         if(bDebugStartup)
         {
-		    UkenDebug.LogError("BingoPop::RefreshUserData");
+		    VelrilixDebug.LogError("BingoPop::RefreshUserData");
         }
 	}
 

@@ -9,7 +9,7 @@ public class CardLogicDefault : CardLogic
 
     public override System.Collections.Generic.List<BingoValidator.BingoData> ValidateBingo(int cardIndex)
     {
-        if (UkenEnvironment<BingoEnvironment>.Instance.DebugNoValidation)
+        if (VelrilixEnvironment<BingoEnvironment>.Instance.DebugNoValidation)
         {
             return new System.Collections.Generic.List<BingoValidator.BingoData>{ new BingoValidator.BingoData() };
         }

@@ -191,7 +191,7 @@ public class CardLogicHiddenObject : CardLogic
 
         if (bingosRemaining > availableCells.Count)
         {
-            UkenDebug.LogError("CardLogicHiddenObject::ActivateInstantBingo: need more hidden objects than were found on the card!");
+            VelrilixDebug.LogError("CardLogicHiddenObject::ActivateInstantBingo: need more hidden objects than were found on the card!");
             bingosRemaining = availableCells.Count;
         }
 

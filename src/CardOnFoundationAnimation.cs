@@ -4,7 +4,6 @@
  * before the effects fire moves the time and combo, so only one set of effects plays.
  */
 using UnityEngine;
-using BPAudio;
 
 public class CardOnFoundationAnimation : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ubiquity;
 
 public class CardSelectSection : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using Ubiquity;
 using UnityEngine;
 
 public class CardSelectView : WindowController
@@ -84,7 +83,7 @@ public class CardSelectView : WindowController
 
         if (currentStage.CostForGame(numberOfCards) > Singleton<BingoPop>.Instance.userController.Inventory.Tokens)
         {
-            if(UkenAb.InGroup("BP_impulse_window", "new_flow") && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()){
+            if(VelrilixAb.InGroup("BP_impulse_window", "new_flow") && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()){
                 int cost = currentStage.CostForGame(numberOfCards);
                 Singleton<BingoPop>.Instance.lobbyController.ShowImpulseCherryStore(cost);
             }
@@ -151,7 +150,7 @@ public class CardSelectView : WindowController
 
     public void HideComplete(DialogView dialog)
     {
-        UkenDebug.LogError("AAAAA hide complete");
+        VelrilixDebug.LogError("AAAAA hide complete");
         if (this.pendingStartGame)
         {
             Singleton<BingoPop>.Instance.gameFlowController.GoToNextStep();
@@ -159,7 +158,7 @@ public class CardSelectView : WindowController
         }
         else
         {
-            UkenDebug.LogError("AAAAA EXIT FLOW");
+            VelrilixDebug.LogError("AAAAA EXIT FLOW");
             Singleton<BingoPop>.Instance.gameFlowController.ExitFlow();
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ZalneZa;
 
 public class CardView : MonoBehaviour 
 {
@@ -165,7 +164,7 @@ public class CardView : MonoBehaviour
 			return this.collectibleHolders[index];
 		}
 		
-		UkenDebug.LogError("CardView: Tried to get a collectableHolder that was not available");
+		VelrilixDebug.LogError("CardView: Tried to get a collectableHolder that was not available");
 		
 		return null;
 	}

@@ -128,7 +128,7 @@ public class CherryConverterView : WindowController
 				int cashToAdd = cherryTaken * cherryConverterData.coinsPerCherry;
                 Singleton<BingoPop>.Instance.rewardWalletController.CreditToRewardWallet("cash", cashToAdd, convertButton.GetRectTransform().position, "cherry_converter", "cherry_converter");
 
-                UkenTimer.SetTimeout(2.0f, (() => {
+                VelrilixTimer.SetTimeout(2.0f, (() => {
                     RefreshView();
                 }));
 			}

@@ -35,15 +35,15 @@ public class CommandQueueController : BaseController
 
         if (string.IsNullOrEmpty(Singleton<BingoPop>.Instance.userController.Endpoints.CommandQueue.Query))
         {
-            UkenDebug.LogError("CommandQueueController: Query url was null or empty!");
+            VelrilixDebug.LogError("CommandQueueController: Query url was null or empty!");
             return;
         }
 
         queuedCommands.Clear();
 
-        UkenWeb.MakeRequest(
+        VelrilixWeb.MakeRequest(
             Singleton<BingoPop>.Instance.userController.Endpoints.CommandQueue.Query,
-            UkenRequestType.GET,
+            VelrilixRequestType.GET,
             new Dictionary<string, object>(),
             OnQueryCommandsSuccess,
             OnQueryCommandsFail,
@@ -65,7 +65,7 @@ public class CommandQueueController : BaseController
 
         if (commandProcessor == null)
         {
-            UkenDebug.LogError("CommandQueueController: Unknown command (" + command.name + "). Skipping command moving to next.");
+            VelrilixDebug.LogError("CommandQueueController: Unknown command (" + command.name + "). Skipping command moving to next.");
             AnalyticsEventLog log = AnalyticsLogger.Create("command_queue", "unknown_command");
             log.EventData("command_id", command.id);
             log.Send();
@@ -79,7 +79,7 @@ public class CommandQueueController : BaseController
             }
             catch (Exception ex)
             {
-                UkenDebug.LogError("There was a problem processing the command [" + command.name + "] Ex:" + ex.Message);
+                VelrilixDebug.LogError("There was a problem processing the command [" + command.name + "] Ex:" + ex.Message);
                 AnalyticsEventLog log = AnalyticsLogger.Create("command_queue", "bad_command");
                 log.EventData("command_id", command.id);
                 log.Send();
@@ -92,7 +92,7 @@ public class CommandQueueController : BaseController
     {
         if (string.IsNullOrEmpty(Singleton<BingoPop>.Instance.userController.Endpoints.CommandQueue.Acknowledge))
         {
-            UkenDebug.LogError("CommandQueueController: Query url was null or empty!");
+            VelrilixDebug.LogError("CommandQueueController: Query url was null or empty!");
         }
 
         Dictionary<string, object> requestParams = new Dictionary<string, object>()
@@ -104,7 +104,7 @@ public class CommandQueueController : BaseController
         {
             Singleton<BingoPop>.Instance.atomicRouteController.QueueAtomicRequest(
                 Singleton<BingoPop>.Instance.userController.Endpoints.CommandQueue.Acknowledge,
-                UkenRequestType.POST,
+                VelrilixRequestType.POST,
                 requestParams,
                 OnAcknowledgeSuccess,
                 OnAcknowledgeFail,
@@ -115,9 +115,9 @@ public class CommandQueueController : BaseController
         }
         else
         {
-            UkenWeb.MakeRequest(
+            VelrilixWeb.MakeRequest(
                 Singleton<BingoPop>.Instance.userController.Endpoints.CommandQueue.Acknowledge,
-                UkenRequestType.POST,
+                VelrilixRequestType.POST,
                 requestParams,
                 OnAcknowledgeSuccess,
                 OnAcknowledgeFail,
@@ -129,7 +129,7 @@ public class CommandQueueController : BaseController
         }
     }
 
-    private void OnQueryCommandsSuccess(UkenRequest request)
+    private void OnQueryCommandsSuccess(VelrilixRequest request)
     {
         foreach(Dictionary<string, object> node in (List<object>)request.json)
         {
@@ -139,19 +139,19 @@ public class CommandQueueController : BaseController
         ProcessNextCommand();
     }
 
-    private void OnQueryCommandsFail(UkenRequest request)
+    private void OnQueryCommandsFail(VelrilixRequest request)
     {
-        UkenDebug.LogWarning(string.Format("CommandQueueController: Request failed {0} url {1}", request.Www.error, request.Url));
+        VelrilixDebug.LogWarning(string.Format("CommandQueueController: Request failed {0} url {1}", request.Www.error, request.Url));
     }
 
-    private void OnAcknowledgeSuccess(UkenRequest request)
+    private void OnAcknowledgeSuccess(VelrilixRequest request)
     {
-        UkenDebug.Log("CommandQueueController: ACK success");
+        VelrilixDebug.Log("CommandQueueController: ACK success");
     }
 
-    private void OnAcknowledgeFail(UkenRequest request)
+    private void OnAcknowledgeFail(VelrilixRequest request)
     {
-        UkenDebug.LogWarning(string.Format("CommandQueueController: ACK Request failed {0} url {1}", request.Www.error, request.Url));
+        VelrilixDebug.LogWarning(string.Format("CommandQueueController: ACK Request failed {0} url {1}", request.Www.error, request.Url));
     }
 
     private void ParseCommand(Dictionary<string, object> node)

@@ -9,7 +9,7 @@ public class CurrencyStoreListView : ListView
 
     public override List<object> GetList()
     {
-        if (currencyStore != null && currencyStore.name.ToLower().Contains("impulse") && UkenAb.InGroup("BP_impulse_window", "new_flow"))
+        if (currencyStore != null && currencyStore.name.ToLower().Contains("impulse") && VelrilixAb.InGroup("BP_impulse_window", "new_flow"))
         {
             if (products == null)
             {
@@ -51,7 +51,7 @@ public class CurrencyStoreListView : ListView
     {
         List<object> filteredItems = new List<object>();
         bool showInLineAdStatus = Singleton<BingoPop>.Instance.userController.gameSettings.GetSetting("ShowInLineVideoAd") == "1";
-        bool unityAdsStatus = Singleton<BingoPop>.Instance.userController.features.IsFeatureEnabled(UkenFeatureType.unity_video_ads.ToString()) && !UkenSettings.BuildPlatformAmazon;
+        bool unityAdsStatus = Singleton<BingoPop>.Instance.userController.features.IsFeatureEnabled(VelrilixFeatureType.unity_video_ads.ToString()) && !VelrilixSettings.BuildPlatformAmazon;
 
         foreach(object item in list)
         {
@@ -99,7 +99,7 @@ public class CurrencyStoreListView : ListView
 
         if (result == null)
         {
-            UkenDebug.LogError("CurrencyStoreListView ERROR: instatitation failed");
+            VelrilixDebug.LogError("CurrencyStoreListView ERROR: instatitation failed");
         }
 
         var lviScript = result.GetComponent<ListViewItem>();
@@ -112,7 +112,7 @@ public class CurrencyStoreListView : ListView
         }
         else
         {
-            UkenDebug.LogError("CurrencyStoreListView ERROR: instantiated a listview item without a listviewitem component");
+            VelrilixDebug.LogError("CurrencyStoreListView ERROR: instantiated a listview item without a listviewitem component");
         }
 
         return lviScript;

@@ -60,7 +60,7 @@ public class CurrencyStoreView : WindowController
 
         popupController.calledFromGame = setCalledFromGame;
 
-        if (showInLineAdStatus == 1 || popupController.calledFromGame || !Singleton<BingoPop>.Instance.userController.features.IsFeatureEnabled(UkenFeatureType.unity_video_ads.ToString()) || UkenSettings.BuildPlatformAmazon || impulsePurchase || Application.platform == RuntimePlatform.WebGLPlayer)
+        if (showInLineAdStatus == 1 || popupController.calledFromGame || !Singleton<BingoPop>.Instance.userController.features.IsFeatureEnabled(VelrilixFeatureType.unity_video_ads.ToString()) || VelrilixSettings.BuildPlatformAmazon || impulsePurchase || Application.platform == RuntimePlatform.WebGLPlayer)
         {
             popupController.adOffers.SetActive(false);
         }
@@ -71,7 +71,7 @@ public class CurrencyStoreView : WindowController
 
         popupController.currencyStoreListView.gameObject.SetActive(true);
         popupController.currencyStoreListView.currencyStore = popupController;
-        UkenTimer.SetTimeout(0.1f, () => popupController.spinner.SetActive(false));
+        VelrilixTimer.SetTimeout(0.1f, () => popupController.spinner.SetActive(false));
         return popupController;
     }
 

@@ -30,7 +30,7 @@ public class DaubView : MonoBehaviour {
     }
     else
     {
-      UkenDebug.LogError("Failed to load correct sprite.");
+      VelrilixDebug.LogError("Failed to load correct sprite.");
     }
   }
 

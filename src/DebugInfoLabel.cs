@@ -33,8 +33,8 @@ public class DebugInfoLabel : MonoBehaviour
 			debugString += "\nXp: " + Singleton<BingoPop>.Instance.userController.Xp;
 			debugString += "\nLevel: " + Singleton<BingoPop>.Instance.userController.Level;
 		}
-		debugString += "\nVersion: " + UkenSettings.BuildVersion;
-		debugString += "\nEnivornment: " + UkenEnvironment<BingoEnvironment>.CurrentName() + " (" + UkenEnvironment<BingoEnvironment>.Instance.serverBaseUrl + ")";
+		debugString += "\nVersion: " + VelrilixSettings.BuildVersion;
+		debugString += "\nEnivornment: " + VelrilixEnvironment<BingoEnvironment>.CurrentName() + " (" + VelrilixEnvironment<BingoEnvironment>.Instance.serverBaseUrl + ")";
 		if(Singleton<BingoPop>.Instance.networkStatusCentre != null)
 		{
 			debugString += "\nInternet: " + Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable();		

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZalneZa;
 
 public class DebugThemeView : WindowController 
 {
@@ -14,7 +13,7 @@ public class DebugThemeView : WindowController
 
 	public void SetTheme(string theme) 
 	{
-		UkenDebug.Log("Setting theme " + theme);
+		VelrilixDebug.Log("Setting theme " + theme);
 		Singleton<BingoPop>.Instance.gameController.DebugSetTheme (theme);
 		Singleton<BingoPop>.Instance.gameController.logic.QuitGame();
 

@@ -5,7 +5,7 @@ public class BDHudGifts : BDHudItem
 {
 	public override void OnClick()
 	{
-		UkenDebug.Log("Show Gifts");
+		VelrilixDebug.Log("Show Gifts");
 	}
 }
 
@@ -37,7 +37,7 @@ public class BDHudOptions : BDHudItem
 {
 	public override void OnClick()
 	{
-		UkenDebug.Log("Show Options");
+		VelrilixDebug.Log("Show Options");
 	}
 }
 

@@ -38,7 +38,7 @@ public class ExtraCallsView : WindowController
             win.SetProductType("cash");
             win.SetTitle("BP#Coins");
             win.Show();
-            UkenDebug.Log("You need more coins. Would you like to buy some?");
+            VelrilixDebug.Log("You need more coins. Would you like to buy some?");
             Singleton<BingoPop>.Instance.gameController.data.log.LogExtraCallsImpulse();
         }
         else
@@ -58,11 +58,11 @@ public class ExtraCallsView : WindowController
         NotifyAndDestroy.Object(threeMoreCalls);
         if(Singleton<BingoPop>.Instance.gameController == null)
         {
-            UkenDebug.LogError("ExtraCallsView:HideComplete - GameController was already destroyed");
+            VelrilixDebug.LogError("ExtraCallsView:HideComplete - GameController was already destroyed");
         }
         else if(Singleton<BingoPop>.Instance.gameController.logic == null)
         {
-            UkenDebug.LogError("ExtraCallsView:HideComplete - GameLogic was already destroyed");
+            VelrilixDebug.LogError("ExtraCallsView:HideComplete - GameLogic was already destroyed");
         }
         else
         {

@@ -1,10 +1,8 @@
 using Velrilix.Framework;
-using Velrilix.Builders;
 
 using UnityEngine;
 using UnityEngine.UI;
 
-using DarkTonic.MasterAudio;
 using fastJSON;
 
 // Driven by FacebookId string. Used by subclasses that set this membervariable through 'data'.

@@ -87,7 +87,7 @@ public class GameController : BaseController
 
 	public override void LoadContent()
 	{
-		UkenDebug.Log("GameController::LoadContent");
+		VelrilixDebug.Log("GameController::LoadContent");
 	}
 
 	///
@@ -97,7 +97,7 @@ public class GameController : BaseController
 	{
 		stageKey = Singleton<BingoPop>.Instance.lobbyController.currentStageKey;
 	    
-        if (UkenEnvironment<BingoEnvironment>.Instance.DebugIgnoreSavedData && stageKey != "stage1")
+        if (VelrilixEnvironment<BingoEnvironment>.Instance.DebugIgnoreSavedData && stageKey != "stage1")
         {
             throw new ArgumentException("Only stage1 is valid if NetworkData.DebugIgnoreSavedData is set", "GameController");
         }
@@ -135,7 +135,7 @@ public class GameController : BaseController
 	public void PrepareForGame()
 	{
 		// Destroy currently running game logic, if any
-		UkenDebug.Log("PrepareForGame: " + Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
+		VelrilixDebug.Log("PrepareForGame: " + Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
 		DestroyGameLogic();
 
 		AnimateCardsOut();
@@ -144,7 +144,7 @@ public class GameController : BaseController
 		{
 			if(Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable() && 
 			   NewGameMaster.ReadyForOnlineGame() && 
-			   UkenEnvironment<BingoEnvironment>.Instance.DebugOfflineGame != true)
+			   VelrilixEnvironment<BingoEnvironment>.Instance.DebugOfflineGame != true)
             {
 				NewGame(stageKey, GameData.Type.Online);
 			}

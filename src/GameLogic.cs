@@ -2,11 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 
-using BingoValidator;
+using static BingoValidator;
 
-using VelrilixCore.Activities.Video;
 
-using VelrilixMonetize;
 
 public class GameLogic : BPBehaviour
 {

@@ -15,7 +15,7 @@ public class GameLogicDefault : GameLogic {
 	}
 
 	private void SetupGame() {
-		UkenDebug.Log("GameLogic::Using Simple bots");
+		VelrilixDebug.Log("GameLogic::Using Simple bots");
 
 		gameMaster = new NewGameMaster();
 

@@ -42,7 +42,7 @@ public class GameLogicHighStakes : GameLogic {
 	}
 
 	private void SetupGame() {
-		UkenDebug.Log("GameLogic::Using Simple bots");
+		VelrilixDebug.Log("GameLogic::Using Simple bots");
 		gameMaster = new NewGameMaster();
 
 		bingoHudCounter.title.SetText("BP#Calls Left", true);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
-using Prime31;
 using ArabicSupport;
 using System;
 
@@ -548,7 +546,7 @@ public class GameSummaryView : WindowController
 			{
 				totals[element.item] += element.quantity;
 			}
-			else UkenDebug.Log(string.Format("Also earned {0} of {1}", element.quantity, element.item));
+			else VelrilixDebug.Log(string.Format("Also earned {0} of {1}", element.quantity, element.item));
 
 		}
 	}

@@ -1,4 +1,3 @@
-using BingoPop.Localization;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

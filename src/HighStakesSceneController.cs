@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Uken.Framework.Animation;
+using Velrilix.Framework.Animation;
 
 public class HighStakesSceneController : StackableViewController
 {
@@ -33,10 +33,10 @@ public class HighStakesSceneController : StackableViewController
 		{
 			lobbyBackground.gameObject.SetActive( true );
 			lobbyBackground.color = new Color( 1.0f, 1.0f, 1.0f, 0.0f );
-			Singleton<BingoPop>.Instance.ukenAnim.ChangeColor( lobbyBackground, new Color( 1.0f, 1.0f, 1.0f, 1.0f ), transitionOutTime, () => 
+			Singleton<BingoPop>.Instance.velrilixAnim.ChangeColor( lobbyBackground, new Color( 1.0f, 1.0f, 1.0f, 1.0f ), transitionOutTime, () => 
         { 
                 TransitionOutComplete(completion); 
-        }, 0.0f, UkenAnimCurveType.Linear );
+        }, 0.0f, VelrilixAnimCurveType.Linear );
 		}
 		else
 		{
@@ -76,10 +76,10 @@ public class HighStakesSceneController : StackableViewController
 			{
 				lobbyBackground.color = new Color( 1.0f, 1.0f, 1.0f, 1.0f );
 				lobbyBackground.gameObject.SetActive( true );
-				Singleton<BingoPop>.Instance.ukenAnim.ChangeColor( lobbyBackground, new Color( 1.0f, 1.0f, 1.0f, 0.0f ), transitionInTime, () => 
+				Singleton<BingoPop>.Instance.velrilixAnim.ChangeColor( lobbyBackground, new Color( 1.0f, 1.0f, 1.0f, 0.0f ), transitionInTime, () => 
         	    {
                     TransitionInFinalize(completion); 
-        		}, 0.0f, UkenAnimCurveType.Linear );
+        		}, 0.0f, VelrilixAnimCurveType.Linear );
 			}
 			else
 			{

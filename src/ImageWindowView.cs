@@ -1,4 +1,3 @@
-using BingoPop.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using Velrilix.Framework.Animation;

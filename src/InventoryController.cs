@@ -76,7 +76,7 @@ public class InventoryController : BaseController
 		foreach (var i in powerups.Values) 
 		{
 			// Filter bonus tiles out, so it doesn't break the Item Inventory Screen
-			if (i.Ref != ItemConstants.Powerup.BonusTile) { 
+			if (i.Ref != ItemConstants.PowerUp.BonusTile) { 
 				list.Add(new PowerUpData(i));
 			}
 		}

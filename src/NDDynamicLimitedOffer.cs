@@ -9,12 +9,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ScratchOuts;
-using VelrilixDebug;
-using SimpleProgressBarUnity;
-using UnityStandardAssets.ImageEffects;
 using UnityEngine.UI;
-using Stats;
 
 
 //-------------------------------------------------------------------

@@ -8,8 +8,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using KeyboardPlatform;
-using Misc;
 using UnityEngine;
 
 /// <summary>

@@ -124,7 +124,7 @@ public class NDStages : NetworkData
 		}
 		else
 		{
-			UkenDebug.LogWarning("Stage key " + key + " does not exist!");
+			VelrilixDebug.LogWarning("Stage key " + key + " does not exist!");
 
 			return null;
 		}
@@ -640,7 +640,7 @@ public class NDStages : NetworkData
 
 						if(!json.ContainsKey("unlimited"))
 						{
-							UkenDebug.LogError("YOUR DEFAULT DATA FOR POSTCARDS IS WRONG!");
+							VelrilixDebug.LogError("YOUR DEFAULT DATA FOR POSTCARDS IS WRONG!");
 						}
 						else
 						{
@@ -1130,7 +1130,7 @@ public class NDStages : NetworkData
 
 	public void HandleStageAchievement(StageData data)
 	{
-		if (!UkenSettings.BuildPlatformAmazon)
+		if (!VelrilixSettings.BuildPlatformAmazon)
 		{
 			if(Social.localUser.authenticated && !data.achievementID.IsNullOrEmpty())
 			{

@@ -75,7 +75,7 @@ public class NewGameMaster
 
         BPTimerController.ScheduleTimer(fOnlineRequestTimeout, AbortOnlineGameRequest, 0.0f, "online_game_timeout");
 			
-		UkenWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Seats, UkenRequestType.POST, payload, 
+		VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Seats, VelrilixRequestType.POST, payload, 
 
 		        (request) =>
 		        {
@@ -118,7 +118,7 @@ public class NewGameMaster
 		        }, (request) =>
 		        {
 					bAbortedOnlineGame = true;
-					UkenDebug.LogError("request failed " + request.Www.error + " url " + request.Url);
+					VelrilixDebug.LogError("request failed " + request.Www.error + " url " + request.Url);
 					PrepareOfflineGame();
 		        }, null, null, null, true);
 	}
@@ -130,7 +130,7 @@ public class NewGameMaster
         {
             fOnlineRequestTimeout = 0f;
             bAbortedOnlineGame = true;
-            UkenDebug.LogError("Online request time exceeded, forcing offline game");
+            VelrilixDebug.LogError("Online request time exceeded, forcing offline game");
 			PrepareOfflineGame();
         }
     }
@@ -363,7 +363,7 @@ public class NewGameMaster
 
     public void ReportLocalBingo(Action completion)
     {
-        UkenWeb.MakeRequest(Singleton<BingoPop>.Instance.gameController.data.Endpoints.Bingos, UkenRequestType.POST, new Dictionary<string, object>(),
+        VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.gameController.data.Endpoints.Bingos, VelrilixRequestType.POST, new Dictionary<string, object>(),
                 (request) =>
                 {
 					if (completion != null)
@@ -374,7 +374,7 @@ public class NewGameMaster
                 },
                 (request) =>
                 {
-					UkenDebug.LogWarning("ReportLocalBingo failed");
+					VelrilixDebug.LogWarning("ReportLocalBingo failed");
                     if (completion != null)
 					{
 						completion();

@@ -9,7 +9,7 @@ public class ObjectSwapView : MonoBehaviour {
 	public void SwapObject(int index) {
 
 		if(index > objectList.Length - 1) {
-			UkenDebug.LogWarning("HighStakesDaubView - SwapImage: Image index out of range.");
+			VelrilixDebug.LogWarning("HighStakesDaubView - SwapImage: Image index out of range.");
 		}else{
 			objectList[activeIndex].SetActive(false);
 			objectList[index].SetActive(true);

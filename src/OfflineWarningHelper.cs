@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using BingoPopTouch;
-using BTouch;
-using BTouch.Logging;
-using CakeRush.Util;
 using UnityEngine;
 
 public class OfflineWarningHelper : BaseController

@@ -1,4 +1,3 @@
-using Ubiquity;
 using UnityEngine;
 
 public class Old_CardSelectView : WindowController
@@ -84,7 +83,7 @@ public class Old_CardSelectView : WindowController
 
         if (currentStage.CostForGame(numberOfCards) > Singleton<BingoPop>.Instance.userController.Inventory.Tokens)
         {
-            if(UkenAb.InGroup("BP_impulse_window", "new_flow") && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()){
+            if(VelrilixAb.InGroup("BP_impulse_window", "new_flow") && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()){
                 int cost = currentStage.CostForGame(numberOfCards);
                 Singleton<BingoPop>.Instance.lobbyController.ShowImpulseCherryStore(cost);
             }

@@ -4,9 +4,7 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
-using Boomlagoon.JSON;
 
 public class OptionsWindowView : WindowController
 {

@@ -5,10 +5,8 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Cyrovo.Common;
 using System;
 using System.Collections.Generic;
-using EnhancedUI.EnhancedScroller;
 
 
 public class POIController : MonoBehaviour {

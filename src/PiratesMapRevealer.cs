@@ -6,7 +6,6 @@
  * before taking the new cutoff.
  */
 using System.Collections;
-using Cyrovo.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

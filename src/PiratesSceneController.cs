@@ -1,6 +1,5 @@
 using System;
 using Velrilix.Framework.Animation;
-using Velrilix.Framework.DataTypes;
 using UnityEngine.UI;
 using UnityEngine;
 

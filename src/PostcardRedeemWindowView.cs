@@ -75,7 +75,7 @@ public class PostcardRedeemWindowView : WindowController
 		// window closes at once without filling any text.
 		if (this.postcardReward == null)
 		{
-			UkenDebug.LogError("PostcardRedeemWindow: Error Invalid postcard redemption tier [Value=" + this.completions + "]");
+			VelrilixDebug.LogError("PostcardRedeemWindow: Error Invalid postcard redemption tier [Value=" + this.completions + "]");
 			this.Hide(0.0f);
 			return;
 		}
@@ -182,7 +182,7 @@ public class PostcardRedeemWindowView : WindowController
 
 		if (this.postcardReward == null)	
 		{
-			UkenDebug.LogError("PostcardRedeemWindowView:GetPostcardRedemptionTransaction - invalid completion tier [Value=" + this.completions + "]");
+			VelrilixDebug.LogError("PostcardRedeemWindowView:GetPostcardRedemptionTransaction - invalid completion tier [Value=" + this.completions + "]");
 			// An invalid tier yields an empty transaction, so nothing is added or removed, not
 			// even the completed postcard.
 			return transaction;

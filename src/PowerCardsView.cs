@@ -268,7 +268,7 @@ public class PowerCardsView : WindowController
         // button stays enabled.
         if(stageData.powerupCardData == null || stageData.powerupCardData.powerupCardReelData.Count == 0)
         {
-            UkenDebug.LogError("ERROR: no powerup card data, cannot complete spin!");
+            VelrilixDebug.LogError("ERROR: no powerup card data, cannot complete spin!");
             return;
         }
 

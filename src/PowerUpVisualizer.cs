@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BingoPopTouch.Card;
 
 public class PowerUpVisualizer
 {

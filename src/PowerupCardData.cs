@@ -3,7 +3,6 @@
  * probabilities for three reels.
  */
 using System.Collections.Generic;
-using Velrilix.DataStore;
 using UnityEngine;
 
 

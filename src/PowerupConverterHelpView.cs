@@ -1,4 +1,3 @@
-using BingoPopTouch;
 
 using UnityEngine;
 using UnityEngine.UI;

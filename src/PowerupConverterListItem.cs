@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BingoPopTouch;
 
 public class PowerUpConverterListItem : MonoBehaviour {
 

@@ -3,7 +3,6 @@
  * in normal and premium variants.
  */
 using System.Collections.Generic;
-using Velrilix.DataStore;
 
 public class PowerupSlotReelData
 {

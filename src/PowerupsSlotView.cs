@@ -160,7 +160,7 @@ public class PowerupsSlotView : WindowController
 	{
 		if (stageData.powerupSlotData == null || stageData.powerupSlotData.powerupSlotReelData.Count == 0)
 		{
-			UkenDebug.LogError("ERROR: no powerup slot data, cannot complete spin!");
+			VelrilixDebug.LogError("ERROR: no powerup slot data, cannot complete spin!");
 			return;
 		}
 

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 public class PuzzleFrame : MonoBehaviour
 {

@@ -140,7 +140,7 @@ public class PuzzleMeterView : MonoBehaviour
 			// leaving its icon and text unchanged.
 			if (reward == null)
 			{
-				UkenDebug.LogError("PuzzleMeterView:UpdateValues - invalid completion tier [Value=" + tier + "]");
+				VelrilixDebug.LogError("PuzzleMeterView:UpdateValues - invalid completion tier [Value=" + tier + "]");
 				continue;
 			}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BingoPopTouch.Card;
 
 public class RVCollectible
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using GoEaseType = goTweenCollectionLibrary.GoEaseType;
-using GoTweenConfig = goTweenCollectionLibrary.GoTweenConfig;
-using AbstractGoTween = goTweenCollectionLibrary.AbstractGoTween;
-using GoTween = goTweenCollectionLibrary.GoTween;
-using GoTweenChain = goTweenCollectionLibrary.GoTweenChain;
 
 public class RVHiddenObject {
 
@@ -44,7 +39,7 @@ public class RVHiddenObject {
 			cellCoverHit.transform.SetParent(parent.transform, false);
 		}
 		else {
-			UkenDebug.LogError("cellCoverHitPrefabPath.IsNullOrEmpty()");
+			VelrilixDebug.LogError("cellCoverHitPrefabPath.IsNullOrEmpty()");
 		}
 
 		if (!stage.rewardPrefabPath.IsNullOrEmpty()) {
@@ -81,7 +76,7 @@ public class RVHiddenObject {
 				() => {
 				// If the cell is no longer present in the scroll view (being rendered), then discard the info
 				if(!cellView) {
-					UkenDebug.LogError("RVHiddenObject.Visualize() cellView is null");
+					VelrilixDebug.LogError("RVHiddenObject.Visualize() cellView is null");
 					return;
 				}
 

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-using GoEaseType = goTweenCollectionLibrary.GoEaseType;
-using GoTweenConfig = goTweenCollectionLibrary.GoTweenConfig;
-using AbstractGoTween = goTweenCollectionLibrary.AbstractGoTween;
-using GoTween = goTweenCollectionLibrary.GoTween;
-using GoTweenChain = goTweenCollectionLibrary.GoTweenChain;
 
 public class RVNoHiddenObject {
 
@@ -36,7 +31,7 @@ public class RVNoHiddenObject {
 
 		}
 		else {
-			UkenDebug.LogError("cellCoverMissPrefabPath.IsNullOrEmpty()");
+			VelrilixDebug.LogError("cellCoverMissPrefabPath.IsNullOrEmpty()");
 		}
 
 		BingoPop.Instance.audioManager.PlayAudio("hidden_object_miss", "game_general", stage.stageRef, "sound_effects");

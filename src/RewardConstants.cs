@@ -2,7 +2,6 @@
  * Shared reward identifiers: string names for reward types and a numbered context enum.
  */
 using System;
-using Velrilix.DataStore;
 
 public class RewardConstants
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BingoCore;
 
 public class ShareWindowView : GenericWindowView
 {

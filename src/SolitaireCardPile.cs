@@ -21,6 +21,13 @@ public class SolitaireCardPile
 	/// </summary>
 	public int pileType;
 	/// <summary>
+	/// The kinds of pile, the values of pileType.
+	/// </summary>
+	public static class PileTypes
+	{
+		public const int DrawPile = 0, DiscardPile = 1, FoundationCardPile = 2, Foundation = FoundationCardPile, TableauPile = 3;
+	}
+	/// <summary>
 	/// The index of the pile used only when there are more than 1 of a type of pile (i.e. multiple tableau piles).
 	/// </summary>
 	public int indexOfPile;

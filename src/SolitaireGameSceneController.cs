@@ -1,5 +1,4 @@
 using UnityEngine;
-using Velrilix.Framework.DataTypes;
 using UnityEngine.UI;
 
 public class SolitaireGameSceneController : StackableViewController 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
-using UnityEngine.Video;
 using Velrilix.Framework.Animation;
 using UnityEngine.EventSystems;
 

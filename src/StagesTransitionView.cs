@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 public class StagesTransitionView : TransitionView {
@@ -38,7 +37,7 @@ public class StagesTransitionView : TransitionView {
 
     public override float TransitionOut(Action completion = null) {
         if (outTransform == null) {
-            UkenDebug.LogError("TransitionOut: outTransform not set");
+            VelrilixDebug.LogError("TransitionOut: outTransform not set");
             return 1;
         }
 

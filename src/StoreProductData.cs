@@ -4,7 +4,6 @@
  * text.
  */
 using UnityEngine;
-using Velrilix.DataStore;
 
 public class StoreProductData : AbstractProductData
 {

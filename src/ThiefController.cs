@@ -192,7 +192,7 @@ public class ThiefController : MonoBehaviour
     {
         if (collectible == null)
         {
-            UkenDebug.LogError("Error: Thief is trying to pull null collectible.", null);
+            VelrilixDebug.LogError("Error: Thief is trying to pull null collectible.", null);
         }
 
         if (collectible != null)

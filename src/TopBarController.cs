@@ -7,7 +7,6 @@
  * timer that OnDestroy cancels.
  */
 using UnityEngine;
-using Tweens;
 
 public class TopBarController : MonoBehaviour
 {

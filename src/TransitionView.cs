@@ -177,7 +177,7 @@ public class TransitionView : MonoBehaviour {
         }
 
         if (this.GetRectTransform () == null) {
-			UkenDebug.LogWarning("Error TransitionIn - This scene has not been ported to UGUI: "+this);
+			VelrilixDebug.LogWarning("Error TransitionIn - This scene has not been ported to UGUI: "+this);
 
 			// Fail-safe.
 			transform.position = inPosition;
@@ -247,7 +247,7 @@ public class TransitionView : MonoBehaviour {
 		    onTransition(false);
         }
 		if (this.GetRectTransform () == null) {
-			UkenDebug.LogWarning("Error TransitionOut - This scene has not been ported to UGUI: "+this);
+			VelrilixDebug.LogWarning("Error TransitionOut - This scene has not been ported to UGUI: "+this);
 			TransitionOutComplete();
 			if (completion != null) {
 				completion();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bingo.Models;
 using UnityEngine;
 using Velrilix.Framework;
 using com.adjust.sdk;

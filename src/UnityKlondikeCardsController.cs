@@ -80,13 +80,13 @@ public class UnityKlondikeCardsController : UnitySolitaireCardsController
     {
         base.HandleComboOnCardMove(fromPileType, toPileType);
 
-        if (toPileType == CardPile.PileTypes.Foundation && fromPileType != CardPile.PileTypes.Foundation)
+        if (toPileType == SolitaireCardPile.PileTypes.Foundation && fromPileType != SolitaireCardPile.PileTypes.Foundation)
         {
             //added something to foundation
             foundationComboController.HandleCardAddedToFoundation();
         }
 
-        if (toPileType != CardPile.PileTypes.Foundation && fromPileType == CardPile.PileTypes.Foundation)
+        if (toPileType != SolitaireCardPile.PileTypes.Foundation && fromPileType == SolitaireCardPile.PileTypes.Foundation)
         {
             //removed something from foundation
             foundationComboController.BreakCombo();

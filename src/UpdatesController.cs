@@ -1,5 +1,4 @@
 using UnityEngine;
-using Bingo.Models;
 
 // A 'update' here could be either a version update or a maintenance update or end of support
 // updateType:

@@ -5,11 +5,8 @@ using UnityEngine;
 using System.Diagnostics;
 
 using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using Debug = VelrilixDebug;
 
-using BingoPopTypes;
-using JetBrains.Annotations;
 
 public class UserController : BaseController, IAlertsProvider
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms; 
 
 public enum VelrilixRequestType {
     GET,
-    POST
+    POST,
+    PUT
 }
 
 public class Request {

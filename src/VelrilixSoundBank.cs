@@ -5,7 +5,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using FullSerializer;
 using ArabicSupport;
 
 [System.Serializable]

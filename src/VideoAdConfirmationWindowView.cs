@@ -72,6 +72,6 @@ public class VideoAdConfirmationWindowView : WindowController
                                                           {"slot_tokens", Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem("slot_tokens") } } },
               {"event", whichType } };
 
-        UkenWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.logRewards, UkenRequestType.PUT, rewardData);
+        VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.logRewards, VelrilixRequestType.PUT, rewardData);
     }
 }

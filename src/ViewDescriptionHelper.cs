@@ -146,7 +146,7 @@ public class ViewDescriptionHelper
 		if( !allViewDescriptions.ContainsKey( view.name ) ) {
 			allViewDescriptions.Add( view.name, view);
 		} else {
-			UkenDebug.LogError("[ViewDescriptionHelper] Can't add duplicate view: " + view.name, null);
+			VelrilixDebug.LogError("[ViewDescriptionHelper] Can't add duplicate view: " + view.name, null);
 		}
 	}
 
