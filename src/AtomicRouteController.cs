@@ -5,14 +5,20 @@ public class AtomicRouteController : BaseController {
     private List<Request> requests = new List<Request>();
     private Dictionary<string, List<Request>> inFlight = new Dictionary<string, List<Request>>();
     private Dictionary<string, Action> dispatchCallBacks = new Dictionary<string, Action>();
+    private HashSet<Request> silentRequests = new HashSet<Request>();
     
+    // silently: the request's failure is not reported to the player (the batch goes silently when all its requests do).
     public void QueueAtomicRequest(string path, VelrilixRequestType requestType, Dictionary<string, object> parameters,
                                    Action<VelrilixRequest> complete = null, Action<VelrilixRequest> error = null, Dictionary<string, string> headers = null,
-                                   int? maxAttempts = null, int? secondsBetweenAttempts = null, bool parseJSONResponse = false)
+                                   int? maxAttempts = null, int? secondsBetweenAttempts = null, bool parseJSONResponse = false, bool silently = false)
     {
         Request request = new Request(path, requestType, parameters, complete, error, headers,
                            maxAttempts, secondsBetweenAttempts, parseJSONResponse);
         this.requests.Add(request);
+        if (silently)
+        {
+            this.silentRequests.Add(request);
+        }
     }
 
     public void DispatchRequest(Action callback = null)
@@ -28,6 +34,8 @@ public class AtomicRouteController : BaseController {
         
         Dictionary<string, object> combinedParameters = new Dictionary<string, object>();
         Dictionary<string, string> combinedHeaders = null;
+        bool silently = this.requests.TrueForAll(r => this.silentRequests.Contains(r));
+        this.silentRequests.ExceptWith(this.requests);
         foreach (Request r in this.requests)
         {
             combinedParameters[r.path] = r.parameters;
@@ -52,7 +60,7 @@ public class AtomicRouteController : BaseController {
             onSuccess,
             onFailure,
             combinedHeaders,
-            null, null, true
+            null, null, true, silently
         );
     }
 

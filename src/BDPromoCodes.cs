@@ -10,7 +10,7 @@ public class BDPromoCodes : ButtonDelegate
 			return;
 		}
 		PromoCodesView promoCodesView = PromoCodesView.InstantiateWindowView();
-		OfflineWarningHelper.RegisterOnlineOnlyWindow( (OnlineOnlyWindowState)promoCodesView );
+		OfflineWarningHelper.RegisterOnlineOnlyWindow( promoCodesView );
 		promoCodesView.Show();
 	}
 }

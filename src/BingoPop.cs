@@ -19,6 +19,11 @@ public class BingoPop : Singleton<BingoPop> {
 
 	public static string LoadingEventType = "LoadingEvent";
 
+	// The lobby and the modes whose stages the lobby shows without a special badge.
+	public const string LOBBY_HIGH_ROLLER = "high_roller";
+	public const string MODE_HIGH_STAKES = "high_stakes";
+	public const string MODE_NORMAL = "standard";
+
 	public enum LoadingState 
 	{
 		Invalid,

@@ -28,7 +28,7 @@ public class CardCellData {
 	public KVNotifier kv = new KVNotifier();
 
 	public enum State {
-		Blank, Daub, FreeDaub
+		Blank, Daub, FreeDaub, Unset = Blank
 	}
 	
 	public CardData card;

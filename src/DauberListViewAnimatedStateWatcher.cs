@@ -21,7 +21,7 @@ public class DauberListViewAnimatedStateWatcher : DauberListViewStateWatcher {
     void Awake()
     {
         inScale = transform.localScale;
-        backgroundRadius = GetRectTransform().rect.height;
+        backgroundRadius = this.GetRectTransform().rect.height;
     }
 
     bool animatingIn = false;

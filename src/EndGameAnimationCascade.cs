@@ -27,7 +27,7 @@ internal class BouncingCard
       this.card = gameObject.GetComponent<UnitySolitairePlayingCard>();
       this.card.transform.SetParent(parentTransform, false);
       this.card.transform.localPosition = Vector3.zero;
-      this.card.Initialize(new SolitairePlayingCard((MonoBehaviour) this.card, suit, rank));
+      this.card.Initialize(new SolitairePlayingCard(this.card, suit, rank));
       this.card.SetFaceUp(true, false);
       this.card.moveTowardsDesiredPosition = false;
       this.card.SetTouchEnabled(false);

@@ -42,12 +42,16 @@ public partial class GameData {
 		RoundOver,
 		ExtraCalls,
 		Slots,
-		Summary
+		Summary,
+		None = Idle,
+		NotSet = Idle,
+		Unknown = Idle
 	}
 
 	public enum Type {
 		Offline,
 		Online,
-		Tutorial
+		Tutorial,
+		Background
 	}
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+using static BingoValidator;
+
 public partial class GameData
 {
 	public int gameId;

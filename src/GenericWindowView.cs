@@ -149,6 +149,31 @@ public class GenericWindowView : WindowController
         return view;
     }
 
+    // The named-argument form (its parameters after the third are meant to be named): hideClose hides the close
+    // button, hideBG the dimming overlay; the window goes under parentPanel or parentCanvas when given.
+    public static GenericWindowView InstantiateGenericWindowView(string message, ViewDescription viewName, string iconName, Canvas parentCanvas, GameObject parentPanel, bool hideClose, bool hideBG, string confirmLabelText, string closeLabelText, string prefabPath, bool addClickSound, Color? backgroundColor)
+    {
+        GenericWindowView view = InstantiateGenericWindowView(message, viewName, iconName, false, false, confirmLabelText, null, closeLabelText, null, prefabPath);
+        if (hideClose)
+        {
+            view.showCloseButton = DialogController.ConditionalBool.False;
+        }
+        if (hideBG)
+        {
+            view.showOverlay = DialogController.ConditionalBool.False;
+        }
+        view.confirmButton.PlaySound = addClickSound;
+        if (backgroundColor.HasValue)
+        {
+            view.view.overlayColor = backgroundColor.Value;
+        }
+        if (parentPanel != null || parentCanvas != null)
+        {
+            view.view.transform.SetParent(parentPanel != null ? parentPanel.transform : parentCanvas.transform, false);
+        }
+        return view;
+    }
+
     public override void Start()
     {
         base.Start();

@@ -35,7 +35,7 @@ public class HighRollerSpotlight : MonoBehaviour
 
 		viewPos.z = Mathf.Lerp(-1, 1, viewPos.x) * -maxAngle;
 		viewPos.y = viewPos.x = 0;
-		GetRectTransform().localRotation = Quaternion.Euler(viewPos);
+		this.GetRectTransform().localRotation = Quaternion.Euler(viewPos);
 		Light.GetRectTransform().localRotation = Quaternion.Euler(Vector3.zero);
 	}
 
@@ -50,8 +50,8 @@ public class HighRollerSpotlight : MonoBehaviour
 	{
 		if((bool)stage && stage != null) {
 			Vector2 newPosition = stage.GetRectTransform().position;
-			newPosition.y = GetRectTransform().position.y;
-			GetRectTransform().position = newPosition;
+			newPosition.y = this.GetRectTransform().position.y;
+			this.GetRectTransform().position = newPosition;
 		}
 	}
 }

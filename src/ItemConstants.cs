@@ -52,6 +52,7 @@ public class ItemConstants {
 		public const string ExtraDaub = "extra_daub";
 		public const string InstantBingo = "instant_bingo";
 		public const string DoubleDaub = "double_daub";
+		public const string BonusTile = "bonus_tile";
 	}
 
 	public class Types{
@@ -66,6 +67,7 @@ public class ItemConstants {
 	public class Category{
 		public const string Dauber = "dauber";
 		public const string CardBack = "cardback";
+		public const string Cardback = "cardback";
 		public const string Ink = "ink";
 		public const string Powerup = "powerup";
 		public const string PowerUp = "powerup";

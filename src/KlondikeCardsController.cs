@@ -64,7 +64,7 @@ public class KlondikeCardsController : SolitaireCardsController
 
     public override void PrepareGame(SolitaireGameData aGameData)
     {
-      this.SetWinValidator((SolitaireWinValidator) new KlondikeWinValidator((SolitaireCardsController) this));
+      this.SetWinValidator((SolitaireWinValidator) new KlondikeWinValidator(this));
       base.PrepareGame(aGameData);
     }
   }

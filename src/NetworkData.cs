@@ -91,6 +91,9 @@ public abstract class NetworkData
     }
 
 
+    // The short form: default query interval, no version stamp check, the store type named after the data.
+    public NetworkData(String dataName, String dataTag, String urlPath) : this(dataName, dataTag, urlPath, QueryInterval.Default, true, dataName + "Store") { }
+
     public NetworkData(String dataName, String dataTag, String urlPath, float queryInterval, bool ignoreVersionStamp, String dataType, float maxQueryDelay = 0)
     {
         // The static flag means only the first constructed instance schedules FlushSaveQueue at
@@ -171,6 +174,12 @@ public abstract class NetworkData
     }
 
     protected abstract bool ValidateResponse(ref object response);
+
+    // The loaded store as its subclass's store type.
+    protected T dataAs<T>() where T : NetworkDataStore
+    {
+        return data as T;
+    }
 
     // Overriden in subclasses to generate subclass instances here
     protected virtual NetworkDataStore GenerateEmptyData()

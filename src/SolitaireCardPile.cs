@@ -25,7 +25,7 @@ public class SolitaireCardPile
 	/// </summary>
 	public static class PileTypes
 	{
-		public const int DrawPile = 0, DiscardPile = 1, FoundationCardPile = 2, Foundation = FoundationCardPile, TableauPile = 3;
+		public const int DrawPile = 0, DiscardPile = 1, TableauPile = 2, FoundationCardPile = 3, Foundation = FoundationCardPile;
 	}
 	/// <summary>
 	/// The index of the pile used only when there are more than 1 of a type of pile (i.e. multiple tableau piles).

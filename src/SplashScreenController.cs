@@ -11,7 +11,8 @@ public class SplashScreenController : BaseController
     {
         Loading,
         FinishedLoading,
-        EnteringGame
+        EnteringGame,
+        NotAuthenticated
     }
 
     public const string menuMusic = "Audio/Music/MenuMusic";

@@ -41,7 +41,7 @@ public class UnityAdsController : AdsController
     }
 
     /// <summary>
-    /// Needs both the base rules and a ready zone; WatchType.Rewarded selects the rewarded zone.
+    /// Needs both the base rules and a ready zone; WatchType.Video (the rewarded video) selects the rewarded zone.
     /// </summary>
     public override bool CanDisplayAds(WatchType type)
     {
@@ -51,7 +51,7 @@ public class UnityAdsController : AdsController
         }
 
         string zone = unityAdZone_NonRewarded;
-        if (type == WatchType.Rewarded)
+        if (type == WatchType.Video)
         {
             zone = unityAdZone_Rewarded;
         }
@@ -72,8 +72,8 @@ public class UnityAdsController : AdsController
         }
 
         string zone = unityAdZone_NonRewarded;
-        // Any reward other than None uses the rewarded zone.
-        if (reward != CurrencyReward.None)
+        // Any reward other than NoReward uses the rewarded zone.
+        if (reward != CurrencyReward.NoReward)
         {
             zone = unityAdZone_Rewarded;
         }

@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
-public class UnityKlondikeDrawPile : UnitySolitaireCardPile
+public class UnityKlondikeDrawPile : UnitySolitaireCardPile, IPointerClickHandler
 {
     public Text debugDeckCycleCountText;
     public UnityKlondikeDiscardPile uDiscardPile;
@@ -24,6 +25,11 @@ public class UnityKlondikeDrawPile : UnitySolitaireCardPile
         ((UnitySolitairePlayingCard)card.behaviour).SetTouchEnabled(false);
         base.AddCard(card, bottomCard);
         debugDeckCycleCountText.text = cardsController.controller.deckCycleCount.ToString();
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        MouseUpAsButton();
     }
 
     public void MouseUpAsButton()

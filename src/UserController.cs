@@ -390,7 +390,7 @@ public class UserController : BaseController, IAlertsProvider
 
     private void OnAuthStatusChange(object sender, object key, Authenticator.AuthenticationStatus value, Authenticator.AuthenticationStatus oldValue)
     {
-        if (value != Authenticator.AuthenticationStatus.Unauthenticated)
+        if (value != Authenticator.AuthenticationStatus.NotAuthenticated)
         {
             ReportCensusInfo();
         }
@@ -1027,7 +1027,7 @@ public class UserController : BaseController, IAlertsProvider
 
             if (data.type == "inventory")
             {
-                if (data.quantityType == ContextualGameRewardDataElement.RewardQuantityType.Net)
+                if (data.quantityType == ContextualGameRewardDataElement.RewardQuantityType.Quantity)
                 {
                     if (data.quantity > 0)
                     {

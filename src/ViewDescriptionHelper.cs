@@ -27,6 +27,12 @@ public class ViewDescriptionHelper
 		}
 	}
 
+	public enum ViewName
+	{
+		ExtraCallsView,
+		GameRulesView
+	}
+
 	private Dictionary<string, ViewDescription> allViewDescriptions = new Dictionary<string, ViewDescription>();
 
 	private ViewDescriptionHelper()
@@ -45,6 +51,11 @@ public class ViewDescriptionHelper
 		ViewDescription newView = helper.CreateGenericView(viewDescriptionName);
 		helper.AddView(newView);
 		return newView;
+	}
+
+	public static ViewDescription GetView(ViewName viewName)
+	{
+		return GetView(viewName.ToString());
 	}
 
 	private void RegisterViewTypes() {

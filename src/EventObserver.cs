@@ -1,0 +1,2 @@
+// Observer of an event posted through a KVNotifier or the EventDispatcher.
+public delegate void EventObserver(object sender, object key);

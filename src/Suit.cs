@@ -1,0 +1,8 @@
+// The game's own: a playing card's suit.
+public enum Suit
+{
+	clubs,
+	hearts,
+	spades,
+	diamonds
+}

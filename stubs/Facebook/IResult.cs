@@ -1,0 +1,13 @@
+// Stand-in for the Facebook SDK for Unity: what every call's result tells.
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+	public interface IResult
+	{
+		string Error { get; }
+		IDictionary<string, object> ResultDictionary { get; }
+		string RawResult { get; }
+		bool Cancelled { get; }
+	}
+}

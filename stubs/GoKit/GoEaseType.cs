@@ -1,0 +1,32 @@
+// Stand-in for the GoKit tween library: the ease types a tween's progress runs through.
+public enum GoEaseType
+{
+	Linear,
+	SineIn,
+	SineOut,
+	SineInOut,
+	QuadIn,
+	QuadOut,
+	QuadInOut,
+	CubicIn,
+	CubicOut,
+	CubicInOut,
+	QuintIn,
+	QuintOut,
+	QuintInOut,
+	ExpoIn,
+	ExpoOut,
+	ExpoInOut,
+	CircIn,
+	CircOut,
+	CircInOut,
+	ElasticIn,
+	ElasticOut,
+	ElasticInOut,
+	BackIn,
+	BackOut,
+	BackInOut,
+	BounceIn,
+	BounceOut,
+	BounceInOut
+}

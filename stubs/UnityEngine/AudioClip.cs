@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: a sound asset (silent), holding its length.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+		public int samples { get; set; }
+		public int frequency { get; set; }
+		public int channels { get; set; }
+	}
+}

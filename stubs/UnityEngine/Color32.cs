@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine: an RGBA colour with byte parts.
+using System;
+
+namespace UnityEngine
+{
+	public struct Color32 : IEquatable<Color32>
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
+		public override bool Equals(object other) { return other is Color32 c && Equals(c); }
+		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine: an event with listeners added in code, run in order by Invoke.
+using System;
+
+namespace UnityEngine.Events
+{
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { AddCall(call); }
+		public void RemoveListener(UnityAction call) { RemoveCall(call); }
+
+		public void Invoke()
+		{
+			foreach (Delegate call in Calls())
+				((UnityAction)call)();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { AddCall(call); }
+		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate call in Calls())
+				((UnityAction<T0>)call)(arg0);
+		}
+	}
+}

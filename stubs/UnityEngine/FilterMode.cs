@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: texture filtering.
+namespace UnityEngine
+{
+	public enum FilterMode
+	{
+		Point,
+		Bilinear,
+		Trilinear
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: horizontal text overflow.
+namespace UnityEngine
+{
+	public enum HorizontalWrapMode
+	{
+		Wrap,
+		Overflow
+	}
+}

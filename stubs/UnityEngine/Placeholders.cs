@@ -1,0 +1,169 @@
+// Stand-in for the Unity engine (internal): blank stand-ins for the missing scenes and prefabs; fills a script's empty inspector references.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Placeholders
+	{
+		// How many levels of references a placeholder's script gets filled.
+		internal const int Depth = 3;
+
+		// What a placeholder may add when asked for it: a concrete script or engine component.
+		internal static bool CanAdd(Type type)
+		{
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+				&& type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(Transform);
+		}
+
+		// A placeholder object (with a RectTransform, as the UI objects have), under parent when given.
+		internal static GameObject Make(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name);
+			go.placeholder = true;
+			EngineLoop.ReplaceTransform(go);
+			if (!(parent is null))
+			{
+				go.transform.SetParentRaw(parent);
+				if (parent.gameObject.isAsset)
+					EngineLoop.MakeAsset(go);
+			}
+			return go;
+		}
+
+		// Fills the component's empty references; returns the placeholder objects made under its object (not yet awake).
+		internal static List<GameObject> Fill(Component component)
+		{
+			return Fill(component, Depth);
+		}
+
+		internal static List<GameObject> Fill(Component component, int depth)
+		{
+			List<GameObject> made = new List<GameObject>();
+			EngineLoop.suspended++;
+			try
+			{
+				FillFields(component, component.GetType(), component.gameObject, depth, made);
+			}
+			finally
+			{
+				EngineLoop.suspended--;
+			}
+			return made;
+		}
+
+		// The fields Unity would serialize: public or [SerializeField], not static, readonly or [NonSerialized].
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
+						continue;
+					if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+						yield return f;
+				}
+			}
+		}
+
+		static void FillFields(object target, Type type, GameObject home, int depth, List<GameObject> made)
+		{
+			if (depth <= 0)
+				return;
+			foreach (FieldInfo f in SerializedFields(type))
+			{
+				Type ft = f.FieldType;
+				object value = f.GetValue(target);
+				if (ft == typeof(string))
+				{
+					if (value == null)
+						f.SetValue(target, "");
+				}
+				else if (ft.IsArray)
+				{
+					if (value == null)
+						f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+				}
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+				{
+					if (value == null)
+						f.SetValue(target, Activator.CreateInstance(ft));
+				}
+				else if (typeof(Object).IsAssignableFrom(ft))
+				{
+					if (value is null)
+					{
+						Object reference = MakeReference(ft, f.Name, home, depth, made);
+						if (!(reference is null))
+							f.SetValue(target, reference);
+					}
+				}
+				else if (IsSerializableClass(ft))
+				{
+					if (value == null)
+					{
+						value = New(ft);
+						if (value != null)
+							f.SetValue(target, value);
+					}
+					if (value != null)
+						FillFields(value, value.GetType(), home, depth - 1, made);
+				}
+			}
+		}
+
+		static Object MakeReference(Type type, string name, GameObject home, int depth, List<GameObject> made)
+		{
+			if (type == typeof(GameObject))
+			{
+				GameObject go = Make(name, home.transform);
+				made.Add(go);
+				return go;
+			}
+			if (typeof(Transform).IsAssignableFrom(type))
+			{
+				GameObject go = Make(name, home.transform);
+				made.Add(go);
+				return go.transform;
+			}
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (!CanAdd(type))
+					return null;
+				GameObject go = Make(name, home.transform);
+				made.Add(go);
+				Component c = go.AddComponent(type);
+				foreach (Component added in go.components.ToArray())
+					if (!(added is Transform))
+						FillFields(added, added.GetType(), go, depth - 1, made);
+				return c;
+			}
+			return Resources.Blank(type, name);
+		}
+
+		static bool IsSerializableClass(Type type)
+		{
+			if (!type.IsClass || type.IsAbstract || (type.Attributes & TypeAttributes.Serializable) == 0 || typeof(Delegate).IsAssignableFrom(type))
+				return false;
+			string assembly = type.Assembly.GetName().Name;
+			return !assembly.StartsWith("System") && assembly != "mscorlib" && assembly != "netstandard";
+		}
+
+		static object New(Type type)
+		{
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				return null;
+			try
+			{
+				return Activator.CreateInstance(type, true);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException ?? e);
+				return null;
+			}
+		}
+	}
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine: the base of the UI layout groups, holding their padding and alignment (children are not moved).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		[SerializeField] protected RectOffset m_Padding = new RectOffset();
+		[SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+		public RectOffset padding
+		{
+			get { return m_Padding; }
+			set { m_Padding = value; }
+		}
+
+		public TextAnchor childAlignment
+		{
+			get { return m_ChildAlignment; }
+			set { m_ChildAlignment = value; }
+		}
+	}
+}
