@@ -1,6 +1,6 @@
 /*
  * The game's analytics logger. A sent event passes the queue filters and waits in the queue; the queue is
- * posted, each event through the post filters first, to RemoteUrl as {"events": [...]}. A post filter that
+ * posted at once, each event through the post filters first, to RemoteUrl as {"events": [...]}. A post filter that
  * throws AnalyticsEventLogInvalidSetupException keeps the queue for the next send; a failed post puts its
  * events back. FindOrCreate hands out the unsent event of a type and name, so several callers can fill it.
  */
@@ -15,7 +15,6 @@ public static class AnalyticsLogger
 
 	private static List<AnalyticsEventLog> open = new List<AnalyticsEventLog>();
 	private static List<AnalyticsEventLog> queue = new List<AnalyticsEventLog>();
-	private static bool posting;
 
 	public static AnalyticsEventLog Create(string eventType, string eventName)
 	{
@@ -61,7 +60,7 @@ public static class AnalyticsLogger
 
 	private static void Post()
 	{
-		if (posting || queue.Count == 0 || RemoteUrl == null)
+		if (queue.Count == 0 || RemoteUrl == null)
 		{
 			return;
 		}
@@ -84,18 +83,12 @@ public static class AnalyticsLogger
 
 		List<AnalyticsEventLog> batch = new List<AnalyticsEventLog>(queue);
 		queue.Clear();
-		posting = true;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["events"] = events;
 		VelrilixWeb.MakeRequest(RemoteUrl(), VelrilixRequestType.POST, parameters,
+			null,
 			delegate(VelrilixRequest request)
 			{
-				posting = false;
-				Post();
-			},
-			delegate(VelrilixRequest request)
-			{
-				posting = false;
 				queue.InsertRange(0, batch);
 			});
 	}

@@ -8,7 +8,8 @@ public class AssetBundleData
     private static int ASSET_CACHE_EXPIRATION_TIME = 30;
     public enum Status
     {
-        NotInitialized, Queued, DownloadingFromStreamingAssets, DownloadingFromServer, Downloaded, Error
+        NotInitialized, Queued, DownloadingFromStreamingAssets, DownloadingFromServer, Downloaded, Error,
+        None = NotInitialized
     }
     
     public string bundleName;

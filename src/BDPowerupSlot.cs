@@ -13,7 +13,7 @@ public class BDPowerupSlot : ButtonDelegate
 				int cost = LobbyController.CurrentStage().powerupSlotCost;
 				BingoPop.Instance.lobbyController.ShowImpulseCashStore(cost);
 			} else {
-				StoreDialogHelper.ShowNotEnoughCoinsWarning("BP#You do not have enough coins.\\nWould you like to buy more?", mayShowJackpot: true);
+				StoreDialogHelper.ShowNotEnoughCoinsWarning("BP#You do not have enough coins.\\nWould you like to buy more?");
 			}
 			return;
 		}

@@ -25,7 +25,7 @@ public class BDTreasureTempleCollectionHelp : ButtonDelegate
 		window.SetAutoCloseOnConfirm (true);
 		window.iconImage.transform.localPosition += new Vector3 (0f, -0.39f, 0f);
 		window.iconImage.transform.localScale = new Vector3 (0.65f, 0.65f, 1f);
-		window.view.ShowStarburstBackground (false);
+		window.windowView.ShowStarburstBackground (false);
 		window.Show ();
 
 		return window;

@@ -12,7 +12,7 @@ public class BDViewPostcardHighStakes : ButtonDelegate
 	{
 		if(!BingoPop.Instance.networkStatusCentre.IsNetworkAvailable())
 		{
-			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!", mayShowJackpot:true);
+			OfflineWarningHelper.ShowInternetRequiredMessage("BP#You need an internet connection\\nto access this feature!");
 			return;
 		}
 

@@ -41,7 +41,10 @@ public class BPButton : MonoBehaviour,
 	public enum State
 	{
 		Normal,
-		Disabled
+		Disabled,
+		Enabled = Normal,
+		Up = Normal,
+		Down = Disabled
 	}
 
 	private State _state;

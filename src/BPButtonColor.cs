@@ -32,6 +32,7 @@ public static class BPButtonColor
 		Green 	= 3,
 		Grey 	= 4,
         Yellow  = 5,
+		Default = None,
 	}
 
 	public static Dictionary<BPButtonColors, Color[]> BPColorsDictionary = new Dictionary<BPButtonColors, Color[]>()

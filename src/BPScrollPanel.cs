@@ -37,6 +37,11 @@ public class BPScrollPanel : MonoBehaviour
         targetPosition = scrollRect.content.anchoredPosition;
     }
 
+    public void SetAutoScrollTarget(float x)
+    {
+        SetAutoScrollTarget(x, scrollRect.content.anchoredPosition.y);
+    }
+
     public void SetAutoScrollTarget(float x, float y)
     {
         targetPosition = new Vector2(x, y);

@@ -20,6 +20,7 @@ public class BPText : MonoBehaviour
     /// </summary>
     private bool bDirtyText = true;
     public bool bounceTextOnUpdate = false;
+    private bool useArabicAlphabetConversion = false;
     private string oldTagString = string.Empty;
     /// <summary>
     /// The bounce chain in flight, kept so that a new bounce can finish it first.
@@ -112,8 +113,9 @@ public class BPText : MonoBehaviour
         GetTextComponent().alignment = newAlignment;
     }
 
-    public void SetText(string newLocalizationTag, bool bNeedsLocalization = true, bool bounceTextOnUpdate = false)
+    public void SetText(string newLocalizationTag, bool bNeedsLocalization = true, bool bounceTextOnUpdate = false, bool useArabicAlphabetConversion = false)
     {
+        this.useArabicAlphabetConversion = useArabicAlphabetConversion;
         isLocalized = bNeedsLocalization;
         // A bounce flag set here persists, so later culture refreshes bounce too, not just this
         // call.
@@ -222,6 +224,11 @@ public class BPText : MonoBehaviour
             else
             {
                 text.text = m_LocalizedTag;
+            }
+
+            if (useArabicAlphabetConversion)
+            {
+                text.text = LM.FixArabic(text.text);
             }
 
             if (bounceTextOnUpdate)

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 
 public class BPUIButton : BPUIBaseButton
 {
-	public BPText buttonTextObject;
-	public BPDynamicImage buttonIcon;
+	public BPText text;
+	public Image icon;
 	public GradientImage gradientImage;
 	public Image bgColor;
 	public Image tabColor;
@@ -16,17 +16,17 @@ public class BPUIButton : BPUIBaseButton
 
 	public void SetText(string text, bool localized = true)
 	{
-		if (buttonTextObject != null)
+		if (this.text != null)
 		{
-			buttonTextObject.SetText(text, localized);
+			this.text.SetText(text, localized);
 		}
 	}
 
 	public void SetIcon(string iconPath)
 	{
-		if (buttonIcon != null && !string.IsNullOrEmpty(iconPath))
+		if (icon != null && !string.IsNullOrEmpty(iconPath))
 		{
-			buttonIcon.SetBaseSprite(iconPath);
+			icon.sprite = Resources.Load<Sprite>(iconPath);
 		}
 	}
 

@@ -5,6 +5,9 @@ public class BingoValidator
 	public class BingoData
 	{
 		public List<string> rows;
+		// A player's bingo: the card it was made on and its place among the round's bingos.
+		public int cardIndex;
+		public int rank;
 
 		private List<KeyValuePair<int, int>> _cellList;
 

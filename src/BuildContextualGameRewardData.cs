@@ -56,7 +56,7 @@ public class ContextualGameRewardData
         return clone;
     }
     
-    public static List<ContextualGameRewardData> BuildContextualGameRewardData(StageData stage, List<RewardGroupData> rewardGroups, RewardConstants.Context context, string rewardType) {
+    public static List<ContextualGameRewardData> BuildContextualGameRewardData(StageData stage, List<RewardGroupData> rewardGroups, RewardConstants.Context context, string rewardType = "inventory") {
         List<ContextualGameRewardData> rewards = new List<ContextualGameRewardData>();
 
         foreach (var rewardGroup in rewardGroups) {

@@ -4,12 +4,12 @@ using UnityEngine.UI;
 public class ButtonDelegate : MonoBehaviour
 {
 	protected BPButton button;
-	protected BPUIBaseButton uiButton;
+	protected BPUIButton uiButton;
 
 	protected virtual void Awake()
 	{
 		this.button = GetComponent<BPButton>();
-		this.uiButton = GetComponent<BPUIBaseButton>();
+		this.uiButton = GetComponent<BPUIButton>();
 	}
 
 	public virtual void OnClick()

@@ -312,7 +312,7 @@ public class CardLogic
 			RewardDaub(cellView, state);
 			if (cellView.rewardsAnchor != null && cellView.cellData.NumberOfRewards() == 0)
 			{
-				stageData.style.fontSpecifierCard.ApplyToObjectUgui(cellView.label, removeFontEffect: false);
+				stageData.style.fontSpecifierCard.ApplyToObjectUgui(cellView.label);
 				NotifyAndDestroy.Object(cellView.rewardsAnchor);
 				cellView.rewardsAnchor = null;
 			}
@@ -381,11 +381,11 @@ public class CardLogic
 			ContextualGameRewardData contextualGameRewardData = ContextualGameRewardData.NewRewardBundle(RewardConstants.Context.Daub);
 			float xpReward = ratio * (float)stageData.baseDaubXpReward;
 			contextualGameRewardData.bundle.Add(new ContextualGameRewardDataElement(RewardConstants.Context.Daub, "inventory", "xp", Mathf.RoundToInt(xpReward)));
-			item.AddReward(contextualGameRewardData, notify: false);
+			item.AddReward(contextualGameRewardData, false);
 		}
 	}
 
-	public virtual void PlaceRewardTiles(CardData card, List<ContextualGameRewardData> gameRewards, bool fromPowerUp)
+	public virtual void PlaceRewardTiles(CardData card, List<ContextualGameRewardData> gameRewards, bool fromPowerUp = false)
 	{
 		float highestPlacementScore = card.GetHighestPlacementScore();
 

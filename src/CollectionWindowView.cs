@@ -35,7 +35,7 @@ public class CollectionWindowView : WindowController
         Sprite tab = Resources.Load<Sprite>(tabname);
         if (tab != null)
         {
-            windowController.view.titleBackground.GetComponent<BPDynamicImage>().image.sprite = tab;
+            windowController.windowView.titleBackground.GetComponent<BPDynamicImage>().image.sprite = tab;
         }
         
         return windowController;

@@ -137,7 +137,7 @@ public class DialogController : MonoBehaviour
 		}
 	}
 	
-	public void SetTitle(string title, bool localized)
+	public void SetTitle(string title, bool localized = true)
 	{
 		this.title = title;
 		this.localized = localized;

@@ -1,4 +1,4 @@
-// The game's GameObject and Component helpers: the RectTransform of a UI object, and get-or-add of a component.
+// The game's GameObject and Component helpers: the RectTransform of a UI object, get-or-add of a component, a component of the object or its parents.
 using UnityEngine;
 
 public static class GameObjectExtensions
@@ -11,6 +11,12 @@ public static class GameObjectExtensions
 	public static RectTransform GetRectTransform(this Component component)
 	{
 		return component.transform as RectTransform;
+	}
+
+	// The first T on the object or on one of its parents (null when none has one).
+	public static T GetComponentInParents<T>(this GameObject gameObject) where T : Component
+	{
+		return gameObject.GetComponentInParent<T>();
 	}
 
 	public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component

@@ -19,6 +19,7 @@ public abstract class GameSummaryCardView : MonoBehaviour
 	public int tokensToReward;
 	public int cashToReward;
 	public int xpToReward;
+	public float spacingGap = 20f;
 
 	public abstract void Initialize(GameObject parent, Transform startingTransform);
 
@@ -55,6 +56,14 @@ public abstract class GameSummaryCardView : MonoBehaviour
 			xpToReward += reward.quantity;
 			break;
 		}
+	}
+
+	/// <summary>
+	/// The distance from this card to the next in the summary's row.
+	/// </summary>
+	public float Spacing()
+	{
+		return this.GetRectTransform().rect.width + spacingGap;
 	}
 
 	public virtual void AnimateStars()

@@ -199,7 +199,7 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 		}
 		for (int j = 0; j < iconViews.cardViews.Count; j++)
 		{
-			BuildHudAnimations(iconViews.cardViews[j], nearMissAnimation: false);
+			BuildHudAnimations(iconViews.cardViews[j]);
 			iconViews.cardViews[j].transform.localScale = new Vector3(itemScale, itemScale, 1f);
 			vector.x = view.background.image.rectTransform.rect.center.x - num2 + (float)j * num;
 			GoTween goTween = null;

@@ -19,7 +19,7 @@ public class ListView : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		RefreshList();
+		RefreshListView();
 	}
 
 	protected virtual void Update()
@@ -27,7 +27,7 @@ public class ListView : MonoBehaviour
 		if (listRefreshScheduled)
 		{
 			listRefreshScheduled = false;
-			RefreshList();
+			RefreshListView();
 		}
 		else if (pendingList != null)
 		{
@@ -64,7 +64,7 @@ public class ListView : MonoBehaviour
 
 	// Rebuilds the items from GetList: an item whose element is still in the list is kept (moved to its new
 	// index), an element without an item gets a new one, and items whose element has gone are destroyed.
-	public void RefreshList()
+	public void RefreshListView()
 	{
 		List<object> list = GetList();
 		list = FilteredVisibleItems(list == null ? new List<object>() : list);

@@ -15,6 +15,7 @@ public class StageStyle
 	public Color alternateCardFontColor;
 	public Color mainFrameColor = Color.white;
 	public Vector3 cellLabelOffset = Vector3.zero;
+	public float cardWidth = 500f;
 
 	// The card's number font; every other cell, like a chequerboard, takes the alternate colour.
 	public FontSpecifier CellFontSpecifier(int row, int column)
@@ -40,6 +41,12 @@ public class StageStyle
 			color = alternateCardFontColor,
 			strokeColor = card.strokeColor
 		};
+	}
+
+	// The width of a card's grid of cells, in the card's units.
+	public float CardWidth()
+	{
+		return cardWidth;
 	}
 
 	public Vector3 CellLabelOffset(int row, int column)

@@ -89,6 +89,11 @@ public class StageView : ButtonDelegate
     {
     }
 
+    public void UpdateProgressMarkersDirect()
+    {
+        UpdateProgressMarkers();
+    }
+
     public virtual void AddFriendsProgress(GameObject friendProgress, int xp)
     {
     }

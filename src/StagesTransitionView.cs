@@ -41,7 +41,7 @@ public class StagesTransitionView : TransitionView {
             return 1;
         }
 
-        Vector3 positionOut = outTransform.anchoredPosition;
+        Vector3 positionOut = outTransform.GetRectTransform().anchoredPosition;
         positionOut.x -= scrollPanel.content.localPosition.x;
 
         return TransitionOut(positionOut, outTransform.rotation, completion);

@@ -167,12 +167,12 @@ public class TutorialController : BaseController
 	{
 		// Reports clicked_lobby_switch once the lobby switch was clicked, otherwise unity_complete once the first steps are done.
 		if (GetIsTutorialStepComplete(TutorialStep.ClickedLobbySwitch) && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()) {
-			VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Tutorial, VelrilixRequestType.Post,
+			VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Tutorial, VelrilixRequestType.POST,
 				new Dictionary<string, object>{{ "state", State.ClickedLobbySwitch }});
 		} else if (GetIsTutorialStepComplete(TutorialStep.PressedBingoButton) && GetIsTutorialStepComplete(TutorialStep.UsedPowerup) &&
 			GetIsTutorialStepComplete(TutorialStep.SawWelcomeMessage) && GetIsTutorialStepComplete(TutorialStep.RiggedSlotSpin1) &&
 			Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable()) {
-			VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Tutorial, VelrilixRequestType.Post,
+			VelrilixWeb.MakeRequest(Singleton<BingoPop>.Instance.userController.Endpoints.Tutorial, VelrilixRequestType.POST,
 			new Dictionary<string, object>{{ "state", State.UnityComplete }});
 		}
 	}

@@ -150,7 +150,7 @@ public class UnityKlondikeCardsController : UnitySolitaireCardsController
             nextDrawPileCardUnlockTime += cardDealDrawPileInterval;
         }
 
-        Singleton<BingoPop>.Instance.audioManager.PlayAudio("deal_cards", "game_general", string.Empty, "sound_effects", playAreaSound: false);
+        Singleton<BingoPop>.Instance.audioManager.PlayAudio("deal_cards", "game_general", string.Empty, "sound_effects");
     }
 
     private int GetTallestTableauPileCount()

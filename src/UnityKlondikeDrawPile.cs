@@ -63,7 +63,7 @@ public class UnityKlondikeDrawPile : UnitySolitaireCardPile, IPointerClickHandle
 
         SolitaireDrawPileHelper.DrawCardsFromDrawPile(cardsController.controller, pile, uDiscardPile.pile);
         uDiscardPile.transform.SetAsLastSibling();
-        Singleton<BingoPop>.Instance.audioManager.PlayAudio("draw_card", "game_general", string.Empty, "sound_effects", playAreaSound: false);
+        Singleton<BingoPop>.Instance.audioManager.PlayAudio("draw_card", "game_general", string.Empty, "sound_effects");
     }
     public void CycleDiscardBackToDeck()
     {

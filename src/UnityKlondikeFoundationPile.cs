@@ -29,16 +29,16 @@ public class UnityKlondikeFoundationPile : UnitySolitaireCardPile
             switch (card.rewardData.rewardType)
             {
                 case SolitaireCardRewardType.cherry:
-                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_cherry", "menu_general", string.Empty, "sound_effects", playAreaSound: false);
+                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_cherry", "menu_general", string.Empty, "sound_effects");
                     break;
                 case SolitaireCardRewardType.collection:
-                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_collection", "menu_general", string.Empty, "sound_effects", playAreaSound: false);
+                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_collection", "menu_general", string.Empty, "sound_effects");
                     break;
                 case SolitaireCardRewardType.puzzle:
-                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_puzzle", "menu_general", string.Empty, "sound_effects", playAreaSound: false);
+                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_puzzle", "menu_general", string.Empty, "sound_effects");
                     break;
                 case SolitaireCardRewardType.xp:
-                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_xp", "menu_general", string.Empty, "sound_effects", playAreaSound: false);
+                    Singleton<BingoPop>.Instance.audioManager.PlayAudio("claim_reward_xp", "menu_general", string.Empty, "sound_effects");
                     break;
             }
         }

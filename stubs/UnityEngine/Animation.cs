@@ -3,26 +3,11 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour
 	{
-		public bool playAutomatically { get; set; } = true;
 		public bool isPlaying { get { return false; } }
 
 		public bool Play()
 		{
 			return true;
-		}
-
-		public bool Play(string animation)
-		{
-			return true;
-		}
-
-		public bool IsPlaying(string name)
-		{
-			return false;
-		}
-
-		public void Stop()
-		{
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	[Serializable]
 	public class AnimationCurve
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();

@@ -113,7 +113,7 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(state, speed);
+			return new AnimatorStateInfo(state);
 		}
 
 		// The behaviour of that class on the controller's states (one kept per animator).
@@ -135,10 +135,10 @@ namespace UnityEngine
 				return;
 			}
 			foreach (StateMachineBehaviour b in behaviours.ToArray())
-				b.OnStateExit(this, new AnimatorStateInfo(state, speed), 0);
+				b.OnStateExit(this, new AnimatorStateInfo(state), 0);
 			state = next;
 			foreach (StateMachineBehaviour b in behaviours.ToArray())
-				b.OnStateEnter(this, new AnimatorStateInfo(state, speed), 0);
+				b.OnStateEnter(this, new AnimatorStateInfo(state), 0);
 		}
 
 		// CRC-32 of the name, as Unity hashes state and parameter names.

@@ -4,8 +4,5 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int frequency { get; set; }
-		public int channels { get; set; }
 	}
 }

@@ -1,38 +1,16 @@
-// Stand-in for the Unity engine: a UI canvas, holding its drawing settings.
+// Stand-in for the Unity engine: a UI canvas, the root of a UI tree.
 namespace UnityEngine
 {
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-		public Camera worldCamera { get; set; }
-		public float scaleFactor { get; set; } = 1f;
-		public float referencePixelsPerUnit { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
-		public bool pixelPerfect { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public float planeDistance { get; set; } = 100f;
+		Camera m_Camera;
 
-		public bool isRootCanvas
+		// The camera set for the canvas, else the scene's main camera.
+		public Camera worldCamera
 		{
-			get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-		}
-
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (Transform t = transform.parent; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-						root = c;
-				}
-				return root;
-			}
+			get { return m_Camera != null ? m_Camera : Camera.main; }
+			set { m_Camera = value; }
 		}
 
 		// Layout is worked out when it is read: nothing waits for an update.

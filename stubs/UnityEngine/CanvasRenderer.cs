@@ -8,24 +8,16 @@ namespace UnityEngine
 		public Texture texture { get; private set; }
 		public Mesh mesh { get; private set; }
 		public Material material { get; private set; }
-		public bool cull { get; set; }
 
 		public void SetColor(Color color) { this.color = color; }
 		public Color GetColor() { return color; }
 		public void SetAlpha(float alpha) { color.a = alpha; }
-		public float GetAlpha() { return color.a; }
 		public void SetTexture(Texture texture) { this.texture = texture; }
 		public void SetMesh(Mesh mesh) { this.mesh = mesh; }
 		public void SetMaterial(Material material, Texture texture)
 		{
 			this.material = material;
 			this.texture = texture;
-		}
-
-		public void Clear()
-		{
-			mesh = null;
-			texture = null;
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static Texture2D texture { get; private set; }
 		public static Vector2 hotspot { get; private set; }
-		public static bool visible { get; set; } = true;
 
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{

@@ -119,7 +119,7 @@ namespace UnityEngine
 			Component target = FindActive(typeName, index);
 			if (target is null)
 			{
-				Type type = FindType(typeName);
+				Type type = Placeholders.ComponentNamed(typeName);
 				if (type == null)
 				{
 					Debug.LogError("Tap: no component class named " + typeName);
@@ -237,26 +237,6 @@ namespace UnityEngine
 					continue;
 				if (seen++ == index)
 					return c;
-			}
-			return null;
-		}
-
-		static Type FindType(string typeName)
-		{
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try
-				{
-					types = assembly.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					types = Array.FindAll(e.Types, t => t != null);
-				}
-				foreach (Type t in types)
-					if ((t.Name == typeName || t.FullName == typeName) && Placeholders.CanAdd(t))
-						return t;
 			}
 			return null;
 		}

@@ -4,24 +4,12 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
 		// Whether a control's value changed in this event: never, as no input reaches these controls.
 		public static bool changed { get; set; }
-		public static int depth { get; set; }
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, GUIContent content) { }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
 		public static void DrawTexture(Rect position, Texture image) { }
-
-		public static bool Button(Rect position, string text)
-		{
-			return false;
-		}
 
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
 		{

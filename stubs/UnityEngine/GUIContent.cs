@@ -4,8 +4,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text { get; set; } = "";
-		public Texture image { get; set; }
-		public string tooltip { get; set; } = "";
 
 		public GUIContent()
 		{
@@ -14,11 +12,6 @@ namespace UnityEngine
 		public GUIContent(string text)
 		{
 			this.text = text;
-		}
-
-		public GUIContent(Texture image)
-		{
-			this.image = image;
 		}
 	}
 }

@@ -48,6 +48,5 @@ namespace UnityEngine
 		public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : Color.white; }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
 		public Texture GetTexture(string name) { Texture v; return textures.TryGetValue(name, out v) ? v : null; }
-		public bool HasProperty(string name) { return floats.ContainsKey(name) || colors.ContainsKey(name) || textures.ContainsKey(name); }
 	}
 }

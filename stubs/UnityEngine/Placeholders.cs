@@ -17,6 +17,45 @@ namespace UnityEngine
 				&& type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && type != typeof(Transform);
 		}
 
+		static Dictionary<string, Type> componentsByName;
+		static int assembliesScanned;
+
+		// A concrete component class by simple or full name, among the loaded assemblies that use the engine
+		// (null when there is none, or when several share the simple name).
+		internal static Type ComponentNamed(string name)
+		{
+			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+			if (componentsByName == null || assembliesScanned != assemblies.Length)
+			{
+				componentsByName = new Dictionary<string, Type>();
+				assembliesScanned = assemblies.Length;
+				Assembly engine = typeof(Object).Assembly;
+				foreach (Assembly assembly in assemblies)
+				{
+					if (assembly != engine && !Array.Exists(assembly.GetReferencedAssemblies(), n => n.Name == engine.GetName().Name))
+						continue;
+					Type[] types;
+					try
+					{
+						types = assembly.GetTypes();
+					}
+					catch (ReflectionTypeLoadException e)
+					{
+						types = Array.FindAll(e.Types, t => t != null);
+					}
+					foreach (Type t in types)
+					{
+						if (!CanAdd(t))
+							continue;
+						componentsByName[t.Name] = componentsByName.TryGetValue(t.Name, out Type other) && other != t ? null : t;
+						componentsByName[t.FullName] = t;
+					}
+				}
+			}
+			componentsByName.TryGetValue(name, out Type found);
+			return found;
+		}
+
 		// A placeholder object (with a RectTransform, as the UI objects have), under parent when given.
 		internal static GameObject Make(string name, Transform parent)
 		{

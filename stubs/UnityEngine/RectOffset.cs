@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine: edge offsets (padding) of a rectangle.
+using System;
+
 namespace UnityEngine
 {
+	[Serializable]
 	public class RectOffset
 	{
 		public int left { get; set; }

@@ -7,10 +7,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		// Reading it gives this renderer its own copy of the shared material, as in Unity.
 		public Material material

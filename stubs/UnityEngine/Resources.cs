@@ -41,10 +41,20 @@ namespace UnityEngine
 			if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
 				return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 			if (type == typeof(Object) || type == typeof(GameObject))
-				return MakePrefab(name, null);
+				return MakePrefab(name, NamedScript(name, typeof(Component)));
 			if (typeof(Component).IsAssignableFrom(type))
-				return Placeholders.CanAdd(type) ? MakePrefab(name, type).GetComponent(type) : null;
+			{
+				Type script = NamedScript(name, type) ?? (Placeholders.CanAdd(type) ? type : null);
+				return script == null ? null : MakePrefab(name, script).GetComponent(type);
+			}
 			return Blank(type, name);
+		}
+
+		// A prefab named after a game script (".../GenericWindowView") has that script at its root, as the game's prefabs do.
+		static Type NamedScript(string name, Type asked)
+		{
+			Type script = Placeholders.ComponentNamed(name);
+			return script != null && script.Assembly != typeof(Object).Assembly && asked.IsAssignableFrom(script) ? script : null;
 		}
 
 		// A placeholder prefab: not in the scene until instantiated.

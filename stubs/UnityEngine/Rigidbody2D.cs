@@ -3,17 +3,15 @@ namespace UnityEngine
 {
 	public class Rigidbody2D : Component
 	{
-		public float mass { get; set; } = 1f;
 		public float gravityScale { get; set; } = 1f;
 		public Vector2 velocity { get; set; }
 		public float angularVelocity { get; set; }
 		public bool freezeRotation { get; set; }
-		public bool isKinematic { get; set; }
 
-		// A force over one physics step changes the velocity by force / mass * step.
+		// A force over one physics step changes the velocity by force * step (a body of mass 1).
 		public void AddForce(Vector2 force)
 		{
-			velocity += force / mass * Time.fixedDeltaTime;
+			velocity += force * Time.fixedDeltaTime;
 		}
 	}
 }

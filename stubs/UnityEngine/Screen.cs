@@ -3,9 +3,9 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public static int width { get; set; } = 1080;
-		public static int height { get; set; } = 1920;
-		public static float dpi { get; set; } = 420f;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int width { get { return 1080; } }
+		public static int height { get { return 1920; } }
+		public static float dpi { get { return 420f; } }
+		public static int sleepTimeout { get; set; } = -2; // the system's setting
 	}
 }

@@ -12,19 +12,9 @@ namespace UnityEngine
 			get { return "Stand-in Phone"; }
 		}
 
-		public static string deviceName
-		{
-			get { return Environment.MachineName; }
-		}
-
 		public static string operatingSystem
 		{
 			get { return RuntimeInformation.OSDescription; }
-		}
-
-		public static int systemMemorySize
-		{
-			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
 		}
 
 		// Kept in the persistent data folder, so it stays the same for one player's data.

@@ -16,15 +16,7 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			format = TextureFormat.RGBA32;
 		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-		{
-			this.format = format;
-		}
-
-		public TextureFormat format { get; private set; }
 
 		Color[] Pixels
 		{

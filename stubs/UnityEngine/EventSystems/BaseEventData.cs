@@ -9,18 +9,5 @@ namespace UnityEngine.EventSystems
 		{
 			m_EventSystem = eventSystem;
 		}
-
-		public bool used { get; private set; }
-
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value); }
-		}
-
-		public void Use()
-		{
-			used = true;
-		}
 	}
 }

@@ -13,12 +13,9 @@ namespace UnityEngine.EventSystems
 			get { return systems.Count > 0 ? systems[systems.Count - 1] : null; }
 		}
 
-		public GameObject firstSelectedGameObject;
-		public bool sendNavigationEvents = true;
 		public int pixelDragThreshold = 10;
 
 		public GameObject currentSelectedGameObject { get; private set; }
-		public bool alreadySelecting { get; private set; }
 
 		protected override void OnEnable()
 		{
@@ -37,18 +34,8 @@ namespace UnityEngine.EventSystems
 			currentSelectedGameObject = selected;
 		}
 
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-		{
-			currentSelectedGameObject = selected;
-		}
-
 		// The host sends its taps straight to their target: nothing is ever under a free pointer.
 		public bool IsPointerOverGameObject()
-		{
-			return false;
-		}
-
-		public bool IsPointerOverGameObject(int pointerId)
 		{
 			return false;
 		}

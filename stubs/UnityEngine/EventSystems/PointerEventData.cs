@@ -18,15 +18,8 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public int clickCount { get; set; }
-		public float clickTime { get; set; }
-		public bool dragging { get; set; }
-		public bool eligibleForClick { get; set; }
 		public InputButton button { get; set; }
 	}
 }

@@ -4,10 +4,5 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public float distance;
-		public Vector3 worldPosition;
-		public Vector2 screenPosition;
-
-		public bool isValid { get { return gameObject != null; } }
 	}
 }

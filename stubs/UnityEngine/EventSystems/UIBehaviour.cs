@@ -5,20 +5,11 @@ namespace UnityEngine.EventSystems
 	{
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
-		protected virtual void OnRectTransformDimensionsChange() { }
-		protected virtual void OnTransformParentChanged() { }
 
 		public virtual bool IsActive()
 		{
 			return isActiveAndEnabled;
-		}
-
-		public bool IsDestroyed()
-		{
-			return this == null;
 		}
 	}
 }

@@ -24,12 +24,6 @@ namespace UnityEngine.UI
 			set { m_AspectMode = value; UpdateRect(); }
 		}
 
-		public float aspectRatio
-		{
-			get { return m_AspectRatio; }
-			set { m_AspectRatio = value; UpdateRect(); }
-		}
-
 		protected override void OnEnable()
 		{
 			base.OnEnable();

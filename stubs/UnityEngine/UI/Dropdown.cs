@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text { get; set; }
-			public Sprite image { get; set; }
 
 			public OptionData()
 			{
@@ -21,17 +20,6 @@ namespace UnityEngine.UI
 			{
 				this.text = text;
 			}
-
-			public OptionData(Sprite image)
-			{
-				this.image = image;
-			}
-
-			public OptionData(string text, Sprite image)
-			{
-				this.text = text;
-				this.image = image;
-			}
 		}
 
 		[Serializable]
@@ -40,22 +28,9 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField] Text m_CaptionText;
-		[SerializeField] Image m_CaptionImage;
 		[SerializeField] int m_Value;
 		List<OptionData> m_Options = new List<OptionData>();
 		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-		public Text captionText
-		{
-			get { return m_CaptionText; }
-			set { m_CaptionText = value; RefreshShownValue(); }
-		}
-
-		public Image captionImage
-		{
-			get { return m_CaptionImage; }
-			set { m_CaptionImage = value; RefreshShownValue(); }
-		}
 
 		public List<OptionData> options
 		{
@@ -90,29 +65,11 @@ namespace UnityEngine.UI
 			OptionData shown = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : null;
 			if (m_CaptionText != null)
 				m_CaptionText.text = shown != null && shown.text != null ? shown.text : "";
-			if (m_CaptionImage != null)
-			{
-				m_CaptionImage.sprite = shown != null ? shown.image : null;
-				m_CaptionImage.enabled = m_CaptionImage.sprite != null;
-			}
-		}
-
-		public void AddOptions(List<OptionData> options)
-		{
-			m_Options.AddRange(options);
-			RefreshShownValue();
 		}
 
 		public void AddOptions(List<string> options)
 		{
 			foreach (string option in options)
-				m_Options.Add(new OptionData(option));
-			RefreshShownValue();
-		}
-
-		public void AddOptions(List<Sprite> options)
-		{
-			foreach (Sprite option in options)
 				m_Options.Add(new OptionData(option));
 			RefreshShownValue();
 		}

@@ -133,12 +133,6 @@ namespace UnityEngine.UI
 			return -1;
 		}
 
-		// The mesh last built for this element.
-		public VertexHelper currentMesh
-		{
-			get { return mesh; }
-		}
-
 		public virtual void SetAllDirty()
 		{
 			SetLayoutDirty();

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
 		[SerializeField] Type m_Type = Type.Simple;
 		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
-		[SerializeField] bool m_FillClockwise = true;
 		[SerializeField] int m_FillOrigin;
 		[SerializeField] bool m_PreserveAspect;
 
@@ -67,12 +66,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_FillAmount; }
 			set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); }
-		}
-
-		public bool fillClockwise
-		{
-			get { return m_FillClockwise; }
-			set { m_FillClockwise = value; SetVerticesDirty(); }
 		}
 
 		public int fillOrigin

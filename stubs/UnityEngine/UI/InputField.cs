@@ -6,20 +6,6 @@ namespace UnityEngine.UI
 {
 	public class InputField : Selectable
 	{
-		public enum ContentType
-		{
-			Standard,
-			Autocorrected,
-			IntegerNumber,
-			DecimalNumber,
-			Alphanumeric,
-			Name,
-			EmailAddress,
-			Password,
-			Pin,
-			Custom
-		}
-
 		[Serializable]
 		public class OnChangeEvent : UnityEvent<string>
 		{
@@ -31,8 +17,6 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField] protected Text m_TextComponent;
-		[SerializeField] protected Graphic m_Placeholder;
-		[SerializeField] ContentType m_ContentType = ContentType.Standard;
 		[SerializeField] int m_CharacterLimit;
 		[SerializeField] protected string m_Text = "";
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
@@ -42,18 +26,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_TextComponent; }
 			set { m_TextComponent = value; }
-		}
-
-		public Graphic placeholder
-		{
-			get { return m_Placeholder; }
-			set { m_Placeholder = value; }
-		}
-
-		public ContentType contentType
-		{
-			get { return m_ContentType; }
-			set { m_ContentType = value; }
 		}
 
 		// 0: no limit.
@@ -91,27 +63,9 @@ namespace UnityEngine.UI
 					return;
 				m_Text = v;
 				if (m_TextComponent != null)
-					m_TextComponent.text = m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin ? new string('*', v.Length) : v;
-				if (m_Placeholder != null)
-					m_Placeholder.enabled = v.Length == 0;
+					m_TextComponent.text = v;
 				m_OnValueChanged.Invoke(v);
 			}
-		}
-
-		public bool isFocused { get; private set; }
-
-		public void ActivateInputField()
-		{
-			isFocused = true;
-		}
-
-		// Leaving the field ends the edit.
-		public void DeactivateInputField()
-		{
-			if (!isFocused)
-				return;
-			isFocused = false;
-			m_OnEndEdit.Invoke(m_Text);
 		}
 	}
 }

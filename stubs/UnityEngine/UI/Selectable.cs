@@ -81,23 +81,9 @@ namespace UnityEngine.UI
 			}
 		}
 
-		// Interactable, and not inside a canvas group that turns input off.
 		public virtual bool IsInteractable()
 		{
-			if (!m_Interactable)
-				return false;
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				CanvasGroup group = t.GetComponent<CanvasGroup>();
-				if (group != null && group.enabled)
-				{
-					if (!group.interactable)
-						return false;
-					if (group.ignoreParentGroups)
-						break;
-				}
-			}
-			return true;
+			return m_Interactable;
 		}
 
 		protected virtual void DoStateTransition(SelectionState state, bool instant)

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
 		[SerializeField] float m_LineSpacing = 1f;
 		[SerializeField] bool m_RichText = true;
 		[SerializeField] bool m_BestFit;
-		[SerializeField] int m_MinSize = 10;
 		[SerializeField] int m_MaxSize = 40;
 		[SerializeField] HorizontalWrapMode m_HorizontalOverflow = HorizontalWrapMode.Wrap;
 		[SerializeField] VerticalWrapMode m_VerticalOverflow = VerticalWrapMode.Truncate;
@@ -72,12 +71,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_BestFit; }
 			set { m_BestFit = value; SetVerticesDirty(); }
-		}
-
-		public int resizeTextMinSize
-		{
-			get { return m_MinSize; }
-			set { m_MinSize = value; SetVerticesDirty(); }
 		}
 
 		public int resizeTextMaxSize

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 		readonly List<int> indices = new List<int>();
 
 		public int currentVertCount { get { return vertices.Count; } }
-		public int currentIndexCount { get { return indices.Count; } }
 
 		public void Clear()
 		{
