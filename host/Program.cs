@@ -36,6 +36,10 @@ public static class SceneTable
 			{
 				setup = c => c.GetType().GetField("scene").SetValue(c, "SplashScreenView");
 			}
+			else if (roots[i, 0] == "GameScene")
+			{
+				setup = KlondikeTableLayout.Setup;
+			}
 			EngineHost.RegisterScene(roots[i, 0], root, setup);
 		}
 	}

@@ -146,6 +146,7 @@ public static class Program
 		On("GET", "/culture_funnel", r => Data("culture_funnel"));
 		On("GET", "/iaps", Iaps);
 		On("GET", "/images/([^/]+)", r => null);
+		On("GET", "/bingo/asset_bundles/(\\d+)/([^/]+)/([^/]+)", r => null);
 		On("POST", "/questions", Question);
 		On("POST", "/promo_codes", PromoCode);
 		On("GET", "/ab/tests", AbTests);
@@ -232,6 +233,11 @@ public static class Program
 				status = file == null ? 404 : 200;
 				body = file == null ? new byte[0] : File.ReadAllBytes(file);
 				contentType = "image/png";
+			}
+			else if (r.Path.StartsWith("/bingo/asset_bundles/", StringComparison.Ordinal))
+			{
+				body = AssetBundle(r.M.Groups[3].Value, out status);
+				contentType = "application/octet-stream";
 			}
 			else
 			{
@@ -350,6 +356,10 @@ public static class Program
 	// user has left: the reply says so.
 	static void CheckInstallToken(Req r)
 	{
+		if (r.Path == "/users/login_with_credential")
+		{
+			return;
+		}
 		JsonObject header = r.P["bp_header"] as JsonObject;
 		string token = Str(header?["install_token"]) ?? Str(r.P["bp_header[install_token]"]) ?? r.Http.Headers["BINGO-INSTALL-TOKEN"];
 		string userId = Str(header?["user_id"]) ?? Str(r.P["bp_header[user_id]"]);
@@ -367,6 +377,16 @@ public static class Program
 		{
 			r.ReplyHeaders["BP-DEVICE-MUTEX-VIOLATION"] = "true";
 		}
+	}
+
+	// An asset pack of data/asset_packs.json: its file in data/asset_bundles/ if there is one, else no bytes
+	// (the packs hold no files in this stand-in).
+	static byte[] AssetBundle(string name, out int status)
+	{
+		string file = FindFile(Path.Combine("asset_bundles", Path.GetFileName(name)));
+		bool listed = (Data("asset_packs") as JsonArray ?? new JsonArray()).Any(pack => Str(pack["name"]) == name);
+		status = file != null || listed ? 200 : 404;
+		return file != null ? File.ReadAllBytes(file) : new byte[0];
 	}
 
 	// ---- data files and values ----
@@ -698,6 +718,17 @@ public static class Program
 			return JackpotData(user);
 		}
 		JsonNode data = Data(name);
+		if (name == "NDFacebookShareImages")
+		{
+			// Image paths of the data file are on this server.
+			foreach (JsonNode image in data["data"] as JsonArray)
+			{
+				if (Str(image["url"]).StartsWith("/", StringComparison.Ordinal))
+				{
+					image["url"] = BaseUrl(r) + Str(image["url"]);
+				}
+			}
+		}
 		if (name == "NDDynamicLimitedOffer")
 		{
 			// Each offer runs for its duration from the time the user first got it.
@@ -860,7 +891,6 @@ public static class Program
 			}
 			Route route = FindRoute("POST", inner.Path, out inner.M);
 			reply[entry.Key] = route == null ? NotFound(inner) : route.Handler(inner);
-			Console.WriteLine("  POST " + inner.Path + " (atomic)");
 		}
 		r.ReplyHeaders.Remove("status");
 		return reply;

@@ -138,7 +138,7 @@ namespace UnityEngine
 				result = copy;
 				return true;
 			}
-			if ((type.Attributes & TypeAttributes.Serializable) != 0 && !type.Assembly.GetName().Name.StartsWith("System"))
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.Assembly.GetName().Name.StartsWith("System"))
 			{
 				bool hasConstructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 				object copy = hasConstructor ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);

@@ -184,7 +184,7 @@ namespace UnityEngine
 
 		static bool IsSerializableClass(Type type)
 		{
-			if (!type.IsClass || type.IsAbstract || (type.Attributes & TypeAttributes.Serializable) == 0 || typeof(Delegate).IsAssignableFrom(type))
+			if (!type.IsClass || type.IsAbstract || !type.IsDefined(typeof(SerializableAttribute), false) || typeof(Delegate).IsAssignableFrom(type))
 				return false;
 			string assembly = type.Assembly.GetName().Name;
 			return !assembly.StartsWith("System") && assembly != "mscorlib" && assembly != "netstandard";

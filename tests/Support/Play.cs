@@ -57,7 +57,7 @@ public static class Play
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataPath);
 		File.WriteAllText(Path.Combine(DataPath, "BingoEnvironment.json"),
-			"{ \"serverBaseUrl\": \"http://127.0.0.1:" + Port + "\", \"networkStatusUrl\": \"http://127.0.0.1:" + Port + "/status\" }");
+			"{ \"serverBaseUrl\": \"http://127.0.0.1:" + Port + "\", \"assetDeliveryUrl\": \"http://127.0.0.1:" + Port + "\", \"networkStatusUrl\": \"http://127.0.0.1:" + Port + "/status\" }");
 		SceneTable.Start(DataPath);
 	}
 

@@ -99,9 +99,10 @@ namespace UnityEngine.SceneManagement
 			table[name] = new SceneEntry { rootType = rootType, setup = setup, index = index };
 		}
 
+		// Loads asked for during a load (from Awake or OnLevelWasLoaded) wait for the next frame.
 		internal static void RunPendingLoads()
 		{
-			while (pending.Count > 0 && pending[0].operation.allowSceneActivation)
+			for (int n = pending.Count; n > 0 && pending.Count > 0 && pending[0].operation.allowSceneActivation; n--)
 			{
 				PendingLoad load = pending[0];
 				pending.RemoveAt(0);
