@@ -36,12 +36,24 @@ public static class SceneTable
 			{
 				setup = c => c.GetType().GetField("scene").SetValue(c, "SplashScreenView");
 			}
+			else if (roots[i, 0] == "LobbyView")
+			{
+				setup = LobbyStages;
+			}
 			else if (roots[i, 0] == "GameScene")
 			{
 				setup = KlondikeTableLayout.Setup;
 			}
 			EngineHost.RegisterScene(roots[i, 0], root, setup);
 		}
+	}
+
+	// The lobby scene's stage lists: the common one and the high rollers'.
+	static void LobbyStages(Component root)
+	{
+		LobbyStagesController stages = ((LobbySceneController)root).StageController;
+		stages.commonStagesControllerPrefab.GetComponent<StagesController>().lobbyKey = "default";
+		stages.highRollerStagesControllerPrefab.lobbyKey = BingoPop.LOBBY_HIGH_ROLLER;
 	}
 
 	// Starts the game as the engine would: the first scene, then frames until it settles.

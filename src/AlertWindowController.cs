@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class AlertWindowController : WindowController
 {
-	public static string AlertWindowPrefab = "Prefabs/Dialogs/AlertWindowView";
+	public static string AlertWindowPrefab = "Prefabs/Dialogs/AlertWindowController";
 
 	public UrlSpriteRenderer alertImage;
 

@@ -1,5 +1,5 @@
 /*
- * Root of a view (a scene) that the ViewStackController stacks. Once the scene is up (Start) the view hands
+ * Root of a view (a scene) that the ViewStackController stacks. Once the scene is up (a frame after Start) the view hands
  * itself to the view stack, which transitions it in; the stack transitions it out when another view comes.
  * The base transitions are immediate; a transitioned-out view is deactivated until it comes back.
  */
@@ -23,6 +23,13 @@ public class StackableViewController : MonoBehaviour
 
 	public virtual void Start()
 	{
+		StartCoroutine(HandToViewStack());
+	}
+
+	// A frame later, once the scene's other objects have started too.
+	private System.Collections.IEnumerator HandToViewStack()
+	{
+		yield return null;
 		Singleton<BingoPop>.Instance.viewStackController.ViewLoaded(this);
 	}
 

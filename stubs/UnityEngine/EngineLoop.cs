@@ -55,7 +55,7 @@ namespace UnityEngine
 				return null;
 			}
 			Attach(go, component);
-			if (suspended > 0)
+			if (suspended > 0 && !(go.isAsset && go.placeholder && Placeholders.filling == 0))
 				return component;
 			List<GameObject> made = go.placeholder ? Placeholders.Fill(component) : null;
 			if (!go.isAsset)

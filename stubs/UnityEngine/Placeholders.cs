@@ -9,6 +9,8 @@ namespace UnityEngine
 	{
 		// How many levels of references a placeholder's script gets filled.
 		internal const int Depth = 3;
+		// Fills under way; a component added to a prefab placeholder outside them is filled at once.
+		internal static int filling;
 
 		// What a placeholder may add when asked for it: a concrete script or engine component.
 		internal static bool CanAdd(Type type)
@@ -81,6 +83,7 @@ namespace UnityEngine
 		{
 			List<GameObject> made = new List<GameObject>();
 			EngineLoop.suspended++;
+			filling++;
 			try
 			{
 				FillFields(component, component.GetType(), component.gameObject, depth, made);
@@ -88,6 +91,7 @@ namespace UnityEngine
 			finally
 			{
 				EngineLoop.suspended--;
+				filling--;
 			}
 			return made;
 		}
@@ -155,6 +159,21 @@ namespace UnityEngine
 
 		static Object MakeReference(Type type, string name, GameObject home, int depth, List<GameObject> made)
 		{
+			// A reference named as a prefab stands for an asset, not an object of the scene.
+			if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+			{
+				GameObject prefab = Make(name, null);
+				EngineLoop.MakeAsset(prefab);
+				if (type == typeof(GameObject))
+					return prefab;
+				if (typeof(Transform).IsAssignableFrom(type))
+					return prefab.transform;
+				if (!CanAdd(type))
+					return null;
+				Component c = prefab.AddComponent(type);
+				FillFields(c, type, prefab, depth - 1, made);
+				return c;
+			}
 			if (type == typeof(GameObject))
 			{
 				GameObject go = Make(name, home.transform);
@@ -174,9 +193,10 @@ namespace UnityEngine
 				GameObject go = Make(name, home.transform);
 				made.Add(go);
 				Component c = go.AddComponent(type);
+				// The engine's own components (a scroll view's content, a field's text) are always filled.
 				foreach (Component added in go.components.ToArray())
 					if (!(added is Transform))
-						FillFields(added, added.GetType(), go, depth - 1, made);
+						FillFields(added, added.GetType(), go, added.GetType().Assembly == typeof(Object).Assembly ? Math.Max(depth - 1, 1) : depth - 1, made);
 				return c;
 			}
 			return Resources.Blank(type, name);

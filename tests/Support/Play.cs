@@ -1,6 +1,7 @@
 // Test helper: runs the game as the host does (scene table, StartUp, frames, taps), against the
 // game-server stand-in started once for the run on a free port of 127.0.0.1.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -14,25 +15,33 @@ using Xunit;
 
 public static class Play
 {
-	static Process server;
+	// One server stand-in a data set: the default data, or a folder of tests/data whose files replace its own.
+	static readonly Dictionary<string, int> servers = new Dictionary<string, int>();
 	public static int Port { get; private set; }
 	public static string DataPath { get; private set; }
 
-	public static void EnsureServer()
+	public static void EnsureServer(string data)
 	{
-		if (server != null)
+		int port;
+		if (servers.TryGetValue(data ?? "", out port))
 		{
+			Port = port;
 			return;
 		}
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
-		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Server.dll") + "\" " + Port);
+		string args = "\"" + Path.Combine(AppContext.BaseDirectory, "Server.dll") + "\" " + port;
+		if (data != null)
+		{
+			args += " \"" + Path.Combine(AppContext.BaseDirectory, "data", data) + "\"";
+		}
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", args);
 		info.RedirectStandardOutput = true;
 		info.RedirectStandardInput = true;
 		info.UseShellExecute = false;
-		server = Process.Start(info);
+		Process server = Process.Start(info);
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
 		AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (Exception) { } };
@@ -40,7 +49,10 @@ public static class Play
 		{
 			try
 			{
-				using (TcpClient c = new TcpClient("127.0.0.1", Port)) { return; }
+				using (TcpClient c = new TcpClient("127.0.0.1", port)) { }
+				servers[data ?? ""] = port;
+				Port = port;
+				return;
 			}
 			catch (SocketException)
 			{
@@ -51,9 +63,9 @@ public static class Play
 	}
 
 	// A new player: an empty player-data folder whose settings point at the server stand-in.
-	public static void Start(string dataPath = null)
+	public static void Start(string serverData = null, string dataPath = null)
 	{
-		EnsureServer();
+		EnsureServer(serverData);
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataPath);
 		File.WriteAllText(Path.Combine(DataPath, "BingoEnvironment.json"),
@@ -71,6 +83,12 @@ public static class Play
 		return SceneManager.GetActiveScene().name == name;
 	}
 
+	// The view on top of the view stack (scenes after the splash load additively).
+	public static StackableViewController View
+	{
+		get { return Singleton<BingoPop>.Instance.viewStackController.CurrentView; }
+	}
+
 	public static T Find<T>() where T : Component
 	{
 		return EngineHost.FindAll<T>().FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
@@ -81,12 +99,13 @@ public static class Play
 		Commands.Run(("tap " + target + " " + string.Join(" ", fields)).Trim());
 	}
 
-	// From the start to the lobby: splash, tap, loading, lobby.
+	// From the start to the lobby: splash, tap, loading, lobby (a player past the tutorial).
 	public static void ToLobby()
 	{
-		Start();
-		Assert.True(Until(() => Find<BDSplashScreen>() != null || InScene("SplashScreenView")), "no splash");
+		Start("lobby");
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.True(InScene("SplashScreenView"), "no splash");
 		Tap("BDSplashScreen");
-		Assert.True(Until(() => InScene("LobbyView")), "no lobby; scene " + SceneManager.GetActiveScene().name);
+		Assert.True(Until(() => View is LobbySceneController), "no lobby; view " + View);
 	}
 }
