@@ -71,41 +71,9 @@ namespace Facebook.Unity
 			if (me != null)
 				return;
 			string file = Path.Combine(Path.GetDirectoryName(typeof(FacebookData).Assembly.Location), "Facebook", "friends.json");
-			using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(file)))
-			{
-				Dictionary<string, object> root = (Dictionary<string, object>)ToObject(document.RootElement);
-				me = (Dictionary<string, object>)root["me"];
-				friends = (List<object>)root["friends"];
-			}
-		}
-
-		// JSON as the SDK hands it on: objects as dictionaries, arrays as lists, whole numbers as long.
-		static object ToObject(JsonElement element)
-		{
-			switch (element.ValueKind)
-			{
-				case JsonValueKind.Object:
-					Dictionary<string, object> node = new Dictionary<string, object>();
-					foreach (JsonProperty property in element.EnumerateObject())
-						node[property.Name] = ToObject(property.Value);
-					return node;
-				case JsonValueKind.Array:
-					List<object> list = new List<object>();
-					foreach (JsonElement item in element.EnumerateArray())
-						list.Add(ToObject(item));
-					return list;
-				case JsonValueKind.String:
-					return element.GetString();
-				case JsonValueKind.Number:
-					long whole;
-					return element.TryGetInt64(out whole) ? (object)whole : element.GetDouble();
-				case JsonValueKind.True:
-					return true;
-				case JsonValueKind.False:
-					return false;
-				default:
-					return null;
-			}
+			Dictionary<string, object> root = (Dictionary<string, object>)VelrilixJson.Parse(File.ReadAllText(file));
+			me = (Dictionary<string, object>)root["me"];
+			friends = (List<object>)root["friends"];
 		}
 	}
 }
