@@ -1,20 +1,43 @@
-// Stand-in for the GameScene scene file's content: the Klondike table (cards controller, 4 foundations, 7 tableau piles, draw and discard piles) wired to the scene's SolitaireGameController.
+// Stand-in for the GameScene scene file's content: the Klondike table (cards controller, 4 foundations, 7 tableau piles, draw and discard piles, undo button) wired to the scene's SolitaireGameController; and the content of its win animation's prefab.
 // The scene table's setup (Setup) adds it to the scene's root and keeps the game controller asleep; its Awake builds the table from
 // placeholders, then wakes the game controller before the cards controller, whose Awake needs the controller the game controller gives it.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class KlondikeTableLayout : MonoBehaviour
 {
 	const string TablePrefab = "Prefabs/Game/KlondikeTable";
 	const string PilePrefab = "Prefabs/Game/CardPile";
+	const string UndoButtonPrefab = "Prefabs/Game/UndoButton";
 
 	// The scene table's setup for GameScene: puts the game controller to sleep until the table exists.
 	public static void Setup(Component root)
 	{
 		SolitaireGameSceneController scene = (SolitaireGameSceneController)root;
 		scene.controller.gameObject.SetActive(false);
+		// The top bar's counters show their values in their texts.
+		SolitaireTopBarController topBar = scene.controller.topBar;
+		foreach (DisplayValueInt counter in new[] { topBar.tokensUI, topBar.puzzlesUI, topBar.xpUI })
+		{
+			counter.text = counter.GetComponent<Text>();
+		}
 		root.gameObject.AddComponent<KlondikeTableLayout>();
+		CascadePrefab();
+	}
+
+	// The win animation's prefab: its script, the four foundation spots its cards bounce from, and the full-screen button that ends it.
+	static void CascadePrefab()
+	{
+		GameObject prefab = Resources.Load<GameObject>(CascadeClassic.CascadeClassicPrefab);
+		CascadeClassic cascade = prefab.GetComponent<CascadeClassic>();
+		for (int i = cascade.foundationPiles.Count; i < 4; i++)
+		{
+			GameObject spot = Resources.Load<GameObject>(CascadeClassic.CascadeClassicPrefab + "/Foundation" + i);
+			spot.transform.SetParent(prefab.transform, false);
+			cascade.foundationPiles.Add(spot);
+		}
+		prefab.GetComponent<CascadeClassicEndAnimation>().animationController = cascade;
 	}
 
 	void Awake()
@@ -47,6 +70,10 @@ public class KlondikeTableLayout : MonoBehaviour
 		Replace(ref draw.cardsController, cards);
 		cards.discardPileBehaviour = discard;
 		cards.drawPileBehaviour = draw;
+
+		UndoButton undo = Object.Instantiate(Resources.Load<GameObject>(UndoButtonPrefab)).GetComponent<UndoButton>();
+		undo.transform.SetParent(table.transform, false);
+		Replace(ref undo.cardsController, cards);
 
 		Replace(ref game.cardsController, cards);
 		game.gameObject.SetActive(true);

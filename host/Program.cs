@@ -44,8 +44,17 @@ public static class SceneTable
 			{
 				setup = KlondikeTableLayout.Setup;
 			}
+			else if (roots[i, 0] == "AnnouncementView")
+			{
+				setup = AnnouncementAnimationEvents.Setup;
+			}
 			EngineHost.RegisterScene(roots[i, 0], root, setup);
 		}
+		HighStakesPrefabs.Setup();
+		SideFeaturePrefabs.Setup();
+		AgeGatePrefabs.Setup();
+		LeaderboardPrefabs.Setup();
+		StorePrefabs.Setup();
 	}
 
 	// The lobby scene's stage lists: the common one and the high rollers'.

@@ -50,6 +50,7 @@ public class Authenticator : BaseController
 		
 		//Load the local credentials, if any. A guest account won't have any.
 		LoadCredentials();
+		authenticationStatus = AuthenticationStatus.NotAuthenticated;
 	}
 	
 	public override void LoadContent()

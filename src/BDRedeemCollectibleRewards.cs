@@ -27,5 +27,6 @@ public class BDRedeemCollectibleRewards : ButtonDelegate
 
     public override void OnClick()
     {
+        collectionState.RedeemMountainTiers();
     }
 }

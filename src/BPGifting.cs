@@ -33,11 +33,11 @@ public class BPGifting {
     }
 
     private BPGifting(string receivedGifts, string sentGifts, string rewardGifts) {
-        Configure(receivedGifts, sentGifts, rewardGifts);
         this.receivedGifts = new ObservableCollection<ReceivedGiftData>();
         recentlySentGifts = new ObservableCollection<RecentlySentGiftData>();
         attemptingToSendToFacebookIDs = new ObservableCollection<string>();
         totalReceivedGifts = 0;
+        Configure(receivedGifts, sentGifts, rewardGifts);
 
         this.receivedGifts.CollectionChanged += (sender, e) => {
             totalReceivedGifts = this.receivedGifts.Count;

@@ -17,6 +17,17 @@ public class CollectionWindowState : WindowState
 
     public void Configure (HudItemView cherriesHud, HudItemView coinsHud, WindowController windowView, string aCollectionGroupName = null)
     {
+        this.cherriesHud = cherriesHud;
+        this.coinsHud = coinsHud;
+        collectionGroupName = aCollectionGroupName;
+        SetThemeNotifier(((CollectionWindowView)windowView).themeNotifier);
+    }
+
+    // The window's collection: the one named, else the window's theme.
+    CollectionData Collection()
+    {
+        string name = string.IsNullOrEmpty(collectionGroupName) ? externalThemeNotifier.theme : collectionGroupName;
+        return Singleton<BingoPop>.Instance.userController.collections.GetActiveCollectionEvents().Find(c => c.name == name);
     }
 
     protected override void Start()
@@ -26,10 +37,14 @@ public class CollectionWindowState : WindowState
 
     public override void SetThemeNotifier(ThemeNotifier themeNotifier)
     {
+        base.SetThemeNotifier(themeNotifier);
+        addCollectiblesToMountainButton.themeNotifier = themeNotifier;
+        redeemCollectibleRewardsButton.themeNotifier = themeNotifier;
     }
 
 	public void RedeemMountainTiers()
 	{
+		Collection().RedeemPrizes();
 	}
 
     void ShowReward(ContextualGameRewardData gameRewardData)
@@ -43,6 +58,7 @@ public class CollectionWindowState : WindowState
 
     public void AddCollectiblesToMountain()
     {
+        Collection().RedeemCollectibles();
     }
 
     void LogCollectionEvent(string eventName, Action<AnalyticsEventLog> lambda = null)

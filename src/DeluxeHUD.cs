@@ -38,6 +38,7 @@ public class BDHudOptions : BDHudItem
 	public override void OnClick()
 	{
 		VelrilixDebug.Log("Show Options");
+		OptionsWindowView.InstantiateWindowView().Show();
 	}
 }
 

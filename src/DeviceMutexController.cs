@@ -21,6 +21,7 @@ public class DeviceMutexController : BaseController
 		}
 
 		VelrilixWeb.AddBeforeResponseHandler(new Action<VelrilixRequest>(HandleRequest));
+		VelrilixWeb.AddParameterHandler(ConfigureParameters);
 	}
 
 	public override void LoadContent()

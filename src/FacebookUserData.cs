@@ -1,8 +1,8 @@
 // A Facebook user as the game shows one: id, names, and whether the user has the game installed.
 public class FacebookUserData
 {
-	// Shown while a user's data is not known (yet).
-	public static readonly FacebookUserData UnknownId = new FacebookUserData("unknown", "", "", "");
+	// Shown while a user's data is not known (yet); its id is null, as the profile tooltip checks.
+	public static readonly FacebookUserData UnknownId = new FacebookUserData(null, "", "", "");
 	// The game's own account, which sends gifts as "velrilix".
 	public static readonly FacebookUserData VelrilixId = new FacebookUserData("velrilix", "Game Team", "Game", "Team");
 

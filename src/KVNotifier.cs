@@ -11,6 +11,8 @@ using System.Runtime.ExceptionServices;
 public class KVNotifier
 {
 	private Dictionary<object, object> values = new Dictionary<object, object>();
+	// The object that last set each key's value: an observer told at once gets it as the sender.
+	private Dictionary<object, object> senders = new Dictionary<object, object>();
 	private Dictionary<object, List<Delegate>> valueObservers = new Dictionary<object, List<Delegate>>();
 	private Dictionary<object, List<EventObserver>> eventObservers = new Dictionary<object, List<EventObserver>>();
 
@@ -38,7 +40,12 @@ public class KVNotifier
 				Type type = ValueType(observer);
 				value = type.IsValueType ? Activator.CreateInstance(type) : null;
 			}
-			Invoke(observer, this, key, value, value);
+			object sender;
+			if (!senders.TryGetValue(key, out sender))
+			{
+				sender = this;
+			}
+			Invoke(observer, sender, key, value, value);
 		}
 	}
 
@@ -66,6 +73,7 @@ public class KVNotifier
 		T oldValue = field;
 		field = value;
 		values[key] = value;
+		senders[key] = sender;
 		if (onlyIfChanged && EqualityComparer<T>.Default.Equals(oldValue, value))
 		{
 			return;
@@ -79,6 +87,7 @@ public class KVNotifier
 		object previous;
 		T oldValue = values.TryGetValue(key, out previous) && previous is T ? (T)previous : default(T);
 		values[key] = value;
+		senders[key] = sender;
 		Notify(sender, key, value, oldValue);
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class PiratesCardSelectView : WindowController
 {
-	public static string CardSelectPrefab = "Prefabs/LobbyView/Pirates/PiratesCardSelect";
+	public static string CardSelectPrefab = "Prefabs/LobbyView/Pirates/PiratesCardSelectView";
 
 	public ThemeNotifier themeNotifier;
 	public WindowStateController windowStateController;

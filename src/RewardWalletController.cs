@@ -33,8 +33,10 @@ public class RewardWalletController : BaseController
 
     public void CreditToRewardWallet(string key, int amount, Vector3 particleSpawnPos, string event_name, string source_sink, Action onComplete = null)
     {
+        // The wallet (made on first use) counts from the balance before the credit, which it then animates in.
+        RewardWalletView wallet = GetRewardWalletView();
         BingoPop.Instance.userController.Inventory.Transaction(key, amount, event_name, source_sink);
-        GetRewardWalletView().AddAnimation(key, amount, particleSpawnPos, event_name, source_sink, false, onComplete);
+        wallet.AddAnimation(key, amount, particleSpawnPos, event_name, source_sink, false, onComplete);
     }
 
     //Expect user.inventory.transaction was done already

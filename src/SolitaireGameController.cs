@@ -26,6 +26,8 @@ public class SolitaireGameController : MonoBehaviour
     {
     	RecalculateCurrentScore();
     	AwardGameRewards();
+    	// The round finished: what it cost is no longer refunded as a crash's loss.
+    	BingoPop.ResetCrashPlayerPrefs();
         
 		if(Singleton<BingoPop>.Instance.tutorialController.GetIsTutorialStepComplete(TutorialController.TutorialStep.PlayedRiggedGame))
     	{

@@ -69,6 +69,23 @@ public class StackableViewController : MonoBehaviour
 		{
 			completion();
 		}
+		ShowUpdatePopups();
+	}
+
+	// A view that shows update notices on arriving: maintenance and a forced update, and a suggested one where it asks for those.
+	private void ShowUpdatePopups()
+	{
+		UpdatesController updates = Singleton<BingoPop>.Instance.updatesController;
+		if (updates.showingDialog || !(showForcedUpdatePopupOnLoad || showSuggestedUpdatePopupOnLoad))
+		{
+			return;
+		}
+		updates.ShowMaintenence();
+		updates.ShowForcedUpdates();
+		if (showSuggestedUpdatePopupOnLoad)
+		{
+			updates.ShowSuggestedUpdates();
+		}
 	}
 
 	protected virtual void TransitionOutStart()

@@ -520,6 +520,14 @@ public static class Program
 				QueueCommand(user, Str(command["name"]), command["data"]);
 			}
 		}
+		// A/B groups the new user starts in.
+		if (start["ab_groups"] is JsonObject abGroups)
+		{
+			foreach (KeyValuePair<string, JsonNode> group in abGroups)
+			{
+				user.AbGroups[group.Key] = Str(group.Value);
+			}
+		}
 		return user;
 	}
 

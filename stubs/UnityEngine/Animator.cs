@@ -35,10 +35,11 @@ namespace UnityEngine
 				ChangeState(state);
 		}
 
+		// A trigger reads as a bool while it is set.
 		public bool GetBool(string name)
 		{
 			bool v;
-			return bools.TryGetValue(name, out v) && v;
+			return (bools.TryGetValue(name, out v) && v) || triggers.Contains(name);
 		}
 
 		public void SetInteger(string name, int value)

@@ -126,7 +126,15 @@ namespace UnityEngine
 					return null;
 				}
 				GameObject go = Placeholders.Make(type.Name, null);
-				target = go.AddComponent(type);
+				Placeholders.tapped = true;
+				try
+				{
+					target = go.AddComponent(type);
+				}
+				finally
+				{
+					Placeholders.tapped = false;
+				}
 				if (target is null)
 					return null;
 			}

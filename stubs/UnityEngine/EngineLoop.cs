@@ -69,7 +69,7 @@ namespace UnityEngine
 		}
 
 		// The types named by [RequireComponent] on the class and its bases.
-		static Type[] RequiredComponents(Type type)
+		internal static Type[] RequiredComponents(Type type)
 		{
 			if (requiredCache.TryGetValue(type, out Type[] found))
 				return found;

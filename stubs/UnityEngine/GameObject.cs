@@ -97,13 +97,15 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		// On a placeholder, a missing concrete component is added blank (PLAN.md).
+		// On a placeholder, a missing concrete component is added blank (PLAN.md), unless a component it requires is
+		// already there as a subclass of its own (a button of another kind): the object is that other kind's.
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
 				if (type.IsInstanceOfType(c))
 					return c;
-			if (placeholder && !destroyed && Placeholders.CanAdd(type))
+			if (placeholder && !destroyed && Placeholders.CanAdd(type)
+				&& !Array.Exists(EngineLoop.RequiredComponents(type), r => components.Exists(c => r.IsInstanceOfType(c) && c.GetType() != r)))
 				return AddComponent(type);
 			return null;
 		}
@@ -147,7 +149,16 @@ namespace UnityEngine
 			return GetComponentInChildren(type, false);
 		}
 
+		// On a placeholder where none is found, a missing concrete component is added blank, as GetComponent does.
 		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			Component found = FindInChildren(type, includeInactive);
+			if (found is null && placeholder && !destroyed && (includeInactive || activeInHierarchy) && Placeholders.CanAdd(type))
+				return AddComponent(type);
+			return found;
+		}
+
+		Component FindInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy)
 				return null;
@@ -156,7 +167,7 @@ namespace UnityEngine
 					return c;
 			foreach (Transform child in xform.children)
 			{
-				Component found = child.gameObject.GetComponentInChildren(type, includeInactive);
+				Component found = child.gameObject.FindInChildren(type, includeInactive);
 				if (!(found is null))
 					return found;
 			}

@@ -11,6 +11,8 @@ namespace UnityEngine
 		internal const int Depth = 3;
 		// Fills under way; a component added to a prefab placeholder outside them is filled at once.
 		internal static int filling;
+		// Set while a tap makes the placeholder carrying the tapped script.
+		internal static bool tapped;
 
 		// What a placeholder may add when asked for it: a concrete script or engine component.
 		internal static bool CanAdd(Type type)
@@ -55,6 +57,23 @@ namespace UnityEngine
 				}
 			}
 			componentsByName.TryGetValue(name, out Type found);
+			return found;
+		}
+
+		// The same, ignoring case (a prefab "OLD_X" holding the script Old_X); null when none or several match.
+		internal static Type ComponentNamedIgnoringCase(string name)
+		{
+			ComponentNamed(name);
+			Type found = null;
+			foreach (KeyValuePair<string, Type> pair in componentsByName)
+			{
+				if (pair.Value != null && string.Equals(pair.Key, name, StringComparison.OrdinalIgnoreCase))
+				{
+					if (found != null && found != pair.Value)
+						return null;
+					found = pair.Value;
+				}
+			}
 			return found;
 		}
 
@@ -189,6 +208,16 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (!CanAdd(type))
+					return null;
+				// A button a tap stands in for sits in the open window or view it refers to (the latest opened).
+				if (tapped && type.Assembly != typeof(Object).Assembly)
+				{
+					Component open = EngineLoop.components.FindLast(c => !c.destroyed && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
+					if (!(open is null))
+						return open;
+				}
+				// A scene's root script lives in its own scene: the game hands such references on itself.
+				if (SceneManagement.SceneManager.IsSceneRoot(type))
 					return null;
 				GameObject go = Make(name, home.transform);
 				made.Add(go);

@@ -53,7 +53,7 @@ namespace UnityEngine
 		// A prefab named after a game script (".../GenericWindowView") has that script at its root, as the game's prefabs do.
 		static Type NamedScript(string name, Type asked)
 		{
-			Type script = Placeholders.ComponentNamed(name);
+			Type script = Placeholders.ComponentNamed(name) ?? Placeholders.ComponentNamedIgnoringCase(name);
 			return script != null && script.Assembly != typeof(Object).Assembly && asked.IsAssignableFrom(script) ? script : null;
 		}
 

@@ -26,6 +26,18 @@ public static class VelrilixWeb
 		afterResponseHandlers.Add(handler);
 	}
 
+	public delegate void ParameterHandler(VelrilixRequest request, ref Dictionary<string, object> parameters);
+
+	static readonly List<ParameterHandler> parameterHandlers = new List<ParameterHandler>();
+
+	// Run on every request before it is sent; may add to its parameters. A method handed again (by a new object of its
+	// class, as after a relaunch) replaces the one handed before.
+	public static void AddParameterHandler(ParameterHandler handler)
+	{
+		parameterHandlers.RemoveAll(h => h.Method == handler.Method);
+		parameterHandlers.Add(handler);
+	}
+
 	public static void MakeRequest(string path,
 	                               VelrilixRequestType requestType,
 	                               Dictionary<string, object> parameters,
@@ -55,15 +67,18 @@ public static class VelrilixWeb
 			}
 		}
 
-		VelrilixRequest.HTTPReqType type;
-		if (request.requestType == VelrilixRequestType.GET)
+		VelrilixRequest.HTTPReqType type = request.requestType == VelrilixRequestType.GET ? VelrilixRequest.HTTPReqType.Get
+			: request.requestType == VelrilixRequestType.PUT ? VelrilixRequest.HTTPReqType.Put : VelrilixRequest.HTTPReqType.Post;
+		foreach (ParameterHandler handler in parameterHandlers.ToArray())
 		{
-			type = VelrilixRequest.HTTPReqType.Get;
+			handler(new VelrilixRequest(request.path, url, type), ref request.parameters);
+		}
+		if (type == VelrilixRequest.HTTPReqType.Get)
+		{
 			url += QueryString(request.parameters, url.Contains("?"));
 		}
 		else
 		{
-			type = request.requestType == VelrilixRequestType.PUT ? VelrilixRequest.HTTPReqType.Put : VelrilixRequest.HTTPReqType.Post;
 			body = Encoding.UTF8.GetBytes(VelrilixJson.Serialize(request.parameters ?? new Dictionary<string, object>()));
 			sendHeaders["Content-Type"] = "application/json";
 			if (type == VelrilixRequest.HTTPReqType.Put)

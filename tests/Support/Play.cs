@@ -66,6 +66,9 @@ public static class Play
 	public static void Start(string serverData = null, string dataPath = null)
 	{
 		EnsureServer(serverData);
+		// A new player is not signed in to the social stand-in that an earlier test used.
+		Facebook.Unity.FB.LogOut();
+		Authenticator.facebookId = null;
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataPath);
 		File.WriteAllText(Path.Combine(DataPath, "BingoEnvironment.json"),

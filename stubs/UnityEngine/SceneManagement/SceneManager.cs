@@ -93,6 +93,15 @@ namespace UnityEngine.SceneManagement
 			return null;
 		}
 
+		// Whether the type is the root script of a scene in the table (an object of another scene).
+		internal static bool IsSceneRoot(Type type)
+		{
+			foreach (SceneEntry entry in table.Values)
+				if (entry.rootType == type)
+					return true;
+			return false;
+		}
+
 		internal static void Register(string name, Type rootType, Action<Component> setup)
 		{
 			int index = table.TryGetValue(name, out SceneEntry old) ? old.index : table.Count;

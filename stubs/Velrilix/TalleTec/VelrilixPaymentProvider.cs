@@ -118,7 +118,7 @@ namespace TalleTec
 		// Starts the purchase with the store; false when it could not be started.
 		protected abstract bool PurchaseInternal(VelrilixPaymentProduct product);
 
-		// The store has answered the purchase of this product; a paid one counts once the validator accepts its receipt.
+		// The store has answered the purchase of this product; a paid one counts, and is credited, once the validator accepts its receipt.
 		protected void OnPurchaseProcessed(VelrilixPurchaseResult result, string vendorID)
 		{
 			Action<VelrilixPurchaseResult, VelrilixPaymentProduct> callback;
@@ -135,6 +135,11 @@ namespace TalleTec
 			}
 			paymentValidator.ValidatePurchase(vendorID, product.m_transactionID, product.m_receipt, (valid) =>
 			{
+				if (valid)
+				{
+					// The validated purchase's reward group (its payload) is credited and claimed under its transaction.
+					BingoPop.Instance.userController.GiveUserRewards(product.m_customPayload, "purchase", vendorID, product.m_transactionID);
+				}
 				callback(valid ? VelrilixPurchaseResult.Success : VelrilixPurchaseResult.Failed, product);
 			});
 		}

@@ -1,0 +1,65 @@
+// The prefabs of the high-stakes round's windows: their root scripts (where the names differ) and the
+// references and button calls that their prefab files would hold.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class HighStakesPrefabs
+{
+	public static void Setup()
+	{
+		HighStakesCardSelectView select = Prefab<HighStakesCardSelectView>(HighStakesCardSelectView.HighStakesCardSelectPrefab);
+		HighStakesBiddingController bidding = select.highStakesBiddingController;
+		bidding.incrementButton.highStakesBiddingController = bidding;
+		bidding.decrementButton.highStakesBiddingController = bidding;
+		bidding.decrementButton.increment = false;
+		Child<BDCardSelectPlayHighStakes>(select.gameObject, "PlayButton").highStakesCardSelectView = select;
+
+		PowerCardsView cards = Prefab<PowerCardsView>(PowerCardsView.PowerCardsViewPrefab);
+		cards.powerupCardReels = new PowerupCardReel[3];
+		cards.spinButtons = new Button[3];
+		for (int i = 0; i < 3; i++)
+		{
+			cards.powerupCardReels[i] = Child<PowerupCardReel>(cards.gameObject, "Reel" + (i + 1));
+			BDPowerupCardSpin spin = Child<BDPowerupCardSpin>(cards.gameObject, "SpinButton" + (i + 1));
+			spin.powerupCardView = cards;
+			spin.cardReel = cards.powerupCardReels[i];
+			spin.index = i;
+			spin.powerupButton = spin.gameObject.AddComponent<BPUIButton>();
+			cards.spinButtons[i] = spin.powerupButton;
+		}
+		ClickCall reset = cards.resetPowerupsButton.gameObject.AddComponent<ClickCall>();
+		reset.target = cards;
+		reset.method = "OnResetButtonClicked";
+		cards.PlayButton.gameObject.AddComponent<BDPlayButtonPowerupCard>().powerupCardView = cards;
+		cards.CardAnimationEventHandler = cards.CardAnimator.gameObject.AddComponent<PowerCardsAnimationEventHandler>();
+		cards.CardAnimationEventHandler.powerCardsView = cards;
+		AnimationClipEvent exit = cards.CardAnimator.gameObject.AddComponent<AnimationClipEvent>();
+		exit.parameter = "EndWithCards";
+		exit.eventName = "ExitComplete";
+
+		GameSummaryViewDefault summary = Prefab<GameSummaryViewDefault>(GameSummaryViewDefault.GameSummaryViewDefaultPrefab);
+		summary.skipButton.gameObject.AddComponent<BDGameSummarySkip>().view = summary;
+		summary.continueButton.gameObject.AddComponent<BDGameSummaryContinue>().view = summary;
+		LevelUpAnimation levelUp = Prefab<LevelUpAnimation>(LevelUpAnimation.LevelUpAnimationPrefab);
+		ClickCall levelUpClick = levelUp.gameObject.AddComponent<ClickCall>();
+		levelUpClick.target = levelUp;
+		levelUpClick.method = "ClickOn";
+
+		HighStakesPostcardView postcard = Prefab<HighStakesPostcardView>(HighStakesPostcardView.HighStakesPostcardViewPrefab);
+		Child<BDAddPieces>(postcard.gameObject, "AddPiecesButton").postcard = postcard.postcardView;
+	}
+
+	// The script at the prefab's root (a placeholder adds it when asked).
+	static T Prefab<T>(string path) where T : Component
+	{
+		return ((GameObject)Resources.Load(path)).GetComponent<T>();
+	}
+
+	// A placeholder child carrying the script, part of the prefab.
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		T child = Resources.Load<T>(parent.name + "/" + name);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+}

@@ -1,0 +1,364 @@
+// Issue 12 (part C of the jobs): options, social, feedback, HUD, windows and the debug panel, from the start.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Jobs12Tests
+{
+	[Fact]
+	public void OptionsWindowOpensWithItsRows()
+	{
+		Play.ToLobby();
+		Play.Tap("BDHudOptions");
+		OptionsWindowView options = Play.Find<OptionsWindowView>();
+		Assert.NotNull(options);
+		Assert.True(options.googlePlayRow.activeSelf);
+		Assert.False(options.appleGameCenterRow.activeSelf);
+		Assert.Equal(Social.localUser.authenticated, options.googlePlayConnectedElements.activeSelf);
+		Assert.False(options.debugPanel.activeSelf);
+		Assert.False(options.restorePurchasesButton.activeSelf);
+		Assert.True(options.promoCodesButton.activeSelf);
+		Assert.True(options.accountsSection.activeSelf);
+		Assert.Equal(Singleton<BingoPop>.Instance.userController.features.IsFeatureEnabled("use_localization"), options.languagesPanel.activeSelf);
+		Assert.True(options.facebookSection.activeSelf);
+		Play.Tap("BDNotificationsToggle", "backgroundOnColor=Green", "backgroundOffColor=Grey");
+		Assert.Equal(BPButtonColor.BPButtonColors.Grey, Play.Find<BDNotificationsToggle>().GetComponent<BPUIButton>().backgroundColor);
+	}
+
+	[Fact]
+	public void AudioToggleMutesTheLayerAcrossARestart()
+	{
+		Play.ToLobby();
+		BPAudioManager.Options options = Singleton<BingoPop>.Instance.audioManager.options;
+		Assert.False(options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.Music));
+		Play.Tap("BDAudioToggle", "audioLayer=Music");
+		Assert.True(options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.Music));
+		Assert.False(options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.SFX));
+		EngineHost.Quit();
+		Play.Start("lobby", Play.DataPath);
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.True(Singleton<BingoPop>.Instance.audioManager.options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.Music));
+		Play.Tap("BDAudioToggle", "audioLayer=Music");
+		Assert.False(Singleton<BingoPop>.Instance.audioManager.options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.Music));
+	}
+
+	[Fact]
+	public void FeedbackIsPostedAndBadInputRefused()
+	{
+		Play.ToLobby();
+		Play.Tap("BDHudOptions");
+		Play.Tap("BDOpenFeedback");
+		FeedbackWindowView feedback = Play.Find<FeedbackWindowView>();
+		Assert.NotNull(feedback);
+		BDSubmitFeedback submit = Submit(feedback);
+		submit.playerName.text = "Ann";
+		submit.email.text = "ann@mail";
+		submit.feedback.text = "The cards stick.";
+		submit.category.SelectedIndex = 4;
+		Play.Tap("BDSubmitFeedback");
+		Assert.Contains(Prompts(), p => p.Contains("valid email"));
+		Assert.True(feedback.gameObject.activeInHierarchy);
+		submit.email.text = "ann@mail.example";
+		submit.feedback.text = "";
+		Play.Tap("BDSubmitFeedback");
+		Assert.Contains(Prompts(), p => p.Contains("longer than 5"));
+		submit.feedback.text = "The cards stick.";
+		Play.Tap("BDSubmitFeedback");
+		Assert.Contains(Prompts(), p => p.Contains("feedback was sent"));
+	}
+
+	// The feedback window's submit button, joined to the window's fields as its prefab joins them.
+	static BDSubmitFeedback Submit(FeedbackWindowView window)
+	{
+		BDSubmitFeedback submit = window.gameObject.AddComponent<BDSubmitFeedback>();
+		submit.feedbackController = window;
+		submit.playerName = window.nameInputField;
+		submit.email = window.emailInputField;
+		submit.feedback = window.feedbackInputField;
+		submit.category = window.categoryComboBox;
+		return submit;
+	}
+
+	[Fact]
+	public void PromoCodeGrantsItsItemsOnceAndShowsErrors()
+	{
+		Play.ToLobby();
+		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
+		int cash = inventory.QuantityOfItem("cash");
+		int tokens = inventory.QuantityOfItem("tokens");
+		Play.Tap("BDHudOptions");
+		Play.Tap("BDPromoCodes");
+		PromoCodesView promo = Play.Find<PromoCodesView>();
+		Assert.NotNull(promo);
+		Redeem(promo, "welcome");
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(Play.Until(() => Play.Find<ShareWindowView>() != null, 300));
+			Close(Play.Find<ShareWindowView>());
+		}
+		Assert.Equal(cash + 2500, inventory.QuantityOfItem("cash"));
+		Assert.Equal(tokens + 20, inventory.QuantityOfItem("tokens"));
+		Assert.Contains("already redeemed", Redeem(promo, "WELCOME"));
+		Assert.Contains("invalid", Redeem(promo, "NOSUCHCODE"));
+		Assert.Contains("expired", Redeem(promo, "OLDNEWS"));
+		Assert.Contains("can't be used yet", Redeem(promo, "NEXTYEAR"));
+		Assert.Equal(cash + 2500, inventory.QuantityOfItem("cash"));
+	}
+
+	// Types the code and presses the window's redeem button (its prefab calls SubmitPromoCode); returns the error shown.
+	static string Redeem(PromoCodesView promo, string code)
+	{
+		promo.codeInputField.text = code;
+		promo.OnInputValueChange(code);
+		promo.SubmitPromoCode();
+		EngineHost.Frames(Commands.SettleFrames);
+		return promo.errorText.gameObject.activeSelf ? promo.errorText.GetTextComponent().text : "";
+	}
+
+	[Fact]
+	public void PlayGamesSignsOutAndInAndAsksForTheLeaderboards()
+	{
+		Play.ToLobby();
+		Play.Tap("BDHudOptions");
+		OptionsWindowView options = Play.Find<OptionsWindowView>();
+		UserController user = Singleton<BingoPop>.Instance.userController;
+		Play.Tap("BDGooglePlay", "showLeaderboardUI=false", "logout=true");
+		Assert.False(user.googleGameServiceInitialized);
+		Assert.False(Social.localUser.authenticated);
+		Play.Tap("BDGooglePlay", "logout=false", "login=true");
+		Assert.True(user.googleGameServiceInitialized);
+		Assert.True(Social.localUser.authenticated);
+		Assert.Contains("leaderboards screen asked for", Log(() => Play.Tap("BDGooglePlay", "showLeaderboardUI=true")));
+	}
+
+	[Fact]
+	public void RateUsAsksTheRatingPrompt()
+	{
+		Play.ToLobby();
+		Play.Tap("BDHudOptions");
+		Assert.Contains("rating prompt asked for", Log(() => Play.Tap("BDRateUs")));
+	}
+
+	[Fact]
+	public void FacebookConnectLinksTheAccountAndReadsItsProfile()
+	{
+		SignedOut();
+		Play.ToLobby();
+		Authenticator auth = Singleton<BingoPop>.Instance.authenticator;
+		Assert.False(auth.IsFacebookConnected());
+		Play.Tap("BDFacebookConnect");
+		Assert.True(auth.IsFacebookConnected());
+		Assert.Equal(Authenticator.AuthenticationStatus.FacebookAuthenticated, auth.authenticationStatus);
+		FacebookUserData me = Singleton<BingoPop>.Instance.userController.facebookUserData;
+		Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, me.id);
+		Assert.False(string.IsNullOrEmpty(me.fullName));
+	}
+
+	[Fact]
+	public void ShareConnectsFirstThenSharesTheLink()
+	{
+		SignedOut();
+		Play.ToLobby();
+		string log = Log(() => Play.Tap("BDShare", "title=Win", "imageURL=http://127.0.0.1/share.png"));
+		Assert.True(Singleton<BingoPop>.Instance.authenticator.IsFacebookConnected());
+		Assert.Contains("Facebook: shared https://links.example/bp \"Win\"", log);
+	}
+
+	[Fact]
+	public void LanguageSelectSetsAndKeepsTheCultureAndReloads()
+	{
+		Play.ToLobby();
+		LocalizationManager localization = Singleton<BingoPop>.Instance.localizationManager;
+		Assert.Equal("en", localization.CurrentCulture());
+		string log = Log(() => Play.Tap("BDLanguageSelect", "languageCode=fr"));
+		Assert.True(Play.Until(() => Play.View is LobbySceneController));
+		Assert.Equal("fr", Singleton<BingoPop>.Instance.localizationManager.CurrentCulture());
+		Assert.Contains("NDStages)::QueryServer: request successful", log);
+		EngineHost.Quit();
+		Play.Start("lobby", Play.DataPath);
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.Equal("fr", Singleton<BingoPop>.Instance.localizationManager.CurrentCulture());
+	}
+
+	[Fact]
+	public void QuitApplicationFlushesAndQuits()
+	{
+		Play.ToLobby();
+		Singleton<BingoPop>.Instance.userController.Inventory.Transaction("cash", 123, "test", "test");
+		int cash = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem("cash");
+		string inventory = "/users/" + Singleton<BingoPop>.Instance.userController.id + "/inventory";
+		Play.Tap("BDQuitApplication");
+		Assert.True(EngineHost.QuitRequested);
+		Assert.True(Play.Until(() => Get(inventory).Contains("\"quantity\":" + cash), 60));
+	}
+
+	[Fact]
+	public void DebugPanelButtonsChangeThePlayer()
+	{
+		Play.ToLobby();
+		OptionsWindowView.overrideDebugBuild = true; // as on a development server's address
+		try
+		{
+			Play.Tap("BDHudOptions");
+		}
+		finally
+		{
+			OptionsWindowView.overrideDebugBuild = false;
+		}
+		OptionsWindowView options = Play.Find<OptionsWindowView>();
+		Assert.True(options.debugPanel.activeSelf);
+		QADebugPanel panel = options.debugPanel.GetComponent<QADebugPanel>();
+		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
+		int cash = inventory.QuantityOfItem("cash");
+		int tokens = inventory.QuantityOfItem("tokens");
+		panel.Give1kCoins();
+		panel.Give10Tokens();
+		panel.SetToAlmostLevel5();
+		Assert.Equal(cash + 1000, inventory.QuantityOfItem("cash"));
+		Assert.Equal(tokens + 1000, inventory.QuantityOfItem("tokens"));
+		Assert.Equal(1608, inventory.QuantityOfItem("xp"));
+		string id = Singleton<BingoPop>.Instance.userController.id;
+		panel.WipeUserData();
+		Assert.True(Play.Until(() => Play.View is LobbySceneController));
+		EngineHost.Quit();
+		Play.Start("lobby", Play.DataPath);
+		EngineHost.Frames(Commands.SettleFrames);
+		Play.Tap("BDSplashScreen");
+		Assert.True(Play.Until(() => Play.View is LobbySceneController));
+		Assert.NotEqual(id, Singleton<BingoPop>.Instance.userController.id);
+	}
+
+	[Fact]
+	public void OnlineOnlyWindowClosesWhenOfflineAndCloseClosesThePrompt()
+	{
+		Play.ToLobby();
+		Play.Tap("BDHudOptions");
+		Play.Tap("BDPromoCodes");
+		Assert.NotNull(Play.Find<PromoCodesView>());
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		string status = settings.networkStatusUrl;
+		settings.networkStatusUrl = "http://127.0.0.1:1/status"; // the network goes away
+		Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+		Assert.True(Play.Until(() => !Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable(), 600));
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.Null(Play.Find<PromoCodesView>());
+		Assert.NotNull(Play.Find<OptionsWindowView>());
+		Assert.Contains(Prompts(), p => p.Contains("internet connection"));
+		settings.networkStatusUrl = status;
+		Close(EngineHost.FindAll<GenericWindowView>().First(g => g.gameObject.activeInHierarchy));
+		Assert.Empty(Prompts());
+		Assert.NotNull(Play.Find<OptionsWindowView>());
+	}
+
+	// The lobby's daily bonus and free scratchers buttons (no scene of this version holds them) call these claims.
+	[Fact]
+	public void DailyBonusAndFreeScratchersAreClaimedOnce()
+	{
+		Play.Start("jobs12-dailybonus");
+		EngineHost.Frames(Commands.SettleFrames);
+		Play.Tap("BDSplashScreen");
+		Assert.True(Play.Until(() => Play.View is LobbySceneController));
+		UserController user = Singleton<BingoPop>.Instance.userController;
+		InventoryController inventory = user.Inventory;
+		int tokens = inventory.QuantityOfItem("tokens");
+		int bonus = user.dailyBonusData.GetNumberOfCherriesAvailable();
+		Assert.Equal(user.dailyBonusData.MaximumBonus(), bonus);
+		Assert.True(user.dailyBonusData.ClaimDailyBonus());
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.Equal(tokens + bonus, inventory.QuantityOfItem("tokens"));
+		Assert.Equal(0, user.dailyBonusData.GetNumberOfCherriesAvailable());
+		user.dailyBonusData.ClaimDailyBonus();
+		Assert.Equal(tokens + bonus, inventory.QuantityOfItem("tokens"));
+		int scratchers = user.freeScratchersData.GetNumberOfRewardsAvailable();
+		Assert.True(scratchers > 0);
+		user.freeScratchersData.ClaimReward();
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.Equal(scratchers, inventory.QuantityOfItem("bingo_scratcher_free"));
+		user.freeScratchersData.ClaimReward();
+		Assert.Equal(scratchers, inventory.QuantityOfItem("bingo_scratcher_free"));
+	}
+
+	[Fact]
+	public void HudCounterFollowsTheInventoryAndBannerTheNetwork()
+	{
+		Play.ToLobby();
+		HudItemView hud = ((LobbySceneController)Play.View).iconTokensHud.GetComponent<HudItemView>();
+		hud.bottomTextMesh.GetComponent<BPItemLabel>().itemKey = "tokens"; // the lobby scene's cherries counter
+		EngineHost.Frames(2);
+		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
+		inventory.Transaction("tokens", 7, "test", "test");
+		Assert.True(Play.Until(() => hud.bottomTextMesh.GetTextComponent().text == inventory.QuantityOfItem("tokens").ToString(), 300));
+		Assert.False(hud.offlineBanner.activeSelf);
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		string status = settings.networkStatusUrl;
+		settings.networkStatusUrl = "http://127.0.0.1:1/status"; // the network goes away
+		Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+		Assert.True(Play.Until(() => hud.offlineBanner.activeSelf, 600));
+		settings.networkStatusUrl = status;
+		Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+		Assert.True(Play.Until(() => !hud.offlineBanner.activeSelf, 600));
+	}
+
+	[Fact]
+	public void QueuedWindowsShowOneAtATime()
+	{
+		Play.ToLobby();
+		GenericWindowView first = GenericWindowView.InstantiateGenericWindowView("First", ViewDescriptionHelper.GetView("PromptView"));
+		GenericWindowView second = GenericWindowView.InstantiateGenericWindowView("Second", ViewDescriptionHelper.GetView("PromptView"));
+		first.SetAutoCloseOnConfirm(true);
+		DialogController.ShowInQueue(first, "jobs12");
+		DialogController.ShowInQueue(second, "jobs12");
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.True(first.view.dialog.activeSelf);
+		Assert.False(second.view.dialog.activeSelf);
+		Close(first);
+		Assert.Equal(new[] { "Second" }, Prompts());
+		Assert.True(second.view.dialog.activeSelf);
+	}
+
+	// Taps the close button that closes this window (its confirm button, where the window closes on confirm).
+	static void Close(GenericWindowView window)
+	{
+		Play.Tap("BDCloseButton#" + EngineHost.FindAll<BDCloseButton>().Where(c => c.gameObject.activeInHierarchy).ToList().FindIndex(c => c.dialogView == window.view));
+	}
+
+	// No social session left from an earlier run in this process (the sign-in stand-in's and the login's static state).
+	static void SignedOut()
+	{
+		Facebook.Unity.FB.LogOut();
+		Authenticator.facebookId = null;
+	}
+
+	// The server stand-in's answer to a GET.
+	static string Get(string path)
+	{
+		using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+		{
+			return http.GetStringAsync("http://127.0.0.1:" + Play.Port + path).Result;
+		}
+	}
+
+	// What the game writes to the log while the action runs.
+	static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
+	static string[] Prompts()
+	{
+		return EngineHost.FindAll<GenericWindowView>().Where(g => g != null && g.gameObject.activeInHierarchy && g.view.dialog.activeSelf).Select(g => g.messageLabel.GetTextComponent().text).ToArray();
+	}
+}

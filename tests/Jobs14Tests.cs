@@ -1,0 +1,190 @@
+// E (side features from the lobby), issue 14: each job from the lobby through taps and the server stand-in.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Jobs14Tests
+{
+	static InventoryController Inventory
+	{
+		get { return Singleton<BingoPop>.Instance.userController.Inventory; }
+	}
+
+	// E2 and E11: the converter opens at the server's starting share of the cherries, the buttons move the amount within
+	// the cherries, and converting spends them for coins at the server's ratio, credited through the reward wallet, which counts them in.
+	[Fact]
+	public void CherryConverterConvertsTheChosenCherriesAtTheServersRatio()
+	{
+		Play.ToLobby();
+		int cherries = Inventory.Tokens;
+		int coins = Inventory.QuantityOfItem("cash");
+		Play.Tap("BDOpenCherryConverter");
+		CherryConverterView converter = Play.Find<CherryConverterView>();
+		Assert.NotNull(converter);
+		Assert.Equal(Mathf.CeilToInt(cherries * 0.5f), (int)converter.slider.value);
+		Play.Tap("BDIncrementCherryConverterValue");
+		Play.Tap("BDIncrementCherryConverterValue");
+		Play.Tap("BDDecrementCherryConverterValue");
+		int chosen = Mathf.CeilToInt(cherries * 0.5f) + 1;
+		Assert.Equal(chosen, (int)converter.slider.value);
+		converter.slider.value = cherries;
+		Play.Tap("BDIncrementCherryConverterValue");
+		Assert.Equal(cherries, (int)converter.slider.value);
+		converter.slider.value = chosen;
+		Play.Tap("BDConvertCherriesToCoins");
+		Assert.Equal(cherries - chosen, Inventory.Tokens);
+		Assert.Equal(coins + chosen * 100, Inventory.QuantityOfItem("cash"));
+		RewardWalletView wallet = Singleton<BingoPop>.Instance.rewardWalletController.RewardWallet;
+		Assert.Equal((coins + chosen * 100).ToString(), wallet.CoinTextCount.GetTextComponent().text);
+	}
+
+	// Closes the window through its frame's close button.
+	static void Close(DialogController window)
+	{
+		var open = EngineHost.FindAll<BDCloseButton>().Where(b => b.gameObject.activeInHierarchy).ToList();
+		Play.Tap("BDCloseButton#" + open.FindIndex(b => b.dialogView == window.view));
+	}
+
+	// E3: a first converter visit shows the help page, whose closing opens the converter; the power-ups go for
+	// coins at the common rate; with none left, nothing is converted.
+	[Fact]
+	public void PowerupConverterTurnsThePowerupsIntoCoinsOnce()
+	{
+		Play.ToLobby();
+		int powerups = Inventory.GetPowerUps().Sum(p => p.Quantity());
+		Assert.True(powerups > 0);
+		int coins = Inventory.QuantityOfItem("cash");
+		Play.Tap("BDOpenPowerupConverter");
+		Close(Play.Find<PowerupConverterHelpView>());
+		Assert.NotNull(Play.Find<PowerupConverterView>());
+		Play.Tap("BDPowerupConverter");
+		Assert.Equal(coins + powerups * PowerupConverterView.CommonPowerupConversionRate, Inventory.QuantityOfItem("cash"));
+		Assert.Equal(0, Inventory.GetPowerUps().Sum(p => p.Quantity()));
+		Play.Tap("BDOpenPowerupConverter");
+		PowerupConverterView converter = EngineHost.FindAll<PowerupConverterView>().Last(v => v.gameObject.activeInHierarchy);
+		Assert.False(converter.convertButton.interactable);
+		Play.Tap("BDPowerupConverter");
+		Assert.Equal(coins + powerups * PowerupConverterView.CommonPowerupConversionRate, Inventory.QuantityOfItem("cash"));
+	}
+
+	// Clicks the button-call that the window's prefab holds on that object.
+	static void Click(GameObject button)
+	{
+		var open = EngineHost.FindAll<ClickCall>().Where(c => c.gameObject.activeInHierarchy).ToList();
+		Play.Tap("ClickCall#" + open.FindIndex(c => c.gameObject == button));
+	}
+
+	// E1: the scratch card opens on a bought card, its cells reveal and the prize shown is paid in cherries, spending
+	// a scratcher; buying five more (pressed and confirmed twice, as the card asks) spends the server's price in cherries.
+	[Fact]
+	public void ScratchCardPaysItsPrizeAndBuysMoreWithCherries()
+	{
+		Play.ToLobby();
+		int scratchers = Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free");
+		Play.Tap("BDScratcherButton");
+		ScratchCard card = Play.Find<ScratchCard>();
+		Assert.True(card.bIsCardPurchased);
+		Assert.True(card.prizeScreen.gameObject.activeSelf);
+		int cherries = Inventory.Tokens;
+		string prize = card.prizeScreen.RewardText.GetTextComponent().text;
+		int won = prize.Contains("CHERR") ? int.Parse(prize.Split(' ')[0]) : 0;
+		Click(card.prizeScreen.GetComponentsInChildren<ClickCall>()[0].gameObject);
+		Assert.Equal(cherries + won, Inventory.Tokens);
+		Assert.Equal(scratchers - 1, Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free"));
+		int bought = Inventory.QuantityOfItem("bingo_scratcher");
+		cherries = Inventory.Tokens;
+		for (int i = 0; i < 2; i++)
+		{
+			Click(card.BuyMoreButton.gameObject);
+			TapLast<BDAction>();
+		}
+		Assert.Equal(cherries - 5, Inventory.Tokens);
+		Assert.Equal(bought + 5, Inventory.QuantityOfItem("bingo_scratcher"));
+	}
+
+	// E1: a player short of cherries is sent to the cherry store when buying scratchers, and claims the free
+	// scratchers the server offers.
+	[Fact]
+	public void ScratchersWithTooFewCherriesOpenTheStoreAndFreeOnesAreClaimed()
+	{
+		ToLobby("jobs14-player");
+		Play.Tap("BDScratcherButton");
+		ScratchCard card = Play.Find<ScratchCard>();
+		for (int i = 0; i < 2; i++)
+		{
+			Click(card.BuyMoreButton.gameObject);
+			TapLast<BDAction>();
+		}
+		Assert.Equal(3, Inventory.Tokens);
+		Assert.NotNull(Play.Find<CurrencyStoreView>());
+		Assert.Equal(0, Inventory.QuantityOfItem("bingo_scratcher_free"));
+		Click(card.GetComponentInChildren<FreeScratchersView>().collectFreeScratchersButton.gameObject);
+		Assert.Equal(3, Inventory.QuantityOfItem("bingo_scratcher_free"));
+	}
+
+	// E6: cooking a recipe whose reagents the player holds spends them and gives its rewards; without them, refused.
+	[Fact]
+	public void CookingSpendsTheReagentsForTheRewardsOrIsRefused()
+	{
+		ToLobby("jobs14-player");
+		int cherries = Inventory.Tokens;
+		int coins = Inventory.QuantityOfItem("cash");
+		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_apple"));
+		Play.Tap("BDCookWithVisualization", "recipeName=fruit_salad");
+		Assert.Equal(0, Inventory.QuantityOfItem("collectible_fruit_apple"));
+		Assert.Equal(0, Inventory.QuantityOfItem("collectible_fruit_pear"));
+		Assert.Equal(cherries + 10, Inventory.Tokens);
+		Assert.Equal(coins + 1000, Inventory.QuantityOfItem("cash"));
+		Play.Tap("BDCookWithVisualization", "recipeName=fruit_salad");
+		Assert.Equal(cherries + 10, Inventory.Tokens);
+		Assert.Equal(coins + 1000, Inventory.QuantityOfItem("cash"));
+	}
+
+	// E4: the collection window of the lobby's event deposits the collectibles into the mountain as points, and
+	// redeems the tiers the points reach for their rewards, once.
+	[Fact]
+	public void CollectionDepositsCollectiblesAndRedeemsTheReachedTier()
+	{
+		ToLobby("jobs14-player");
+		int coins = Inventory.QuantityOfItem("cash");
+		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_pear"));
+		Play.Tap("CollectionHudView", "identifier=fruit");
+		Assert.NotNull(Play.Find<CollectionWindowView>());
+		Play.Tap("BDAddCollectiblesToMountain");
+		Assert.Equal(0, Inventory.QuantityOfItem("collectible_fruit_apple"));
+		Assert.Equal(0, Inventory.QuantityOfItem("collectible_fruit_cherry"));
+		Assert.Equal(10, Inventory.QuantityOfItem("fruit_points"));
+		Play.Tap("BDRedeemCollectibleRewards");
+		Assert.Equal(coins + 2000, Inventory.QuantityOfItem("cash"));
+		Assert.Equal(1, Inventory.QuantityOfItem("fruit_mountain1_tier_1"));
+		Play.Tap("BDRedeemCollectibleRewards");
+		Assert.Equal(coins + 2000, Inventory.QuantityOfItem("cash"));
+	}
+
+	// E10 (part): the lobby's event HUD holds a button for each active button event from the server (collection,
+	// booster, offer), and none for the events that have no button (calendar, cumulative bonus).
+	[Fact]
+	public void LobbyEventHudShowsTheServersButtonEvents()
+	{
+		Play.ToLobby();
+		EventHudController hud = Singleton<BingoPop>.Instance.lobbyController.lobbySceneController.eventHudController;
+		Assert.True(Play.Until(() => hud.hudViews.Exists(h => h.identifier == "fruit_harvest"), 300));
+		Assert.Contains(hud.hudViews, h => h.identifier == "beach_booster");
+		Assert.Contains(hud.hudViews, h => h.identifier == "weekend_offer");
+		Assert.DoesNotContain(hud.hudViews, h => h.identifier == "winter_calendar" || h.identifier == "login_streak");
+	}
+
+	static void ToLobby(string serverData)
+	{
+		Play.Start(serverData);
+		EngineHost.Frames(Commands.SettleFrames);
+		Play.Tap("BDSplashScreen");
+		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
+	}
+
+	// Taps the latest opened of the active objects carrying T (the front window's).
+	static void TapLast<T>() where T : Component
+	{
+		Play.Tap(typeof(T).Name + "#" + (EngineHost.FindAll<T>().Count(c => c.gameObject.activeInHierarchy) - 1));
+	}
+}
