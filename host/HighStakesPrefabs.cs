@@ -26,6 +26,10 @@ public static class HighStakesPrefabs
 			spin.index = i;
 			spin.powerupButton = spin.gameObject.AddComponent<BPUIButton>();
 			cards.spinButtons[i] = spin.powerupButton;
+			BDWatchVideoAdForPowerup ad = Child<BDWatchVideoAdForPowerup>(cards.gameObject, "AdButton" + (i + 1));
+			ad.powerupCardView = cards;
+			ad.cardReel = cards.powerupCardReels[i];
+			ad.index = i;
 		}
 		ClickCall reset = cards.resetPowerupsButton.gameObject.AddComponent<ClickCall>();
 		reset.target = cards;

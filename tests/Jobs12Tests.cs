@@ -318,6 +318,19 @@ public class Jobs12Tests
 		Assert.True(second.view.dialog.activeSelf);
 	}
 
+	// C15: the back key closes the top window.
+	[Fact]
+	public void BackKeyClosesTheTopWindow()
+	{
+		Play.ToLobby();
+		GenericWindowView window = GenericWindowView.InstantiateGenericWindowView("Back", ViewDescriptionHelper.GetView("PromptView"));
+		DialogController.ShowInQueue(window, "jobs12");
+		EngineHost.Frames(Commands.SettleFrames);
+		Assert.True(window.view.dialog.activeSelf);
+		Commands.Run("key Escape");
+		Assert.True(window == null || !window.view.dialog.activeSelf);
+	}
+
 	// Taps the close button that closes this window (its confirm button, where the window closes on confirm).
 	static void Close(GenericWindowView window)
 	{

@@ -185,6 +185,21 @@ public class Jobs13RoundTests
 		string board = Round.Get("/users/" + user.id + "/stage_leaderboards?leaderboard=" + stage);
 		Assert.Contains("\"score\":" + data.earnedToken.value, board);
 	}
+
+	// D11: the video ad of a power card shows an ad through the ad stand-in and draws that card's reward.
+	[Fact]
+	public void VideoAdForAPowerCardShowsAnAdAndDrawsItsReward()
+	{
+		Play.ToLobby();
+		StageView.lastStageClickTime = 0;
+		Play.Tap("StageView");
+		Play.Tap("BDCardSelectPlayHighStakes");
+		PowerCardsView view = Play.Find<PowerCardsView>();
+		Assert.Null(view.powerupCardReels[2].powerupData);
+		Play.Tap("BDWatchVideoAdForPowerup#2");
+		Assert.NotNull(view.powerupCardReels[2].powerupData);
+		Assert.Null(view.powerupCardReels[0].powerupData);
+	}
 }
 
 // The round from the lobby: a stage opens the high-stakes flow, the bet and a power card, then GameScene; the player's taps
@@ -310,4 +325,5 @@ static class Round
 		}
 		return null;
 	}
+
 }

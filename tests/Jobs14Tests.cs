@@ -38,6 +38,29 @@ public class Jobs14Tests
 		Assert.Equal((coins + chosen * 100).ToString(), wallet.CoinTextCount.GetTextComponent().text);
 	}
 
+	// E2: with the network gone (the status check unanswered), the converter is not opened: the internet-required message is.
+	[Fact]
+	public void CherryConverterOfflineShowsTheInternetRequiredMessage()
+	{
+		Play.ToLobby();
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		string statusUrl = settings.networkStatusUrl;
+		try
+		{
+			settings.networkStatusUrl = "http://127.0.0.1:1/status";
+			Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+			Assert.True(Play.Until(() => !Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable(), 300));
+			int windows = EngineHost.FindAll<GenericWindowView>().Count();
+			Play.Tap("BDOpenCherryConverter");
+			Assert.Null(Play.Find<CherryConverterView>());
+			Assert.Equal(windows + 1, EngineHost.FindAll<GenericWindowView>().Count());
+		}
+		finally
+		{
+			settings.networkStatusUrl = statusUrl;
+		}
+	}
+
 	// Closes the window through its frame's close button.
 	static void Close(DialogController window)
 	{
@@ -50,7 +73,7 @@ public class Jobs14Tests
 	[Fact]
 	public void PowerupConverterTurnsThePowerupsIntoCoinsOnce()
 	{
-		Play.ToLobby();
+		ToLobby("jobs14-powerups");
 		int powerups = Inventory.GetPowerUps().Sum(p => p.Quantity());
 		Assert.True(powerups > 0);
 		int coins = Inventory.QuantityOfItem("cash");
@@ -107,7 +130,7 @@ public class Jobs14Tests
 	[Fact]
 	public void ScratchersWithTooFewCherriesOpenTheStoreAndFreeOnesAreClaimed()
 	{
-		ToLobby("jobs14-player");
+		ToLobby("jobs14-poor");
 		Play.Tap("BDScratcherButton");
 		ScratchCard card = Play.Find<ScratchCard>();
 		for (int i = 0; i < 2; i++)
@@ -126,7 +149,7 @@ public class Jobs14Tests
 	[Fact]
 	public void CookingSpendsTheReagentsForTheRewardsOrIsRefused()
 	{
-		ToLobby("jobs14-player");
+		ToLobby("jobs14-pantry");
 		int cherries = Inventory.Tokens;
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_apple"));
@@ -145,7 +168,7 @@ public class Jobs14Tests
 	[Fact]
 	public void CollectionDepositsCollectiblesAndRedeemsTheReachedTier()
 	{
-		ToLobby("jobs14-player");
+		ToLobby("jobs14-collector");
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_pear"));
 		Play.Tap("CollectionHudView", "identifier=fruit");
@@ -174,6 +197,7 @@ public class Jobs14Tests
 		Assert.DoesNotContain(hud.hudViews, h => h.identifier == "winter_calendar" || h.identifier == "login_streak");
 	}
 
+	// Each test whose player data matters has a server of its own: a signed-in social player is one user a server.
 	static void ToLobby(string serverData)
 	{
 		Play.Start(serverData);

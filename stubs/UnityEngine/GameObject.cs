@@ -149,11 +149,12 @@ namespace UnityEngine
 			return GetComponentInChildren(type, false);
 		}
 
-		// On a placeholder where none is found, a missing concrete component is added blank, as GetComponent does.
+		// On a placeholder where none is found, a missing engine component is added blank, as GetComponent does;
+		// a game script is not: a lookup of one in the children finds only what is there.
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component found = FindInChildren(type, includeInactive);
-			if (found is null && placeholder && !destroyed && (includeInactive || activeInHierarchy) && Placeholders.CanAdd(type))
+			if (found is null && placeholder && !destroyed && (includeInactive || activeInHierarchy) && type.Assembly == typeof(Object).Assembly && Placeholders.CanAdd(type))
 				return AddComponent(type);
 			return found;
 		}
