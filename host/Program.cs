@@ -55,6 +55,8 @@ public static class SceneTable
 		AgeGatePrefabs.Setup();
 		LeaderboardPrefabs.Setup();
 		StorePrefabs.Setup();
+		RoundPrefabs.Setup();
+		GiftingPrefabs.Setup();
 	}
 
 	// The lobby scene's stage lists: the common one and the high rollers'.

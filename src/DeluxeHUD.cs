@@ -6,6 +6,9 @@ public class BDHudGifts : BDHudItem
 	public override void OnClick()
 	{
 		VelrilixDebug.Log("Show Gifts");
+		BPGifting gifting = Singleton<BingoPop>.Instance.userController.gifting;
+		gifting.QueryReceivedGifts();
+		gifting.QueryRecentlySentGifts(() => GiftingWindowController.InstantiateWindowView(Singleton<BingoPop>.Instance.lobbyController.lobbySceneController).Show());
 	}
 }
 

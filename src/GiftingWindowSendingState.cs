@@ -131,6 +131,10 @@ public class GiftingWindowSendingState : GiftingWindowState
   protected override void Start()
   {
     base.Start();
+    if (stateActive)
+    {
+      QueryFriendsList();
+    }
     searchBar.onValueChanged.AddListener(OnSearchStringChanged);
     allGiftingFriends.CollectionChanged += OnAllGiftingFriendsChanged;
     BingoPop.Instance.userController.gifting.recentlySentGifts.CollectionChanged += OnRecentlySentDataChanged;

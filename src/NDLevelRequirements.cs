@@ -55,6 +55,8 @@ public class NDLevelRequirements : NetworkData
     {
         NDLevelRequirementsStore data = new NDLevelRequirementsStore();
         this.data = data;
+        // A new table makes the cached lookup stale.
+        lastXpCache = -1;
         
         base.ProcessResponse(ref response);
         

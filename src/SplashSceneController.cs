@@ -87,6 +87,7 @@ public class SplashSceneController : GenericSceneController
         }
 
         PlayerPrefs.SetInt("GracefulQuit", 0);
+        TryShowAgeGate();
     }
 
     void TryShowAgeGate()

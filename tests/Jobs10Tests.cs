@@ -176,20 +176,26 @@ public class Jobs10Tests
 		Assert.True(Play.Until(() => Jobs10.Showing("MaintenanceView")), "no maintenance dialog; " + Jobs10.Windows());
 	}
 
-	// A10: on the age picker (as the age gate opens it) a submit with no age chosen opens the age list instead; a chosen
-	// age of at least the minimum is submitted, the tries counted, and the gate passed.
+	// A10: a new player meets the age gate on the splash; continuing opens the age picker, where a submit with no age
+	// chosen opens the age list instead; a chosen age of at least the minimum is submitted, the tries counted, and the
+	// gate passed.
 	[Fact]
-	public void AgePickerSubmitsTheChosenAge()
+	public void AgeGateOnTheSplashSubmitsTheChosenAge()
 	{
 		Play.Start("lobby");
 		EngineHost.Frames(Commands.SettleFrames);
-		ConfirmAgeWindowView window = ConfirmAgeWindowView.InstantiateWindowView();
-		window.Show();
+		AgeGateView gate = Play.Find<AgeGateView>();
+		Assert.NotNull(gate);
+		Assert.False(PlayerPrefs.HasKey(AgeGateView.NumberTriesKey));
+		gate.continueButton.onClick.Invoke();
 		EngineHost.Frames(5);
+		ConfirmAgeWindowView window = Play.Find<ConfirmAgeWindowView>();
+		Assert.NotNull(window);
+		Assert.Equal(0, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));
 		Jobs10.Tap("BDSubmitAge");
 		Assert.True(window.ageScrollContainer.activeSelf);
 		Assert.False(PlayerPrefs.HasKey(AgeGateView.PassedAgeGateKey));
-		Assert.False(PlayerPrefs.HasKey(AgeGateView.NumberTriesKey));
+		Assert.Equal(0, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));
 		Jobs10.Tap("BDSelectAge#20");
 		Assert.False(window.ageScrollContainer.activeSelf);
 		Assert.Equal("21", window.selectedAgeText.GetTextComponent().text);

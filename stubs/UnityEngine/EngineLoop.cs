@@ -32,7 +32,8 @@ namespace UnityEngine
 				components.Add(c);
 		}
 
-		internal static Component AddComponent(GameObject go, Type type)
+		// A blank one that a placeholder adds when asked for it is filled; one the game's code adds is not (as in Unity).
+		internal static Component AddComponent(GameObject go, Type type, bool blank = false)
 		{
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
 			{
@@ -43,7 +44,7 @@ namespace UnityEngine
 				return type == typeof(RectTransform) && !(go.xform is RectTransform) ? ReplaceTransform(go) : null;
 			foreach (Type required in RequiredComponents(type))
 				if (!go.components.Exists(c => required.IsInstanceOfType(c)))
-					AddComponent(go, required);
+					AddComponent(go, required, blank);
 			Component component;
 			try
 			{
@@ -57,7 +58,7 @@ namespace UnityEngine
 			Attach(go, component);
 			if (suspended > 0 && !(go.isAsset && go.placeholder && Placeholders.filling == 0))
 				return component;
-			List<GameObject> made = go.placeholder ? Placeholders.Fill(component) : null;
+			List<GameObject> made = go.placeholder && (blank || go.isAsset || Placeholders.tapped) ? Placeholders.Fill(component) : null;
 			if (!go.isAsset)
 			{
 				if (made != null)

@@ -106,7 +106,7 @@ namespace UnityEngine
 					return c;
 			if (placeholder && !destroyed && Placeholders.CanAdd(type)
 				&& !Array.Exists(EngineLoop.RequiredComponents(type), r => components.Exists(c => r.IsInstanceOfType(c) && c.GetType() != r)))
-				return AddComponent(type);
+				return EngineLoop.AddComponent(this, type, true);
 			return null;
 		}
 
@@ -155,7 +155,7 @@ namespace UnityEngine
 		{
 			Component found = FindInChildren(type, includeInactive);
 			if (found is null && placeholder && !destroyed && (includeInactive || activeInHierarchy) && type.Assembly == typeof(Object).Assembly && Placeholders.CanAdd(type))
-				return AddComponent(type);
+				return EngineLoop.AddComponent(this, type, true);
 			return found;
 		}
 

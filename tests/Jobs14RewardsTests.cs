@@ -1,0 +1,72 @@
+// E5, E12 from the start: the postcard redeemed from the lobby's stage and its share window; a level-up.
+using UnityEngine;
+using Xunit;
+
+public class Jobs14RewardsTests
+{
+	static BingoPop Game
+	{
+		get { return Singleton<BingoPop>.Instance; }
+	}
+
+	// A new player on the server with the given data, from the start to the lobby.
+	static void ToLobby(string serverData)
+	{
+		Facebook.Unity.FB.LogOut();
+		Play.Start(serverData);
+		EngineHost.Frames(Commands.SettleFrames);
+		Play.Tap("BDSplashScreen");
+		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
+	}
+
+	[Fact]
+	public void APostcardFilledFromTheStagesBetWindowIsRedeemedAndShared()
+	{
+		ToLobby("jobs14r-postcard");
+		// A static of the last run in this process (a real start has a fresh one).
+		StageView.lastStageClickTime = 0;
+		Play.Tap("StageView");
+		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
+		Play.Tap("BDViewPostcardHighStakes");
+		Assert.NotNull(Play.Find<HighStakesPostcardView>());
+		InventoryController inventory = Game.userController.Inventory;
+		int tokens = inventory.Tokens;
+		Play.Tap("BDAddPieces");
+		Assert.Equal(6, inventory.QuantityOfItem("puzzle_stage1_merged"));
+		Assert.True(Play.Until(() => Play.Find<PostcardRedeemWindowView>() != null), "no redeem window");
+		Play.Tap("BDPostcardRedeemWindowView");
+		Assert.Equal(1, inventory.QuantityOfItem("puzzle_stage1_complete"));
+		Assert.True(inventory.Tokens > tokens, "no reward");
+		// One share window, the postcard's, with its share button.
+		ShareWindowView share = Assert.Single(EngineHost.FindAll<ShareWindowView>());
+		Assert.True(share.pixel.activeSelf, "the share window's postcard frame not shown");
+		Assert.Same(share, Play.Find<BDShare>().shareWindowView);
+	}
+
+	[Fact]
+	public void APlayerStartingWithXpHasItsLevelAndALevelUpGrantsOnlyTheNewLevelsBonus()
+	{
+		ToLobby("jobs14r-levelup");
+		InventoryController inventory = Game.userController.Inventory;
+		// 249 XP: the lobby's XP bar shows level 2 (100 XP) from the start, not level 1.
+		Assert.Equal("2", Play.Find<XPProgressBar>().xpLabel.GetTextComponent().text);
+		StageView.lastStageClickTime = 0;
+		Play.Tap("StageView");
+		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
+		Play.Tap("BDCardSelectPlayHighStakes");
+		Play.Tap("BDPlayButtonPowerupCard");
+		Assert.True(Play.Until(() => Play.View is SolitaireGameSceneController), "no game scene; view " + Play.View);
+		EngineHost.Frames(30);
+		Play.Tap("BDSolitaireEndGame");
+		EngineHost.Tap("BDSolitaireEndGameConfirm");
+		Assert.True(Play.Until(() => Play.Find<GameSummaryViewDefault>() != null && Play.Find<GameSummaryViewDefault>().didLevelUp), "no level-up");
+		Assert.Equal(3, inventory.Level);
+		// Level 3's bonus alone (the small group: 5 cherries, 500 coins).
+		LevelUpAnimation levelUp = Play.Find<LevelUpAnimation>();
+		Assert.Equal(5, levelUp.totalTokens);
+		Assert.Equal(500, levelUp.totalCoins);
+		Play.Tap("ClickCall");
+		Play.Tap("BDConfirmLevelUp");
+		Assert.True(Play.Until(() => Play.Find<LevelUpAnimation>() == null), "the level-up stays");
+	}
+}
