@@ -382,22 +382,8 @@ public class Jobs12Tests
 	[Fact]
 	public void ExitThenQuitConfirmLeavesTheRound()
 	{
-		StageView.lastStageClickTime = 0;
-		Play.Start("jobs15m-slots");
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
-		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs12Round.BingoTable);
-		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
-		Play.Tap("StageView");
-		CardSelectView select = Jobs12Round.Shown<CardSelectView>();
-		BDCardSelect cards = select.gameObject.AddComponent<BDCardSelect>();
-		cards.cardSelectView = select;
-		Play.Tap("BDCardSelect#" + EngineHost.FindAll<BDCardSelect>().Where(b => b.gameObject.activeInHierarchy).ToList().IndexOf(cards), "numberOfCards=2");
-		PowerCardsView powerCards = Jobs12Round.Shown<PowerCardsView>();
-		int play = EngineHost.FindAll<BDPlayButtonPowerupCard>().Where(b => b.gameObject.activeInHierarchy).ToList().FindIndex(b => b.powerupCardView == powerCards);
-		Play.Tap("BDPlayButtonPowerupCard#" + play);
-		Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
+		Jobs15Tests.Jobs15.ToLobby("jobs15m-slots");
+		Jobs15MoreTests.Jobs15More.ToRound();
 
 		TopBarController topBar = Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController;
 		TopBarController.State before = topBar.state;
@@ -408,26 +394,5 @@ public class Jobs12Tests
 		Play.Tap("BDExit");
 		Play.Tap("BDQuitConfirm");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby after quitting; view " + Play.View);
-	}
-}
-
-static class Jobs12Round
-{
-	public static T Shown<T>() where T : Component
-	{
-		return EngineHost.FindAll<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.gameObject.name.EndsWith("(Clone)"));
-	}
-
-	// The older GameScene's content the round reads: the call board's five columns.
-	public static void BingoTable(Component root)
-	{
-		GameSceneController scene = (GameSceneController)root;
-		scene.callBoard.GridColumn = new UnityEngine.UI.VerticalLayoutGroup[5];
-		for (int i = 0; i < 5; i++)
-		{
-			GameObject column = new GameObject("Column" + i, typeof(RectTransform));
-			column.transform.SetParent(scene.callBoard.transform, false);
-			scene.callBoard.GridColumn[i] = column.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
-		}
 	}
 }

@@ -5,58 +5,21 @@ using Xunit;
 
 public class Jobs15MoreTests
 {
-	static class Jobs15More
+	internal static class Jobs15More
 	{
-		// From the start to the lobby against a data set of tests/data.
-		public static void ToLobby(string data)
-		{
-			StageView.lastStageClickTime = 0;
-			Play.Start(data);
-			EngineHost.Frames(Commands.SettleFrames);
-			Play.Tap("BDSplashScreen");
-			Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
-		}
-
-		// The open window of that class (not a placeholder some reference got).
-		public static T Shown<T>() where T : Component
-		{
-			return EngineHost.FindAll<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.gameObject.name.EndsWith("(Clone)"));
-		}
-
-		// A tap on the first active T that matches.
-		public static void TapWhere<T>(System.Func<T, bool> match) where T : Component
-		{
-			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match(c));
-			Assert.True(index >= 0, "no " + typeof(T).Name);
-			Play.Tap(typeof(T).Name + "#" + index);
-		}
-
 		// The standard flow from the stage to the bingo round's scene (the older GameScene root) with two cards.
 		public static void ToRound()
 		{
-			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), BingoTable);
+			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs15Tests.Jobs15.BingoTable);
 			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 			Play.Tap("StageView");
-			CardSelectView select = Shown<CardSelectView>();
+			CardSelectView select = Jobs15Tests.Jobs15.Shown<CardSelectView>();
 			BDCardSelect cards = select.gameObject.AddComponent<BDCardSelect>();
 			cards.cardSelectView = select;
 			Play.Tap("BDCardSelect#" + EngineHost.FindAll<BDCardSelect>().Where(b => b.gameObject.activeInHierarchy).ToList().IndexOf(cards), "numberOfCards=2");
-			PowerCardsView powerCards = Shown<PowerCardsView>();
-			TapWhere<BDPlayButtonPowerupCard>(b => b.powerupCardView == powerCards);
+			PowerCardsView powerCards = Jobs15Tests.Jobs15.Shown<PowerCardsView>();
+			Jobs15Tests.Jobs15.TapWhere<BDPlayButtonPowerupCard>(b => b.powerupCardView == powerCards);
 			Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
-		}
-
-		// The older GameScene's content the round reads: the call board's five columns.
-		static void BingoTable(Component root)
-		{
-			GameSceneController scene = (GameSceneController)root;
-			scene.callBoard.GridColumn = new UnityEngine.UI.VerticalLayoutGroup[5];
-			for (int i = 0; i < 5; i++)
-			{
-				GameObject column = new GameObject("Column" + i, typeof(RectTransform));
-				column.transform.SetParent(scene.callBoard.transform, false);
-				scene.callBoard.GridColumn[i] = column.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
-			}
 		}
 	}
 
@@ -66,7 +29,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void SlotMachineLeverSpinsPaysTheServersPrizesAndLeaves()
 	{
-		Jobs15More.ToLobby("jobs15m-slots");
+		Jobs15Tests.Jobs15.ToLobby("jobs15m-slots");
 		Jobs15More.ToRound();
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
@@ -78,7 +41,7 @@ public class Jobs15MoreTests
 		Assert.Equal(1, user.Inventory.QuantityOfItem("slot_tokens"));
 		Assert.True(machine.spinningSlots);
 		EngineHost.Frames(10);
-		Jobs15More.TapWhere<BDSlotMachineExit>(b => b.slotMachine == machine);
+		Jobs15Tests.Jobs15.TapWhere<BDSlotMachineExit>(b => b.slotMachine == machine);
 		Assert.True(machine != null && machine.gameObject.activeInHierarchy, "the slot machine left with a token left");
 		Assert.True(Play.Until(() => !machine.spinningSlots, 300));
 
@@ -94,7 +57,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void FishingCardSelectAndBaitSetCardsBaitAndCost()
 	{
-		Jobs15More.ToLobby("jobs15-standard");
+		Jobs15Tests.Jobs15.ToLobby("jobs15-standard");
 		StageData stage = Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1");
 		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
 		stage.modeKey = "hidden_object_fish";
@@ -114,10 +77,10 @@ public class Jobs15MoreTests
 		bait.Show();
 		EngineHost.Frames(30);
 		int storeButtons = EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == BPStore.StoreType.Tokens);
-		Jobs15More.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitTwo);
+		Jobs15Tests.Jobs15.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitTwo);
 		Assert.Equal(stage.CostForGame(2) + 10, data.TotalCherryCost(stage));
 		Assert.Equal(storeButtons + 1, EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == BPStore.StoreType.Tokens));
-		Jobs15More.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitOne);
+		Jobs15Tests.Jobs15.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitOne);
 		Assert.Equal(GameDataGoneFishing.BaitType.standard, data.baitType);
 		Assert.Equal(stage.CostForGame(2), data.TotalCherryCost(stage));
 		Assert.True(bait == null || !bait.gameObject.activeInHierarchy, "the bait screen stays open");
@@ -128,7 +91,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void PiratesMapMergesPiecesAndAFullTierOpensTheChest()
 	{
-		Jobs15More.ToLobby("jobs15m-pirates");
+		Jobs15Tests.Jobs15.ToLobby("jobs15m-pirates");
 		Play.Tap("StageView");
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		// The map's view as a prefab would hold it, with the path's points under the path.
@@ -144,8 +107,8 @@ public class Jobs15MoreTests
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_unmerged"));
 		Assert.Equal(4, inventory.QuantityOfItem("stage1_map_merged"));
 		Assert.False(map.piratesBackButton.interactable);
-		Assert.True(Play.Until(() => Jobs15More.Shown<TreasureChestRedeemWindow>() != null, 600), "no treasure chest");
-		Jobs15More.TapWhere<BDTreasureChestRedeem>(b => b.gameObject.activeInHierarchy);
+		Assert.True(Play.Until(() => Jobs15Tests.Jobs15.Shown<TreasureChestRedeemWindow>() != null, 600), "no treasure chest");
+		Jobs15Tests.Jobs15.TapWhere<BDTreasureChestRedeem>(b => b.gameObject.activeInHierarchy);
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_complete"));
 		Assert.Equal(6, Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").GetCurrentMapProgress());
 		Assert.True(Play.Until(() => map.piratesBackButton.interactable, 600), "the map's back button stays disabled");

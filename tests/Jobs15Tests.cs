@@ -6,7 +6,7 @@ using Xunit;
 public class Jobs15Tests
 {
 	// From the start to the lobby against a data set of tests/data.
-	static class Jobs15
+	internal static class Jobs15
 	{
 		public static void ToLobby(string data)
 		{
