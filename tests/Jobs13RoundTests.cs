@@ -66,7 +66,7 @@ public class Jobs13RoundTests
 	[Fact]
 	public void HintShowsALegalMoveAfterTheHintTimeAndAMoveClearsIt()
 	{
-		Round.Start();
+		Round.Start(true);
 		UnityKlondikeHintsController hints = Round.Game.cardsController.hintsController;
 		Assert.True(Play.Until(() => hints.currentHint != null, 600), "no hint");
 		UnitySolitaireHint hint = hints.currentHint;

@@ -1022,7 +1022,7 @@ public static class Program
 		if (!user.AbGroups.ContainsKey(name))
 		{
 			double total = groups.Sum(g => Num(g.Value));
-			double pick = new Random(user.Id * 31 + name.Sum(c => c)).NextDouble() * total;
+			double pick = new Random(name.Sum(c => c)).NextDouble() * total;
 			string chosen = groups.Last().Key;
 			foreach (KeyValuePair<string, JsonNode> group in groups)
 			{

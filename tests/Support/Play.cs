@@ -50,11 +50,16 @@ public static class Play
 			try
 			{
 				using (TcpClient c = new TcpClient("127.0.0.1", port)) { }
+				// Up when it answers its first request, so the game's first network check finds it.
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					http.GetStringAsync("http://127.0.0.1:" + port + "/status").Wait();
+				}
 				servers[data ?? ""] = port;
 				Port = port;
 				return;
 			}
-			catch (SocketException)
+			catch (Exception)
 			{
 				System.Threading.Thread.Sleep(100);
 			}
