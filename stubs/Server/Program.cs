@@ -1009,7 +1009,7 @@ public static class Program
 		return reply;
 	}
 
-	// The user joins the test: a group drawn by the groups' weights, the same for the same user and test.
+	// The user joins the test: a group drawn by the groups' weights, the same for every user of a test (so a run does not hang on the order users are made).
 	static JsonNode AbJoin(Req r)
 	{
 		User user = UserById(Str(r.P["user_id"]));
