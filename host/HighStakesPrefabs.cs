@@ -51,6 +51,23 @@ public static class HighStakesPrefabs
 
 		HighStakesPostcardView postcard = Prefab<HighStakesPostcardView>(HighStakesPostcardView.HighStakesPostcardViewPrefab);
 		Child<BDAddPieces>(postcard.gameObject, "AddPiecesButton").postcard = postcard.postcardView;
+		// The postcard's full-screen animator, its button, and its overlay (hidden until full screen) whose tap goes back.
+		PostcardAnimator animator = postcard.gameObject.AddComponent<PostcardAnimator>();
+		Object.DestroyImmediate(animator.postcard.gameObject);
+		Object.DestroyImmediate(animator.PostcardParent);
+		animator.postcard = postcard.postcardView;
+		animator.PostcardParent = postcard.postcardView.transform.parent.gameObject;
+		animator.fullscreenOverlay.SetActive(false);
+		FullscreenButton(Child<BDFullscreenPostcard>(postcard.gameObject, "FullscreenButton"), animator, true);
+		FullscreenButton(animator.fullscreenOverlay.AddComponent<BDFullscreenPostcard>(), animator, false);
+	}
+
+	// A full-screen button as the prefab holds it: pointing at the window's animator, opening or closing full screen.
+	static void FullscreenButton(BDFullscreenPostcard button, PostcardAnimator animator, bool fullscreen)
+	{
+		Object.DestroyImmediate(button.postcardAnimator.gameObject);
+		button.postcardAnimator = animator;
+		button.fullscreen = fullscreen;
 	}
 
 	// The script at the prefab's root (a placeholder adds it when asked).

@@ -1,5 +1,6 @@
 // The store's prefabs as their files would hold them: the card-back store's list, each product item's purchase button pointing at
-// its item, each card back's button on its item, and the video-ad reward window's collect button pointing at its window.
+// its item, each card back's button on its item, the video-ad reward window's collect button pointing at its window, the
+// limited-time offer window's buy button pointing at its window, and the purchase-scale window's button calling its OnClick.
 using UnityEngine;
 
 public static class StorePrefabs
@@ -19,5 +20,17 @@ public static class StorePrefabs
 
 		VideoAdConfirmationWindowView window = ((GameObject)Resources.Load("Prefabs/LobbyView/Store/VideoAdConfirmationWindowView")).GetComponent<VideoAdConfirmationWindowView>();
 		window.confirmButton.view = window;
+
+		LimitedTimeOfferView offer = ((GameObject)Resources.Load(LimitedTimeOfferView.LimitedTimeOfferPrefab)).GetComponent<LimitedTimeOfferView>();
+		BDBuyLimitedTimeOffer buy = Resources.Load<GameObject>(LimitedTimeOfferView.LimitedTimeOfferPrefab + "/BuyButton").AddComponent<BDBuyLimitedTimeOffer>();
+		buy.transform.SetParent(offer.transform, false);
+		Object.DestroyImmediate(buy.offerView.gameObject);
+		buy.offerView = offer;
+
+		PurchaseScaleWindowView scale = ((GameObject)Resources.Load("Prefabs/LobbyView/PurchaseScaleWindowView")).GetComponent<PurchaseScaleWindowView>();
+		ClickCall shop = Resources.Load<GameObject>("Prefabs/LobbyView/PurchaseScaleWindowView/Button").AddComponent<ClickCall>();
+		shop.transform.SetParent(scale.transform, false);
+		shop.target = scale;
+		shop.method = "OnClick";
 	}
 }

@@ -77,6 +77,14 @@ public class HighStakesCardSelectView : WindowController
     {
         themeNotifier.theme = theme;
     }
+
+    // The leaderboards button: the stage's leaderboard window, themed by this window's stage.
+    public void ShowLeaderboards()
+    {
+        LeaderboardController leaderboards = LeaderboardController.InstantiateWindowView();
+        leaderboards.SetThemeNotifier(themeNotifier);
+        leaderboards.Show();
+    }
     
     public void PlayButtonClicked()
     {

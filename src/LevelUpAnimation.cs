@@ -88,6 +88,14 @@ public class LevelUpAnimation : MonoBehaviour {
 	}
 
 	public void ConfirmLevelUp() {
+		// A level that starts a purchase scale shows its window first.
+		PurchaseScaleData scale = BingoPop.Instance.userController.purchaseScales.GetCurrentPurchaseScale();
+		if (scale != null && scale.minLevel == BingoPop.Instance.userController.Level) {
+			PurchaseScaleWindowView window = PurchaseScaleWindowView.InstantiateWindowView();
+			window.hideObservers += OnPurchaseScaleWindowClosed;
+			window.Show();
+			return;
+		}
 		OnPurchaseScaleWindowClosed(null);
 	}
 

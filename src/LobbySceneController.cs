@@ -103,7 +103,8 @@ public class LobbySceneController : GenericSceneController
 
     public void RefreshEventTheme(object sender, object key)
     {
-        UpdateTheme(string.Empty);
+        List<EventData> themes = Singleton<BingoPop>.Instance.userController.events.GetActiveEventsOfType(NDEvents.EventType.theme);
+        UpdateTheme(themes.Count > 0 ? themes[0].eventName : string.Empty);
     }
     protected string theme = string.Empty;
     protected void UpdateTheme(string newTheme) {

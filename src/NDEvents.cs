@@ -255,13 +255,13 @@ public class NDEvents : NetworkData
 				eventData.limitedTimeOfferVirtualCurrency = (LimitedTimeOfferVirtualCurrencyData)limitedTimeOfferData;
 				if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "rewards"))
 				{
-					// The rewards value must already be a list of string-int pairs; it is copied
-					// pair by pair into a new array.
-					List<KeyValuePair<string, int>> list2 = (List<KeyValuePair<string, int>>)node["rewards"];
+					// The rewards value is an object of item names to quantities, like an offer's
+					// obtainables; it is copied pair by pair into a new array.
+					Dictionary<string, object> list2 = (Dictionary<string, object>)node["rewards"];
 					List<KeyValuePair<string, int>> list3 = new List<KeyValuePair<string, int>>();
-					foreach (KeyValuePair<string, int> item3 in list2)
+					foreach (KeyValuePair<string, object> item3 in list2)
 					{
-						list3.Add(new KeyValuePair<string, int>(item3.Key, item3.Value));
+						list3.Add(new KeyValuePair<string, int>(item3.Key, Convert.ToInt32(item3.Value)));
 					}
 					((LimitedTimeOfferVirtualCurrencyData)limitedTimeOfferData).rewards = list3.ToArray();
 				}

@@ -28,9 +28,9 @@ public class Jobs11Tests
 		return 0;
 	}
 
-	static void ToRichLobby()
+	static void ToRichLobby(string data = "jobs11-rich")
 	{
-		Play.Start("jobs11-rich");
+		Play.Start(data);
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
@@ -182,5 +182,77 @@ public class Jobs11Tests
 		TapWhere<BDCloseButton>(b => b.dialogView == alert.view);
 		Assert.True(alert.alert.Seen);
 		Assert.Equal(510, User.Inventory.QuantityOfItem("tokens"));
+	}
+
+	[Fact]
+	public void AVirtualCurrencyOfferFromTheServerIsBoughtWithCherries()
+	{
+		ToRichLobby("jobs11-events");
+		TapWhere<GenericHudView>(h => h.identifier == "cherry_swap");
+		LimitedTimeOfferView offer = Play.Find<LimitedTimeOfferView>();
+		Assert.Equal("40", offer.priceText.GetTextComponent().text);
+		Play.Tap("BDBuyLimitedTimeOffer");
+		Assert.Equal(460, User.Inventory.QuantityOfItem("tokens"));
+		Assert.Equal(7000, User.Inventory.QuantityOfItem("cash"));
+		Assert.True(Play.Until(() => ServerQuantity("cash") == 7000, 1800), "not sent to the server");
+		Assert.True(Play.Until(() => offer == null, 600), "the offer stays");
+	}
+
+	[Fact]
+	public void ALevelUpToANewPurchaseScaleShowsItAndItsButtonOpensTheCherryStore()
+	{
+		ToRichLobby("jobs11-scale");
+		StageView.lastStageClickTime = 0;
+		Play.Tap("StageView");
+		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
+		Play.Tap("BDCardSelectPlayHighStakes");
+		Play.Tap("BDPlayButtonPowerupCard");
+		Assert.True(Play.Until(() => Play.View is SolitaireGameSceneController), "no round; view " + Play.View);
+		EngineHost.Frames(30);
+		Play.Tap("BDSolitaireEndGame");
+		EngineHost.Tap("BDSolitaireEndGameConfirm");
+		Assert.True(Play.Until(() => Play.Find<LevelUpAnimation>() != null), "no level-up");
+		Play.Tap("ClickCall");
+		Play.Tap("BDConfirmLevelUp");
+		Assert.Equal(6, User.Level);
+		PurchaseScaleWindowView window = Play.Find<PurchaseScaleWindowView>();
+		Assert.Equal("+25%", window.badgeText.GetTextComponent().text);
+		Assert.Equal("Unlock +50% at Level 13", window.nextTierText.GetTextComponent().text);
+		TapWhere<ClickCall>(c => c.target == window);
+		CurrencyStoreView store = EngineHost.FindAll<CurrencyStoreView>().Single(v => v.gameObject.activeInHierarchy && v.currencyStoreListView != null && v.currencyStoreListView.productType == "tokens");
+		// Closing the store closes the window, and the level-up goes on.
+		TapWhere<BDCloseButton>(b => b.dialogView == store.view);
+		Assert.True(Play.Until(() => window == null && Play.Find<LevelUpAnimation>() == null, 600), "the level-up stays");
+	}
+
+	[Fact]
+	public void AThemeEventFromTheServerDressesTheLobby()
+	{
+		ToRichLobby("jobs11-events");
+		LobbySceneController lobby = Play.Find<LobbySceneController>();
+		Assert.True(Play.Until(() => lobby.backgroundSprite.resourcePath == "Sprites/Lobby/theme/autumn/lobbyStatic", 120), "background " + lobby.backgroundSprite.resourcePath);
+		Assert.StartsWith("autumnLeaves", Assert.Single(lobby.eventThemeExtras).name);
+	}
+
+	[Fact]
+	public void RestoringPurchasesNeedsTheInternet()
+	{
+		Play.ToLobby();
+		Play.Tap("BDRestorePurchases");
+		Assert.False(Showing("internet connection"));
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		string status = settings.networkStatusUrl;
+		settings.networkStatusUrl = "http://127.0.0.1:1/status"; // the network goes away
+		try
+		{
+			Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+			Assert.True(Play.Until(() => !Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable(), 600));
+			Play.Tap("BDRestorePurchases");
+			Assert.True(Showing("internet connection"), "no offline warning");
+		}
+		finally
+		{
+			settings.networkStatusUrl = status;
+		}
 	}
 }

@@ -1,4 +1,5 @@
-// E5, E12 from the start: the postcard redeemed from the lobby's stage and its share window; a level-up.
+// E5, E12 from the start: the postcard redeemed from the lobby's stage and its share window, shown full screen; a level-up.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,28 @@ public class Jobs14RewardsTests
 		ShareWindowView share = Assert.Single(EngineHost.FindAll<ShareWindowView>());
 		Assert.True(share.pixel.activeSelf, "the share window's postcard frame not shown");
 		Assert.Same(share, Play.Find<BDShare>().shareWindowView);
+	}
+
+	// E5: the postcard window's full-screen button moves the redeemed postcard onto the screen over an overlay;
+	// a tap on the overlay puts it back in the window.
+	[Fact]
+	public void ARedeemedPostcardIsShownFullScreenAndBack()
+	{
+		ToLobby("jobs14b-postcard");
+		StageView.lastStageClickTime = 0;
+		Play.Tap("StageView");
+		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
+		Play.Tap("BDViewPostcardHighStakes");
+		HighStakesPostcardView window = Play.Find<HighStakesPostcardView>();
+		GameObject overlay = window.GetComponent<PostcardAnimator>().fullscreenOverlay;
+		Transform place = window.postcardView.transform.parent;
+		Play.Tap("BDFullscreenPostcard");
+		Assert.Same(WindowController.GetCanvas(), window.postcardView.transform.parent);
+		Assert.True(overlay.activeInHierarchy, "no full-screen overlay");
+		var buttons = EngineHost.FindAll<BDFullscreenPostcard>().Where(b => b.gameObject.activeInHierarchy).ToList();
+		Play.Tap("BDFullscreenPostcard#" + buttons.FindIndex(b => b.gameObject == overlay));
+		Assert.Same(place, window.postcardView.transform.parent);
+		Assert.False(overlay.activeSelf, "the overlay stays");
 	}
 
 	[Fact]
