@@ -1,4 +1,4 @@
-// The prefabs of the round windows (slot machine, gone-fishing card select and bait screen, treasure chest) whose names
+// The prefabs of the round windows (slot machine, gone-fishing card select, bait screen and milestone alert, treasure chest, jackpot win) whose names
 // are not their root script's, and the references and button calls that their prefab files would hold.
 using UnityEngine;
 
@@ -28,6 +28,23 @@ public static class RoundPrefabs
 		}
 
 		((GameObject)Resources.Load("Prefabs/LobbyView/Pirates/TreasureChestWindow")).GetComponent<TreasureChestRedeemWindow>();
+		((GameObject)Resources.Load(JackpotWinningView.JackpotWinningPrefab)).GetComponent<JackpotWinningView>();
+		((GameObject)Resources.Load("Prefabs/LobbyView/Gone Fishing/FishingMilestoneAlert")).GetComponent<GoneFishingMilestoneRedeemView>();
+
+		// The standard card select's rules tab: the rules section and its tab button in the window's first state (its
+		// content in itself), the rules state beside that state.
+		CardSelectView select = ((GameObject)Resources.Load(CardSelectView.CardSelectPrefab)).GetComponent<CardSelectView>();
+		WindowStateController states = select.windowStateController;
+		states.defaultState.stateContentPrefab = null;
+		CardSelectRulesSection rules = Child<CardSelectRulesSection>(states.defaultState.gameObject, "RulesSection");
+		rules.gameRulesState.stateName = "rules";
+		rules.gameRulesState.transform.SetParent(states.transform, false);
+		states.windowStates = new WindowState[] { states.defaultState, rules.gameRulesState };
+		WindowStateButtonDelegate tab = Child<WindowStateButtonDelegate>(states.defaultState.gameObject, "RulesButton");
+		tab.stateController = states;
+		tab.onMouseUpState = "rules";
+		// The rules screen that the rules state shows: a state with no further content.
+		Resources.Load<GameObject>("Prefabs/LobbyView/Rules/GameRulesState").GetComponent<WindowState>().stateContentPrefab = null;
 	}
 
 	// A placeholder child carrying the script, part of the prefab.

@@ -56,6 +56,7 @@ public class Authenticator : BaseController
 	public override void LoadContent()
 	{
 		base.LoadContent();
+		BingoPop.Instance.networkStatusCentre.statusObservers += NetworkStatusChanged;
 	}
 	
 	public void Login(Action<bool> onComplete)

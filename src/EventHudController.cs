@@ -63,7 +63,8 @@ public class EventHudController : MonoBehaviour
 			if (FindHudView(eventData.eventName) == null)
 			{
 				GenericHudView hud = (GenericHudView)NewHudView(GenericHudPrefab, typeof(GenericHudView));
-				hud.Initialize(eventData.iconImageName, null, (data, view) => OnEventClicked(eventData), eventData.eventName, false, animated);
+				// An event that keeps its timer on the lobby hands itself on for the button's countdown.
+				hud.Initialize(eventData.iconImageName, eventData.RequiresTimerLabel() ? eventData : null, (data, view) => OnEventClicked(eventData), eventData.eventName, false, animated);
 			}
 		}
 
@@ -78,11 +79,12 @@ public class EventHudController : MonoBehaviour
 			}
 		}
 
-		// Buttons whose event or offer has gone, or that have run out, are removed.
+		// Buttons whose event or offer has gone (an offer past its end is no longer current) are removed. A button's
+		// IsExpired is not asked here: an offer's button counts as expired until its last hour has begun.
 		for (int i = hudViews.Count - 1; i >= 0; i--)
 		{
 			HudView hudView = hudViews[i];
-			if (hudView == null || !wanted.Contains(hudView.identifier) || hudView.IsExpired())
+			if (hudView == null || !wanted.Contains(hudView.identifier))
 			{
 				if (hudView != null)
 				{

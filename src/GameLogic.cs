@@ -353,7 +353,7 @@ public class GameLogic : BPBehaviour
         else
         {
             // send update to server
-            ReportLocalBingo(delegate() { gameData.numPlayerBingos++; } );
+            ReportLocalBingo(delegate() { gameData.numPlayerBingos++; gameData.UpdateBingosRemaining(); } );
         }
 
         gameData.UpdateBingosRemaining();

@@ -41,6 +41,12 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 		totalEarnedBar.transform.localPosition = Vector2.zero;
 	}
 
+	// The base summary builds a solitaire round's winnings; this one, the fishing round's (its fish and stars).
+	protected override void CalculateEarningsAndBuildWinningsViewsSOLITAIRE()
+	{
+		CalculateEarningsAndBuildWinningsViews();
+	}
+
 	protected override void CalculateEarningsAndBuildWinningsViews()
 	{
 		GameDataGoneFishing current = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;

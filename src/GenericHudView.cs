@@ -131,10 +131,11 @@ public class GenericHudView : HudView
 
 	void UpdateTimer() {
 		var offer = dataObject as DynamicLimitedOfferData;
-		if (offer == null) {
+		var eventData = dataObject as EventData;
+		if (offer == null && eventData == null) {
 			return;
 		}
-		var diff = offer.userEnd - BingoPop.Instance.time.UtcNow();
+		var diff = (offer != null ? offer.userEnd : eventData.endDate) - BingoPop.Instance.time.UtcNow();
 
 		// With 30 hours left this shows hours and minutes, and with 50 minutes it shows minutes
 		// and seconds; only that last band skips unchanged values and records lastDiff.

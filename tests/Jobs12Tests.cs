@@ -176,6 +176,9 @@ public class Jobs12Tests
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
 		Assert.Equal("fr", Singleton<BingoPop>.Instance.localizationManager.CurrentCulture());
 		Assert.Contains("NDStages)::QueryServer: request successful", log);
+		Play.Tap("BDHudOptions");
+		Play.Tap("BDPromoCodes");
+		Assert.Equal("Oups, ce code n'est pas valide. Vérifiez son format et réessayez.", Redeem(Play.Find<PromoCodesView>(), "NOSUCHCODE"));
 		EngineHost.Quit();
 		Play.Start("lobby", Play.DataPath);
 		EngineHost.Frames(Commands.SettleFrames);
@@ -301,6 +304,26 @@ public class Jobs12Tests
 		Assert.True(Play.Until(() => !hud.offlineBanner.activeSelf, 600));
 	}
 
+	// C14: a player who went on offline from saved data (the login failed) is logged in when the network comes back.
+	[Fact]
+	public void ComingBackOnlineLogsIn()
+	{
+		Play.ToLobby();
+		string id = Singleton<BingoPop>.Instance.userController.id;
+		EngineHost.Quit();
+		Jobs10.StartOffline(Play.DataPath);
+		Play.Tap("BDSplashScreen");
+		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby offline; view " + Play.View);
+		Authenticator auth = Singleton<BingoPop>.Instance.authenticator;
+		Assert.NotEqual(Authenticator.AuthenticationStatus.GuestAuthenticated, auth.authenticationStatus);
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		settings.serverBaseUrl = "http://127.0.0.1:" + Play.Port; // the network comes back
+		settings.networkStatusUrl = settings.serverBaseUrl + "/status";
+		Singleton<BingoPop>.Instance.networkStatusCentre.ResetTimer();
+		Assert.True(Play.Until(() => auth.authenticationStatus == Authenticator.AuthenticationStatus.GuestAuthenticated, 600));
+		Assert.Equal(id, Singleton<BingoPop>.Instance.userController.id);
+	}
+
 	[Fact]
 	public void QueuedWindowsShowOneAtATime()
 	{
@@ -329,6 +352,27 @@ public class Jobs12Tests
 		Assert.True(window.view.dialog.activeSelf);
 		Commands.Run("key Escape");
 		Assert.True(window == null || !window.view.dialog.activeSelf);
+	}
+
+	// C15: the standard card select's rules tab (a WindowStateButtonDelegate) shows the window's rules state in place of
+	// its first one; the back button shows the first again. (The stage list keeps only high-stakes stages, so the stage
+	// takes the standard mode, as in Jobs15More.ToRound.)
+	[Fact]
+	public void CardSelectTabSwitchesTheStateShown()
+	{
+		Jobs15Tests.Jobs15.ToLobby("jobs15-standard");
+		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
+		Play.Tap("StageView");
+		WindowStateController states = Jobs15Tests.Jobs15.Shown<CardSelectView>().windowStateController;
+		WindowState first = states.currentState;
+		Jobs15Tests.Jobs15.TapWhere<WindowStateButtonDelegate>(b => b.stateController == states);
+		Assert.Equal("rules", states.currentState.stateName);
+		Assert.True(states.currentState.gameObject.activeInHierarchy);
+		Assert.NotNull(states.currentState.windowState);
+		Assert.False(first.gameObject.activeSelf);
+		Jobs15Tests.Jobs15.TapWhere<BDWindowStateControllerBackButton>(b => b.controller == states);
+		Assert.Equal(first, states.currentState);
+		Assert.True(first.gameObject.activeSelf);
 	}
 
 	// Taps the close button that closes this window (its confirm button, where the window closes on confirm).

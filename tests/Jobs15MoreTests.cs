@@ -86,6 +86,43 @@ public class Jobs15MoreTests
 		Assert.True(bait == null || !bait.gameObject.activeInHierarchy, "the bait screen stays open");
 	}
 
+	// F4: the gone-fishing summary, opened as the flow opens its summary after a round (this version builds no fishing flow).
+	// The player held a perch of 3 stars; the round's catch, a pike of 5 stars, makes 8: the summary counts the 5 new
+	// stars, and crossing the stage's first milestone (5 stars) opens the milestone window, whose redeem fetches the
+	// daily bonus again and closes it.
+	[Fact]
+	public void FishingSummaryCountsTheNewStarsAndRedeemsTheMilestone()
+	{
+		Jobs15Tests.Jobs15.ToLobby("jobs15c-fishing");
+		UserController user = Singleton<BingoPop>.Instance.userController;
+		StageData stage = user.stages.GetStageByKey("stage1");
+		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
+		stage.modeKey = "hidden_object_fish";
+		stage.collectionGroupName = "fish";
+		stage.goneFishinStageData = new GoneFishinStageData { standardRewardGroup = "fish_standard_bait", starsForReward = { 5, 10 } };
+		Play.Tap("StageView");
+		GoneFishingCardSelectView select = GoneFishingCardSelectView.InstantiateWindowView();
+		select.Show();
+		EngineHost.Frames(30);
+		Jobs15Tests.Jobs15.Press<BDFishingCardSelect>(select, b => b.FishCardSelectView = select, "numberOfCards=1");
+		GameDataGoneFishing data = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;
+		Assert.Equal(3, data.previousStarCount);
+		// The round (its card as the round's scene deals it) and its catch, as its end awards a found fish (the weight
+		// rating, the largest kept).
+		data.NewGame("stage1", GameData.Type.Offline);
+		user.Inventory.Transaction("fish_pike", 950, "HiddenObject", "stage1");
+
+		GameSummaryViewGoneFishing summary = GameSummaryViewGoneFishing.InstantiateWindowView();
+		summary.Show();
+		EngineHost.Frames(30);
+		Assert.Equal("5", ((GameSummaryTotalEarnedBarGoneFishing)summary.totalEarnedBar).totalStars.GetTextComponent().text);
+		Assert.True(Play.Until(() => Jobs15Tests.Jobs15.Shown<GoneFishingMilestoneRedeemView>() != null, 900), "no milestone window");
+		user.dailyBonusData.baseDailyBonus = 0;
+		Play.Tap("BDRedeemFishingStars");
+		Assert.True(Play.Until(() => user.dailyBonusData.baseDailyBonus == 10), "the daily bonus is not fetched again");
+		Assert.Null(Jobs15Tests.Jobs15.Shown<GoneFishingMilestoneRedeemView>());
+	}
+
 	// F5: the pirates map of the stage (five pieces won, a first tier of four): the pieces merge on the map, one stays
 	// unmerged; the full tier opens the chest, whose redeem counts the map complete and leads to the next tier.
 	[Fact]
@@ -108,8 +145,10 @@ public class Jobs15MoreTests
 		Assert.Equal(4, inventory.QuantityOfItem("stage1_map_merged"));
 		Assert.False(map.piratesBackButton.interactable);
 		Assert.True(Play.Until(() => Jobs15Tests.Jobs15.Shown<TreasureChestRedeemWindow>() != null, 600), "no treasure chest");
+		int held = inventory.QuantityOfItem("cash") + inventory.QuantityOfItem("tokens");
 		Jobs15Tests.Jobs15.TapWhere<BDTreasureChestRedeem>(b => b.gameObject.activeInHierarchy);
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_complete"));
+		Assert.True(inventory.QuantityOfItem("cash") + inventory.QuantityOfItem("tokens") > held, "the chest's reward is not granted");
 		Assert.Equal(6, Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").GetCurrentMapProgress());
 		Assert.True(Play.Until(() => map.piratesBackButton.interactable, 600), "the map's back button stays disabled");
 	}

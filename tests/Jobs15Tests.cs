@@ -117,6 +117,58 @@ public class Jobs15Tests
 			Assert.NotNull(select);
 			Press<BDCardSelect>(select, b => b.cardSelectView = select, "numberOfCards=" + cards);
 		}
+
+		// The lobby's stage into the older round: its scene's root in place of the solitaire one, the classic mode the bingo
+		// round was made for (the client keeps only high-stakes stages), the standard flow's card select with that many cards.
+		public static void ToBingoCardSelect(string data, int cards)
+		{
+			ToLobby(data);
+			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), BingoTable);
+			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
+			Play.Tap("StageView");
+			SelectCards(cards);
+		}
+
+		// The round's scene, once up: its cards in order, with the cells their prefab holds.
+		public static CardView[] InBingoRound()
+		{
+			Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
+			CardView[] cards = EngineHost.FindAll<CardView>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.cardIndex).ToArray();
+			foreach (CardView card in cards)
+			{
+				Cells(card);
+			}
+			return cards;
+		}
+
+		// The coins on the round's cards: the bingo and rank prizes and any coin tile daubed.
+		public static int CoinsWon(GameData data)
+		{
+			return Enumerable.Range(0, data.numPlayerCards).SelectMany(c => data.GetCardData(c).gameRewards).SelectMany(r => r.bundle).Where(e => e.item == "cash").Sum(e => e.quantity);
+		}
+
+		// Calls until a line of a card is all called, then daubs it and claims the bingo; the card's index.
+		public static int ClaimLine(GameData data, CardView[] cards)
+		{
+			int[][] line = null;
+			int lineCard = -1;
+			while (line == null && data.state == GameData.State.InProgress)
+			{
+				EngineHost.Frames(15);
+				for (int c = 0; c < cards.Length && line == null; c++)
+				{
+					line = CalledLine(data, c);
+					lineCard = c;
+				}
+			}
+			Assert.NotNull(line);
+			foreach (int[] cell in line)
+			{
+				Daub(lineCard, data.GetCardData(lineCard).GetCellData(cell[0], cell[1]));
+			}
+			Press<BDBingo>(cards[lineCard], b => b.bingoCard = cards[lineCard].gameObject);
+			return lineCard;
+		}
 	}
 
 	// F3: a stage whose mode's rule set is not high stakes opens the standard flow's card select; four cards cost more
@@ -179,27 +231,17 @@ public class Jobs15Tests
 	[Fact]
 	public void BingoRoundDealsCallsDaubsAndJudgesBingos()
 	{
-		Jobs15.ToLobby("jobs15-standard");
-		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs15.BingoTable);
-		// The client keeps only high-stakes stages; the round's stage gets the classic mode the bingo round was made for.
-		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
-		Play.Tap("StageView");
-		Jobs15.SelectCards(2);
+		Jobs15.ToBingoCardSelect("jobs15-standard", 2);
 		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
 		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
-		Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
+		CardView[] cards = Jobs15.InBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(GameData.State.InProgress, data.state);
-		CardView[] cards = EngineHost.FindAll<CardView>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.cardIndex).ToArray();
 		Assert.Equal(2, cards.Length);
 		for (int column = 0; column < 5; column++)
 		{
 			int number = data.GetCardData(1).GetCellData(0, column).number;
 			Assert.InRange(number, column * 15 + 1, column * 15 + 15);
-		}
-		foreach (CardView card in cards)
-		{
-			Jobs15.Cells(card);
 		}
 
 		// The test data's classic mode calls a ball each half second: about four in two seconds.
@@ -219,23 +261,7 @@ public class Jobs15Tests
 		Assert.Equal(CardData.State.Active, first.state);
 
 		// Calls until a line of one card is all called, then daubs it and claims.
-		int[][] line = null;
-		int lineCard = -1;
-		while (line == null && data.state == GameData.State.InProgress)
-		{
-			EngineHost.Frames(15);
-			for (int c = 0; c < 2 && line == null; c++)
-			{
-				line = Jobs15.CalledLine(data, c);
-				lineCard = c;
-			}
-		}
-		Assert.NotNull(line);
-		foreach (int[] cell in line)
-		{
-			Jobs15.Daub(lineCard, data.GetCardData(lineCard).GetCellData(cell[0], cell[1]));
-		}
-		Jobs15.Press<BDBingo>(cards[lineCard], b => b.bingoCard = cards[lineCard].gameObject);
+		int lineCard = Jobs15.ClaimLine(data, cards);
 		Assert.Equal(CardData.State.GoodBingo, data.GetCardData(lineCard).state);
 	}
 
@@ -263,5 +289,104 @@ public class Jobs15Tests
 		Jobs15.TapWhere<PiratesCardSelectBackButton>(b => b.isCardSelectState);
 		Assert.False(Singleton<BingoPop>.Instance.gameFlowController.CurrentGameFlowExists());
 		Assert.True(pirates == null, "the pirates card select stays open");
+	}
+
+	// F1: online, a good bingo is posted to the game on the server and ranked against the bots (the test data's game has
+	// two bingos, a bot's at two seconds and one late, so the player's is second and the last): the card gets the stage's
+	// second-place prize and the round is over. Its finish button offers three extra calls for coins; bought, three more
+	// balls are called and the extra calls' finish button ends the round, paying the card's bingo and rank prizes, and
+	// the flow goes on to the lobby's game summary.
+	[Fact]
+	public void GoodBingoIsPostedRankedAndPaidAfterExtraCallsBoughtForCoins()
+	{
+		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
+		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
+		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
+		CardView[] cards = Jobs15.InBingoRound();
+		GameData data = Singleton<BingoPop>.Instance.gameController.data;
+		UserController user = Singleton<BingoPop>.Instance.userController;
+		TopBarController bar = ((GameSceneController)Play.View).topBarController;
+		int coins = user.Inventory.Coins;
+		Assert.Equal(GameData.Type.Online, data.gameType);
+
+		CardData card = data.GetCardData(Jobs15.ClaimLine(data, cards));
+		Assert.Contains("\"winners\":[{\"user_id\":\"" + user.id + "\"}]", Round.Get("/games/" + data.gameId + "/seats/" + user.id));
+		Assert.Equal(2, card.rank);
+		// The second-place group's 600 coins and the stage's cost of 1.
+		Assert.Equal(601, card.gameRewards.Single(r => r.label == "2nd Place!").bundle.Single(e => e.item == "cash").quantity);
+		Assert.Equal(GameData.State.RoundOver, data.state);
+
+		Jobs15.Press<BDFinishRoundOver>(bar.view, b => { });
+		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
+		Assert.NotNull(extraCalls);
+		int ball = data.currentBall;
+		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=true");
+		Assert.Equal(GameData.State.ExtraCalls, data.state);
+		Assert.Equal(coins - 50, user.Inventory.Coins);
+		Assert.Equal(ball + 3, data.currentBall);
+
+		Jobs15.Press<BDFinishExtraCalls>(bar.view, b => { });
+		Assert.Contains(card.gameRewards, r => r.context == RewardConstants.Context.Bingo && r.bundle.Exists(e => e.item == "cash" && e.quantity == 200));
+		Assert.Equal(coins - 50 + Jobs15.CoinsWon(data), user.Inventory.Coins);
+		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
+		Assert.True(Play.View is LobbySceneController);
+	}
+
+	// F1: when the round is over and its countdown runs out, extra calls that cost more coins than the player has open
+	// the coin store instead; declining them ends the round, paying the prizes without the extra calls' price.
+	[Fact]
+	public void ExtraCallsWithTooFewCoinsOpenTheStoreAndDecliningEndsTheRound()
+	{
+		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
+		GameController.CurrentStage().extraCallsCost = 10000;
+		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
+		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
+		CardView[] cards = Jobs15.InBingoRound();
+		GameData data = Singleton<BingoPop>.Instance.gameController.data;
+		UserController user = Singleton<BingoPop>.Instance.userController;
+		int coins = user.Inventory.Coins;
+		Jobs15.ClaimLine(data, cards);
+		Assert.Equal(GameData.State.RoundOver, data.state);
+
+		Assert.True(Play.Until(() => Jobs15.Shown<ExtraCallsView>() != null, 900), "no extra calls offer");
+		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
+		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=true");
+		Assert.Equal("cash", Jobs15.Shown<CurrencyStoreView>().currencyStoreListView.productType);
+		Assert.Equal(GameData.State.RoundOver, data.state);
+		Assert.Equal(coins, user.Inventory.Coins);
+
+		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=false");
+		Assert.Equal(coins + Jobs15.CoinsWon(data), user.Inventory.Coins);
+		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
+	}
+
+	// F1: with a power-up bought for the round, the power-up meter (on its button in the scene) fills a tenth with each
+	// call (the stage's interval of ten) and, full, fires the power-up by itself: the extra daub marks a cell of the card
+	// and the round's power-up count goes down.
+	[Fact]
+	public void PowerUpMeterFillsWithTheCallsAndFiresThePowerUp()
+	{
+		Jobs15.ToBingoCardSelect("jobs15b-round", 1);
+		HighStakesBuyPowerupsView buy = (HighStakesBuyPowerupsView)HighStakesBuyPowerupsView.InstantiateWindowView();
+		buy.Show();
+		EngineHost.Frames(30);
+		Play.Tap("HighStakesPowerupListViewItem");
+		Jobs15.Press<BDBuyPowerupsHighStakes>(buy, b => b.highStakesBuyPowerupsView = buy);
+		Jobs15.InBingoRound();
+		GameSceneController scene = (GameSceneController)Play.View;
+		// The meter the scene holds on its button (a placeholder): added once the scene is up, so its references get filled.
+		scene.powerUpMeterButton.GetComponent<PowerUpMeterView>();
+		GameData data = Singleton<BingoPop>.Instance.gameController.data;
+		System.Func<int> freeDaubs = () => data.GetCardData(0).AllCells().Count(c => c.state == CardCellData.State.FreeDaub);
+		Assert.Equal("1", scene.powerUpCounter.GetComponent<BPText>().GetTextComponent().text);
+		Assert.Equal(1, freeDaubs());
+
+		Assert.True(Play.Until(() => data.powerUpMeterLevel > 0.45f, 300), "the meter does not fill");
+		Assert.Equal(0.5f, data.powerUpMeterLevel, 3);
+		Assert.Equal(0, data.powerUpMeterUses);
+		Assert.True(Play.Until(() => data.powerUpMeterUses == 1, 300), "the meter does not fire");
+		Assert.Equal(0f, data.powerUpMeterLevel);
+		Assert.Equal(2, freeDaubs());
+		Assert.Equal("0", scene.powerUpCounter.GetComponent<BPText>().GetTextComponent().text);
 	}
 }

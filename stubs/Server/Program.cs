@@ -779,7 +779,7 @@ public static class Program
 			if (!jackpots.TryGetValue(id, out Jackpot jackpot))
 			{
 				jackpot = new Jackpot { LastWinTime = now - min, LastWinName = names[random.Next(names.Count)] };
-				jackpot.NextBotWinTime = now + min + random.NextDouble() * (max - min);
+				jackpot.NextBotWinTime = jackpot.LastWinTime + min + random.NextDouble() * (max - min);
 				jackpot.NextBotWinName = names[random.Next(names.Count)];
 				jackpots[id] = jackpot;
 			}

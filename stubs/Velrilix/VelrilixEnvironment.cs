@@ -1,5 +1,6 @@
 // Replaces the maker's framework: the environment settings the inspector would hold, read from Resources/<T>.json,
-// then overridden by <T>.json in Application.persistentDataPath where that file exists (so a run or a test can point elsewhere).
+// then overridden by <T>.json in Application.persistentDataPath where that file exists (so a run or a test can point elsewhere);
+// read again when that folder or file changes (a new start of the program in the same process).
 using System;
 using System.IO;
 using System.Reflection;
@@ -17,13 +18,14 @@ public class VelrilixEnvironment<T> where T : VelrilixEnvironment<T>, new()
 	static T instance;
 	static string currentName;
 	static string loadedForPath;
+	static DateTime loadedWriteTime;
 
-	// Made once, and made again when the persistent data path has changed since (a new test folder).
+	// Made once, and made again when the persistent data path or its override file has changed since (a new test folder or start).
 	public static T Instance
 	{
 		get
 		{
-			if (instance == null || loadedForPath != Application.persistentDataPath)
+			if (instance == null || loadedForPath != Application.persistentDataPath || loadedWriteTime != OverrideWriteTime())
 			{
 				Load();
 			}
@@ -56,12 +58,18 @@ public class VelrilixEnvironment<T> where T : VelrilixEnvironment<T>, new()
 		}
 		instance = settings;
 		loadedForPath = Application.persistentDataPath;
+		loadedWriteTime = OverrideWriteTime();
 
 		FieldInfo logLevel = typeof(T).GetField("logLevel");
 		if (logLevel != null && logLevel.FieldType == typeof(VelrilixDebug.LogLevel))
 		{
 			VelrilixDebug.logLevel = (VelrilixDebug.LogLevel)logLevel.GetValue(settings);
 		}
+	}
+
+	static DateTime OverrideWriteTime()
+	{
+		return File.GetLastWriteTimeUtc(Path.Combine(Application.persistentDataPath, typeof(T).Name + ".json"));
 	}
 
 	// Sets each public field named in the JSON object.

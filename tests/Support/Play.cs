@@ -45,7 +45,7 @@ public static class Play
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
 		AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (Exception) { } };
-		for (int i = 0; i < 100; i++)
+		for (int i = 0; i < 300; i++)
 		{
 			try
 			{
