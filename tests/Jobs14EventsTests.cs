@@ -50,7 +50,7 @@ public class Jobs14EventsTests
 	}
 
 	// E10: a stage with a jackpot shows it on its lobby button while the server's data is fresh, the pot growing
-	// with time from the last win between the stage's base and top payouts; a stage without one shows none.
+	// with time from the last win (a bot's may just have reset it to its base) up to the stage's top payout; a stage without one shows none.
 	[Fact]
 	public void LobbyJackpotTimerShowsThePotGrowing()
 	{
@@ -60,7 +60,7 @@ public class Jobs14EventsTests
 		Assert.True(Play.Until(() => timer.gameObject.activeSelf, 400), "no jackpot timer");
 		EngineHost.Frames(30);
 		int before = int.Parse(Text(timer.JackpotAmount).Replace(",", ""));
-		Assert.InRange(before, timer.jackpotEvent.basePayout + 1, timer.jackpotEvent.maxPayout - 1);
+		Assert.InRange(before, timer.jackpotEvent.basePayout, timer.jackpotEvent.maxPayout - 1);
 		Thread.Sleep(1100);
 		EngineHost.Frames(30);
 		Assert.InRange(int.Parse(Text(timer.JackpotAmount).Replace(",", "")), before + 1, before + 10);

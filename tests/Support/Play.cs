@@ -28,6 +28,20 @@ public static class Play
 			Port = port;
 			return;
 		}
+		// A server that exits at once (its port taken meanwhile by an outgoing connection) is started again on another.
+		for (int attempt = 0; attempt < 3; attempt++)
+		{
+			if (StartServer(data))
+			{
+				return;
+			}
+		}
+		throw new Exception("server stand-in did not start");
+	}
+
+	static bool StartServer(string data)
+	{
+		int port;
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -45,7 +59,7 @@ public static class Play
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
 		AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (Exception) { } };
-		for (int i = 0; i < 300; i++)
+		for (int i = 0; i < 300 && !server.HasExited; i++)
 		{
 			try
 			{
@@ -57,14 +71,18 @@ public static class Play
 				}
 				servers[data ?? ""] = port;
 				Port = port;
-				return;
+				return true;
 			}
 			catch (Exception)
 			{
 				System.Threading.Thread.Sleep(100);
 			}
 		}
-		throw new Exception("server stand-in did not start");
+		if (!server.HasExited)
+		{
+			server.Kill();
+		}
+		return false;
 	}
 
 	// A new player: an empty player-data folder whose settings point at the server stand-in.
