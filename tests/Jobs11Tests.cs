@@ -30,10 +30,7 @@ public class Jobs11Tests
 
 	static void ToRichLobby(string data = "jobs11-rich")
 	{
-		Play.Start(data);
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
+		Play.ToLobby(data);
 	}
 
 	// Taps the first active T that matches.
@@ -53,8 +50,6 @@ public class Jobs11Tests
 	[Fact]
 	public void AStageOpensItsCardSelectAndALockedOneShowsItsLevel()
 	{
-		// A static that outlives a run: a real start has a fresh one.
-		StageView.lastStageClickTime = 0;
 		Play.ToLobby();
 		StageView locked = EngineHost.FindAll<StageView>().First(s => s.stage.unlockType == "level" && !s.stage.IsStageUnlocked());
 		TapWhere<StageView>(s => s == locked);
@@ -62,7 +57,6 @@ public class Jobs11Tests
 		Assert.Equal(locked.stage.unlockLevel.ToString(), locked.unlockLevel.GetTextComponent().text);
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.View is HighStakesSceneController && Play.Find<HighStakesCardSelectView>() != null), "no card select; view " + Play.View);
-		StageView.lastStageClickTime = 0;
 	}
 
 	[Fact]
@@ -77,8 +71,6 @@ public class Jobs11Tests
 		ToRichLobby();
 		Play.Tap("ToggleHudView");
 		Assert.Equal(BingoPop.LOBBY_HIGH_ROLLER, Play.Find<LobbySceneController>().StageController.currentLobbyKey);
-		// The switch holds stage taps back for two seconds in a static that outlives this run.
-		StageView.lastStageClickTime = 0;
 	}
 
 	[Fact]
@@ -202,7 +194,6 @@ public class Jobs11Tests
 	public void ALevelUpToANewPurchaseScaleShowsItAndItsButtonOpensTheCherryStore()
 	{
 		ToRichLobby("jobs11-scale");
-		StageView.lastStageClickTime = 0;
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDCardSelectPlayHighStakes");

@@ -360,7 +360,7 @@ public class Jobs12Tests
 	[Fact]
 	public void CardSelectTabSwitchesTheStateShown()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15-standard");
+		Play.ToLobby("jobs15-standard");
 		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 		Play.Tap("StageView");
 		WindowStateController states = Jobs15Tests.Jobs15.Shown<CardSelectView>().windowStateController;
@@ -426,7 +426,7 @@ public class Jobs12Tests
 	[Fact]
 	public void ExitThenQuitConfirmLeavesTheRound()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15m-slots");
+		Play.ToLobby("jobs15m-slots");
 		Jobs15MoreTests.Jobs15More.ToRound();
 
 		TopBarController topBar = Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController;

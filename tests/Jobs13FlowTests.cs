@@ -12,22 +12,6 @@ public class Jobs13FlowTests
 		get { return Singleton<BingoPop>.Instance; }
 	}
 
-	// A new player (signed out of the social account an earlier run may have left signed in) from the start to the
-	// lobby, on the server with the given data.
-	static void ToLobby(string serverData = null)
-	{
-		Facebook.Unity.FB.LogOut();
-		if (serverData == null)
-		{
-			Play.ToLobby();
-			return;
-		}
-		Play.Start(serverData);
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
-	}
-
 	// From the lobby: a stage opens the high-stakes scene with its bet window.
 	static HighStakesCardSelectView ToBet()
 	{
@@ -41,7 +25,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void BetPowerCardsAndDealChargeTheRoundOnce()
 	{
-		ToLobby();
+		Play.ToLobby();
 		ToBet();
 		GameDataHighStakes data = (GameDataHighStakes)Game.gameController.data;
 		int tokens = Game.userController.Inventory.Tokens;
@@ -90,7 +74,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void TooFewCherriesForTheBetOpenTheCherryStore()
 	{
-		ToLobby("jobs13a-poor");
+		Play.ToLobby("jobs13a-poor");
 		ToBet();
 		Play.Tap("BDCardSelectPlayHighStakes");
 		Assert.Null(Play.Find<PowerCardsView>());
@@ -121,7 +105,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void SummaryCountsTheWinningsSkipsAndGoesOnToThePostcard()
 	{
-		ToLobby();
+		Play.ToLobby();
 		ToBet();
 		ToRound();
 		EndRound();
@@ -143,7 +127,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void LevelUpThatUnlocksAStageLeavesTheSummaryForTheLobby()
 	{
-		ToLobby("jobs13a-levelup");
+		Play.ToLobby("jobs13a-levelup");
 		ToBet();
 		ToRound();
 		EndRound();
@@ -163,7 +147,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void PostcardShowsItsMeterAndAFullOneIsRedeemed()
 	{
-		ToLobby("jobs13a-postcard");
+		Play.ToLobby("jobs13a-postcard");
 		ToBet();
 		ToRound();
 		EndRound();
@@ -187,7 +171,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void AWholeRoundFromAStageToAWonGameBackToTheLobby()
 	{
-		ToLobby();
+		Play.ToLobby();
 		ToBet();
 		InventoryController inventory = Game.userController.Inventory;
 		int tokens = inventory.Tokens;
@@ -235,7 +219,7 @@ public class Jobs13FlowTests
 	[Fact]
 	public void HelpButtonsShowTheirHelpWindows()
 	{
-		ToLobby();
+		Play.ToLobby();
 		ToBet();
 		Play.Tap("BDHelpBet");
 		Assert.Equal("SOLITAIRE-WILD_cardselect_help", LastHelp());

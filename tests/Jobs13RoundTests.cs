@@ -191,7 +191,6 @@ public class Jobs13RoundTests
 	public void VideoAdForAPowerCardShowsAnAdAndDrawsItsReward()
 	{
 		Play.ToLobby();
-		StageView.lastStageClickTime = 0;
 		Play.Tap("StageView");
 		Play.Tap("BDCardSelectPlayHighStakes");
 		PowerCardsView view = Play.Find<PowerCardsView>();
@@ -220,8 +219,6 @@ static class Round
 	public static void Start(bool knownDeal = false)
 	{
 		Play.ToLobby();
-		// The time of the last stage tap outlives the engine's reset between tests, as it would not a new process.
-		StageView.lastStageClickTime = 0;
 		SolitaireConfigValues.ShuffleCards = !knownDeal;
 		try
 		{

@@ -74,7 +74,7 @@ public class Jobs14EventsTests
 	[Fact]
 	public void QuadrupleBingoOnTheFirstCardWinsTheJackpot()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs14d-jackpot");
+		Play.ToLobby("jobs14d-jackpot");
 		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs15Tests.Jobs15.BingoTable);
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window");

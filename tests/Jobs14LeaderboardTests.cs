@@ -15,11 +15,7 @@ public class Jobs14LeaderboardTests
 	[Fact]
 	public void TheStageLeaderboardShowsTheServersBoardsWithThePlayersRankAndPrizes()
 	{
-		Play.Start("jobs14c-leaderboard");
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
-		StageView.lastStageClickTime = 0;
+		Play.ToLobby("jobs14c-leaderboard");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		string stage = LobbyController.CurrentStage().stageRef;

@@ -10,22 +10,10 @@ public class Jobs14RewardsTests
 		get { return Singleton<BingoPop>.Instance; }
 	}
 
-	// A new player on the server with the given data, from the start to the lobby.
-	static void ToLobby(string serverData)
-	{
-		Facebook.Unity.FB.LogOut();
-		Play.Start(serverData);
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
-	}
-
 	[Fact]
 	public void APostcardFilledFromTheStagesBetWindowIsRedeemedAndShared()
 	{
-		ToLobby("jobs14r-postcard");
-		// A static of the last run in this process (a real start has a fresh one).
-		StageView.lastStageClickTime = 0;
+		Play.ToLobby("jobs14r-postcard");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDViewPostcardHighStakes");
@@ -49,8 +37,7 @@ public class Jobs14RewardsTests
 	[Fact]
 	public void ARedeemedPostcardIsShownFullScreenAndBack()
 	{
-		ToLobby("jobs14b-postcard");
-		StageView.lastStageClickTime = 0;
+		Play.ToLobby("jobs14b-postcard");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDViewPostcardHighStakes");
@@ -69,11 +56,10 @@ public class Jobs14RewardsTests
 	[Fact]
 	public void APlayerStartingWithXpHasItsLevelAndALevelUpGrantsOnlyTheNewLevelsBonus()
 	{
-		ToLobby("jobs14r-levelup");
+		Play.ToLobby("jobs14r-levelup");
 		InventoryController inventory = Game.userController.Inventory;
 		// 249 XP: the lobby's XP bar shows level 2 (100 XP) from the start, not level 1.
 		Assert.Equal("2", Play.Find<XPProgressBar>().xpLabel.GetTextComponent().text);
-		StageView.lastStageClickTime = 0;
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDCardSelectPlayHighStakes");

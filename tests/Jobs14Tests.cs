@@ -73,7 +73,7 @@ public class Jobs14Tests
 	[Fact]
 	public void PowerupConverterTurnsThePowerupsIntoCoinsOnce()
 	{
-		ToLobby("jobs14-powerups");
+		Play.ToLobby("jobs14-powerups");
 		int powerups = Inventory.GetPowerUps().Sum(p => p.Quantity());
 		Assert.True(powerups > 0);
 		int coins = Inventory.QuantityOfItem("cash");
@@ -130,7 +130,7 @@ public class Jobs14Tests
 	[Fact]
 	public void ScratchersWithTooFewCherriesOpenTheStoreAndFreeOnesAreClaimed()
 	{
-		ToLobby("jobs14-poor");
+		Play.ToLobby("jobs14-poor");
 		Play.Tap("BDScratcherButton");
 		ScratchCard card = Play.Find<ScratchCard>();
 		for (int i = 0; i < 2; i++)
@@ -149,7 +149,7 @@ public class Jobs14Tests
 	[Fact]
 	public void CookingSpendsTheReagentsForTheRewardsOrIsRefused()
 	{
-		ToLobby("jobs14-pantry");
+		Play.ToLobby("jobs14-pantry");
 		int cherries = Inventory.Tokens;
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_apple"));
@@ -168,7 +168,7 @@ public class Jobs14Tests
 	[Fact]
 	public void CollectionDepositsCollectiblesAndRedeemsTheReachedTier()
 	{
-		ToLobby("jobs14-collector");
+		Play.ToLobby("jobs14-collector");
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_pear"));
 		Play.Tap("CollectionHudView", "identifier=fruit");
@@ -197,14 +197,6 @@ public class Jobs14Tests
 		Assert.DoesNotContain(hud.hudViews, h => h.identifier == "winter_calendar" || h.identifier == "login_streak");
 	}
 
-	// Each test whose player data matters has a server of its own: a signed-in social player is one user a server.
-	static void ToLobby(string serverData)
-	{
-		Play.Start(serverData);
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
-	}
 
 	// Taps the latest opened of the active objects carrying T (the front window's).
 	static void TapLast<T>() where T : Component

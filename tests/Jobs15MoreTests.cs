@@ -29,7 +29,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void SlotMachineLeverSpinsPaysTheServersPrizesAndLeaves()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15m-slots");
+		Play.ToLobby("jobs15m-slots");
 		Jobs15More.ToRound();
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
@@ -57,7 +57,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void FishingCardSelectAndBaitSetCardsBaitAndCost()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15-standard");
+		Play.ToLobby("jobs15-standard");
 		StageData stage = Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1");
 		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
 		stage.modeKey = "hidden_object_fish";
@@ -93,7 +93,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void FishingSummaryCountsTheNewStarsAndRedeemsTheMilestone()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15c-fishing");
+		Play.ToLobby("jobs15c-fishing");
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		StageData stage = user.stages.GetStageByKey("stage1");
 		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
@@ -128,7 +128,7 @@ public class Jobs15MoreTests
 	[Fact]
 	public void PiratesMapMergesPiecesAndAFullTierOpensTheChest()
 	{
-		Jobs15Tests.Jobs15.ToLobby("jobs15m-pirates");
+		Play.ToLobby("jobs15m-pirates");
 		Play.Tap("StageView");
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		// The map's view as a prefab would hold it, with the path's points under the path.

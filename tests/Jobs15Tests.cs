@@ -5,18 +5,9 @@ using Xunit;
 
 public class Jobs15Tests
 {
-	// From the start to the lobby against a data set of tests/data.
+	// Steps the tests of the older round share.
 	internal static class Jobs15
 	{
-		public static void ToLobby(string data)
-		{
-			// A static of the stage buttons that outlives one run of the program in the test process.
-			StageView.lastStageClickTime = 0;
-			Play.Start(data);
-			EngineHost.Frames(Commands.SettleFrames);
-			Play.Tap("BDSplashScreen");
-			Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
-		}
 
 		// The open window of that class (not a placeholder some reference got).
 		public static T Shown<T>() where T : Component
@@ -122,7 +113,7 @@ public class Jobs15Tests
 		// round was made for (the client keeps only high-stakes stages), the standard flow's card select with that many cards.
 		public static void ToBingoCardSelect(string data, int cards)
 		{
-			ToLobby(data);
+			Play.ToLobby(data);
 			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), BingoTable);
 			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 			Play.Tap("StageView");
@@ -176,7 +167,7 @@ public class Jobs15Tests
 	[Fact]
 	public void StandardCardSelectSetsTheCardsOrSendsToTheStore()
 	{
-		Jobs15.ToLobby("jobs15-standard");
+		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
 		Jobs15.SelectCards(4);
 		Assert.Null(Jobs15.Shown<PowerCardsView>());
@@ -196,7 +187,7 @@ public class Jobs15Tests
 	[Fact]
 	public void PowerupSlotSpinsForCoinsAndBuyPowerupsSetsTheRound()
 	{
-		Jobs15.ToLobby("jobs15-standard");
+		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
 		Jobs15.SelectCards(1);
 		Assert.Equal(2, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
@@ -270,7 +261,7 @@ public class Jobs15Tests
 	[Fact]
 	public void PiratesCardSelectSetsTheCardsAndItsBackButtonLeaves()
 	{
-		Jobs15.ToLobby("jobs15-standard");
+		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
 		PiratesCardSelectView pirates = PiratesCardSelectView.InstantiateWindowView();
 		pirates.Show();

@@ -92,6 +92,8 @@ public static class Play
 		// A new player is not signed in to the social stand-in that an earlier test used.
 		Facebook.Unity.FB.LogOut();
 		Authenticator.facebookId = null;
+		// The time of the last stage tap is a static that outlives a run: a real start has a fresh one.
+		StageView.lastStageClickTime = 0;
 		DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(DataPath);
 		File.WriteAllText(Path.Combine(DataPath, "BingoEnvironment.json"),
@@ -126,9 +128,9 @@ public static class Play
 	}
 
 	// From the start to the lobby: splash, tap, loading, lobby (a player past the tutorial).
-	public static void ToLobby()
+	public static void ToLobby(string serverData = "lobby")
 	{
-		Start("lobby");
+		Start(serverData);
 		EngineHost.Frames(Commands.SettleFrames);
 		Assert.True(InScene("SplashScreenView"), "no splash");
 		Tap("BDSplashScreen");
