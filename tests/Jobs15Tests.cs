@@ -120,6 +120,14 @@ public class Jobs15Tests
 			SelectCards(cards);
 		}
 
+		// The power cards' play button, then the round's cards.
+		public static CardView[] PlayIntoBingoRound()
+		{
+			PowerCardsView powerCards = Shown<PowerCardsView>();
+			Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
+			return InBingoRound();
+		}
+
 		// The round's scene, once up: its cards in order, with the cells their prefab holds.
 		public static CardView[] InBingoRound()
 		{
@@ -223,9 +231,7 @@ public class Jobs15Tests
 	public void BingoRoundDealsCallsDaubsAndJudgesBingos()
 	{
 		Jobs15.ToBingoCardSelect("jobs15-standard", 2);
-		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
-		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
-		CardView[] cards = Jobs15.InBingoRound();
+		CardView[] cards = Jobs15.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(GameData.State.InProgress, data.state);
 		Assert.Equal(2, cards.Length);
@@ -291,9 +297,7 @@ public class Jobs15Tests
 	public void GoodBingoIsPostedRankedAndPaidAfterExtraCallsBoughtForCoins()
 	{
 		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
-		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
-		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
-		CardView[] cards = Jobs15.InBingoRound();
+		CardView[] cards = Jobs15.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		TopBarController bar = ((GameSceneController)Play.View).topBarController;
@@ -330,9 +334,7 @@ public class Jobs15Tests
 	{
 		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
 		GameController.CurrentStage().extraCallsCost = 10000;
-		PowerCardsView powerCards = Jobs15.Shown<PowerCardsView>();
-		Jobs15.Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
-		CardView[] cards = Jobs15.InBingoRound();
+		CardView[] cards = Jobs15.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
