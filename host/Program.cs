@@ -57,6 +57,7 @@ public static class SceneTable
 		StorePrefabs.Setup();
 		RoundPrefabs.Setup();
 		GiftingPrefabs.Setup();
+		OptionsPrefabs.Setup();
 	}
 
 	// The lobby scene's stage lists: the common one and the high rollers'.

@@ -52,33 +52,23 @@ public class Jobs12Tests
 		Play.Tap("BDOpenFeedback");
 		FeedbackWindowView feedback = Play.Find<FeedbackWindowView>();
 		Assert.NotNull(feedback);
-		BDSubmitFeedback submit = Submit(feedback);
-		submit.playerName.text = "Ann";
-		submit.email.text = "ann@mail";
-		submit.feedback.text = "The cards stick.";
-		submit.category.SelectedIndex = 4;
+		feedback.nameInputField.text = "Ann";
+		feedback.emailInputField.text = "ann@mail";
+		feedback.feedbackInputField.text = "The cards stick.";
+		feedback.categoryComboBox.SelectedIndex = 4;
 		Play.Tap("BDSubmitFeedback");
 		Assert.Contains(Prompts(), p => p.Contains("valid email"));
 		Assert.True(feedback.gameObject.activeInHierarchy);
-		submit.email.text = "ann@mail.example";
-		submit.feedback.text = "";
+		feedback.emailInputField.text = "";
+		Play.Tap("BDSubmitFeedback");
+		Assert.Contains(Prompts(), p => p.Contains("email is required"));
+		feedback.emailInputField.text = "ann@mail.example";
+		feedback.feedbackInputField.text = "";
 		Play.Tap("BDSubmitFeedback");
 		Assert.Contains(Prompts(), p => p.Contains("longer than 5"));
-		submit.feedback.text = "The cards stick.";
+		feedback.feedbackInputField.text = "The cards stick.";
 		Play.Tap("BDSubmitFeedback");
 		Assert.Contains(Prompts(), p => p.Contains("feedback was sent"));
-	}
-
-	// The feedback window's submit button, joined to the window's fields as its prefab joins them.
-	static BDSubmitFeedback Submit(FeedbackWindowView window)
-	{
-		BDSubmitFeedback submit = window.gameObject.AddComponent<BDSubmitFeedback>();
-		submit.feedbackController = window;
-		submit.playerName = window.nameInputField;
-		submit.email = window.emailInputField;
-		submit.feedback = window.feedbackInputField;
-		submit.category = window.categoryComboBox;
-		return submit;
 	}
 
 	[Fact]
@@ -111,8 +101,7 @@ public class Jobs12Tests
 	static string Redeem(PromoCodesView promo, string code)
 	{
 		promo.codeInputField.text = code;
-		promo.OnInputValueChange(code);
-		promo.SubmitPromoCode();
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == promo);
 		EngineHost.Frames(Commands.SettleFrames);
 		return promo.errorText.gameObject.activeSelf ? promo.errorText.GetTextComponent().text : "";
 	}
@@ -201,29 +190,24 @@ public class Jobs12Tests
 	public void DebugPanelButtonsChangeThePlayer()
 	{
 		Play.ToLobby();
-		OptionsWindowView.overrideDebugBuild = true; // as on a development server's address
-		try
-		{
-			Play.Tap("BDHudOptions");
-		}
-		finally
-		{
-			OptionsWindowView.overrideDebugBuild = false;
-		}
+		// A development server's address that still reaches the server stand-in (README: the debug panel).
+		VelrilixEnvironment<BingoEnvironment>.Instance.serverBaseUrl = "http://dev-a-tunnel@127.0.0.1:" + Play.Port;
+		Play.Tap("BDHudOptions");
 		OptionsWindowView options = Play.Find<OptionsWindowView>();
 		Assert.True(options.debugPanel.activeSelf);
 		QADebugPanel panel = options.debugPanel.GetComponent<QADebugPanel>();
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		int cash = inventory.QuantityOfItem("cash");
 		int tokens = inventory.QuantityOfItem("tokens");
-		panel.Give1kCoins();
-		panel.Give10Tokens();
-		panel.SetToAlmostLevel5();
+		foreach (string button in new[] { "Give1kCoins", "Give10Tokens", "SetToAlmostLevel5" })
+		{
+			Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == button);
+		}
 		Assert.Equal(cash + 1000, inventory.QuantityOfItem("cash"));
 		Assert.Equal(tokens + 1000, inventory.QuantityOfItem("tokens"));
 		Assert.Equal(1608, inventory.QuantityOfItem("xp"));
 		string id = Singleton<BingoPop>.Instance.userController.id;
-		panel.WipeUserData();
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "WipeUserData");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
 		EngineHost.Quit();
 		Play.Start("lobby", Play.DataPath);
