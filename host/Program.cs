@@ -65,6 +65,7 @@ public static class SceneTable
 		LobbyStagesController stages = ((LobbySceneController)root).StageController;
 		stages.commonStagesControllerPrefab.GetComponent<StagesController>().lobbyKey = "default";
 		stages.highRollerStagesControllerPrefab.lobbyKey = BingoPop.LOBBY_HIGH_ROLLER;
+		LobbySceneContent.Setup((LobbySceneController)root);
 	}
 
 	// Starts the game as the engine would: the first scene, then frames until it settles.

@@ -69,8 +69,14 @@ public class Jobs11Tests
 		Assert.Equal(dialogs + 1, EngineHost.FindAll<GenericWindowView>().Count());
 
 		ToRichLobby();
-		Play.Tap("ToggleHudView");
-		Assert.Equal(BingoPop.LOBBY_HIGH_ROLLER, Play.Find<LobbySceneController>().StageController.currentLobbyKey);
+		LobbyStagesController stages = Play.Find<LobbySceneController>().StageController;
+		string log = Jobs12Tests.Log(() => Play.Tap("ToggleHudView"));
+		Assert.Equal(BingoPop.LOBBY_HIGH_ROLLER, stages.currentLobbyKey);
+		Assert.Equal(User.stages.AllCarouselStages(BingoPop.LOBBY_HIGH_ROLLER).Count, ((HighRollerStagesController)EngineHost.FindAll<StagesController>().Single()).stageViews.Count);
+		log += Jobs12Tests.Log(() => Play.Tap("ToggleHudView"));
+		Assert.Equal("default", stages.currentLobbyKey);
+		Assert.Equal(User.stages.AllCarouselStages("default").Count, EngineHost.FindAll<StagesController>().Single().stageViews.Count);
+		Assert.DoesNotMatch("(?m)^Exception: ", log);
 	}
 
 	[Fact]

@@ -288,7 +288,6 @@ public class Jobs12Tests
 	{
 		Play.ToLobby();
 		HudItemView hud = ((LobbySceneController)Play.View).iconTokensHud.GetComponent<HudItemView>();
-		hud.bottomTextMesh.GetComponent<BPItemLabel>().itemKey = "tokens"; // the lobby scene's cherries counter
 		EngineHost.Frames(2);
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		inventory.Transaction("tokens", 7, "test", "test");
@@ -398,7 +397,7 @@ public class Jobs12Tests
 	}
 
 	// What the game writes to the log while the action runs.
-	static string Log(Action action)
+	internal static string Log(Action action)
 	{
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();

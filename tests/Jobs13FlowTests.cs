@@ -313,8 +313,13 @@ public class Jobs13FlowTests
 		Assert.True(Play.Until(() => (summary = Play.Find<GameSummaryViewDefault>()) != null && summary.continueButton.gameObject.activeSelf), "no summary; view " + Play.View);
 		Assert.True(summary.didJustFinishTutorial);
 		Assert.Contains("\"playedRiggedGame\":true", System.IO.File.ReadAllText(System.IO.Path.Combine(Play.DataPath, "private", "tutorial.json")).Replace(" ", ""));
-		Play.Tap("BDGameSummaryContinue");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
+		string log = Jobs12Tests.Log(() =>
+		{
+			Play.Tap("BDGameSummaryContinue");
+			Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
+		});
+		Assert.DoesNotMatch("(?m)^Exception: ", log);
+		Assert.Single(EngineHost.FindAll<StagesController>());
 		Assert.False(Game.gameFlowController.CurrentGameFlowExists());
 
 		// The first stage opened from the lobby completes the tutorial and reports it: a new start without the

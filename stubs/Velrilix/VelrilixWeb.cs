@@ -56,7 +56,8 @@ public static class VelrilixWeb
 
 	static IEnumerator Send(Request request, bool silently)
 	{
-		string url = JoinUrl(Config.Host, request.path);
+		// A request with no path (an endpoint not known before login) goes to the bare host and fails there as any other.
+		string url = JoinUrl(Config.Host, request.path ?? string.Empty);
 		byte[] body = null;
 		Dictionary<string, string> sendHeaders = new Dictionary<string, string>();
 		if (request.headers != null)
