@@ -1,6 +1,7 @@
 // The store's prefabs as their files would hold them: the card-back store's list, each product item's purchase button pointing at
-// its item, each card back's button on its item, the video-ad reward window's collect button pointing at its window, the
-// limited-time offer window's buy button pointing at its window, and the purchase-scale window's button calling its OnClick.
+// its item and its banner's text under its banner, each card back's button on its item, the video-ad reward window's collect
+// button pointing at its window, the limited-time offer window's buy button pointing at its window, and the purchase-scale
+// window's button calling its OnClick.
 using UnityEngine;
 
 public static class StorePrefabs
@@ -9,6 +10,7 @@ public static class StorePrefabs
 	{
 		CurrencyStoreListViewItem item = Resources.Load<GameObject>("Prefabs/LobbyView/Store/CurrencyStoreListViewItem").GetComponent<CurrencyStoreListViewItem>();
 		item.button.gameObject.AddComponent<BDPurchaseProduct>().listViewItemObject = item.gameObject;
+		Resources.Load<BPText>("Prefabs/LobbyView/Store/CurrencyStoreListViewItem/BannerText").transform.SetParent(item.banner.transform, false);
 
 		GameObject cardBackStore = (GameObject)Resources.Load(StoreView.StorePrefab);
 		Resources.Load<DauberListView>(cardBackStore.name + "/DauberListView").transform.SetParent(cardBackStore.transform, false);

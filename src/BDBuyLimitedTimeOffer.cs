@@ -19,7 +19,18 @@ public class BDBuyLimitedTimeOffer : ButtonDelegate {
     }
 
     private void DoBuyRealMoney() {
+        StoreProductData product = Singleton<BingoPop>.Instance.userController.store.data.storeProductData[offerView.eventData.limitedTimeOfferMoney.productRefName];
+        button.state = BPButton.State.Disabled;
+        GenericWindowView purchasePendingWindow = GenericWindowView.ShowTransactionResult(TalleTec.VelrilixPurchaseResult.InProgress);
 
+        Singleton<BingoPop>.Instance.purchaseController.Purchase(product.vendorProductId, product.rewardGroupName, (result, paymentProduct) => {
+            if(purchasePendingWindow != null)
+            {
+                purchasePendingWindow.Hide();
+            }
+
+            OnPurchaseComplete(result, paymentProduct);
+        });
     }
 
     public void OnPurchaseComplete(TalleTec.VelrilixPurchaseResult result, TalleTec.VelrilixPaymentProduct product) {

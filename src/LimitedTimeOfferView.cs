@@ -21,6 +21,12 @@ public class LimitedTimeOfferView : WindowController
 		LimitedTimeOfferData offer = view.Offer();
 		if (offer != null)
 		{
+			// A money offer's price is its product's, as the payment provider sells it.
+			TalleTec.VelrilixPaymentProduct product = eventData.limitedTimeOfferMoney != null ? BingoPop.Instance.purchaseController.GetProduct(eventData.limitedTimeOfferMoney.productRefName) : null;
+			if (product != null)
+			{
+				offer.formattedPrice = product.GetFormattedPrice();
+			}
 			view.offerImage.SetBaseSprite(offer.offerImageName);
 			view.offerTitle.SetText(offer.GetOfferTitleText(), false);
 			view.priceText.SetText(eventData.limitedTimeOfferVirtualCurrency != null ? offer.cost : offer.formattedPrice, false);

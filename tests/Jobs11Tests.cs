@@ -82,6 +82,9 @@ public class Jobs11Tests
 		Assert.Equal(1f, store.scaleData.GetMultiplier("tokens"));
 		CurrencyStoreListViewItem[] items = store.currencyStoreListView.items.Cast<CurrencyStoreListViewItem>().ToArray();
 		Assert.Equal(new[] { "50", "175" }, items.Select(i => i.quantity.GetTextComponent().text).ToArray());
+		Assert.True(items[1].banner.gameObject.activeSelf);
+		Assert.Equal("Best value", items[1].banner.GetComponentInChildren<BPText>().GetTextComponent().text);
+		Assert.EndsWith("17% FREE!", items[1].bannerText.GetTextComponent().text);
 
 		Play.Tap("BDShowStore", "storeType=Cash");
 		store = EngineHost.FindAll<CurrencyStoreView>().Last(v => v.gameObject.activeInHierarchy && v.currencyStoreListView != null && v.currencyStoreListView.productType == "cash");
@@ -188,6 +191,24 @@ public class Jobs11Tests
 		Assert.Equal(7000, User.Inventory.QuantityOfItem("cash"));
 		Assert.True(Play.Until(() => ServerQuantity("cash") == 7000, 1800), "not sent to the server");
 		Assert.True(Play.Until(() => offer == null, 600), "the offer stays");
+
+		// A real-money offer shows its product's price and buys it: unpaid it fails, paid its rewards come.
+		TapWhere<GenericHudView>(h => h.identifier == "cherry_crate");
+		offer = Play.Find<LimitedTimeOfferView>();
+		Assert.Equal("$4.99", offer.priceText.GetTextComponent().text);
+		EngineHost.Tap("BDBuyLimitedTimeOffer");
+		Assert.True(Play.Until(() => Showing("Failed"), 60), "no failed-transaction dialog");
+		EngineHost.Frames(Commands.SettleFrames);
+		TalleTec.UnityIAP_PaymentProvider.TestPaid = true;
+		try
+		{
+			Play.Tap("BDBuyLimitedTimeOffer");
+			Assert.True(Play.Until(() => User.Inventory.QuantityOfItem("tokens") == 560 && offer == null, 600), "not credited: " + User.Inventory.QuantityOfItem("tokens"));
+		}
+		finally
+		{
+			TalleTec.UnityIAP_PaymentProvider.TestPaid = false;
+		}
 	}
 
 	[Fact]
