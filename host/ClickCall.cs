@@ -1,4 +1,4 @@
-// Stands in for a button's click call kept in a prefab file: a click calls the named method of the target,
+// Stands in for a button's click call kept in a prefab file: a click calls the named method of the target (with its int argument, where it has one),
 // unless a button on the object is not interactable.
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,6 +8,9 @@ public class ClickCall : MonoBehaviour, IPointerClickHandler
 {
 	public MonoBehaviour target;
 	public string method;
+	// A call with an int argument passes that number.
+	public bool intArgument;
+	public int argument;
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
@@ -16,6 +19,6 @@ public class ClickCall : MonoBehaviour, IPointerClickHandler
 		{
 			return;
 		}
-		target.GetType().GetMethod(method).Invoke(target, null);
+		target.GetType().GetMethod(method).Invoke(target, intArgument ? new object[] { argument } : null);
 	}
 }

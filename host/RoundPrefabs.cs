@@ -1,5 +1,6 @@
 // The prefabs of the round windows (slot machine, gone-fishing card select, bait screen and milestone alert, treasure chest, jackpot win) whose names
-// are not their root script's, and the references and button calls that their prefab files would hold.
+// are not their root script's, and the references and button calls that their prefab files would hold; the older round's bingo card, power-up
+// slot, card select and pirates map, and the older GameScene's call board.
 using UnityEngine;
 
 public static class RoundPrefabs
@@ -45,6 +46,68 @@ public static class RoundPrefabs
 		tab.onMouseUpState = "rules";
 		// The rules screen that the rules state shows: a state with no further content.
 		Resources.Load<GameObject>("Prefabs/LobbyView/Rules/GameRulesState").GetComponent<WindowState>().stateContentPrefab = null;
+
+		// The bingo card: its 5x5 cells, each knowing its row and column (their daubs and marks are made in the round).
+		CardView card = ((GameObject)Resources.Load("Prefabs/GameView/bingoCard5x5")).GetComponent<CardView>();
+		for (int i = 0; i < 25; i++)
+		{
+			CardCellView cell = Child<CardCellView>(card.gameObject, "Cell" + i);
+			cell.row = i / 5;
+			cell.column = i % 5;
+			Object.DestroyImmediate(cell.daub.gameObject);
+			Object.DestroyImmediate(cell.customObject);
+		}
+
+		// The power-up slot: three reels with their shines, the spin button and the play button.
+		PowerupsSlotView slot = ((GameObject)Resources.Load(PowerupsSlotView.PowerupsSlotViewPrefab)).GetComponent<PowerupsSlotView>();
+		slot.powerupSlotReels = new PowerupsSlotReel[3];
+		for (int i = 0; i < 3; i++)
+		{
+			PowerupsSlotReel reel = Child<PowerupsSlotReel>(slot.gameObject, "Reel" + (i + 1));
+			reel.reelIndex = i;
+			reel.shines.Add(Child<Animator>(reel.gameObject, "Shine"));
+			slot.powerupSlotReels[i] = reel;
+		}
+		BDPowerupSlot spin = slot.spinButton.gameObject.AddComponent<BDPowerupSlot>();
+		Object.DestroyImmediate(spin.powerupSlotView.gameObject);
+		spin.powerupSlotView = slot;
+		BDPlayButtonPowerupSlot play = Child<BDPlayButtonPowerupSlot>(slot.gameObject, "PlayButton");
+		Object.DestroyImmediate(play.powerupsSlotView.gameObject);
+		play.powerupsSlotView = slot;
+
+		// The older card select: a button for each count of cards a stage allows, calling the window with its count.
+		GameObject oldSelect = (GameObject)Resources.Load(Old_CardSelectView.CardSelectPrefab);
+		for (int cards = 1; cards <= 4; cards++)
+		{
+			ClickCall call = Child<ClickCall>(oldSelect, "CardsButton" + cards);
+			call.target = oldSelect.GetComponent<Old_CardSelectView>();
+			call.method = "SelectNumberOfCards";
+			call.intArgument = true;
+			call.argument = cards;
+		}
+
+		// The pirates map: the path's points under the path, and the button that adds the won pieces.
+		PiratesMapView map = ((GameObject)Resources.Load("Prefabs/LobbyView/Pirates/PiratesMapView")).GetComponent<PiratesMapView>();
+		for (int i = 0; i < 6; i++)
+		{
+			Child<RectTransform>(map.PiratesMap.pathController.gameObject, "Point" + i);
+		}
+		ClickCall add = Child<ClickCall>(map.gameObject, "AddPiecesButton");
+		add.target = map;
+		add.method = "AddPieces";
+	}
+
+	// The older GameScene's content the bingo round reads: the call board's five columns.
+	public static void BingoTable(Component root)
+	{
+		GameSceneController scene = (GameSceneController)root;
+		scene.callBoard.GridColumn = new UnityEngine.UI.VerticalLayoutGroup[5];
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject column = new GameObject("Column" + i, typeof(RectTransform));
+			column.transform.SetParent(scene.callBoard.transform, false);
+			scene.callBoard.GridColumn[i] = column.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+		}
 	}
 
 	// A placeholder child carrying the script, part of the prefab.

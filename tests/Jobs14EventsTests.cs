@@ -75,7 +75,7 @@ public class Jobs14EventsTests
 	public void QuadrupleBingoOnTheFirstCardWinsTheJackpot()
 	{
 		Play.ToLobby("jobs14d-jackpot");
-		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs15Tests.Jobs15.BingoTable);
+		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window");
 		// The number of cards the bet window's prefab would hold for a bingo round.

@@ -10,7 +10,7 @@ public class Jobs15MoreTests
 		// The standard flow from the stage to the bingo round's scene (the older GameScene root) with two cards.
 		public static void ToRound()
 		{
-			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), Jobs15Tests.Jobs15.BingoTable);
+			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
 			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 			Play.Tap("StageView");
 			CardSelectView select = Jobs15Tests.Jobs15.Shown<CardSelectView>();
@@ -123,7 +123,7 @@ public class Jobs15MoreTests
 		Assert.Null(Jobs15Tests.Jobs15.Shown<GoneFishingMilestoneRedeemView>());
 	}
 
-	// F5: the pirates map of the stage (five pieces won, a first tier of four): the pieces merge on the map, one stays
+	// F5: the pirates map of the stage (five pieces won, a first tier of four): its button merges the pieces on the map, one stays
 	// unmerged; the full tier opens the chest, whose redeem counts the map complete and leads to the next tier.
 	[Fact]
 	public void PiratesMapMergesPiecesAndAFullTierOpensTheChest()
@@ -131,16 +131,9 @@ public class Jobs15MoreTests
 		Play.ToLobby("jobs15m-pirates");
 		Play.Tap("StageView");
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
-		// The map's view as a prefab would hold it, with the path's points under the path.
-		GameObject prefab = (GameObject)Resources.Load("Prefabs/LobbyView/Pirates/PiratesMapView");
-		Transform path = prefab.GetComponent<PiratesMapView>().PiratesMap.pathController.transform;
-		for (int i = 0; i < 6; i++)
-		{
-			new GameObject("Point" + i, typeof(RectTransform)).transform.SetParent(path, false);
-		}
-		PiratesMapView map = Object.Instantiate(prefab).GetComponent<PiratesMapView>();
+		PiratesMapView map = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/LobbyView/Pirates/PiratesMapView"))).GetComponent<PiratesMapView>();
 		EngineHost.Frames(30);
-		map.AddPieces();
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == map);
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_unmerged"));
 		Assert.Equal(4, inventory.QuantityOfItem("stage1_map_merged"));
 		Assert.False(map.piratesBackButton.interactable);

@@ -42,45 +42,13 @@ public class Jobs15Tests
 			Play.Tap(typeof(T).Name + "#" + index);
 		}
 
-		// The older GameScene's content the round reads: the call board's five columns.
-		public static void BingoTable(Component root)
-		{
-			GameSceneController scene = (GameSceneController)root;
-			scene.callBoard.GridColumn = new UnityEngine.UI.VerticalLayoutGroup[5];
-			for (int i = 0; i < 5; i++)
-			{
-				GameObject column = new GameObject("Column" + i, typeof(RectTransform));
-				column.transform.SetParent(scene.callBoard.transform, false);
-				scene.callBoard.GridColumn[i] = column.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
-			}
-		}
-
-		// The card prefab's 5x5 cells, as the card's Configure would find them.
-		public static void Cells(CardView card)
-		{
-			for (int row = 0; row < 5; row++)
-			{
-				for (int column = 0; column < 5; column++)
-				{
-					GameObject cell = new GameObject("Cell" + row + column, typeof(RectTransform));
-					cell.transform.SetParent(card.transform, false);
-					cell.SetActive(false);
-					cell.AddComponent<BPText>();
-					CardCellView view = cell.AddComponent<CardCellView>();
-					view.row = row;
-					view.column = column;
-					view.label = cell;
-					cell.SetActive(true);
-					view.Initialize(card.cardIndex, card);
-				}
-			}
-		}
-
-		// A click on the card's cell (the daubs of a line come one after another).
+		// A click on the card's cell, which its button takes on the pointer's down after a short delay (the daubs of a line
+		// come one after another).
 		public static void Daub(int card, CardCellData cell)
 		{
 			int index = EngineHost.FindAll<CardCellView>().Where(c => c.gameObject.activeInHierarchy).ToList().FindIndex(v => v.cardIndex == card && v.row == cell.row && v.column == cell.column);
 			EngineHost.Tap("CardCellView", index);
+			EngineHost.Frames(3);
 		}
 
 		// A row, column or diagonal of the card whose numbers are all called (the free centre counts), or null.
@@ -114,7 +82,7 @@ public class Jobs15Tests
 		public static void ToBingoCardSelect(string data, int cards)
 		{
 			Play.ToLobby(data);
-			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), BingoTable);
+			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
 			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 			Play.Tap("StageView");
 			SelectCards(cards);
@@ -128,16 +96,11 @@ public class Jobs15Tests
 			return InBingoRound();
 		}
 
-		// The round's scene, once up: its cards in order, with the cells their prefab holds.
+		// The round's scene, once up: its cards in order.
 		public static CardView[] InBingoRound()
 		{
 			Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
-			CardView[] cards = EngineHost.FindAll<CardView>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.cardIndex).ToArray();
-			foreach (CardView card in cards)
-			{
-				Cells(card);
-			}
-			return cards;
+			return EngineHost.FindAll<CardView>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.cardIndex).ToArray();
 		}
 
 		// The coins on the round's cards: the bingo and rank prizes and any coin tile daubed.
@@ -190,10 +153,11 @@ public class Jobs15Tests
 		Assert.Equal("Standard", Singleton<BingoPop>.Instance.gameFlowController.getCurrentFlow());
 	}
 
-	// F6: at the standard flow's power-up step, the power-up slot spins for the stage's coin price (a second spin with too
-	// few coins warns instead), and the high-stakes power-up window takes the chosen power-up and its price into the round.
+	// F6: at the standard flow's power-up step, the power-up slot's spin button spins its three reels for the stage's coin
+	// price (a second spin with too few coins warns instead); its play button takes the power-ups the reels picked into the
+	// round and moves the flow on.
 	[Fact]
-	public void PowerupSlotSpinsForCoinsAndBuyPowerupsSetsTheRound()
+	public void PowerupSlotSpinsForCoinsAndPlaysThePicksInTheRound()
 	{
 		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
@@ -205,23 +169,33 @@ public class Jobs15Tests
 		PowerupsSlotView slot = (PowerupsSlotView)PowerupsSlotView.InstantiateWindowView();
 		slot.Show();
 		EngineHost.Frames(30);
-		Jobs15.Press<BDPowerupSlot>(slot, b => b.powerupSlotView = slot);
+		Jobs15.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
 		Assert.Equal(coins - 3000, user.Inventory.Coins);
-		Assert.True(PlayerPrefs.HasKey("stage1_powerup_slot"));
+		string[] picked = slot.powerupSlotReels.Select(r => r.selectedPowerUp.InventoryKey()).ToArray();
+		Assert.Equal(3, picked.Length);
+		Assert.Equal("[" + string.Join(",", slot.powerupSlotReels.Select(r => r.selectedPowerUp.Id())) + "]", PlayerPrefs.GetString("stage1_powerup_slot"));
 		int storeButtons = Jobs15.StoreButtons(BPStore.StoreType.Cash);
-		Jobs15.Press<BDPowerupSlot>(slot, b => b.powerupSlotView = slot);
+		Jobs15.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
 		Assert.Equal(coins - 3000, user.Inventory.Coins);
 		Assert.Equal(storeButtons + 1, Jobs15.StoreButtons(BPStore.StoreType.Cash));
 
-		HighStakesBuyPowerupsView buy = (HighStakesBuyPowerupsView)HighStakesBuyPowerupsView.InstantiateWindowView();
-		buy.Show();
-		EngineHost.Frames(30);
-		Play.Tap("HighStakesPowerupListViewItem");
-		Jobs15.Press<BDBuyPowerupsHighStakes>(buy, b => b.highStakesBuyPowerupsView = buy);
-		GameData data = Singleton<BingoPop>.Instance.gameController.data;
-		Assert.Equal(new[] { "extra_daub" }, data.powerupsForGame.ToArray());
-		Assert.Equal(buy.CalculatePowerupCost("extra_daub"), data.totalPowerupCost);
+		Jobs15.TapWhere<BDPlayButtonPowerupSlot>(b => b.powerupsSlotView == slot);
+		Assert.Equal(picked, Singleton<BingoPop>.Instance.gameController.data.powerupsForGame.ToArray());
 		Assert.Equal(3, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
+	}
+
+	// F3: outside the new-postcards A/B group, the stage opens the older card select; its two-card button sets the round's
+	// cards and moves on to the power cards.
+	[Fact]
+	public void OldCardSelectButtonSetsTheCards()
+	{
+		Play.ToLobby("jobs15-oldselect");
+		Play.Tap("StageView");
+		Old_CardSelectView select = Jobs15.Shown<Old_CardSelectView>();
+		Assert.NotNull(select);
+		Jobs15.TapWhere<ClickCall>(c => c.target == select && c.argument == 2);
+		Assert.Equal(2, Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
+		Assert.NotNull(Jobs15.Shown<PowerCardsView>());
 	}
 
 	// F1: the bingo round from the arrival of its scene's root (the older GameScene root, GameSceneController): two cards
@@ -353,7 +327,7 @@ public class Jobs15Tests
 		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
 	}
 
-	// F1: with a power-up bought for the round, the power-up meter (on its button in the scene) fills a tenth with each
+	// F1: with a power-up bought for the round (at its price), the power-up meter (on its button in the scene) fills a tenth with each
 	// call (the stage's interval of ten) and, full, fires the power-up by itself: the extra daub marks a cell of the card
 	// and the round's power-up count goes down.
 	[Fact]
@@ -365,6 +339,7 @@ public class Jobs15Tests
 		EngineHost.Frames(30);
 		Play.Tap("HighStakesPowerupListViewItem");
 		Jobs15.Press<BDBuyPowerupsHighStakes>(buy, b => b.highStakesBuyPowerupsView = buy);
+		Assert.Equal(buy.CalculatePowerupCost("extra_daub"), Singleton<BingoPop>.Instance.gameController.data.totalPowerupCost);
 		Jobs15.InBingoRound();
 		GameSceneController scene = (GameSceneController)Play.View;
 		// The meter the scene holds on its button (a placeholder): added once the scene is up, so its references get filled.
