@@ -113,6 +113,14 @@ public static class Commands
 				EngineHost.Tap(name, index, fields);
 			}
 			break;
+		case "swipe":
+			{
+				string name;
+				int index;
+				Target(words[1], out name, out index);
+				EngineHost.Swipe(name, index);
+			}
+			break;
 		case "drag":
 			{
 				string from, to;

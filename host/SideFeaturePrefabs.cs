@@ -28,15 +28,23 @@ public static class SideFeaturePrefabs
 		}
 	}
 
-	// The scratch card: its cell and scratch-field templates inside it, pointing at its card; the prize
-	// screen pointing at it, with its six opening sounds and six prize panels.
+	// The scratch card: its cell and scratch-field templates inside it, pointing at its card, the field with a daub
+	// sound and its foil scratched by a square brush that clears all it covers; the prize screen, hidden until the
+	// card is complete, pointing at it, with its six opening sounds and six prize panels.
 	static void ScratchCardPrefab()
 	{
 		ScratchCard card = ((GameObject)Resources.Load(ScratchCard.ScratcherViewPrefab)).AddComponent<ScratchCard>();
 		Template(card.bingoCard.BingoCellPrefab, card.gameObject);
 		Template(card.ScratchablePrefab, card.gameObject);
-		card.ScratchablePrefab.GetComponent<Scratchable>().bingoCard = card.bingoCard;
+		Scratchable cell = card.ScratchablePrefab.GetComponent<Scratchable>();
+		cell.bingoCard = card.bingoCard;
+		cell.DaubSounds.Add(Resources.Load<AudioSource>(ScratchCard.ScratcherViewPrefab + "/DaubSound"));
+		cell.DaubSounds[0].transform.SetParent(cell.transform, false);
+		ScratchableImage foil = cell.FoilImage;
+		foil.ScratchBrushTexture = new Texture2D(foil.BrushSize, foil.BrushSize);
+		foil.ScratchBrushTexture.SetPixels(new Color[foil.BrushSize * foil.BrushSize]);
 		ScratcherPrizeScreen prize = card.prizeScreen;
+		prize.gameObject.SetActive(false);
 		Object.DestroyImmediate(prize.scratchCard.gameObject);
 		prize.scratchCard = card;
 		Click(card.BuyMoreButton.gameObject, card, "ShowPurchaseConfirmationPopup");

@@ -97,22 +97,35 @@ public class Jobs14Tests
 		Play.Tap("ClickCall#" + open.FindIndex(c => c.gameObject == button));
 	}
 
-	// E1: the scratch card opens on a bought card, its cells reveal and the prize shown is paid in cherries, spending
-	// a scratcher; buying five more (pressed and confirmed twice, as the card asks) spends the server's price in cherries.
+	// E1: the scratch card opens on a bought card, its prize screen hidden; each cell scratched with the pointer is revealed,
+	// and the prize screen then shows what the daubed cells make (stage1's bingo patterns in this data set, the cherry tile),
+	// which collecting pays into the inventory and the server, spending a scratcher; buying five more (pressed and confirmed
+	// twice, as the card asks) spends the server's price in cherries.
 	[Fact]
 	public void ScratchCardPaysItsPrizeAndBuysMoreWithCherries()
 	{
-		Play.ToLobby();
+		Play.ToLobby("jobs14d-jackpot");
 		int scratchers = Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free");
 		Play.Tap("BDScratcherButton");
 		ScratchCard card = Play.Find<ScratchCard>();
 		Assert.True(card.bIsCardPurchased);
+		Assert.False(card.prizeScreen.gameObject.activeSelf);
+		Scratchable[] cells = card.GetComponentsInChildren<Scratchable>();
+		Assert.Equal(35, cells.Length);
+		for (int i = 0; i < cells.Length; i++)
+		{
+			Commands.Run("swipe Scratchable#" + i);
+			Assert.True(cells[i].IsRevealed());
+		}
+		BingoCard bingo = card.bingoCard;
+		int bingos = BingoValidator.GetBingoDataForStageKey("stage1").Count(b => b.cellList.All(c => bingo.IsCellDaubed(c.Key, c.Value)));
+		int won = new[] { 0, 5, 15, 25, 50 }[System.Math.Min(bingos, 4)] + bingo.cardData.GetRewardTileCells(true).Where(c => c.rewardTileName == "tokens").Sum(c => c.rewardTileQuantity);
 		Assert.True(card.prizeScreen.gameObject.activeSelf);
+		Assert.Equal(won == 0 ? "Better luck next time!" : won + (won > 1 ? " CHERRIES!" : " CHERRY!"), card.prizeScreen.RewardText.GetTextComponent().text);
 		int cherries = Inventory.Tokens;
-		string prize = card.prizeScreen.RewardText.GetTextComponent().text;
-		int won = prize.Contains("CHERR") ? int.Parse(prize.Split(' ')[0]) : 0;
 		Click(card.prizeScreen.GetComponentsInChildren<ClickCall>()[0].gameObject);
 		Assert.Equal(cherries + won, Inventory.Tokens);
+		Assert.True(Play.Until(() => Jobs10.ServerQuantity(Singleton<BingoPop>.Instance.userController.id, "tokens") == cherries + won, 600));
 		Assert.Equal(scratchers - 1, Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free"));
 		int bought = Inventory.QuantityOfItem("bingo_scratcher");
 		cherries = Inventory.Tokens;

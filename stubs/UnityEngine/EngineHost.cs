@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: EngineHost, the control surface the host program and the tests drive the engine with (frames, scenes, taps, drags, keys, quit).
+// Stand-in for the Unity engine: EngineHost, the control surface the host program and the tests drive the engine with (frames, scenes, taps, drags, swipes, keys, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -178,6 +178,30 @@ namespace UnityEngine
 			}
 			foreach (IEndDragHandler h in Handlers<IEndDragHandler>(source))
 				Run(() => h.OnEndDrag(data));
+		}
+
+		// Holds the primary pointer down and moves it across the active object's screen rect (an overlay canvas: screen is
+		// world), row by row from its lower left corner to its upper right, one of steps × steps points a frame; then lets go.
+		public static void Swipe(string typeName, int index = 0, int steps = 5)
+		{
+			Component target = FindActive(typeName, index);
+			if (target is null)
+			{
+				Debug.LogError("Swipe: no active " + typeName + "#" + index);
+				return;
+			}
+			Transform t = target.transform;
+			Rect rect = t is RectTransform r ? r.rect : new Rect();
+			for (int row = 0; row < steps; row++)
+			{
+				for (int column = 0; column < steps; column++)
+				{
+					Vector2 local = rect.min + Vector2.Scale(rect.size, new Vector2(column, row) / (steps - 1));
+					Input.Point(t.TransformPoint(local), true);
+					EngineLoop.Frame();
+				}
+			}
+			Input.Point(Input.mousePosition, false);
 		}
 
 		// Pointer down, up and click to the object's handlers, the click to the first interactable Button only (so a placeholder

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input; no real device, only keys pressed through EngineHost.PressKey (down for one frame).
+// Stand-in for the Unity engine: Input; no real device, only keys pressed through EngineHost.PressKey (down for one frame)
+// and the primary pointer that EngineHost.Swipe holds and moves.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,8 @@ namespace UnityEngine
 		static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
+		static bool pointerHeld;
+		static Vector3 pointerPosition;
 
 		public static bool GetKeyDown(KeyCode key)
 		{
@@ -26,7 +29,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && pointerHeld;
 		}
 
 		public static bool GetMouseButtonDown(int button)
@@ -41,7 +44,7 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition
 		{
-			get { return Vector3.zero; }
+			get { return pointerPosition; }
 		}
 
 		public static int touchCount
@@ -50,6 +53,13 @@ namespace UnityEngine
 		}
 
 		public static bool multiTouchEnabled { get; set; } = true;
+
+		// The pointer stays where it was let go, as a mouse does.
+		internal static void Point(Vector3 position, bool held)
+		{
+			pointerPosition = position;
+			pointerHeld = held;
+		}
 
 		internal static void Press(KeyCode key)
 		{
@@ -69,6 +79,7 @@ namespace UnityEngine
 			pressed.Clear();
 			down.Clear();
 			up.Clear();
+			Point(Vector3.zero, false);
 		}
 	}
 }
