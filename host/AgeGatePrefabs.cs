@@ -1,5 +1,6 @@
 // The age picker's prefab as its file would hold it: its window script, the buttons that open the age list and
-// submit the age, and the age entry template's select button.
+// submit the age, and the age entry template's select button; each refers back to the window or its entry (the
+// entry's text and selection mark are its own children).
 using UnityEngine;
 
 public static class AgeGatePrefabs
@@ -7,15 +8,27 @@ public static class AgeGatePrefabs
 	public static void Setup()
 	{
 		ConfirmAgeWindowView window = ((GameObject)Resources.Load(ConfirmAgeWindowView.ConfirmAgePrefab)).AddComponent<ConfirmAgeWindowView>();
-		Button<BDOpenAgeScroll>(window).confirmAgeWindowView = window;
-		Button<BDSubmitAge>(window).confirmAgeWindowView = window;
-		window.ageViewTemplate.gameObject.AddComponent<BDSelectAge>().ageView = window.ageViewTemplate;
+		Replace(ref Button<BDOpenAgeScroll>(window).confirmAgeWindowView, window);
+		Replace(ref Button<BDSubmitAge>(window).confirmAgeWindowView, window);
+		AgeView template = window.ageViewTemplate;
+		Replace(ref template.gameObject.AddComponent<BDSelectAge>().ageView, template);
+		Replace(ref template.confirmAgeWindowView, window);
 	}
 
 	static T Button<T>(ConfirmAgeWindowView window) where T : Component
 	{
 		GameObject button = (GameObject)Resources.Load(ConfirmAgeWindowView.ConfirmAgePrefab + "/" + typeof(T).Name);
 		button.transform.SetParent(window.transform, false);
-		return button.AddComponent<T>();
+		return button.GetComponent<T>();
+	}
+
+	// Swaps the blank placeholder made for a reference for the prefab's own object.
+	static void Replace<T>(ref T reference, T value) where T : Component
+	{
+		if (reference != null && reference != value)
+		{
+			Object.DestroyImmediate(reference.gameObject);
+		}
+		reference = value;
 	}
 }

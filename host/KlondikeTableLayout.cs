@@ -1,4 +1,4 @@
-// Stand-in for the GameScene scene file's content: the Klondike table (cards controller, 4 foundations, 7 tableau piles, draw and discard piles, undo button) wired to the scene's SolitaireGameController; and the content of its win animation's prefab.
+// Stand-in for the GameScene scene file's content: the Klondike table (cards controller, 4 foundations, 7 tableau piles, draw and discard piles, undo button with its click call) wired to the scene's SolitaireGameController; and the content of its win animation's prefab.
 // The scene table's setup (Setup) adds it to the scene's root and keeps the game controller asleep; its Awake builds the table from
 // placeholders, then wakes the game controller before the cards controller, whose Awake needs the controller the game controller gives it.
 using System.Collections.Generic;
@@ -74,6 +74,11 @@ public class KlondikeTableLayout : MonoBehaviour
 		UndoButton undo = Object.Instantiate(Resources.Load<GameObject>(UndoButtonPrefab)).GetComponent<UndoButton>();
 		undo.transform.SetParent(table.transform, false);
 		Replace(ref undo.cardsController, cards);
+		// The undo button's Button sits on its own object, its click calling OnClick.
+		Replace(ref undo.button, undo.gameObject.AddComponent<Button>());
+		ClickCall undoClick = undo.gameObject.AddComponent<ClickCall>();
+		undoClick.target = undo;
+		undoClick.method = "OnClick";
 
 		Replace(ref game.cardsController, cards);
 		game.gameObject.SetActive(true);

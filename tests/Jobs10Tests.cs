@@ -187,8 +187,12 @@ public class Jobs10Tests
 		AgeGateView gate = Play.Find<AgeGateView>();
 		Assert.NotNull(gate);
 		Assert.False(PlayerPrefs.HasKey(AgeGateView.NumberTriesKey));
-		gate.continueButton.onClick.Invoke();
-		EngineHost.Frames(5);
+		// The picker opens with no uncaught exception.
+		Assert.DoesNotMatch("(?m)^Exception: ", Jobs12Tests.Log(() =>
+		{
+			gate.continueButton.onClick.Invoke();
+			EngineHost.Frames(5);
+		}));
 		ConfirmAgeWindowView window = Play.Find<ConfirmAgeWindowView>();
 		Assert.NotNull(window);
 		Assert.Equal(0, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));

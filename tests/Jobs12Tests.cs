@@ -398,7 +398,7 @@ public class Jobs12Tests
 	}
 
 	// What the game writes to the log while the action runs.
-	static string Log(Action action)
+	internal static string Log(Action action)
 	{
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();

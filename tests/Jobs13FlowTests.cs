@@ -205,6 +205,10 @@ public class Jobs13FlowTests
 
 		GameSummaryViewDefault summary = null;
 		Assert.True(Play.Until(() => (summary = Play.Find<GameSummaryViewDefault>()) != null && summary.continueButton.gameObject.activeSelf), "no summary");
+		// The coin and cherry reward cards reached the foundations, and the summary counted the round.
+		Assert.Contains("cash", round.collectedCollectibles);
+		Assert.Contains("tokens", round.collectedCollectibles);
+		Assert.Equal(round.earnedToken.value.ToString(), summary.totalEarnedBar.totalTokens.GetTextComponent().text);
 		Play.Tap("BDGameSummaryContinue");
 		Assert.True(round.earnedPuzzles.value > 0, "no puzzle piece");
 		Assert.True(Play.Until(() => Play.Find<HighStakesPostcardView>() != null), "no postcard");

@@ -114,6 +114,20 @@ public class Jobs13RoundTests
 		Assert.Equal(fromCount, from.cards.Count);
 		Assert.True(move.Item1.faceUp);
 		Assert.True(at == 0 || from.cards[at - 1].faceUp == belowFaceUp);
+
+		// Past the undo limit the label shows 0, the button is off, and a tap undoes nothing.
+		for (int i = 2; i < SolitaireConfigValues.UndoCount; i++)
+		{
+			Round.DrawCard();
+			Play.Tap("UndoButton");
+		}
+		UndoButton undo = Play.Find<UndoButton>();
+		Assert.Equal("0", undo.undoCountLabel.text);
+		Assert.False(undo.button.interactable);
+		Round.DrawCard();
+		int discarded = k.DiscardPile.cards.Count;
+		Play.Tap("UndoButton");
+		Assert.Equal(discarded, k.DiscardPile.cards.Count);
 	}
 
 	[Fact]
