@@ -21,4 +21,13 @@ public class ClickCall : MonoBehaviour, IPointerClickHandler
 		}
 		target.GetType().GetMethod(method).Invoke(target, intArgument ? new object[] { argument } : null);
 	}
+
+	// Gives the button a click call of the target's method.
+	public static ClickCall Add(GameObject button, MonoBehaviour target, string method)
+	{
+		ClickCall call = button.AddComponent<ClickCall>();
+		call.target = target;
+		call.method = method;
+		return call;
+	}
 }

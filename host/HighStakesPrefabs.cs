@@ -31,9 +31,7 @@ public static class HighStakesPrefabs
 			ad.cardReel = cards.powerupCardReels[i];
 			ad.index = i;
 		}
-		ClickCall reset = cards.resetPowerupsButton.gameObject.AddComponent<ClickCall>();
-		reset.target = cards;
-		reset.method = "OnResetButtonClicked";
+		ClickCall.Add(cards.resetPowerupsButton.gameObject, cards, "OnResetButtonClicked");
 		cards.PlayButton.gameObject.AddComponent<BDPlayButtonPowerupCard>().powerupCardView = cards;
 		cards.CardAnimationEventHandler = cards.CardAnimator.gameObject.AddComponent<PowerCardsAnimationEventHandler>();
 		cards.CardAnimationEventHandler.powerCardsView = cards;
@@ -45,9 +43,7 @@ public static class HighStakesPrefabs
 		summary.skipButton.gameObject.AddComponent<BDGameSummarySkip>().view = summary;
 		summary.continueButton.gameObject.AddComponent<BDGameSummaryContinue>().view = summary;
 		LevelUpAnimation levelUp = Prefab<LevelUpAnimation>(LevelUpAnimation.LevelUpAnimationPrefab);
-		ClickCall levelUpClick = levelUp.gameObject.AddComponent<ClickCall>();
-		levelUpClick.target = levelUp;
-		levelUpClick.method = "ClickOn";
+		ClickCall.Add(levelUp.gameObject, levelUp, "ClickOn");
 
 		HighStakesPostcardView postcard = Prefab<HighStakesPostcardView>(HighStakesPostcardView.HighStakesPostcardViewPrefab);
 		Child<BDAddPieces>(postcard.gameObject, "AddPiecesButton").postcard = postcard.postcardView;

@@ -76,9 +76,7 @@ public class KlondikeTableLayout : MonoBehaviour
 		Replace(ref undo.cardsController, cards);
 		// The undo button's Button sits on its own object, its click calling OnClick.
 		Replace(ref undo.button, undo.gameObject.AddComponent<Button>());
-		ClickCall undoClick = undo.gameObject.AddComponent<ClickCall>();
-		undoClick.target = undo;
-		undoClick.method = "OnClick";
+		ClickCall.Add(undo.gameObject, undo, "OnClick");
 
 		Replace(ref game.cardsController, cards);
 		game.gameObject.SetActive(true);

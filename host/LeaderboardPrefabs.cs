@@ -57,9 +57,7 @@ public static class LeaderboardPrefabs
 		layout.alltimeTab = state.boardTypes[2].gameObject;
 		PointAt(controller.gameObject, state);
 		HighStakesCardSelectView select = ((GameObject)Resources.Load(HighStakesCardSelectView.HighStakesCardSelectPrefab)).GetComponent<HighStakesCardSelectView>();
-		ClickCall open = select.leaderboardsButton.AddComponent<ClickCall>();
-		open.target = select;
-		open.method = "ShowLeaderboards";
+		ClickCall.Add(select.leaderboardsButton, select, "ShowLeaderboards");
 
 		Resources.Load<GameObject>("Prefabs/Leaderboards/GenericLeaderListViewItem").AddComponent<LeaderListViewItem>();
 		// The payout list's state is handed to it when the payout screen makes it.

@@ -25,7 +25,7 @@ public static class OptionsPrefabs
 		submit.category = feedback.categoryComboBox;
 
 		PromoCodesView promo = ((GameObject)Resources.Load("Prefabs/LobbyView/PromoCodesView")).GetComponent<PromoCodesView>();
-		Click(promo.redeemButton.gameObject, promo, "SubmitPromoCode");
+		ClickCall.Add(promo.redeemButton.gameObject, promo, "SubmitPromoCode");
 		ValueChangedCall change = promo.codeInputField.gameObject.AddComponent<ValueChangedCall>();
 		change.target = promo;
 		change.method = "OnInputValueChange";
@@ -35,14 +35,7 @@ public static class OptionsPrefabs
 		{
 			GameObject button = (GameObject)Resources.Load("Prefabs/LobbyView/OptionsWindowView/DebugPanel/" + method);
 			button.transform.SetParent(panel.transform, false);
-			Click(button, panel, method);
+			ClickCall.Add(button, panel, method);
 		}
-	}
-
-	static void Click(GameObject button, MonoBehaviour target, string method)
-	{
-		ClickCall call = button.AddComponent<ClickCall>();
-		call.target = target;
-		call.method = method;
 	}
 }

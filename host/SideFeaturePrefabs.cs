@@ -47,15 +47,15 @@ public static class SideFeaturePrefabs
 		prize.gameObject.SetActive(false);
 		Object.DestroyImmediate(prize.scratchCard.gameObject);
 		prize.scratchCard = card;
-		Click(card.BuyMoreButton.gameObject, card, "ShowPurchaseConfirmationPopup");
+		ClickCall.Add(card.BuyMoreButton.gameObject, card, "ShowPurchaseConfirmationPopup");
 		GameObject collect = (GameObject)Resources.Load(ScratchCard.ScratcherViewPrefab + "/CollectButton");
 		collect.transform.SetParent(prize.transform, false);
-		Click(collect, prize, "CollectPrize");
+		ClickCall.Add(collect, prize, "CollectPrize");
 		FreeScratchersView free = ((GameObject)Resources.Load(ScratchCard.ScratcherViewPrefab + "/FreeScratchers")).AddComponent<FreeScratchersView>();
 		free.transform.SetParent(card.transform, false);
 		Object.DestroyImmediate(free.scratchCard.gameObject);
 		free.scratchCard = card;
-		Click(free.collectFreeScratchersButton.gameObject, free, "ClaimFreeScratchers");
+		ClickCall.Add(free.collectFreeScratchersButton.gameObject, free, "ClaimFreeScratchers");
 		prize.swapView.objectList = new GameObject[6];
 		for (int i = 0; i < 6; i++)
 		{
@@ -86,13 +86,6 @@ public static class SideFeaturePrefabs
 		BDRedeemCollectibleRewards redeem = content.redeemCollectibleRewardsButton;
 		Object.DestroyImmediate(redeem.collectionState.gameObject);
 		redeem.collectionState = content;
-	}
-
-	static void Click(GameObject button, MonoBehaviour target, string method)
-	{
-		ClickCall call = button.AddComponent<ClickCall>();
-		call.target = target;
-		call.method = method;
 	}
 
 	// An inactive object inside the prefab that the prefab's script copies.

@@ -30,9 +30,7 @@ public static class StorePrefabs
 		buy.offerView = offer;
 
 		PurchaseScaleWindowView scale = ((GameObject)Resources.Load("Prefabs/LobbyView/PurchaseScaleWindowView")).GetComponent<PurchaseScaleWindowView>();
-		ClickCall shop = Resources.Load<GameObject>("Prefabs/LobbyView/PurchaseScaleWindowView/Button").AddComponent<ClickCall>();
+		ClickCall shop = ClickCall.Add(Resources.Load<GameObject>("Prefabs/LobbyView/PurchaseScaleWindowView/Button"), scale, "OnClick");
 		shop.transform.SetParent(scale.transform, false);
-		shop.target = scale;
-		shop.method = "OnClick";
 	}
 }

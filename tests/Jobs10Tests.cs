@@ -49,7 +49,7 @@ public class Jobs10Tests
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby offline; view " + Play.View);
 		Assert.Equal(id, Game.userController.id);
 		Assert.Equal(tokens, Game.userController.Inventory.Tokens);
-		Assert.DoesNotMatch("(?m)^Exception: ", Jobs12Tests.Log(() => EngineHost.Frames(2 * Commands.SettleFrames)));
+		Assert.DoesNotMatch("(?m)^Exception: ", Play.Log(() => EngineHost.Frames(2 * Commands.SettleFrames)));
 	}
 
 	// A3: a new player gets an id and credential from the server; the next start logs the same player in from it.
@@ -189,7 +189,7 @@ public class Jobs10Tests
 		Assert.NotNull(gate);
 		Assert.False(PlayerPrefs.HasKey(AgeGateView.NumberTriesKey));
 		// The picker opens with no uncaught exception.
-		Assert.DoesNotMatch("(?m)^Exception: ", Jobs12Tests.Log(() =>
+		Assert.DoesNotMatch("(?m)^Exception: ", Play.Log(() =>
 		{
 			gate.continueButton.onClick.Invoke();
 			EngineHost.Frames(5);

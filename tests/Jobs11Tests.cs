@@ -70,10 +70,10 @@ public class Jobs11Tests
 
 		ToRichLobby();
 		LobbyStagesController stages = Play.Find<LobbySceneController>().StageController;
-		string log = Jobs12Tests.Log(() => Play.Tap("ToggleHudView"));
+		string log = Play.Log(() => Play.Tap("ToggleHudView"));
 		Assert.Equal(BingoPop.LOBBY_HIGH_ROLLER, stages.currentLobbyKey);
 		Assert.Equal(User.stages.AllCarouselStages(BingoPop.LOBBY_HIGH_ROLLER).Count, ((HighRollerStagesController)EngineHost.FindAll<StagesController>().Single()).stageViews.Count);
-		log += Jobs12Tests.Log(() => Play.Tap("ToggleHudView"));
+		log += Play.Log(() => Play.Tap("ToggleHudView"));
 		Assert.Equal("default", stages.currentLobbyKey);
 		Assert.Equal(User.stages.AllCarouselStages("default").Count, EngineHost.FindAll<StagesController>().Single().stageViews.Count);
 		Assert.DoesNotMatch("(?m)^Exception: ", log);

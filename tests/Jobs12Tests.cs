@@ -1,6 +1,5 @@
 // Issue 12 (part C of the jobs): options, social, feedback, HUD, windows and the debug panel, from the start.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -119,7 +118,7 @@ public class Jobs12Tests
 		Play.Tap("BDGooglePlay", "logout=false", "login=true");
 		Assert.True(user.googleGameServiceInitialized);
 		Assert.True(Social.localUser.authenticated);
-		Assert.Contains("leaderboards screen asked for", Log(() => Play.Tap("BDGooglePlay", "showLeaderboardUI=true")));
+		Assert.Contains("leaderboards screen asked for", Play.Log(() => Play.Tap("BDGooglePlay", "showLeaderboardUI=true")));
 	}
 
 	[Fact]
@@ -127,7 +126,7 @@ public class Jobs12Tests
 	{
 		Play.ToLobby();
 		Play.Tap("BDHudOptions");
-		Assert.Contains("rating prompt asked for", Log(() => Play.Tap("BDRateUs")));
+		Assert.Contains("rating prompt asked for", Play.Log(() => Play.Tap("BDRateUs")));
 	}
 
 	[Fact]
@@ -150,7 +149,7 @@ public class Jobs12Tests
 	{
 		SignedOut();
 		Play.ToLobby();
-		string log = Log(() => Play.Tap("BDShare", "title=Win", "imageURL=http://127.0.0.1/share.png"));
+		string log = Play.Log(() => Play.Tap("BDShare", "title=Win", "imageURL=http://127.0.0.1/share.png"));
 		Assert.True(Singleton<BingoPop>.Instance.authenticator.IsFacebookConnected());
 		Assert.Contains("Facebook: shared https://links.example/bp \"Win\"", log);
 	}
@@ -161,7 +160,7 @@ public class Jobs12Tests
 		Play.ToLobby();
 		LocalizationManager localization = Singleton<BingoPop>.Instance.localizationManager;
 		Assert.Equal("en", localization.CurrentCulture());
-		string log = Log(() => Play.Tap("BDLanguageSelect", "languageCode=fr"));
+		string log = Play.Log(() => Play.Tap("BDLanguageSelect", "languageCode=fr"));
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
 		Assert.Equal("fr", Singleton<BingoPop>.Instance.localizationManager.CurrentCulture());
 		Assert.Contains("NDStages)::QueryServer: request successful", log);
@@ -378,23 +377,6 @@ public class Jobs12Tests
 		{
 			return http.GetStringAsync("http://127.0.0.1:" + Play.Port + path).Result;
 		}
-	}
-
-	// What the game writes to the log while the action runs.
-	internal static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 
 	static string[] Prompts()

@@ -317,7 +317,7 @@ public class Jobs13FlowTests
 		Assert.True(Play.Until(() => (summary = Play.Find<GameSummaryViewDefault>()) != null && summary.continueButton.gameObject.activeSelf), "no summary; view " + Play.View);
 		Assert.True(summary.didJustFinishTutorial);
 		Assert.Contains("\"playedRiggedGame\":true", System.IO.File.ReadAllText(System.IO.Path.Combine(Play.DataPath, "private", "tutorial.json")).Replace(" ", ""));
-		string log = Jobs12Tests.Log(() =>
+		string log = Play.Log(() =>
 		{
 			Play.Tap("BDGameSummaryContinue");
 			Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);

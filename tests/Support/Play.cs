@@ -136,4 +136,21 @@ public static class Play
 		Tap("BDSplashScreen");
 		Assert.True(Until(() => View is LobbySceneController), "no lobby; view " + View);
 	}
+
+	// What the game writes to the log while the action runs.
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
 }
