@@ -79,9 +79,7 @@ public static class RoundPrefabs
 		GameObject oldSelect = (GameObject)Resources.Load(Old_CardSelectView.CardSelectPrefab);
 		for (int cards = 1; cards <= 4; cards++)
 		{
-			ClickCall call = Child<ClickCall>(oldSelect, "CardsButton" + cards);
-			call.target = oldSelect.GetComponent<Old_CardSelectView>();
-			call.method = "SelectNumberOfCards";
+			ClickCall call = ClickCall.Add(Child<RectTransform>(oldSelect, "CardsButton" + cards).gameObject, oldSelect.GetComponent<Old_CardSelectView>(), "SelectNumberOfCards");
 			call.intArgument = true;
 			call.argument = cards;
 		}
@@ -92,9 +90,7 @@ public static class RoundPrefabs
 		{
 			Child<RectTransform>(map.PiratesMap.pathController.gameObject, "Point" + i);
 		}
-		ClickCall add = Child<ClickCall>(map.gameObject, "AddPiecesButton");
-		add.target = map;
-		add.method = "AddPieces";
+		ClickCall.Add(Child<RectTransform>(map.gameObject, "AddPiecesButton").gameObject, map, "AddPieces");
 	}
 
 	// The older GameScene's content the bingo round reads: the call board's five columns.
