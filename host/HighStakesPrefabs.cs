@@ -39,6 +39,12 @@ public static class HighStakesPrefabs
 		exit.parameter = "EndWithCards";
 		exit.eventName = "ExitComplete";
 
+		// The power-up shop's buy button.
+		HighStakesBuyPowerupsView buy = Prefab<HighStakesBuyPowerupsView>(HighStakesBuyPowerupsView.HighStakesBuyPowerupsViewPrefab);
+		BDBuyPowerupsHighStakes buyButton = Child<BDBuyPowerupsHighStakes>(buy.gameObject, "BuyButton");
+		Object.DestroyImmediate(buyButton.highStakesBuyPowerupsView.gameObject);
+		buyButton.highStakesBuyPowerupsView = buy;
+
 		GameSummaryViewDefault summary = Prefab<GameSummaryViewDefault>(GameSummaryViewDefault.GameSummaryViewDefaultPrefab);
 		summary.skipButton.gameObject.AddComponent<BDGameSummarySkip>().view = summary;
 		summary.continueButton.gameObject.AddComponent<BDGameSummaryContinue>().view = summary;

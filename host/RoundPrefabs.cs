@@ -1,6 +1,7 @@
-// The prefabs of the round windows (slot machine, gone-fishing card select, bait screen and milestone alert, treasure chest, jackpot win) whose names
-// are not their root script's, and the references and button calls that their prefab files would hold; the older round's bingo card, power-up
-// slot, card select and pirates map, and the older GameScene's call board.
+// The prefabs of the round windows (slot machine, gone-fishing card select, bait screen and milestone alert, treasure chest, jackpot win, the
+// extra-calls top bar) whose names are not their root script's, and the references and button calls that their prefab files would hold; the
+// older round's bingo card, power-up slot, card selects, round-over and extra-calls buttons and pirates map, and the older GameScene's call
+// board and power-up meter.
 using UnityEngine;
 
 public static class RoundPrefabs
@@ -19,7 +20,19 @@ public static class RoundPrefabs
 		Object.DestroyImmediate(exit.slotMachine.gameObject);
 		exit.slotMachine = machine;
 
-		((GameObject)Resources.Load(GoneFishingCardSelectView.CardSelectPrefab)).GetComponent<GoneFishingCardSelectView>();
+		// The gone-fishing and pirates card selects: a button for each count of cards a stage allows, calling the window.
+		GoneFishingCardSelectView fishing = ((GameObject)Resources.Load(GoneFishingCardSelectView.CardSelectPrefab)).GetComponent<GoneFishingCardSelectView>();
+		foreach (BDFishingCardSelect button in CardButtons<BDFishingCardSelect>(fishing.gameObject))
+		{
+			Object.DestroyImmediate(button.FishCardSelectView.gameObject);
+			button.FishCardSelectView = fishing;
+		}
+		PiratesCardSelectView pirates = ((GameObject)Resources.Load(PiratesCardSelectView.CardSelectPrefab)).GetComponent<PiratesCardSelectView>();
+		foreach (PiratesCardSelect button in CardButtons<PiratesCardSelect>(pirates.gameObject))
+		{
+			Object.DestroyImmediate(button.piratesCardSelectView.gameObject);
+			button.piratesCardSelectView = pirates;
+		}
 		BaitView bait = ((GameObject)Resources.Load(BaitView.GoneFishingBaitViewPrefab)).GetComponent<BaitView>();
 		foreach (GoneFishingBaitPanel panel in new[] { bait.BaitOne, bait.BaitTwo, bait.BaitThree })
 		{
@@ -46,6 +59,11 @@ public static class RoundPrefabs
 		tab.onMouseUpState = "rules";
 		// The rules screen that the rules state shows: a state with no further content.
 		Resources.Load<GameObject>("Prefabs/LobbyView/Rules/GameRulesState").GetComponent<WindowState>().stateContentPrefab = null;
+		// Beside the rules tab, a button for each count of cards a stage allows, calling the window.
+		foreach (BDCardSelect button in CardButtons<BDCardSelect>(states.defaultState.gameObject))
+		{
+			button.cardSelectView = select;
+		}
 
 		// The bingo card: its 5x5 cells, each knowing its row and column (their daubs and marks are made in the round).
 		CardView card = ((GameObject)Resources.Load("Prefabs/GameView/bingoCard5x5")).GetComponent<CardView>();
@@ -56,6 +74,23 @@ public static class RoundPrefabs
 			cell.column = i % 5;
 			Object.DestroyImmediate(cell.daub.gameObject);
 			Object.DestroyImmediate(cell.customObject);
+		}
+		// Its bingo button, claiming a bingo on the card.
+		BDBingo bingo = card.bingoButton.AddComponent<BDBingo>();
+		Object.DestroyImmediate(bingo.bingoCard);
+		bingo.bingoCard = card.gameObject;
+
+		// The round-over top bar's finish button; the extra-calls top bar (its script at the root), whose button finishes the
+		// extra calls; the extra-calls window's two buttons, taking the calls or not.
+		Child<BDFinishRoundOver>((GameObject)Resources.Load("Prefabs/GameView/TopBarRoundOverViewFinish"), "FinishButton");
+		((GameObject)Resources.Load("Prefabs/GameView/TopBarExtraCallsView")).GetComponent<TBExtraCallsView>().button.AddComponent<BDFinishExtraCalls>();
+		ExtraCallsView extraCalls = ((GameObject)Resources.Load(ExtraCallsView.ExtraCallsPrefab)).GetComponent<ExtraCallsView>();
+		foreach (bool optIn in new[] { true, false })
+		{
+			BDExtraCallsOption option = Child<BDExtraCallsOption>(extraCalls.gameObject, optIn ? "OptInButton" : "OptOutButton");
+			Object.DestroyImmediate(option.view.gameObject);
+			option.view = extraCalls;
+			option.optIn = optIn;
 		}
 
 		// The power-up slot: three reels with their shines, the spin button and the play button.
@@ -93,9 +128,11 @@ public static class RoundPrefabs
 		ClickCall.Add(Child<RectTransform>(map.gameObject, "AddPiecesButton").gameObject, map, "AddPieces");
 	}
 
-	// The older GameScene's content the bingo round reads: the call board's five columns.
+	// The older GameScene's content the bingo round reads: the call board's five columns; the power-up meter on its button,
+	// given once the scene is awake (BingoTableMeter), when its placeholder fills the meter's references.
 	public static void BingoTable(Component root)
 	{
+		root.gameObject.AddComponent<BingoTableMeter>();
 		GameSceneController scene = (GameSceneController)root;
 		scene.callBoard.GridColumn = new UnityEngine.UI.VerticalLayoutGroup[5];
 		for (int i = 0; i < 5; i++)
@@ -106,11 +143,34 @@ public static class RoundPrefabs
 		}
 	}
 
+	// A card select's buttons, one for each count of cards a stage allows (as the older card select's), with no standard card
+	// select of their own.
+	static T[] CardButtons<T>(GameObject window) where T : BDCardSelect
+	{
+		T[] buttons = new T[4];
+		for (int i = 0; i < 4; i++)
+		{
+			buttons[i] = Child<T>(window, "CardsButton" + (i + 1));
+			buttons[i].numberOfCards = i + 1;
+			Object.DestroyImmediate(buttons[i].cardSelectView.gameObject);
+		}
+		return buttons;
+	}
+
 	// A placeholder child carrying the script, part of the prefab.
 	static T Child<T>(GameObject parent, string name) where T : Component
 	{
 		T child = Resources.Load<T>(parent.name + "/" + name);
 		child.transform.SetParent(parent.transform, false);
 		return child;
+	}
+}
+
+// The older GameScene's power-up meter on its button, given as the scene wakes.
+public class BingoTableMeter : MonoBehaviour
+{
+	void Awake()
+	{
+		GetComponent<GameSceneController>().powerUpMeterButton.GetComponent<PowerUpMeterView>();
 	}
 }

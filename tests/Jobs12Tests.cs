@@ -391,8 +391,8 @@ public class Jobs12Tests
 	[Fact]
 	public void ExitThenQuitConfirmLeavesTheRound()
 	{
-		Play.ToLobby("jobs15m-slots");
-		Jobs15MoreTests.Jobs15More.ToRound();
+		Jobs15Tests.Jobs15.ToBingoCardSelect("jobs15m-slots", 2);
+		Jobs15Tests.Jobs15.PlayIntoBingoRound();
 
 		TopBarController topBar = Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController;
 		TopBarController.State before = topBar.state;

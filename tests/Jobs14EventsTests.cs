@@ -105,7 +105,7 @@ public class Jobs14EventsTests
 		Assert.InRange(jackpot.GetCurrentJackpotValueAndUpdateJackpotBotWinner(), jackpot.basePayout, jackpot.basePayout + 100);
 
 		Assert.True(Play.Until(() => data.state == GameData.State.RoundOver, 3000), "no round end");
-		Jobs15Tests.Jobs15.Press<BDFinishRoundOver>(((GameSceneController)Play.View).topBarController.view, b => { });
+		Jobs15Tests.Jobs15.TapWhere<BDFinishRoundOver>();
 		Assert.Contains(first.gameRewards.SelectMany(r => r.bundle), e => e.context == RewardConstants.Context.Jackpot && e.item == "tokens" && e.quantity == won);
 		Assert.True(Play.Until(() => Round.Get("/users/" + Singleton<BingoPop>.Instance.userController.id + "/jackpots/human").Contains("\"last_win_name\":\"Guest " + Singleton<BingoPop>.Instance.userController.id + "\""), 100), "win not reported");
 	}

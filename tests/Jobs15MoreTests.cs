@@ -5,32 +5,14 @@ using Xunit;
 
 public class Jobs15MoreTests
 {
-	internal static class Jobs15More
-	{
-		// The standard flow from the stage to the bingo round's scene (the older GameScene root) with two cards.
-		public static void ToRound()
-		{
-			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
-			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
-			Play.Tap("StageView");
-			CardSelectView select = Jobs15Tests.Jobs15.Shown<CardSelectView>();
-			BDCardSelect cards = select.gameObject.AddComponent<BDCardSelect>();
-			cards.cardSelectView = select;
-			Play.Tap("BDCardSelect#" + EngineHost.FindAll<BDCardSelect>().Where(b => b.gameObject.activeInHierarchy).ToList().IndexOf(cards), "numberOfCards=2");
-			PowerCardsView powerCards = Jobs15Tests.Jobs15.Shown<PowerCardsView>();
-			Jobs15Tests.Jobs15.TapWhere<BDPlayButtonPowerupCard>(b => b.powerupCardView == powerCards);
-			Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
-		}
-	}
-
 	// F2: in the bingo round, with two slot tokens, the slot machine's lever spins for the server's prize (250 coins) a
 	// token each; its exit button is refused while a token is left; with no tokens left the machine closes, the round's
 	// prizes are paid and the flow goes back to the lobby.
 	[Fact]
 	public void SlotMachineLeverSpinsPaysTheServersPrizesAndLeaves()
 	{
-		Play.ToLobby("jobs15m-slots");
-		Jobs15More.ToRound();
+		Jobs15Tests.Jobs15.ToBingoCardSelect("jobs15m-slots", 2);
+		Jobs15Tests.Jobs15.PlayIntoBingoRound();
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
 		SlotMachineController machine = SlotMachineController.InstantiateWindowView();
@@ -67,9 +49,7 @@ public class Jobs15MoreTests
 		select.Show();
 		EngineHost.Frames(30);
 		GameDataGoneFishing data = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;
-		BDFishingCardSelect cards = select.gameObject.AddComponent<BDFishingCardSelect>();
-		cards.FishCardSelectView = select;
-		Play.Tap("BDFishingCardSelect#" + EngineHost.FindAll<BDFishingCardSelect>().Where(b => b.gameObject.activeInHierarchy).ToList().IndexOf(cards), "numberOfCards=2");
+		Jobs15Tests.Jobs15.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 2);
 		Assert.Equal(2, data.numPlayerCards);
 		Assert.True(select == null || !select.gameObject.activeInHierarchy, "the card select stays open");
 
@@ -104,7 +84,7 @@ public class Jobs15MoreTests
 		GoneFishingCardSelectView select = GoneFishingCardSelectView.InstantiateWindowView();
 		select.Show();
 		EngineHost.Frames(30);
-		Jobs15Tests.Jobs15.Press<BDFishingCardSelect>(select, b => b.FishCardSelectView = select, "numberOfCards=1");
+		Jobs15Tests.Jobs15.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 1);
 		GameDataGoneFishing data = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(3, data.previousStarCount);
 		// The round (its card as the round's scene deals it) and its catch, as its end awards a found fish (the weight

@@ -15,29 +15,16 @@ public class Jobs15Tests
 			return EngineHost.FindAll<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.gameObject.name.EndsWith("(Clone)"));
 		}
 
-		// The window's button as its prefab holds it, then a tap on it.
-		public static void Press<T>(Component window, System.Action<T> wire, params string[] fields) where T : Component
-		{
-			T button = EngineHost.FindAll<T>().FirstOrDefault(b => b.gameObject == window.gameObject);
-			if (button == null)
-			{
-				button = window.gameObject.AddComponent<T>();
-				wire(button);
-			}
-			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().IndexOf(button);
-			Play.Tap(typeof(T).Name + "#" + index, fields);
-		}
-
 		// The open store buttons of that kind (a not-enough dialog adds one).
 		public static int StoreButtons(BPStore.StoreType type)
 		{
 			return EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == type);
 		}
 
-		// A tap on the first active T that matches.
-		public static void TapWhere<T>(System.Func<T, bool> match) where T : Component
+		// A tap on the first active T that matches (any, with no match given).
+		public static void TapWhere<T>(System.Func<T, bool> match = null) where T : Component
 		{
-			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match(c));
+			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match == null || match(c));
 			Assert.True(index >= 0, "no " + typeof(T).Name);
 			Play.Tap(typeof(T).Name + "#" + index);
 		}
@@ -74,7 +61,7 @@ public class Jobs15Tests
 		{
 			CardSelectView select = Shown<CardSelectView>();
 			Assert.NotNull(select);
-			Press<BDCardSelect>(select, b => b.cardSelectView = select, "numberOfCards=" + cards);
+			TapWhere<BDCardSelect>(b => b.cardSelectView == select && b.numberOfCards == cards);
 		}
 
 		// The lobby's stage into the older round: its scene's root in place of the solitaire one, the classic mode the bingo
@@ -92,7 +79,7 @@ public class Jobs15Tests
 		public static CardView[] PlayIntoBingoRound()
 		{
 			PowerCardsView powerCards = Shown<PowerCardsView>();
-			Press<BDPlayButtonPowerupCard>(powerCards, b => b.powerupCardView = powerCards);
+			TapWhere<BDPlayButtonPowerupCard>(b => b.powerupCardView == powerCards);
 			return InBingoRound();
 		}
 
@@ -128,7 +115,7 @@ public class Jobs15Tests
 			{
 				Daub(lineCard, data.GetCardData(lineCard).GetCellData(cell[0], cell[1]));
 			}
-			Press<BDBingo>(cards[lineCard], b => b.bingoCard = cards[lineCard].gameObject);
+			TapWhere<BDBingo>(b => b.bingoCard == cards[lineCard].gameObject);
 			return lineCard;
 		}
 	}
@@ -227,7 +214,7 @@ public class Jobs15Tests
 		Assert.Equal(CardCellData.State.Blank, blank.state);
 
 		// No line: a bad bingo.
-		Jobs15.Press<BDBingo>(cards[0], b => b.bingoCard = cards[0].gameObject);
+		Jobs15.TapWhere<BDBingo>(b => b.bingoCard == cards[0].gameObject);
 		Assert.Equal(1, data.log.daubLog.BadBingos);
 		Assert.Equal(CardData.State.Active, first.state);
 
@@ -247,10 +234,10 @@ public class Jobs15Tests
 		pirates.Show();
 		EngineHost.Frames(30);
 		int storeButtons = Jobs15.StoreButtons(BPStore.StoreType.Tokens);
-		Jobs15.Press<PiratesCardSelect>(pirates, b => b.piratesCardSelectView = pirates, "numberOfCards=4");
+		Jobs15.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 4);
 		Assert.Equal(storeButtons + 1, Jobs15.StoreButtons(BPStore.StoreType.Tokens));
 		Assert.Null(Jobs15.Shown<PowerCardsView>());
-		Jobs15.Press<PiratesCardSelect>(pirates, b => b.piratesCardSelectView = pirates, "numberOfCards=1");
+		Jobs15.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 1);
 		Assert.Equal(1, Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
 		Assert.NotNull(Jobs15.Shown<PowerCardsView>());
 
@@ -274,7 +261,6 @@ public class Jobs15Tests
 		CardView[] cards = Jobs15.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
-		TopBarController bar = ((GameSceneController)Play.View).topBarController;
 		int coins = user.Inventory.Coins;
 		Assert.Equal(GameData.Type.Online, data.gameType);
 
@@ -285,16 +271,16 @@ public class Jobs15Tests
 		Assert.Equal(601, card.gameRewards.Single(r => r.label == "2nd Place!").bundle.Single(e => e.item == "cash").quantity);
 		Assert.Equal(GameData.State.RoundOver, data.state);
 
-		Jobs15.Press<BDFinishRoundOver>(bar.view, b => { });
+		Jobs15.TapWhere<BDFinishRoundOver>();
 		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
 		Assert.NotNull(extraCalls);
 		int ball = data.currentBall;
-		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=true");
+		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
 		Assert.Equal(GameData.State.ExtraCalls, data.state);
 		Assert.Equal(coins - 50, user.Inventory.Coins);
 		Assert.Equal(ball + 3, data.currentBall);
 
-		Jobs15.Press<BDFinishExtraCalls>(bar.view, b => { });
+		Jobs15.TapWhere<BDFinishExtraCalls>();
 		Assert.Contains(card.gameRewards, r => r.context == RewardConstants.Context.Bingo && r.bundle.Exists(e => e.item == "cash" && e.quantity == 200));
 		Assert.Equal(coins - 50 + Jobs15.CoinsWon(data), user.Inventory.Coins);
 		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
@@ -317,12 +303,12 @@ public class Jobs15Tests
 
 		Assert.True(Play.Until(() => Jobs15.Shown<ExtraCallsView>() != null, 900), "no extra calls offer");
 		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
-		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=true");
+		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
 		Assert.Equal("cash", Jobs15.Shown<CurrencyStoreView>().currencyStoreListView.productType);
 		Assert.Equal(GameData.State.RoundOver, data.state);
 		Assert.Equal(coins, user.Inventory.Coins);
 
-		Jobs15.Press<BDExtraCallsOption>(extraCalls, b => b.view = extraCalls, "optIn=false");
+		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && !b.optIn);
 		Assert.Equal(coins + Jobs15.CoinsWon(data), user.Inventory.Coins);
 		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
 	}
@@ -338,12 +324,10 @@ public class Jobs15Tests
 		buy.Show();
 		EngineHost.Frames(30);
 		Play.Tap("HighStakesPowerupListViewItem");
-		Jobs15.Press<BDBuyPowerupsHighStakes>(buy, b => b.highStakesBuyPowerupsView = buy);
+		Jobs15.TapWhere<BDBuyPowerupsHighStakes>(b => b.highStakesBuyPowerupsView == buy);
 		Assert.Equal(buy.CalculatePowerupCost("extra_daub"), Singleton<BingoPop>.Instance.gameController.data.totalPowerupCost);
 		Jobs15.InBingoRound();
 		GameSceneController scene = (GameSceneController)Play.View;
-		// The meter the scene holds on its button (a placeholder): added once the scene is up, so its references get filled.
-		scene.powerUpMeterButton.GetComponent<PowerUpMeterView>();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		System.Func<int> freeDaubs = () => data.GetCardData(0).AllCells().Count(c => c.state == CardCellData.State.FreeDaub);
 		Assert.Equal("1", scene.powerUpCounter.GetComponent<BPText>().GetTextComponent().text);
