@@ -1,5 +1,5 @@
-// The prefabs of the lobby's side-feature windows whose names are not their root script's, and the
-// window frames' close buttons, as their prefab files would hold them.
+// The prefabs of the lobby's side-feature windows whose names are not their root script's, the reward wallet's
+// transition view, and the window frames' close buttons, as their prefab files would hold them.
 using UnityEngine;
 
 public static class SideFeaturePrefabs
@@ -11,7 +11,9 @@ public static class SideFeaturePrefabs
 
 	public static void Setup()
 	{
-		((GameObject)Resources.Load("Prefabs/GameView/RewardWallet/WalletView")).AddComponent<RewardWalletView>();
+		// The reward wallet, moved in and out by its transition view.
+		RewardWalletView wallet = ((GameObject)Resources.Load("Prefabs/GameView/RewardWallet/WalletView")).AddComponent<RewardWalletView>();
+		wallet.TransitionViews = new TransitionView[] { wallet.gameObject.AddComponent<TransitionView>() };
 		ScratchCardPrefab();
 		CollectionWindowPrefab();
 		// The store that a purchase short of cherries opens, with its keep-playing line.

@@ -31,11 +31,11 @@ public class Jobs14Tests
 		Play.Tap("BDIncrementCherryConverterValue");
 		Assert.Equal(cherries, (int)converter.slider.value);
 		converter.slider.value = chosen;
-		Play.Tap("BDConvertCherriesToCoins");
+		EngineHost.Tap("BDConvertCherriesToCoins");
 		Assert.Equal(cherries - chosen, Inventory.Tokens);
 		Assert.Equal(coins + chosen * 100, Inventory.QuantityOfItem("cash"));
 		RewardWalletView wallet = Singleton<BingoPop>.Instance.rewardWalletController.RewardWallet;
-		Assert.Equal((coins + chosen * 100).ToString(), wallet.CoinTextCount.GetTextComponent().text);
+		Assert.True(Play.Until(() => wallet.CoinTextCount.GetTextComponent().text == (coins + chosen * 100).ToString(), Commands.SettleFrames), "wallet shows " + wallet.CoinTextCount.GetTextComponent().text);
 	}
 
 	// E2: with the network gone (the status check unanswered), the converter is not opened: the internet-required message is.
@@ -98,37 +98,43 @@ public class Jobs14Tests
 	}
 
 	// E1: the scratch card opens on a bought card, its prize screen hidden; each cell scratched with the pointer is revealed,
-	// and the prize screen then shows what the daubed cells make (stage1's bingo patterns in this data set, the cherry tile),
-	// which collecting pays into the inventory and the server, spending a scratcher; buying five more (pressed and confirmed
-	// twice, as the card asks) spends the server's price in cherries.
+	// and the prize screen then shows what the daubed cells make (stage1's bingo patterns in the default data, the cherry
+	// tile), which collecting pays once into the inventory and the server, spending a scratcher, and closes the screen for
+	// the next card (two cards in one session); buying five more (pressed and confirmed twice, as the card asks) spends the
+	// server's price in cherries.
 	[Fact]
 	public void ScratchCardPaysItsPrizeAndBuysMoreWithCherries()
 	{
-		Play.ToLobby("jobs14d-jackpot");
-		int scratchers = Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free");
+		Play.ToLobby();
 		Play.Tap("BDScratcherButton");
 		ScratchCard card = Play.Find<ScratchCard>();
-		Assert.True(card.bIsCardPurchased);
-		Assert.False(card.prizeScreen.gameObject.activeSelf);
-		Scratchable[] cells = card.GetComponentsInChildren<Scratchable>();
-		Assert.Equal(35, cells.Length);
-		for (int i = 0; i < cells.Length; i++)
+		Assert.NotEmpty(BingoValidator.GetBingoDataForStageKey("stage1"));
+		for (int round = 0; round < 2; round++)
 		{
-			Commands.Run("swipe Scratchable#" + i);
-			Assert.True(cells[i].IsRevealed());
+			int scratchers = Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free");
+			Assert.True(card.bIsCardPurchased);
+			Assert.False(card.prizeScreen.gameObject.activeSelf);
+			Scratchable[] cells = card.GetComponentsInChildren<Scratchable>();
+			Assert.Equal(35, cells.Length);
+			for (int i = 0; i < cells.Length; i++)
+			{
+				Commands.Run("swipe Scratchable#" + i);
+				Assert.True(cells[i].IsRevealed());
+			}
+			BingoCard bingo = card.bingoCard;
+			int bingos = BingoValidator.GetBingoDataForStageKey("stage1").Count(b => b.cellList.All(c => bingo.IsCellDaubed(c.Key, c.Value)));
+			int won = new[] { 0, 5, 15, 25, 50 }[System.Math.Min(bingos, 4)] + bingo.cardData.GetRewardTileCells(true).Where(c => c.rewardTileName == "tokens").Sum(c => c.rewardTileQuantity);
+			Assert.True(card.prizeScreen.gameObject.activeSelf);
+			Assert.Equal(won == 0 ? "Better luck next time!" : won + (won > 1 ? " CHERRIES!" : " CHERRY!"), card.prizeScreen.RewardText.GetTextComponent().text);
+			int before = Inventory.Tokens;
+			Click(card.prizeScreen.GetComponentsInChildren<ClickCall>()[0].gameObject);
+			Assert.Equal(before + won, Inventory.Tokens);
+			Assert.True(Play.Until(() => Jobs10.ServerQuantity(Singleton<BingoPop>.Instance.userController.id, "tokens") == before + won, 600));
+			Assert.Equal(scratchers - 1, Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free"));
+			Assert.True(Play.Until(() => !card.prizeScreen.gameObject.activeSelf, 600), "prize screen stays up");
 		}
-		BingoCard bingo = card.bingoCard;
-		int bingos = BingoValidator.GetBingoDataForStageKey("stage1").Count(b => b.cellList.All(c => bingo.IsCellDaubed(c.Key, c.Value)));
-		int won = new[] { 0, 5, 15, 25, 50 }[System.Math.Min(bingos, 4)] + bingo.cardData.GetRewardTileCells(true).Where(c => c.rewardTileName == "tokens").Sum(c => c.rewardTileQuantity);
-		Assert.True(card.prizeScreen.gameObject.activeSelf);
-		Assert.Equal(won == 0 ? "Better luck next time!" : won + (won > 1 ? " CHERRIES!" : " CHERRY!"), card.prizeScreen.RewardText.GetTextComponent().text);
-		int cherries = Inventory.Tokens;
-		Click(card.prizeScreen.GetComponentsInChildren<ClickCall>()[0].gameObject);
-		Assert.Equal(cherries + won, Inventory.Tokens);
-		Assert.True(Play.Until(() => Jobs10.ServerQuantity(Singleton<BingoPop>.Instance.userController.id, "tokens") == cherries + won, 600));
-		Assert.Equal(scratchers - 1, Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free"));
 		int bought = Inventory.QuantityOfItem("bingo_scratcher");
-		cherries = Inventory.Tokens;
+		int cherries = Inventory.Tokens;
 		for (int i = 0; i < 2; i++)
 		{
 			Click(card.BuyMoreButton.gameObject);
