@@ -1,7 +1,7 @@
 // Stand-in for the LobbyView scene file's content: the view its lobby switch moves out and in (the lobby's UI), its
-// HUD counters' items (cherries, coins); and the content of its stage lists' prefabs, whose transition view sits on
-// the list's own object and points back at it. The counters are given once the scene is awake (Awake), when its
-// placeholders fill the HUD items asked for.
+// HUD counters' items (cherries, coins), the lobby switch's message to a player below its level; and the content of
+// its stage lists' prefabs, whose transition view sits on the list's own object and points back at it. The counters
+// are given once the scene is awake (Awake), when its placeholders fill the HUD items asked for.
 using UnityEngine;
 
 public class LobbySceneContent : MonoBehaviour
@@ -13,6 +13,7 @@ public class LobbySceneContent : MonoBehaviour
 		StageList(lobby.StageController.highRollerStagesControllerPrefab);
 		lobby.transitionableViews = new TransitionView[] { lobby.LobbyUI.AddComponent<TransitionView>() };
 		lobby.gameObject.AddComponent<LobbySceneContent>();
+		Resources.Load<GameObject>(EventHudController.ToggleHudPrefab).GetComponent<ToggleHudView>().popupText = "Reach level {0} to open the high rollers' lobby!";
 	}
 
 	static void StageList(StagesController list)

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class Jobs12Tests
@@ -217,6 +218,39 @@ public class Jobs12Tests
 	}
 
 	[Fact]
+	public void DebugPanelTogglesSetTheSettingsAndTheCrashButtonCrashes()
+	{
+		Play.ToLobby();
+		BingoEnvironment settings = VelrilixEnvironment<BingoEnvironment>.Instance;
+		settings.serverBaseUrl = "http://dev-a-tunnel@127.0.0.1:" + Play.Port;
+		Play.Tap("BDHudOptions");
+		OptionsWindowView options = Play.Find<OptionsWindowView>();
+		QADebugPanel panel = options.debugPanel.GetComponent<QADebugPanel>();
+		Func<Toggle[]> toggles = () => new[] { panel.FastCalls, panel.AutoDaubing, panel.Force70Calls, panel.FailedPayments, panel.SwapButton };
+		foreach (Toggle toggle in toggles())
+		{
+			Jobs15Tests.Jobs15.TapWhere<Toggle>(t => t == toggle);
+		}
+		Assert.Equal(new[] { true, true, true, true, true }, new[] { settings.DebugUseForcedCallInterval, settings.DebugAutoDaubing, settings.DebugOverrideNumberOfCalls, settings.DebugFailedPayments, settings.DebugSwapButton });
+		Close(options);
+		Play.Tap("BDHudOptions");
+		panel = Play.Find<OptionsWindowView>().debugPanel.GetComponent<QADebugPanel>();
+		Assert.All(toggles(), t => Assert.True(t.isOn));
+
+		// The panel's other toggle shows the global crash button, which stays on the view on top.
+		Assert.Null(Play.Find<BDCrashButtonGlobal>());
+		Jobs15Tests.Jobs15.TapWhere<Toggle>(t => t.transform.parent == panel.transform && !toggles().Contains(t));
+		Close(Play.Find<OptionsWindowView>());
+		Assert.True(Play.View is LobbySceneController);
+		Assert.NotNull(Play.Find<BDCrashButtonGlobal>());
+		string log = Play.Log(() => Play.Tap("BDCrashButtonGlobal"));
+		Assert.Contains("CRASH THIS PLANE!", log);
+		Assert.DoesNotMatch("(?m)^Exception: ", log);
+		// The crash loop opens eight windows a frame, frame after frame.
+		Assert.True(EngineHost.FindAll<ShareWindowView>().Count() > 8 * 100);
+	}
+
+	[Fact]
 	public void OnlineOnlyWindowClosesWhenOfflineAndCloseClosesThePrompt()
 	{
 		Play.ToLobby();
@@ -358,7 +392,7 @@ public class Jobs12Tests
 	}
 
 	// Taps the close button that closes this window (its confirm button, where the window closes on confirm).
-	static void Close(GenericWindowView window)
+	static void Close(DialogController window)
 	{
 		Play.Tap("BDCloseButton#" + EngineHost.FindAll<BDCloseButton>().Where(c => c.gameObject.activeInHierarchy).ToList().FindIndex(c => c.dialogView == window.view));
 	}

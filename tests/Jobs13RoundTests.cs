@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class Jobs13RoundTests
@@ -198,6 +199,38 @@ public class Jobs13RoundTests
 		Assert.Equal(user.Inventory.Tokens, items.EnumerateArray().First(i => i.GetProperty("ref").GetString() == "tokens").GetProperty("quantity").GetInt32());
 		string board = Round.Get("/users/" + user.id + "/stage_leaderboards?leaderboard=" + stage);
 		Assert.Contains("\"score\":" + data.earnedToken.value, board);
+	}
+
+	// The round's debug panel: a new game with the rewards chosen in its rows, its draw count, right-handed mode.
+	[Fact]
+	public void DebugPanelDealsWithItsRewardsDrawsItsCountAndMirrorsTheTable()
+	{
+		Round.Start();
+		DebugPanelSolitaire panel = Play.Find<DebugPanelSolitaire>();
+		UnityKlondikeCardsController table = (UnityKlondikeCardsController)Round.Game.cardsController;
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ClearPowerups");
+		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].types, "value=1");
+		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].ranks, "value=12");
+		SolitairePlayingCard old = Round.Cards.DrawPile.cards[0];
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "NewGame");
+		KlondikeCardsController k = Round.Cards;
+		Assert.DoesNotContain(old, k.DrawPile.cards);
+		Assert.Equal(24, k.DrawPile.cards.Count);
+		List<SolitairePlayingCard> rewarded = k.cardPilesDict.Values.SelectMany(piles => piles.SelectMany(p => p.cards)).Where(c => c.rewardData != null).ToList();
+		Assert.Equal(4, rewarded.Count);
+		Assert.All(rewarded, c => Assert.True(c.rank == Rank.king && c.rewardData.rewardType == SolitaireCardRewardType.cherry));
+
+		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=2");
+		Round.DrawCard();
+		Assert.Equal(3, k.DiscardPile.cards.Count);
+		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=0");
+		Assert.Equal(1, SolitaireConfigValues.cardsPerDraw);
+
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		Assert.Equal(-1f, table.cardPilesParent.transform.localScale.x);
+		Assert.Equal(-1f, ((UnitySolitaireCardPile)k.DrawPile.behaviour).transform.localScale.x);
+		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		Assert.False(SolitaireConfigValues.rightHandedMode);
 	}
 
 	// D11: the video ad of a power card shows an ad through the ad stand-in and draws that card's reward.

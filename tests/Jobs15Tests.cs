@@ -35,11 +35,11 @@ public class Jobs15Tests
 		}
 
 		// A tap on the first active T that matches.
-		public static void TapWhere<T>(System.Func<T, bool> match) where T : Component
+		public static void TapWhere<T>(System.Func<T, bool> match, params string[] fields) where T : Component
 		{
 			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match(c));
 			Assert.True(index >= 0, "no " + typeof(T).Name);
-			Play.Tap(typeof(T).Name + "#" + index);
+			Play.Tap(typeof(T).Name + "#" + index, fields);
 		}
 
 		// A click on the card's cell, which its button takes on the pointer's down after a short delay (the daubs of a line

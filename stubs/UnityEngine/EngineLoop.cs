@@ -101,7 +101,9 @@ namespace UnityEngine
 				child.parentTransform = rt;
 			go.components[0] = rt;
 			go.xform = rt;
-			int index = components.IndexOf(old);
+			// Searched from the end, where a new object's transform is (a scan of every component per new object slows a
+			// run with many objects to a crawl).
+			int index = components.LastIndexOf(old);
 			if (index >= 0)
 				components[index] = rt;
 			old.destroyed = true;
