@@ -21,12 +21,12 @@ public class Jobs15Tests
 			return EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == type);
 		}
 
-		// A tap on the first active T that matches (any, with no match given).
-		public static void TapWhere<T>(System.Func<T, bool> match = null) where T : Component
+		// A tap on the first active T that matches (any, with no match given), after setting the given fields.
+		public static void TapWhere<T>(System.Func<T, bool> match = null, params string[] fields) where T : Component
 		{
 			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match == null || match(c));
 			Assert.True(index >= 0, "no " + typeof(T).Name);
-			Play.Tap(typeof(T).Name + "#" + index);
+			Play.Tap(typeof(T).Name + "#" + index, fields);
 		}
 
 		// A click on the card's cell, which its button takes on the pointer's down after a short delay (the daubs of a line
