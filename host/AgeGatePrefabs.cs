@@ -2,6 +2,7 @@
 // submit the age, and the age entry template's select button; each refers back to the window or its entry (the
 // entry's text and selection mark are its own children).
 using UnityEngine;
+using static PrefabContent;
 
 public static class AgeGatePrefabs
 {
@@ -20,15 +21,5 @@ public static class AgeGatePrefabs
 		GameObject button = (GameObject)Resources.Load(ConfirmAgeWindowView.ConfirmAgePrefab + "/" + typeof(T).Name);
 		button.transform.SetParent(window.transform, false);
 		return button.GetComponent<T>();
-	}
-
-	// Swaps the blank placeholder made for a reference for the prefab's own object.
-	static void Replace<T>(ref T reference, T value) where T : Component
-	{
-		if (reference != null && reference != value)
-		{
-			Object.DestroyImmediate(reference.gameObject);
-		}
-		reference = value;
 	}
 }

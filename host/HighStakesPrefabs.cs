@@ -1,6 +1,7 @@
 // The prefabs of the high-stakes round's windows: their root scripts (where the names differ) and the
 // references and button calls that their prefab files would hold.
 using UnityEngine;
+using static PrefabContent;
 using UnityEngine.UI;
 
 public static class HighStakesPrefabs
@@ -42,8 +43,7 @@ public static class HighStakesPrefabs
 		// The power-up shop's buy button.
 		HighStakesBuyPowerupsView buy = Prefab<HighStakesBuyPowerupsView>(HighStakesBuyPowerupsView.HighStakesBuyPowerupsViewPrefab);
 		BDBuyPowerupsHighStakes buyButton = Child<BDBuyPowerupsHighStakes>(buy.gameObject, "BuyButton");
-		Object.DestroyImmediate(buyButton.highStakesBuyPowerupsView.gameObject);
-		buyButton.highStakesBuyPowerupsView = buy;
+		Replace(ref buyButton.highStakesBuyPowerupsView, buy);
 
 		GameSummaryViewDefault summary = Prefab<GameSummaryViewDefault>(GameSummaryViewDefault.GameSummaryViewDefaultPrefab);
 		summary.skipButton.gameObject.AddComponent<BDGameSummarySkip>().view = summary;
@@ -67,8 +67,7 @@ public static class HighStakesPrefabs
 	// A full-screen button as the prefab holds it: pointing at the window's animator, opening or closing full screen.
 	static void FullscreenButton(BDFullscreenPostcard button, PostcardAnimator animator, bool fullscreen)
 	{
-		Object.DestroyImmediate(button.postcardAnimator.gameObject);
-		button.postcardAnimator = animator;
+		Replace(ref button.postcardAnimator, animator);
 		button.fullscreen = fullscreen;
 	}
 
@@ -76,13 +75,5 @@ public static class HighStakesPrefabs
 	static T Prefab<T>(string path) where T : Component
 	{
 		return ((GameObject)Resources.Load(path)).GetComponent<T>();
-	}
-
-	// A placeholder child carrying the script, part of the prefab.
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		T child = Resources.Load<T>(parent.name + "/" + name);
-		child.transform.SetParent(parent.transform, false);
-		return child;
 	}
 }

@@ -4,6 +4,7 @@
 // placeholders, then wakes the game controller before the cards controller, whose Awake needs the controller the game controller gives it.
 using System.Collections.Generic;
 using UnityEngine;
+using static PrefabContent;
 using UnityEngine.UI;
 
 public class KlondikeTableLayout : MonoBehaviour
@@ -117,15 +118,5 @@ public class KlondikeTableLayout : MonoBehaviour
 		T pile = pileObject.GetComponent<T>();
 		pile.startingCardsCount = startingCardsCount;
 		return pile;
-	}
-
-	// Swaps the placeholder made for a reference for the scene's own object.
-	static void Replace<T>(ref T reference, T value) where T : Component
-	{
-		if (reference != null && reference != value)
-		{
-			DestroyImmediate(reference.gameObject);
-		}
-		reference = value;
 	}
 }

@@ -3,6 +3,7 @@
 // its stage lists' prefabs, whose transition view sits on the list's own object and points back at it. The counters
 // are given once the scene is awake (Awake), when its placeholders fill the HUD items asked for.
 using UnityEngine;
+using static PrefabContent;
 
 public class LobbySceneContent : MonoBehaviour
 {
@@ -20,8 +21,7 @@ public class LobbySceneContent : MonoBehaviour
 	{
 		Object.DestroyImmediate(list.transitionView.gameObject);
 		list.transitionView = list.gameObject.AddComponent<StagesTransitionView>();
-		Object.DestroyImmediate(list.transitionView.stagesController.gameObject);
-		list.transitionView.stagesController = list;
+		Replace(ref list.transitionView.stagesController, list);
 	}
 
 	void Awake()

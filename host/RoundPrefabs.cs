@@ -3,6 +3,7 @@
 // older round's bingo card, power-up slot, card selects, round-over and extra-calls buttons and pirates map, and the older GameScene's call
 // board and power-up meter.
 using UnityEngine;
+using static PrefabContent;
 
 public static class RoundPrefabs
 {
@@ -11,33 +12,27 @@ public static class RoundPrefabs
 		GameObject slots = (GameObject)Resources.Load(SlotMachineController.SlotMachinePrefab);
 		SlotMachineController machine = slots.GetComponent<SlotMachineController>();
 		SlotMachineLever lever = machine.slotsLever;
-		Object.DestroyImmediate(lever.slotMachineController.gameObject);
-		lever.slotMachineController = machine;
+		Replace(ref lever.slotMachineController, machine);
 		lever.gameObject.AddComponent<MouseCall>().target = lever;
-		Object.DestroyImmediate(machine.slotReels.slotMachineController.gameObject);
-		machine.slotReels.slotMachineController = machine;
+		Replace(ref machine.slotReels.slotMachineController, machine);
 		BDSlotMachineExit exit = Child<BDSlotMachineExit>(slots, "ExitButton");
-		Object.DestroyImmediate(exit.slotMachine.gameObject);
-		exit.slotMachine = machine;
+		Replace(ref exit.slotMachine, machine);
 
 		// The gone-fishing and pirates card selects: a button for each count of cards a stage allows, calling the window.
 		GoneFishingCardSelectView fishing = ((GameObject)Resources.Load(GoneFishingCardSelectView.CardSelectPrefab)).GetComponent<GoneFishingCardSelectView>();
 		foreach (BDFishingCardSelect button in CardButtons<BDFishingCardSelect>(fishing.gameObject))
 		{
-			Object.DestroyImmediate(button.FishCardSelectView.gameObject);
-			button.FishCardSelectView = fishing;
+			Replace(ref button.FishCardSelectView, fishing);
 		}
 		PiratesCardSelectView pirates = ((GameObject)Resources.Load(PiratesCardSelectView.CardSelectPrefab)).GetComponent<PiratesCardSelectView>();
 		foreach (PiratesCardSelect button in CardButtons<PiratesCardSelect>(pirates.gameObject))
 		{
-			Object.DestroyImmediate(button.piratesCardSelectView.gameObject);
-			button.piratesCardSelectView = pirates;
+			Replace(ref button.piratesCardSelectView, pirates);
 		}
 		BaitView bait = ((GameObject)Resources.Load(BaitView.GoneFishingBaitViewPrefab)).GetComponent<BaitView>();
 		foreach (GoneFishingBaitPanel panel in new[] { bait.BaitOne, bait.BaitTwo, bait.BaitThree })
 		{
-			Object.DestroyImmediate(panel.baitView.gameObject);
-			panel.baitView = bait;
+			Replace(ref panel.baitView, bait);
 			panel.gameObject.AddComponent<GoneFishingBaitButton>().BaitPanel = panel;
 		}
 
@@ -88,8 +83,7 @@ public static class RoundPrefabs
 		foreach (bool optIn in new[] { true, false })
 		{
 			BDExtraCallsOption option = Child<BDExtraCallsOption>(extraCalls.gameObject, optIn ? "OptInButton" : "OptOutButton");
-			Object.DestroyImmediate(option.view.gameObject);
-			option.view = extraCalls;
+			Replace(ref option.view, extraCalls);
 			option.optIn = optIn;
 		}
 
@@ -104,11 +98,9 @@ public static class RoundPrefabs
 			slot.powerupSlotReels[i] = reel;
 		}
 		BDPowerupSlot spin = slot.spinButton.gameObject.AddComponent<BDPowerupSlot>();
-		Object.DestroyImmediate(spin.powerupSlotView.gameObject);
-		spin.powerupSlotView = slot;
+		Replace(ref spin.powerupSlotView, slot);
 		BDPlayButtonPowerupSlot play = Child<BDPlayButtonPowerupSlot>(slot.gameObject, "PlayButton");
-		Object.DestroyImmediate(play.powerupsSlotView.gameObject);
-		play.powerupsSlotView = slot;
+		Replace(ref play.powerupsSlotView, slot);
 
 		// The older card select: a button for each count of cards a stage allows, calling the window with its count.
 		GameObject oldSelect = (GameObject)Resources.Load(Old_CardSelectView.CardSelectPrefab);
@@ -155,14 +147,6 @@ public static class RoundPrefabs
 			Object.DestroyImmediate(buttons[i].cardSelectView.gameObject);
 		}
 		return buttons;
-	}
-
-	// A placeholder child carrying the script, part of the prefab.
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		T child = Resources.Load<T>(parent.name + "/" + name);
-		child.transform.SetParent(parent.transform, false);
-		return child;
 	}
 }
 

@@ -1,6 +1,7 @@
 // The prefabs of the lobby's side-feature windows whose names are not their root script's, the reward wallet's
 // transition view, and the window frames' close buttons, as their prefab files would hold them.
 using UnityEngine;
+using static PrefabContent;
 
 public static class SideFeaturePrefabs
 {
@@ -47,16 +48,14 @@ public static class SideFeaturePrefabs
 		foil.ScratchBrushTexture.SetPixels(new Color[foil.BrushSize * foil.BrushSize]);
 		ScratcherPrizeScreen prize = card.prizeScreen;
 		prize.gameObject.SetActive(false);
-		Object.DestroyImmediate(prize.scratchCard.gameObject);
-		prize.scratchCard = card;
+		Replace(ref prize.scratchCard, card);
 		ClickCall.Add(card.BuyMoreButton.gameObject, card, "ShowPurchaseConfirmationPopup");
 		GameObject collect = (GameObject)Resources.Load(ScratchCard.ScratcherViewPrefab + "/CollectButton");
 		collect.transform.SetParent(prize.transform, false);
 		ClickCall.Add(collect, prize, "CollectPrize");
 		FreeScratchersView free = ((GameObject)Resources.Load(ScratchCard.ScratcherViewPrefab + "/FreeScratchers")).AddComponent<FreeScratchersView>();
 		free.transform.SetParent(card.transform, false);
-		Object.DestroyImmediate(free.scratchCard.gameObject);
-		free.scratchCard = card;
+		Replace(ref free.scratchCard, card);
 		ClickCall.Add(free.collectFreeScratchersButton.gameObject, free, "ClaimFreeScratchers");
 		prize.swapView.objectList = new GameObject[6];
 		for (int i = 0; i < 6; i++)
@@ -77,17 +76,14 @@ public static class SideFeaturePrefabs
 		WindowState state = Resources.Load<WindowState>(CollectionWindowView.WindowPrefab + "/CollectionState");
 		state.transform.SetParent(states.transform, false);
 		states.windowStates = new WindowState[] { state };
-		Object.DestroyImmediate(state.externalThemeNotifier.gameObject);
-		state.externalThemeNotifier = window.themeNotifier;
+		Replace(ref state.externalThemeNotifier, window.themeNotifier);
 		CollectionWindowState content = ((GameObject)Resources.Load("Prefabs/CollectionView/CollectionWindowState")).GetComponent<CollectionWindowState>();
 		state.stateContentPrefab = content.gameObject;
 		content.stateContentPrefab = null;
 		BDAddCollectiblesToMountain add = content.addCollectiblesToMountainButton;
-		Object.DestroyImmediate(add.state.gameObject);
-		add.state = content;
+		Replace(ref add.state, content);
 		BDRedeemCollectibleRewards redeem = content.redeemCollectibleRewardsButton;
-		Object.DestroyImmediate(redeem.collectionState.gameObject);
-		redeem.collectionState = content;
+		Replace(ref redeem.collectionState, content);
 	}
 
 	// An inactive object inside the prefab that the prefab's script copies.

@@ -3,6 +3,7 @@
 // button pointing at its window, the limited-time offer window's buy button pointing at its window, and the purchase-scale
 // window's button calling its OnClick.
 using UnityEngine;
+using static PrefabContent;
 
 public static class StorePrefabs
 {
@@ -16,8 +17,7 @@ public static class StorePrefabs
 		Resources.Load<DauberListView>(cardBackStore.name + "/DauberListView").transform.SetParent(cardBackStore.transform, false);
 		DauberListViewItem cardBack = Resources.Load<GameObject>("Prefabs/LobbyView/Store/DauberListViewItem").GetComponent<DauberListViewItem>();
 		BDDauberListViewItem button = cardBack.gameObject.AddComponent<BDDauberListViewItem>();
-		Object.DestroyImmediate(button.item.gameObject);
-		button.item = cardBack;
+		Replace(ref button.item, cardBack);
 		button.storeProductInterfaceObject = cardBack.gameObject;
 
 		VideoAdConfirmationWindowView window = ((GameObject)Resources.Load("Prefabs/LobbyView/Store/VideoAdConfirmationWindowView")).GetComponent<VideoAdConfirmationWindowView>();
@@ -26,8 +26,7 @@ public static class StorePrefabs
 		LimitedTimeOfferView offer = ((GameObject)Resources.Load(LimitedTimeOfferView.LimitedTimeOfferPrefab)).GetComponent<LimitedTimeOfferView>();
 		BDBuyLimitedTimeOffer buy = Resources.Load<GameObject>(LimitedTimeOfferView.LimitedTimeOfferPrefab + "/BuyButton").AddComponent<BDBuyLimitedTimeOffer>();
 		buy.transform.SetParent(offer.transform, false);
-		Object.DestroyImmediate(buy.offerView.gameObject);
-		buy.offerView = offer;
+		Replace(ref buy.offerView, offer);
 
 		PurchaseScaleWindowView scale = ((GameObject)Resources.Load("Prefabs/LobbyView/PurchaseScaleWindowView")).GetComponent<PurchaseScaleWindowView>();
 		ClickCall shop = ClickCall.Add(Resources.Load<GameObject>("Prefabs/LobbyView/PurchaseScaleWindowView/Button"), scale, "OnClick");
