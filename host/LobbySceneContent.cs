@@ -14,7 +14,7 @@ public class LobbySceneContent : MonoBehaviour
 		StageList(lobby.StageController.highRollerStagesControllerPrefab);
 		lobby.transitionableViews = new TransitionView[] { lobby.LobbyUI.AddComponent<TransitionView>() };
 		lobby.gameObject.AddComponent<LobbySceneContent>();
-		Resources.Load<GameObject>(EventHudController.ToggleHudPrefab).GetComponent<ToggleHudView>().popupText = "Reach level {0} to open the high rollers' lobby!";
+		Resources.Load<GameObject>(EventHudController.ToggleHudPrefab).GetComponent<ToggleHudView>().popupText = "Earn {0} postcard star(s) to open the high rollers' lobby!";
 	}
 
 	static void StageList(StagesController list)

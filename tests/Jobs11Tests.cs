@@ -67,7 +67,7 @@ public class Jobs11Tests
 		Play.Tap("ToggleHudView");
 		Assert.Equal("default", Play.Find<LobbySceneController>().StageController.currentLobbyKey);
 		Assert.Equal(dialogs + 1, EngineHost.FindAll<GenericWindowView>().Count());
-		Assert.True(Showing("Reach level " + User.stages.GetUnlockStageForLobbyKey(BingoPop.LOBBY_HIGH_ROLLER).unlockValue + " to open"));
+		Assert.True(Showing("Earn " + User.stages.GetUnlockStageForLobbyKey(BingoPop.LOBBY_HIGH_ROLLER).unlockValue + " postcard star(s) to open"));
 
 		ToRichLobby();
 		LobbyStagesController stages = Play.Find<LobbySceneController>().StageController;
