@@ -2,6 +2,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Jobs15Tests.Jobs15;
 
 public class Jobs11Tests
 {
@@ -31,15 +32,6 @@ public class Jobs11Tests
 	static void ToRichLobby(string data = "jobs11-rich")
 	{
 		Play.ToLobby(data);
-	}
-
-	// Taps the first active T that matches.
-	static void TapWhere<T>(System.Func<T, bool> match) where T : Component
-	{
-		T[] all = EngineHost.FindAll<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
-		int index = System.Array.FindIndex(all, c => match(c));
-		Assert.True(index >= 0, "no " + typeof(T).Name + " to tap");
-		Play.Tap(typeof(T).Name + "#" + index);
 	}
 
 	static void TapCardBack(string name)
