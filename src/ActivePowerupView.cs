@@ -67,6 +67,9 @@ public class ActivePowerupView : MonoBehaviour
 	{
 		if (HideAfterSwitch) {
 			gameObject.SetActive (false);
+			glowSprite.color = Color.clear;
+			PowerupTransition = false;
+			targetImage = null;
 		} else {
 			Singleton<BingoPop>.Instance.velrilixAnim.ChangeColor( glowSprite, whiteClear, 1f);
 			if(!StringExtensions.IsNullOrEmpty(targetImage))
