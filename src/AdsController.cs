@@ -332,9 +332,9 @@ public class AdsController : BaseController
         log.EventData("status", placementID);
         log.EventData("currency", currency);
 
-        // Only the exact string "cash" is logged with the coin reward; any other currency is
+        // Only "cash" or the Coins reward name is logged with the coin reward; any other currency is
         // logged with the cherry reward under earned_tokens.
-        if (currency == "cash")
+        if (currency == "cash" || currency == CurrencyReward.Coins.ToString())
         {
             int coins = NDGameSettings.GetCoinVideoAdViewReward();
             log.EventData("quantity", coins);
