@@ -141,6 +141,10 @@ public class AnnouncementController
 	
 	public void ParseServerAnnouncements(List<object> node)
 	{
+		foreach (var existing in announcements)
+		{
+			existing.ReceivedFromServer = false;
+		}
 		ParseAnnouncements(node);
 		
 		DestroyUnneededAnnouncements();
@@ -288,6 +292,7 @@ public class AnnouncementController
                 {
                     anns[i].Acked = true;
                 }
+                DestroyUnneededAnnouncements();
                 SaveToFile();
             },
             (VelrilixRequest error) =>
