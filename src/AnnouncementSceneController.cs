@@ -68,10 +68,18 @@ public class AnnouncementSceneController : GenericSceneController
     
     public void ShowNextAnnouncement(bool firstAnnouncement)
     {
-        if(firstAnnouncement && announcementsToShow.Count > 0)
+        if(firstAnnouncement)
         {
-            currentAnnouncementIndex = 0;
-            ShowAnnouncement();
+            if(announcementsToShow.Count > 0)
+            {
+                currentAnnouncementIndex = 0;
+                ShowAnnouncement();
+            }
+            else if(!transitionedToLobby)
+            {
+                transitionedToLobby = true;
+                Singleton<BingoPop>.Instance.viewStackController.SetRootViewController("LobbyView");
+            }
         }
         else
         {
