@@ -167,8 +167,28 @@ public class AssetBundleController : BaseController {
                 {
                     if (assetBundles [assetData.bundleName].version < assetData.version)
                     {
+                        AssetBundleData previousData = assetBundles [assetData.bundleName];
+                        previousData.UnloadBundle(false);
+                        bool wasQueued = queuedAssetBundleDownloads.Contains(previousData);
+                        if (wasQueued)
+                        {
+                            Queue<AssetBundleData> remaining = new Queue<AssetBundleData>();
+                            foreach (AssetBundleData queued in queuedAssetBundleDownloads)
+                            {
+                                if (queued != previousData)
+                                {
+                                    remaining.Enqueue(queued);
+                                }
+                            }
+                            queuedAssetBundleDownloads = remaining;
+                            totalRequestedPackages--;
+                        }
                         assetData.SetLocalVersionUpToDate(false);
                         assetBundles [assetData.bundleName] = assetData;
+                        if (wasQueued)
+                        {
+                            DownloadAssetBundle(assetData.bundleName);
+                        }
                         VelrilixDebug.Log("Server has newer version of " + assetData.bundleName);
                     }
                     else
@@ -344,6 +364,7 @@ public class AssetBundleController : BaseController {
                     currentLoader.callback(asset != null, asset);
                 }
                 
+                currentLoader.loader.Dispose();
                 assetBundleLoadingQueue.RemoveAt(i);
             }
         }
@@ -389,6 +410,7 @@ public class AssetBundleController : BaseController {
                     }                    
                 }
 
+                assetBundleDownloader.Dispose();
                 assetBundleDownloader = null;
                 currentDownload = null;
 
