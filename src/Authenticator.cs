@@ -190,6 +190,7 @@ public class Authenticator : BaseController
 			Rect rectDim        = rect.rect;
 			rectDim.width       = Screen.width * 1.5f;
 			rectDim.height      = Screen.height * 1.5f;
+			rect.sizeDelta      = new Vector2(rectDim.width, rectDim.height);
 
 			img.transform.SetParent(canvas.transform, true);
 			img.transform.SetAsLastSibling();
