@@ -83,7 +83,7 @@ public class BDBetPerCard : ButtonDelegate
 				tutorialArrow = BingoPop.Instance.tutorialController.InstantiateArrow (TutorialController.TutorialStep.IncreasedHighStakesBet, 0.0f, 0.0f, 180.0f);
 				tutorialArrow.transform.SetParent (this.transform, false);
 				tutorialArrow.transform.position = this.transform.position;
-				tutorialArrow.GetRectTransform ().anchoredPosition = new Vector2 (tutorialArrow.GetRectTransform ().anchoredPosition.y, 110f);
+				tutorialArrow.GetRectTransform ().anchoredPosition = new Vector2 (tutorialArrow.GetRectTransform ().anchoredPosition.x, 110f);
 				Vector3 currentScale = tutorialArrow.transform.localScale / 1.8f;
 
 				if (increment) {
