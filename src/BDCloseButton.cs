@@ -16,8 +16,8 @@ public class BDCloseButton : ButtonDelegate
 			return;
 		}
 		if(InputHelper.isEscapedPressed()){
-			var controller = content.GetComponentInChildren<WindowStateController>();
-			var storeController = content.GetComponentInChildren<StoreView>();
+			var controller = content != null ? content.GetComponentInChildren<WindowStateController>() : null;
+			var storeController = content != null ? content.GetComponentInChildren<StoreView>() : null;
 			if(Singleton<BingoPop>.Instance.overlayManager.IsObjectInFrontOfAllOverlays(gameObject)){
 				this.completion = null;
 				CloseDialogView();
