@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class BDHelp : ButtonDelegate {
-  GameRulesView view;
+  PowerCardsHelpView view;
 
   public override void OnClick()
   {
     if (view == null)
     {
-      BDBetPerCard.ShowGameHelp();
+      view = BDBetPerCard.ShowGameHelp();
     }
   }
 
