@@ -5,7 +5,10 @@ public class BDHelpBet : ButtonDelegate {
 
   public override void OnClick()
   {
-    view = BDBetPerCard.ShowBetHelp();
+    if (view == null)
+    {
+      view = BDBetPerCard.ShowBetHelp();
+    }
   }
 
   void OnDestroy()
