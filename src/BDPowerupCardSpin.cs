@@ -24,7 +24,7 @@ public class BDPowerupCardSpin : ButtonDelegate
 			GameObject arrow = Singleton<BingoPop>.Instance.tutorialController.InstantiateArrow(tutorialMap[index], 0, 0, 180);
 			arrow.transform.SetParent(transform, false);
 			arrow.transform.position = transform.position;
-			arrow.GetRectTransform ().anchoredPosition = new Vector2(arrow.GetRectTransform(). anchoredPosition.y, 110);
+			arrow.GetRectTransform ().anchoredPosition = new Vector2(arrow.GetRectTransform(). anchoredPosition.x, 110);
 			arrow.transform.localScale = arrow.transform.localScale / 1.8f;
 		}
 	}
