@@ -5,6 +5,7 @@ public class BDSlotMachineExit : ButtonDelegate
 
     public SlotMachineController slotMachine;
     private bool allowExit;
+    private GameObject tutorialArrow;
     
     void Start()
     {
@@ -32,9 +33,10 @@ public class BDSlotMachineExit : ButtonDelegate
 
         button.state = allowExit ? BPButton.State.Enabled : BPButton.State.Disabled;
 
-        if (allowExit && !Singleton<BingoPop>.Instance.tutorialController.GetIsTutorialStepComplete(TutorialController.TutorialStep.LeftSlots))
+        if (allowExit && tutorialArrow == null && !Singleton<BingoPop>.Instance.tutorialController.GetIsTutorialStepComplete(TutorialController.TutorialStep.LeftSlots))
         {
             GameObject arrow = Singleton<BingoPop>.Instance.tutorialController.InstantiateArrow(TutorialController.TutorialStep.LeftSlots, 0, 0, 90);
+            tutorialArrow = arrow;
             arrow.transform.parent = this.transform;
             arrow.transform.localPosition = new Vector3(2.636f, -0.291f, -0.3f);
         }
