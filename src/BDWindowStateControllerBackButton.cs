@@ -53,6 +53,7 @@ public class BDWindowStateControllerBackButton : ButtonDelegate
 		{
 			gameObject.SetActive(shouldSetActive);
 
+			AnimationHelper.StopAnimation(chain);
 			transform.localScale = new Vector3(0.01F, 0.01F, 1);
 			
 			chain = new GoTweenChain();
