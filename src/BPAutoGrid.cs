@@ -59,6 +59,7 @@ public class BPAutoGrid : MonoBehaviour
 				obj.transform.SetParent(rows[i].transform, false);
 				addedToRow = true;
 				this.ownedObjects.Add(obj);
+				break;
 			}
 		}
 
