@@ -60,8 +60,6 @@ public class BPButton : MonoBehaviour,
 		{
 			if (_state != value)
 			{
-				_state = value;
-
 				kv.UpdateKV<State>(this, KV.ButtonState, ref _state, value);
 
 				if (_state == State.Normal)
@@ -74,7 +72,7 @@ public class BPButton : MonoBehaviour,
 
 					if (gradientImage != null)      // if gradient images being used
 					{
-						SetBackgroundColor(oldBackgroundColor);
+						SetBackgroundColor(backgroundColor);
 					}
 				}
 				else if (_state == State.Disabled)
@@ -103,7 +101,9 @@ public class BPButton : MonoBehaviour,
 
 					if (gradientImage != null)      // if gradient images being used
 					{
+						BPButtonColor.BPButtonColors enabledColor = backgroundColor;
 						SetBackgroundColor(BPButtonColor.BPButtonColors.Grey);
+						backgroundColor = enabledColor;
 					}
 					GetComponent<Button>().interactable = false;
 				}
@@ -195,6 +195,7 @@ public class BPButton : MonoBehaviour,
         ClickOnMouseDown = clickOnMouseDown;
 		if (!ClickOnMouseDown)
 		{
+			button.onClick.RemoveListener(OnClick);
 			button.onClick.AddListener(OnClick);
 		}
 		else
