@@ -69,7 +69,7 @@ public static class BPCursor {
                 {
                     if (success)
                     {
-                        cursorTextures.Add(cursorDir, tex);                        
+                        cursorTextures[cursorDir] = tex;
                     }
                     onLoaded?.Invoke(success);
                 }
