@@ -148,6 +148,10 @@ public class BPDynamicImage : MonoBehaviour
                     {
                     });
                 }
+                if(this == null)
+                {
+                    return;
+                }
                 image.sprite = sprite;
                 // resourcePath is updated only after a load returns, so later themed reloads use
                 // the last path that loaded or fell back.
