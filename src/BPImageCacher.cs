@@ -69,10 +69,10 @@ public class BPImageCacher : MonoBehaviour
 		
 		try
 		{
-			if(string.IsNullOrEmpty(newDownload.www.error) || newDownload.www.bytes.Length > 0)
+			if(string.IsNullOrEmpty(newDownload.www.error) && newDownload.www.bytes.Length > 0)
 			{
 				Texture2D texture   = newDownload.www.texture;
-				sprite              = Sprite.Create(texture, new Rect(0, 0, newDownload.www.texture.width, newDownload.www.texture.height), new Vector2(0.5f, 0.5f), pixelsPerUnit);
+				sprite              = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), pixelsPerUnit);
 			}
 			else
 			{
@@ -97,10 +97,14 @@ public class BPImageCacher : MonoBehaviour
 			if(onCompleteCB != null)
 				onCompleteCB(success);
 		}
+		
+		newDownload.www.Dispose();
 	}
 	
 	IEnumerator DoDownloadImages(List<string> urls, Action<bool> onComplete, float pixelsPerUnit = 100.0f, bool callCompletionOnEachDownload = true)
 	{
+		bool allSucceeded = true;
+		
 		foreach(string url in urls)
 		{
 			//If we have a cached sprite, return it with the success flag==true
@@ -114,7 +118,7 @@ public class BPImageCacher : MonoBehaviour
 				else
 				{
 					//Delayed callback. Wait for each download to finish before moving on.
-					yield return StartCoroutine(DownloadImage(url, null, callCompletionOnEachDownload, pixelsPerUnit));
+					yield return StartCoroutine(DownloadImage(url, ok => { if(!ok) allSucceeded = false; }, callCompletionOnEachDownload, pixelsPerUnit));
 				}
 			}
 			else if(callCompletionOnEachDownload)
@@ -128,7 +132,7 @@ public class BPImageCacher : MonoBehaviour
 		if(!callCompletionOnEachDownload && onComplete != null)
 		{
 			//Signal completion once every download has finished.
-			onComplete(true);
+			onComplete(allSucceeded);
 		}
 	}
 	#endregion
