@@ -172,7 +172,7 @@ public class BPProfilePicture: MonoBehaviour
 		}
 
 		int pictureWidth = Mathf.Min(120, this.facebookPictureWidth);
-		int pictureHeight = Mathf.Min(120, (int)(pictureWidth*this.templateSize.x/this.templateSize.y));
+		int pictureHeight = Mathf.Min(120, (int)(pictureWidth*this.templateSize.y/this.templateSize.x));
 		string getPictureUrl = string.Format("https://graph.facebook.com/{0}/picture?width={1}&height={2}&redirect=false", facebookId, pictureWidth, pictureHeight);		
 		
 		StartCoroutine(this.GetDownloadURLThenDownloadImage(getPictureUrl, ((float)pictureWidth / this.templateSize.x) * this.templatePixelsPerUnit));
@@ -186,10 +186,12 @@ public class BPProfilePicture: MonoBehaviour
 		
 		if (!string.IsNullOrEmpty(www.error))
 		{
+			www.Dispose();
 			yield break; //not found or broken, quit coroutine
 		}
 		
 		Dictionary<string, object> dict = JSONHelper.Parse( www.text ) as Dictionary<string, object>;
+		www.Dispose();
 		Dictionary<string, object> dataDict = dict["data"] as Dictionary<string, object>;
 		
 		this.imageCacher.DownloadImage(dataDict["url"].ToString(), (success) => { 
