@@ -86,6 +86,15 @@ public class BPScrollPanel : MonoBehaviour
                     isAutoScrolling = false;
                 }
             }
+            else
+            {
+                if (shouldReenableSnap)
+                {
+                    scrollSnap.snapEnabled = true;
+                    shouldReenableSnap = false;
+                }
+                isAutoScrolling = false;
+            }
         }
     }
 }
