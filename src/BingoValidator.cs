@@ -83,7 +83,7 @@ public class BingoValidator
 		{
 			List<string> list2;
 
-			if (stageData.Mode().key == "high_stakes")
+			if (stageData.Mode().key == "high_stakes" && stageData.highStakesBingoPatterns != null)
 			{
 				list2 = new List<string>(stageData.highStakesBingoPatterns.Split(';'));
 			}
