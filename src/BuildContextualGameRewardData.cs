@@ -35,6 +35,9 @@ public class ContextualGameRewardData
     public ContextualGameRewardData Clone()
     {
         ContextualGameRewardData contextCopy = new ContextualGameRewardData(context, label);
+        contextCopy.cellExclusive = cellExclusive;
+        contextCopy.isThreeMoreCalls = isThreeMoreCalls;
+        contextCopy.hiddenObjectVisualized = hiddenObjectVisualized;
         if (bundle != null)
         {
             contextCopy.bundle = new List<ContextualGameRewardDataElement>();
@@ -49,9 +52,12 @@ public class ContextualGameRewardData
     public ContextualGameRewardData CreateMultipliedClone(int timesToMultiply)
     {
         ContextualGameRewardData clone = this.Clone();
-        foreach (var element in clone.bundle)
+        if (clone.bundle != null)
         {
-            element.quantity *= timesToMultiply;
+            foreach (var element in clone.bundle)
+            {
+                element.quantity *= timesToMultiply;
+            }
         }
         return clone;
     }
@@ -143,7 +149,9 @@ public class ContextualGameRewardDataElement
 	{
 		return new ContextualGameRewardDataElement(context, type, item, quantity)
 		{
-			cellExclusive = cellExclusive
+			cellExclusive = cellExclusive,
+			isThreeMoreCalls = isThreeMoreCalls,
+			quantityType = quantityType
 		};
 	}
 	
