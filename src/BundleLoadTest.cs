@@ -3,6 +3,7 @@
  * asset in the bundle and shows the first Sprite found in the assigned SpriteRenderer. It returns
  * early without logging anything if the request reports an error.
  */
+using System.Collections;
 using UnityEngine;
 
 public class BundleLoadTest : MonoBehaviour {
@@ -11,24 +12,31 @@ public class BundleLoadTest : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+        StartCoroutine(LoadBundle());
+    }
+
+    private IEnumerator LoadBundle () {
 
         // Load the bundle - https://docs.unity3d.com/Documentation/ScriptReference/WWW.assetBundle.html
-        WWW www = new WWW("file://localhost/Users/devuser/Development/Bazingo-Unity/BuiltBundles.and/Resources/Sprites/Stages/Themes/stage2/backgroundGame.jpg.and.unity3d");
-
-        if (!string.IsNullOrEmpty(www.error))
-            return;
-
-        AssetBundle bundle = www.assetBundle;
-
-        VelrilixDebug.Log("loaded bundle " + bundle);
-
-        // List all assets
-        Object[] loadedAssets = bundle.LoadAllAssets();
-        foreach (Object loadedAsset in loadedAssets)
+        using (WWW www = new WWW("file://localhost/Users/devuser/Development/Bazingo-Unity/BuiltBundles.and/Resources/Sprites/Stages/Themes/stage2/backgroundGame.jpg.and.unity3d"))
         {
-            VelrilixDebug.Log("loaded asset " + loadedAsset.name + " of type " + loadedAsset.GetType());
-        }
+            yield return www;
 
-        spriteRenderer.sprite = bundle.LoadAllAssets(typeof(Sprite))[0] as Sprite;
+            if (!string.IsNullOrEmpty(www.error))
+                yield break;
+
+            AssetBundle bundle = www.assetBundle;
+
+            VelrilixDebug.Log("loaded bundle " + bundle);
+
+            // List all assets
+            Object[] loadedAssets = bundle.LoadAllAssets();
+            foreach (Object loadedAsset in loadedAssets)
+            {
+                VelrilixDebug.Log("loaded asset " + loadedAsset.name + " of type " + loadedAsset.GetType());
+            }
+
+            spriteRenderer.sprite = bundle.LoadAllAssets(typeof(Sprite))[0] as Sprite;
+        }
     }
 }
