@@ -56,6 +56,13 @@ public class CardCellView : ButtonDelegate
 		{
 			GameController.KV().RemoveValueObserver<int>(GameData.KV.CurrentBall, this.CurrentBallChangedAutoDaub);
 		}
+
+		if (this.cardData != null)
+		{
+			this.cellData.kv.RemoveValueObserver<CardCellData.State>(CardCellData.KV.State, this.CellStateChanged);
+			this.cellData.kv.RemoveEventObserver(CardCellData.Event.PowerUpRewardAdded, this.PowerUpRewardAdded);
+			this.cardData.kv.RemoveValueObserver<int>(CardData.KV.NumBingos, this.NumBingosChanged);
+		}
 	}
 
 	public override void OnClick()
