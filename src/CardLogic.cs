@@ -124,7 +124,7 @@ public class CardLogic
 					}
 				}
 
-				list.Add(array3);
+				list[n] = array3;
 			}
 		}
 
