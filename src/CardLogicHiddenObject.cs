@@ -11,7 +11,8 @@ public class CardLogicHiddenObject : CardLogic
         float rarityTotal = 0;
         foreach(ModeHiddenObjectData data in modeData.hiddenObjects)
         {
-            rarityTotal += data.rarity;
+            if (string.IsNullOrEmpty(data.finderItem))
+                rarityTotal += data.rarity;
         }
 
         System.Collections.Generic.List<ContextualGameRewardData> rewards = new System.Collections.Generic.List<ContextualGameRewardData>();
