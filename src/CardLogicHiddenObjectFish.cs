@@ -20,7 +20,7 @@ public class CardLogicHiddenObjectFish : CardLogicHiddenObject
             RewardGroupData fishRarity = Singleton<BingoPop>.Instance.userController.rewardGroups.GetRewardGroup(rewardInCategory.ItemName);
             RewardData fish = fishRarity.GetRandomReward();
 
-            if (!gameData.previousFishQuantities.ContainsKey(fish.ItemName))
+            if (fish != null && !gameData.previousFishQuantities.ContainsKey(fish.ItemName))
             {
                 gameData.previousFishQuantities.Add(fish.ItemName, Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(fish.ItemName));
             }
@@ -36,7 +36,7 @@ public class CardLogicHiddenObjectFish : CardLogicHiddenObject
 
                 rewards.Add(reward);
 
-                int cashReward = (int) UnityEngine.Mathf.Lerp(fish.NumRewardsMin, fish.NumRewardsMax, lerpPercent);
+                int cashReward = (int) UnityEngine.Mathf.Lerp(fish.NumRewardsMin, fish.NumRewardsMax, lerpPercent / 1000f);
                 ContextualGameRewardDataElement cashElement = new ContextualGameRewardDataElement(RewardConstants.Context.HiddenObjectPerk, "inventory", "cash", cashReward);
                 reward.bundle.Add(cashElement);
             }
