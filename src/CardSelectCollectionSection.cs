@@ -106,8 +106,7 @@ public class CardSelectCollectionSection : CardSelectSection
             }
 
             // Hide the text if we've completed all postcards.
-            if (pieceCount > 0 || 
-                completedCount >= stage.postcardRewards.Count ||
+            if (completedCount >= stage.postcardRewards.Count ||
                 ABHelper.UseNewPostcards())
             {
                 collectionProgress.SetText(string.Empty);    
