@@ -21,6 +21,8 @@ public class CardSelectLeaderboardSection : CardSelectSection
         {
             leaderboardData.leaderboardBoardData["daily"].rewards.CollectionChanged -= OnRewardsChanged;
         }
+
+        base.OnDestroy();
     }
 
     public override void ThemeChanged(object sender, object key, string theme, string oldTheme)
