@@ -12,7 +12,7 @@ public class CherryAnimator : PathAnimator
 
     private void Awake()
     {
-        this.points = CherryAnimator.pointsStatic;
+        this.points = new List<Vector3>(CherryAnimator.pointsStatic);
         this.durationOfEachAnimation = CherryAnimator.durationOfEachAnimationStatic;
         this.durationBetweenStartOfAnimations = CherryAnimator.durationBetweenStartOfAnimationsStatic;
         this.relative = CherryAnimator.relativeStatic;
