@@ -46,7 +46,7 @@ public class CollectibleAnimator : PathAnimator
             var randomNum = UnityEngine.Random.insideUnitCircle * CollectibleAnimator.ArcRandomness;
             points[1] = points[1] + new Vector3(randomNum.x, randomNum.y, 0);
         }
-        var gameObject = base.StartAnimation(points);
+        var gameObject = base.StartAnimation(points, completion);
 
         Go.to(gameObject.GetComponent<Image>(), this.durationOfEachAnimation, new GoTweenConfig().colorProp("color", new Color(1,1,1,0)).setEaseType(GoEaseType.ExpoIn));
 
