@@ -9,6 +9,11 @@ public class CollectibleRewardView : MonoBehaviour
 	{
 		get { return this._stolen; }
 		set { 
+			if (!value)
+			{
+				this._stolen = false;
+				return;
+			}
 			if (this.chain != null)
 			{
 				this.chain.pause();
