@@ -11,7 +11,7 @@ public class CollectionLeaderboardRewardListViewItem : MonoBehaviour
 	{
 		string rankString = string.Empty;
 
-		if(lower == upper)
+		if(lower == upper && upper <= 3)
 		{
 			if(upper == 1)
 			{
@@ -51,7 +51,7 @@ public class CollectionLeaderboardRewardListViewItem : MonoBehaviour
 			rankText.font = Resources.Load<Font>("Fonts/HammersmithOne");
 			rankText.lineSpacing = 1f;
 			rankText.fontSize = 32;
-			rankString = lower + "-" + upper;
+			rankString = lower == upper ? lower.ToString() : lower + "-" + upper;
 		}
 		rankText.text = rankString;
 
