@@ -119,7 +119,7 @@ public class CommonStageView : StageView
 		
 		if(startXpForCurrentLevel == nextLevelXp && userXp < startXpForCurrentLevel){
 			maxWidthPercentage = 0;
-		} else if(startXpForCurrentLevel == nextLevelXp && userXp > startXpForCurrentLevel) {
+		} else if(startXpForCurrentLevel == nextLevelXp && userXp >= startXpForCurrentLevel) {
 			maxWidthPercentage = 1;
 		} else {
 			maxWidthPercentage = (userXp - startXpForCurrentLevel)/(float)(nextLevelXp - startXpForCurrentLevel);
