@@ -51,6 +51,10 @@ public class CurrencyStoreSpecialListViewItem : ListViewItem
         {
             smallButton.state = BPButton.State.Disabled;
         }
+        else if (oldValue == BPButton.State.Disabled)
+        {
+            smallButton.state = value;
+        }
 
     }
 
