@@ -24,6 +24,7 @@ public class CurrencyStoreView : WindowController
     public bool hasScaledPurchases = false;
     public PurchaseScaleData scaleData;
     public int actionCost;
+    private bool adOffersAllowed = false;
 
     public static CurrencyStoreView InstantiateWindowView(bool setCalledFromGame = false, bool impulsePurchase = false)
     {
@@ -66,6 +67,7 @@ public class CurrencyStoreView : WindowController
         }
         else
         {
+            popupController.adOffersAllowed = true;
             popupController.adOffers.SetActive(true);
         }
 
@@ -93,7 +95,7 @@ public class CurrencyStoreView : WindowController
             {
                 this.cherryConverter.SetActive(Singleton<BingoPop>.Instance.userController.cherryConverter.GetCherryConverterData().active);
             }
-            adOffers.SetActive(true);
+            adOffers.SetActive(adOffersAllowed);
         }
         else if (productType == "tokens")
         {
