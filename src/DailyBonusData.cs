@@ -54,7 +54,7 @@ public class DailyBonusData
 			List<InventoryItem> dailyBonusItems = Inventory.GetItemsOfType("DailyBonusItem");
 			foreach(var dailyBonusItem in dailyBonusItems)
 			{
-				if(dailyBonusItem.ContainsKeyAndValueNotNull("reward_group_id"))
+				if(dailyBonusItem.ContainsKeyAndValueNotNull("reward_group"))
 				{
 					RewardGroupData rewardGroup = BingoPop.Instance.userController.rewardGroups.GetRewardGroup(dailyBonusItem["reward_group"].ToString());
 					if(rewardGroup == null)
