@@ -87,6 +87,10 @@ public class DauberListViewAnimatedStateWatcher : DauberListViewStateWatcher {
             {
                 AnimateIn(AnimationDuration / 2, AnimationDuration / 2);
             }
+            else
+            {
+                transform.localScale = inScale;
+            }
         }
         else if (partnerStateActiveNew && thisStateActiveOld)
         {
