@@ -60,6 +60,10 @@ public class DialogController : MonoBehaviour
 	
 	public static void ShowNextInQueue(string queue)
 	{
+		if (!CurrentDialogViewsQueue.ContainsKey(queue))
+		{
+			return;
+		}
 		if (CurrentDialogViewsQueue[queue].Count == 1)
 		{
 			CurrentDialogViewsQueue[queue].RemoveAt(0);
@@ -152,7 +156,7 @@ public class DialogController : MonoBehaviour
 	
 	void RefreshTitle()
 	{
-		if (localized)
+		if (localized && view != null)
 		{
 			view.SetTitle(LM.Text(title, string.Empty));
 		}
