@@ -119,11 +119,21 @@ public class DialogView : MonoBehaviour
     }
 
     bool waitingToShow = false;
+    Animation pendingAnimation = Animation.None;
+    float pendingDelay = 0;
+    AnimationObserver pendingObserver = null;
+    float pendingDuration = DefaultAnimationDuration;
+    int pendingOptions = 0;
     public virtual void Show(Animation animation = Animation.None, float delay = 0, AnimationObserver animationObserver = null, float animationDuration = DefaultAnimationDuration, int animationOptions = 0)
     {
         if(isActiveAndEnabled == false)
         {
             waitingToShow = true;
+            pendingAnimation = animation;
+            pendingDelay = delay;
+            pendingObserver = animationObserver;
+            pendingDuration = animationDuration;
+            pendingOptions = animationOptions;
             return;
         }
         if (this)
@@ -138,7 +148,9 @@ public class DialogView : MonoBehaviour
         {
             waitingToShow = false;
 
-            Show(Animation.None, 0.0f, null, DefaultAnimationDuration, 0);
+            AnimationObserver observer = pendingObserver;
+            pendingObserver = null;
+            Show(pendingAnimation, pendingDelay, observer, pendingDuration, pendingOptions);
         }
     }
 
