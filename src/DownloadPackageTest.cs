@@ -42,7 +42,15 @@ public class DownloadPackageTest:MonoBehaviour
 	{
 		if (manifestWww != null && manifestWww.isDone)
 		{
-			OnManifestLoaded();
+			if (!string.IsNullOrEmpty(manifestWww.error) || manifestWww.assetBundle == null)
+			{
+				Debug.Log(manifestWww.error);
+				manifestWww = null;
+			}
+			else
+			{
+				OnManifestLoaded();
+			}
 		}
 		if (streamingWww != null)
 		{
@@ -95,6 +103,11 @@ public class DownloadPackageTest:MonoBehaviour
 
 		// Load and retrieve the AssetBundle
 		AssetBundle assetBundle = request.assetBundle;
+		if (assetBundle == null)
+		{
+			Debug.Log(request.error);
+			yield break;
+		}
 
 		// Load the requested asset from the downloaded AssetBundle
 		audioSrc.clip = assetBundle.LoadAsset<AudioClip>(assetName);
@@ -161,8 +174,9 @@ public class DownloadPackageTest:MonoBehaviour
 	{
 		if (success)
 		{
-			OnBundleLoaded(streamingWww.assetBundle, streamingWww.url);
+			WWW loadedWww = streamingWww;
 			streamingWww = null;
+			OnBundleLoaded(loadedWww.assetBundle, loadedWww.url);
 		}
 		else
 		{
