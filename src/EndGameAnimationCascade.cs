@@ -57,6 +57,7 @@ internal class BouncingCard
 
     public void Cleanup()
     {
+      UnityEngine.Object.Destroy((UnityEngine.Object) this.card.GetComponent<BoxCollider2D>().sharedMaterial);
       UnityEngine.Object.Destroy((UnityEngine.Object) this.card.gameObject);
     }
 
