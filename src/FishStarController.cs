@@ -30,20 +30,20 @@ public class FishStarController : MonoBehaviour
         if (hiddenStarMaterial == null)
         {
             hiddenStarMaterial = new Material(Shader.Find("Custom UI/Inner Drop Shadow"));
-            if (_hidden)
-            {
-                hiddenStarMaterial.SetColor("_ColorLight", MissingColorDark);
-                hiddenStarMaterial.SetColor("_ColorDark", MissingShadowColorDark);
-            }
-            else
-            {
-                hiddenStarMaterial.SetColor("_ColorLight", MissingColor);
-                hiddenStarMaterial.SetColor("_ColorDark", MissingShadowColor);
-            }
             XOffset = FishStars[0].sprite.rect.width / FishStars[0].sprite.texture.width * XOffset;
             YOffset = FishStars[0].sprite.rect.height / FishStars[0].sprite.texture.height * YOffset;
             hiddenStarMaterial.SetFloat("_ShadowX", XOffset);
             hiddenStarMaterial.SetFloat("_ShadowY", YOffset);
+        }
+        if (_hidden)
+        {
+            hiddenStarMaterial.SetColor("_ColorLight", MissingColorDark);
+            hiddenStarMaterial.SetColor("_ColorDark", MissingShadowColorDark);
+        }
+        else
+        {
+            hiddenStarMaterial.SetColor("_ColorLight", MissingColor);
+            hiddenStarMaterial.SetColor("_ColorDark", MissingShadowColor);
         }
 
         for (int i = 0; i < FishStars.Length; i++)
@@ -73,6 +73,15 @@ public class FishStarController : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (hiddenStarMaterial != null)
+        {
+            Destroy(hiddenStarMaterial);
+            hiddenStarMaterial = null;
+        }
+    }
+
     void OnEnable()
     {
         //If we have populated enableAnims, wait till it is enabled before using them
@@ -89,12 +98,16 @@ public class FishStarController : MonoBehaviour
         bool complete = false;
         while (!complete)
         {
+            complete = true;
             for (int i = 0; i < enableAnims.Count; i++)
             {
                 if (enableAnims[i].isInitialized)
                 {
                     enableAnims[i].SetBool("IsBouncing", true);
-                    complete = true;
+                }
+                else
+                {
+                    complete = false;
                 }
             }
             yield return null;
