@@ -35,7 +35,7 @@ public class FreeScratchersData
 		}
 		double timeLeftUntilReward = compoundTime - (Singleton<BingoPop>.Instance.time.UnixSecondsSinceEpoch() - lastRewardTime) % compoundTime;
 		EventData freeDailyScratchersEvent = Singleton<BingoPop>.Instance.userController.events.GetEvent(eventName);
-		if (Singleton<BingoPop>.Instance.time.UtcNow().AddSeconds(timeLeftUntilReward) > freeDailyScratchersEvent.endDate) {
+		if (freeDailyScratchersEvent == null || Singleton<BingoPop>.Instance.time.UtcNow().AddSeconds(timeLeftUntilReward) > freeDailyScratchersEvent.endDate) {
 			return 0;
 		}
 		return timeLeftUntilReward;
