@@ -305,7 +305,7 @@ public class GameLogic : BPBehaviour
         {
             if (reward.item == "tokens")
             {
-                tokens = reward.quantity;
+                tokens += reward.quantity;
             }
 
             if (reward.item == "cash")
