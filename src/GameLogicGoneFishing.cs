@@ -13,7 +13,7 @@ public class GameLogicGoneFishing : GameLogicDefault {
 
 		if (currentStarCount > goneFishinGameData.previousStarCount) {
 			for (int i = 0; i < starsForReward.Count; i++) {
-				if (currentStarCount >= starsForReward[i]) {
+				if (currentStarCount >= starsForReward[i] && goneFishinGameData.previousStarCount < starsForReward[i]) {
 					BingoPop.Instance.userController.Inventory.Transaction(dailyBonusReward[i], 1, "daily_bonus_increase", stageData.stageRef);
 				}
 			}
