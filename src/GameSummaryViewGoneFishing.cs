@@ -130,6 +130,10 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 				{
 					fishWinningsViews.cardViews.Add(goneFishingCollectionCard);
 				}
+				else if (goneFishingCollectionCard != null)
+				{
+					Object.Destroy(goneFishingCollectionCard.gameObject);
+				}
 			}
 		}
 		SortFishWinningViewsByRarityAndFishType();
