@@ -235,6 +235,7 @@ public partial class GiftingWindowController : WindowController {
       }
       else {
             
+        processingRequest = false;
         ShowGiftingError();
         SetState(GiftingWindowState.State.Sending);
       }
@@ -303,6 +304,7 @@ public partial class GiftingWindowController : WindowController {
     // If disconnected or nobody left to send to, go straight to sending.
     bool isFacebookConnected = Singleton<BingoPop>.Instance.authenticator.IsFacebookConnected();
     if(unsentToFriends.Count == 0 || !isFacebookConnected) {
+        processingRequest = false;
         SetState(GiftingWindowState.State.Sending);
     }
     // Send gifts to the selected friends and wait for result.
