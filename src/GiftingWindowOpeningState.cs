@@ -50,6 +50,7 @@ public class GiftingWindowOpeningState : GiftingWindowState
         {
           rewardPrefabs = new List<OpenedGiftRewardView>();
           int i = 0;
+          if (openedGiftContainer != null)
           foreach (ReceivedGiftData item in summedGiftData)
           {
             OpenedGiftRewardView view = InstantiateIconPrefab(item);
