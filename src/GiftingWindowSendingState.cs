@@ -373,7 +373,7 @@ public class GiftingWindowSendingState : GiftingWindowState
 
     foreach (GiftingFriend friend in friendsToDisplay)
     {
-      friend.TrySetSelected(!(friend.state == GiftingFriend.State.Selected));
+      friend.TrySetSelected(friend.state == GiftingFriend.State.Selected);
       viewGiftingFriends.Add(friend);
     }
   }

@@ -48,6 +48,10 @@ public class Jobs14SocialTests
 		Assert.Equal(0, sending.totalSelectedFriends);
 		Play.Tap("BDGiftingFriend#1");
 		Assert.Equal(1, sending.totalSelectedFriends);
+		// Typing in the search bar filters the list and keeps the choice.
+		sending.searchBar.text = "a";
+		sending.searchBar.text = "";
+		Assert.Equal(1, sending.totalSelectedFriends);
 		Play.Tap("BDSelectAll");
 		Assert.Equal(3, sending.totalSelectedFriends);
 		Play.Tap("BDSendGifts");
