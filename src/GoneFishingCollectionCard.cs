@@ -165,7 +165,10 @@ public class GoneFishingCollectionCard : GameSummaryCardView
             FishWeight.SetText("");
             FishName.SetText("?");
             FishRarityText.SetText(stage.goneFishinStageData.uncaughtText);
-            DesatMaterial = new Material(Shader.Find("Custom UI/Desaturation"));
+            if (DesatMaterial == null)
+            {
+                DesatMaterial = new Material(Shader.Find("Custom UI/Desaturation"));
+            }
             DesatMaterial.SetFloat("_DesatAmount", 1f);
             FishBG.image.material = DesatMaterial;
             FishRarityBG.material = DesatMaterial;
@@ -183,6 +186,15 @@ public class GoneFishingCollectionCard : GameSummaryCardView
         {
             FishDeltaPosition.y = Mathf.Sin((Time.timeSinceLevelLoad + RandomOffset) * 0.5f) * 6f;
             FishDisplay.transform.localPosition = FishStartPosition + FishDeltaPosition;
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (DesatMaterial != null)
+        {
+            Destroy(DesatMaterial);
+            DesatMaterial = null;
         }
     }
 
