@@ -18,6 +18,8 @@ public class GoneFishingMiniProgress : MonoBehaviour
 
 	private int savedTargetValue;
 
+	private int nextTargetValue;
+
 	private StageData stageData;
 
 	private List<int> starsForReward;
@@ -75,7 +77,8 @@ public class GoneFishingMiniProgress : MonoBehaviour
 			StarOffsetValue = num;
 			ValueToAnimateTo -= StarOffsetValue;
 			ActualStarValue = (int)ValueToAnimateTo;
-			ValueToAnimateTo /= (float)(starsForReward[rewardLevelForStarCount] - StarOffsetValue);
+			nextTargetValue = starsForReward[rewardLevelForStarCount] - StarOffsetValue;
+			ValueToAnimateTo /= (float)nextTargetValue;
 			return true;
 		}
 		_newStarValue -= StarOffsetValue;
@@ -87,6 +90,7 @@ public class GoneFishingMiniProgress : MonoBehaviour
 	private void TriggerAnimateAgain()
 	{
 		OnFillComplete = (Action)Delegate.Remove(OnFillComplete, new Action(TriggerAnimateAgain));
+		savedTargetValue = nextTargetValue;
 		ProgressMeter.fillAmount = 0f;
 		StartCoroutine(FillBar(ValueToAnimateTo));
 	}
