@@ -18,7 +18,7 @@ public class HoverToggle : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     void Update()
     {
         //Failsafe to hide tooltips if a platform registers a drag event without the touch registering
-        if (Input.touchCount == 0)
+        if (Input.touchSupported && Input.touchCount == 0)
         {
             toolTipObject.SetActive(false);
         }

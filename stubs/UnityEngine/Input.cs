@@ -52,6 +52,12 @@ namespace UnityEngine
 			get { return 0; }
 		}
 
+		// The stand-in's pointer is a mouse's, not a touch screen's.
+		public static bool touchSupported
+		{
+			get { return false; }
+		}
+
 		public static bool multiTouchEnabled { get; set; } = true;
 
 		// The pointer stays where it was let go, as a mouse does.
