@@ -331,7 +331,7 @@ public class InventoryController : BaseController
 		}
 		int oldQuantity = inventoryItem.Quantity;
 
-		if (quantity != 0) {
+		if (quantity != oldQuantity) {
 			LogTransaction(inventoryItem, quantity - oldQuantity, event_name, source_sink);
 		}
 
