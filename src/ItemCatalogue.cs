@@ -54,7 +54,7 @@ public class ItemCatalogue : BaseController
 			if(Velrilix.Framework.VelrilixFile.Exists(filename)){
 				using(Stream stream = Velrilix.Framework.VelrilixFile.OpenRead(filename)){
 					StreamReader reader = new StreamReader(stream);
-					string jsonString = reader.ReadLine();
+					string jsonString = reader.ReadToEnd();
 
 					parseJson(jsonString);
 				}
