@@ -50,6 +50,15 @@ public class LeaderboardRewardListViewItem : ListViewItem
 				rankText.GetTextComponent().lineSpacing = 0.8f;
 				rankString = LM.Text("BP#3rd");
 			}
+			else
+			{
+				colouredRankBackground.image.sprite = Resources.Load<Sprite>(nthPlaceBackgroundPath);
+				rankText.SetOutlineColor(BPColor.DarkRed);
+				rankText.GetTextComponent().font = Resources.Load<Font>("Fonts/HammersmithOne");
+				rankText.GetTextComponent().lineSpacing = 1f;
+				rankText.GetTextComponent().fontSize = 32;
+				rankString = info.rangeLower.ToString();
+			}
 		}
 		else
 		{
