@@ -53,7 +53,7 @@ public class LikeTransitionView : TransitionView
 	{
 		if (latestAuthStatus != Authenticator.AuthenticationStatus.FacebookAuthenticated)
 		{
-			return base.TransitionIn();
+			return base.TransitionIn(animated);
 		}
 		return 0;
 	}
