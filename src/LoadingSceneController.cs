@@ -326,13 +326,13 @@ public class LoadingSceneController : GenericSceneController
         if ( timeToTransition > 0 )
         {
             timeToTransition -= Time.deltaTime;
-            if (loadingLobby == false && timeToTransition <= 0)
+            if (loadingLobby == false && timeToTransition <= 0 && minUpdateCounts <= 0)
             {
                 loadingLobby = true;
                 TransitionToNextScene();
             }
         }
-        else if (loadingLobby == false && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable() == false)
+        else if (loadingLobby == false && minUpdateCounts <= 0 && Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable() == false)
         {
             loadingLobby = true;
             TransitionToNextScene();
@@ -402,7 +402,7 @@ public class LoadingSceneController : GenericSceneController
 			ResetAvailableTips();
 		}
 		
-		int selection = UnityEngine.Random.Range( 0, availableTips.Count-1 );
+		int selection = UnityEngine.Random.Range( 0, availableTips.Count );
         tipView.Configure(availableTips[selection]);
 		
 		availableTips.RemoveAt(selection);
