@@ -9,9 +9,19 @@ public class LocalizedGUIText : MonoBehaviour
 	// Use this for initialization
 	private void Start ()
 	{
-		LanguageManager languageManager = LanguageManager.Instance;
+		languageManager = LanguageManager.Instance;
 		languageManager.OnChangeLanguage += OnChangeLanguage;
 		OnChangeLanguage(languageManager);
+	}
+
+	private LanguageManager languageManager;
+
+	private void OnDestroy ()
+	{
+		if (languageManager != null)
+		{
+			languageManager.OnChangeLanguage -= OnChangeLanguage;
+		}
 	}
 
 	private void OnChangeLanguage(LanguageManager thisLanguageManager)
