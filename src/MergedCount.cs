@@ -18,6 +18,10 @@ public class MergedCount : MonoBehaviour {
 	}
 	
 	private void OnDestroy() {
+		if(timer != null) {
+			timer.Cancel();
+			timer = null;
+		}
 		if(stageKey != null && Singleton<BingoPop>.Instance.userController != null) {
 			Singleton<BingoPop>.Instance.userController.Inventory.RemoveQuantityObserverForItem(ItemConstants.Postcard.Merged(stageKey), QuantityChanged);
 			Singleton<BingoPop>.Instance.userController.Inventory.RemoveQuantityObserverForItem(ItemConstants.Postcard.Complete(stageKey), QuantityChanged);
