@@ -160,13 +160,13 @@ public class NDBotTiming : NetworkData
     {
         var data = DefaultBotTimingData(key);
 
-        // Each point's time is multiplied by DebugBotScale while parsing, and
-        // GenerateBingoTimeForStage multiplies by it again outside the tutorial.
+        // Each point's time is stored unscaled; GenerateBingoTimeForStage applies DebugBotScale
+        // to the result outside the tutorial.
         foreach (Dictionary<string, object> pointDict in node)
         {
             data.points.Add(new BotTimingData.Point
             {
-                time = Convert.ToSingle(pointDict["t"]) * VelrilixEnvironment<BingoEnvironment>.Instance.DebugBotScale,
+                time = Convert.ToSingle(pointDict["t"]),
                 cdf = Convert.ToSingle(pointDict["cdf"])
             });
         }
