@@ -141,7 +141,7 @@ public class NDDecorators : NetworkData
 		decoratorData.PositionRange = 0.1f;
 		decoratorData.RandomScale = 0.1f;
 		decoratorData.RotationRange = 40f;
-		decoratorData.sourceColors = new Color[5];
+		decoratorData.sourceColors = new Color[3];
 		decoratorData.sourceColors[0] = new Color(1f, 0f, 0f);
 		decoratorData.sourceColors[1] = new Color(0f, 1f, 0f);
 		decoratorData.sourceColors[2] = new Color(0f, 0f, 1f);
