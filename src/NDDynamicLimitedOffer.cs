@@ -187,7 +187,7 @@ public class NDDynamicLimitedOffer : NetworkData
                     icon.multiplier = 1;
                     if (traits.ContainsKey(iconName + "_multiplier"))
                         icon.multiplier = Convert.ToSingle(traits[iconName + "_multiplier"]);
-                    if (icon.Type == "Cherries" && val.obtainables.ContainsKey("bought_tokens"))
+                    if (icon.Type == "Cherries" && val.obtainables != null && val.obtainables.ContainsKey("bought_tokens"))
                     {
                         // Example: bought_tokens 500 with multiplier 1.5 gives 750 and a Big_Text
                         // of "750"; Convert.ToInt32 rounds to the nearest value with ties going to
@@ -195,7 +195,7 @@ public class NDDynamicLimitedOffer : NetworkData
                         double result = Convert.ToInt32(val.obtainables["bought_tokens"]) * icon.multiplier;
                         icon.Big_Text = Convert.ToInt32(result).ToString();
                     }
-                    else if (icon.Type == "Coins" && val.obtainables.ContainsKey("bought_cash"))
+                    else if (icon.Type == "Coins" && val.obtainables != null && val.obtainables.ContainsKey("bought_cash"))
                     {
                         double result = Convert.ToInt32(val.obtainables["bought_cash"]) * icon.multiplier;
                         icon.Big_Text = Convert.ToInt32(result).ToString();
