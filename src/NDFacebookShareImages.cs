@@ -53,11 +53,11 @@ public class NDFacebookShareImages : NetworkData
 		base.ProcessResponse(ref response);
 		foreach (Dictionary<string, object> item in (List<object>)((Dictionary<string, object>)response)["data"])
 		{
-			// Items lacking either key are skipped. Dictionary.Add throws on a reference seen
-			// twice in one response, which ends the loop at that point.
+			// Items lacking either key are skipped. A reference seen twice in one response keeps
+			// the url of its last item.
 			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "reference") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "url"))
 			{
-				nDFacebookShareImagesStore.facebookShareImages.Add(item["reference"].ToString(), item["url"].ToString());
+				nDFacebookShareImagesStore.facebookShareImages[item["reference"].ToString()] = item["url"].ToString();
 			}
 		}
 	}
