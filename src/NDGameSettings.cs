@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class NDGameSettingsStore : NetworkDataStore
@@ -123,7 +124,7 @@ public class NDGameSettings : NetworkData
         }
         if (GetSetting("reset_user_data_stale_count_time") != null)
         {
-            BingoPop.Instance.userController.resetUserDataStaleCountTime = Convert.ToSingle(GetSetting("reset_user_data_stale_count_time"));
+            BingoPop.Instance.userController.resetUserDataStaleCountTime = Convert.ToSingle(GetSetting("reset_user_data_stale_count_time"), CultureInfo.InvariantCulture);
         }
         
         // The multiplier set depends on the current deck cycle rule: 0 selects the NoDeckFlip
@@ -133,14 +134,14 @@ public class NDGameSettings : NetworkData
         {
             if (GetSetting("cardOnFoundationMultiplierNoDeckFlip") != null)
             {
-                SolitaireConfigValues.cardOnFoundationMultiplier = Convert.ToSingle(GetSetting("cardOnFoundationMultiplierNoDeckFlip"));
+                SolitaireConfigValues.cardOnFoundationMultiplier = Convert.ToSingle(GetSetting("cardOnFoundationMultiplierNoDeckFlip"), CultureInfo.InvariantCulture);
                 // Each applied value is mirrored to PlayerPrefs under the same key it was read
                 // from.
                 PlayerPrefs.SetFloat("cardOnFoundationMultiplierNoDeckFlip", SolitaireConfigValues.cardOnFoundationMultiplier);
             }
             if (GetSetting("cherryBonusMultiplierNoDeckFlip") != null)
             {
-                SolitaireConfigValues.cherryBonusMultiplier = Convert.ToSingle(GetSetting("cherryBonusMultiplierNoDeckFlip"));
+                SolitaireConfigValues.cherryBonusMultiplier = Convert.ToSingle(GetSetting("cherryBonusMultiplierNoDeckFlip"), CultureInfo.InvariantCulture);
                 PlayerPrefs.SetFloat("cherryBonusMultiplierNoDeckFlip", SolitaireConfigValues.cherryBonusMultiplier);
             }
         }
@@ -148,12 +149,12 @@ public class NDGameSettings : NetworkData
         {
             if (GetSetting("cherryBonusMultiplierInfiniteDeckFlip") != null)
             {
-                SolitaireConfigValues.cherryBonusMultiplier = Convert.ToSingle(GetSetting("cherryBonusMultiplierInfiniteDeckFlip"));
+                SolitaireConfigValues.cherryBonusMultiplier = Convert.ToSingle(GetSetting("cherryBonusMultiplierInfiniteDeckFlip"), CultureInfo.InvariantCulture);
                 PlayerPrefs.SetFloat("cherryBonusMultiplierInfiniteDeckFlip", SolitaireConfigValues.cherryBonusMultiplier);
             }
             if (GetSetting("cardOnFoundationMultiplierInfiniteDeckFlip") != null)
             {
-                SolitaireConfigValues.cardOnFoundationMultiplier = Convert.ToSingle(GetSetting("cardOnFoundationMultiplierInfiniteDeckFlip"));
+                SolitaireConfigValues.cardOnFoundationMultiplier = Convert.ToSingle(GetSetting("cardOnFoundationMultiplierInfiniteDeckFlip"), CultureInfo.InvariantCulture);
                 PlayerPrefs.SetFloat("cardOnFoundationMultiplierInfiniteDeckFlip", SolitaireConfigValues.cardOnFoundationMultiplier);
             }
         }
@@ -162,27 +163,27 @@ public class NDGameSettings : NetworkData
         // current value untouched.
         if (GetSetting("resetPowerupsMultiplier") != null)
         {
-            SolitaireConfigValues.resetPowerupsMultiplier = Convert.ToSingle(GetSetting("resetPowerupsMultiplier"));
+            SolitaireConfigValues.resetPowerupsMultiplier = Convert.ToSingle(GetSetting("resetPowerupsMultiplier"), CultureInfo.InvariantCulture);
             PlayerPrefs.SetFloat("resetPowerupsMultiplier", SolitaireConfigValues.resetPowerupsMultiplier);
         }
         if (GetSetting("xpBonusMultiplier") != null)
         {
-            SolitaireConfigValues.xpBonusMultiplier = Convert.ToSingle(GetSetting("xpBonusMultiplier"));
+            SolitaireConfigValues.xpBonusMultiplier = Convert.ToSingle(GetSetting("xpBonusMultiplier"), CultureInfo.InvariantCulture);
             PlayerPrefs.SetFloat("xpBonusMultiplier", SolitaireConfigValues.xpBonusMultiplier);
         }
         if (GetSetting("xpForFinishingGameMultiplier") != null)
         {
-            SolitaireConfigValues.xpForFinishingGameMultiplier = Convert.ToSingle(GetSetting("xpForFinishingGameMultiplier"));
+            SolitaireConfigValues.xpForFinishingGameMultiplier = Convert.ToSingle(GetSetting("xpForFinishingGameMultiplier"), CultureInfo.InvariantCulture);
             PlayerPrefs.SetFloat("xpForFinishingGameMultiplier", SolitaireConfigValues.xpForFinishingGameMultiplier);
         }
         if (GetSetting("puzzleAwardMultiplier") != null)
         {
-            SolitaireConfigValues.puzzleAwardMultiplier = Convert.ToSingle(GetSetting("puzzleAwardMultiplier"));
+            SolitaireConfigValues.puzzleAwardMultiplier = Convert.ToSingle(GetSetting("puzzleAwardMultiplier"), CultureInfo.InvariantCulture);
             PlayerPrefs.SetFloat("puzzleAwardMultiplier", SolitaireConfigValues.puzzleAwardMultiplier);
         }
         if (GetSetting("collectiblesCountPerCardMultiplier") != null)
         {
-            SolitaireConfigValues.collectiblesCountPerCardMultiplier = Convert.ToSingle(GetSetting("collectiblesCountPerCardMultiplier"));
+            SolitaireConfigValues.collectiblesCountPerCardMultiplier = Convert.ToSingle(GetSetting("collectiblesCountPerCardMultiplier"), CultureInfo.InvariantCulture);
             PlayerPrefs.SetFloat("collectiblesCountPerCardMultiplier", SolitaireConfigValues.collectiblesCountPerCardMultiplier);
         }
     }
