@@ -20,8 +20,8 @@ public class NDJackpotEventStore : NetworkDataStore
 public class NDJackpotEvents : NetworkData
 {
     /// <summary>
-    /// Minutes added to an event's nextQueryTime each time a requery is started, in case that
-    /// request fails.
+    /// Minutes from the current time that an event's nextQueryTime is set to each time a requery
+    /// is started, in case that request fails.
     /// </summary>
     public static int FailedRequeryInterval = 5; //Minutes before request can be retried
     /// <summary>
@@ -422,7 +422,7 @@ public class NDJackpotEvents : NetworkData
                 RetryFailedJackpotReport();
 
                 //If for some reason the request fails, we want try again at some point
-                jackpotEventData.nextQueryTime = jackpotEventData.nextQueryTime.AddMinutes(FailedRequeryInterval);
+                jackpotEventData.nextQueryTime = now.AddMinutes(FailedRequeryInterval);
                 QueryServer(HandleOnQueryComplete);
                 return true;
             }
