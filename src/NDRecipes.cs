@@ -177,7 +177,7 @@ public class NDRecipes : NetworkData
                     string rewardType = string.Empty;
                     if (reward.ContainsKeyAndValueNotNull("type"))
                     {
-                        rewardCurency = reward["type"].ToString();
+                        rewardType = reward["type"].ToString();
                     }
 
                     VelrilixDebug.LogWarning(string.Format("Could not find the inventory key (currency: {0}, type: {1}) to go with recipe reward called {2}", rewardCurency, rewardType, name));
