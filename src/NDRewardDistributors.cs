@@ -214,11 +214,11 @@ public class NDRewardDistributors : NetworkData
                 newDistributorData.DownloadPackages();
             }
 
-            // stage_overrides is read without a presence check; each key is a stage ref whose
+            // stage_overrides may be absent or null, which leaves no overrides; each key is a stage ref whose
             // StageRewardDistributionData is created once and then filled from its value.
-            Dictionary<string, object> stageOverride = distributor["stage_overrides"] as Dictionary<string, object>;
+            Dictionary<string, object> stageOverride = distributor.ContainsKeyAndValueNotNull("stage_overrides") ? distributor["stage_overrides"] as Dictionary<string, object> : null;
 
-            foreach (string aStageRef in stageOverride.Keys)
+            foreach (string aStageRef in (stageOverride ?? new Dictionary<string, object>()).Keys)
             {
                 Dictionary<string, object> val = stageOverride[aStageRef] as Dictionary<string, object>;
 
