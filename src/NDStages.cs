@@ -209,7 +209,6 @@ public class NDStages : NetworkData
 		foreach(StageData stage in dataAs<NDStagesStore>().stages.Values)
 		{
 			if(stage.showInEventHud
-			   && stage.IsStageUnlocked()
 			   && (headerStage == null || headerStage.id < stage.id)
 			   && (stage.IsStageUnlocked() || stage.showInEventHudWhenLocked))
 			{
