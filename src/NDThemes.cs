@@ -61,6 +61,10 @@ public class NDThemes : NetworkData
         foreach (Dictionary<string, object> themeDataDictionary in responseList)
         {
             ThemeData themeData = ParseThemeData(themeDataDictionary);
+            if (themeData.name == null)
+            {
+                continue;
+            }
             ndThemesData.themes[themeData.name] = themeData;
         }
     }
