@@ -260,6 +260,7 @@ public abstract class NetworkData
             // Deletes any file at the new tag's path, then moves the current tag's file there. Any
             // exception from either step returns false, and Configure then loads for the new tag
             // from its own file or defaults.
+            if (!System.IO.File.Exists(FilePath(dataTag))) { return false; }
             Velrilix.Framework.VelrilixFile.Delete(FilePath(tag));
             Velrilix.Framework.VelrilixFile.Move(FilePath(dataTag), FilePath(tag));
             if (DebugNetworkData) VelrilixDebug.Log("NetworkData(" + dataName + ")::RenameSavedData: successfuly migrated user " + dataTag + " to " + tag);
