@@ -463,7 +463,7 @@ public class NewGameMaster
                     bingoPossibleByColumns = false;
                 }
             }
-            bingoPossible = bingoPossibleByColumns;
+            bingoPossible = bingoPossible || bingoPossibleByColumns;
         }
         else if (boardType == "fill")
         {
