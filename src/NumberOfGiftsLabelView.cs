@@ -7,9 +7,12 @@ public class NumberOfGiftsLabelView : MonoBehaviour
 
 	private int currentGiftsCount;
 
+	private bool isOnline = true;
+
 	void Start ()
 	{
 		Singleton<BingoPop>.Instance.networkStatusCentre.statusObservers += NetworkStatusChanged;
+		isOnline = Singleton<BingoPop>.Instance.networkStatusCentre.IsNetworkAvailable();
 		Singleton<BingoPop>.Instance.userController.gifting.kv.AddValueObserver<int>(BPGifting.KV.TotalReceivedGifts, OnTotalGiftsChange, true);
 	}
 
@@ -33,11 +36,12 @@ public class NumberOfGiftsLabelView : MonoBehaviour
 
 	private void SetVisibility()
 	{
-		LabelBackground.gameObject.SetActive(currentGiftsCount > 0);
+		LabelBackground.gameObject.SetActive(isOnline && currentGiftsCount > 0);
 	}
 
 	public void NetworkStatusChanged(bool status)
 	{
+		isOnline = status;
 		if (status == true)
 		{
 			SetVisibility();
