@@ -78,6 +78,10 @@ public class OverlayManager : BaseController
 					linear
 				);
 			}
+			else if (previousOverlay != null)
+			{
+				previousOverlay.SetActive(false);
+			}
 		}
 	}
 
@@ -151,6 +155,11 @@ public class OverlayManager : BaseController
 						linear
 					);
 				}
+				else
+				{
+					animatingOutOverlays.Remove(overlay);
+					overlay.SetActive(false);
+				}
 			
 				//fade in
 				if (newOverlay != null)
@@ -190,6 +199,8 @@ public class OverlayManager : BaseController
 			img = obj.gameObject.GetComponentInChildren<Image>();
 		}
 		if (img == null) return true; //no image so not a layer
-		return (img.depth > overlayOrder[overlayOrder.Count-1].GetComponent<Image>().depth);
+		Image frontImage = overlayOrder[overlayOrder.Count-1].GetComponent<Image>();
+		if (frontImage == null) return true; //front overlay has no image layer
+		return (img.depth > frontImage.depth);
 	}
 }
