@@ -37,12 +37,12 @@ public class POIController : MonoBehaviour {
 
             // Map mode first collects ForceCount distinct indices; a slot whose index is among
             // them is never hidden below.
-            for (int f = 0; f < ForceCount; f++)
+            for (int f = 0; f < ForceCount && f < myPOIs.Length; f++)
             {
                 int imageindex = _random.Next(0, myPOIs.Length);
                 while (usedPOIs.Contains(imageindex))
                 {
-                    imageindex = _random.Next(0, AssetCount);
+                    imageindex = _random.Next(0, myPOIs.Length);
                 }
                 usedPOIs.Add(imageindex);
             }
