@@ -142,6 +142,7 @@ public class PiratesMapView : MonoBehaviour {
         PiratesMap.ShowMapPath();
         Vector3 pathEndPt = PiratesMap.GetMapPathEndPoint();
         TreasureController.TriggerChestAnimations(pathEndPt);
+        TreasureController.OnRedeemComplete.RemoveListener(RedeemCompleted);
         TreasureController.OnRedeemComplete.AddListener(RedeemCompleted);
     }
 
