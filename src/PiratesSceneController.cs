@@ -22,7 +22,7 @@ public class PiratesSceneController : StackableViewController
     {
         TransitionOutStart();
         TransitionViewsOut();
-        if(toView.gameSceneID == UserController.GameSceneState.LobbyView)
+        if(animated && toView.gameSceneID == UserController.GameSceneState.LobbyView)
         {
             lobbyBackground.gameObject.SetActive(true);
             lobbyBackground.color = new UnityEngine.Color(1, 1, 1, 0);
@@ -101,7 +101,10 @@ public class PiratesSceneController : StackableViewController
     {
         foreach(TransitionView view in transitionableViews)
         {
-            view.TransitionOut(null);
+            if(view != null)
+            {
+                view.TransitionOut(null);
+            }
         }
     }
 }
