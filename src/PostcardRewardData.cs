@@ -80,12 +80,12 @@ public class PostcardRewardData
         {
             // Each puzzle_reward item names a nested reward group through its catalogue entry, and
             // the tokens from all of them are summed: entries fixed at 5 and 10 give 15. A missing
-            // nested group returns 0 outright, dropping any tokens already added.
+            // nested group is skipped, keeping any tokens already added.
             if (reward.ItemName.Contains("puzzle_reward"))
             {
                 DailyBonusItem dbi = new DailyBonusItem(BingoPop.Instance.itemCatalogue.GetItem(reward.ItemName));
                 RewardGroupData bonusRewards = BingoPop.Instance.userController.rewardGroups.GetRewardGroup(dbi.RewardGroupName);
-                if (bonusRewards == null) { return 0; }
+                if (bonusRewards == null) { continue; }
                 foreach(RewardData bonusReward in bonusRewards.Rewards) {
                     if (bonusReward.ItemName == "tokens") {
                         tokenAmount += bonusReward.GetQuantity();
