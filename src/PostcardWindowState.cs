@@ -35,7 +35,7 @@ public class PostcardWindowState : WindowState
 	{
 		new PostcardLogger(Singleton<BingoPop>.Instance.userController.stages.GetStageByKey(Singleton<BingoPop>.Instance.lobbyController.currentStageKey)).LogOpen();
 
-		base.TransitionViewsIn(animated, null);
+		base.TransitionViewsIn(animated, configureWindowStateBlock);
 	}
 
 	public override void TransitionViewsOut(Action completion)
