@@ -227,6 +227,7 @@ public class PowerCardsView : WindowController
 			for (int i = 0; i < powerupCardReels.Length; i++)
 			{
 				CardAnimator.SetBool("ShowCard" + (i + 1), false);
+				powerupCardReels[i].powerupData = null;
 				SetSpinButtonEnabled(spinButtons[i], true);
 			}
 			this.resetPowerupsButton.interactable = false;
