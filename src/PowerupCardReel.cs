@@ -28,6 +28,8 @@ public class PowerupCardReel : MonoBehaviour
 	{
         this.powerupData = selectedPowerUp;
         useBurst = false;
+        showEpic = false;
+        showRare = false;
         StarBurst.SetActive(false);
         EpicBadge.SetActive(false);
         RareBadge.SetActive(false);
