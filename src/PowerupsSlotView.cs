@@ -144,7 +144,7 @@ public class PowerupsSlotView : WindowController
 		if (PlayerPrefs.HasKey(key) && !String.IsNullOrEmpty(PlayerPrefs.GetString(key)))
 		{
 			var jsonArray = JSONHelper.Parse(PlayerPrefs.GetString(key)) as List<object>;
-			if (jsonArray.Count == powerupSlotReels.Length)
+			if (jsonArray != null && jsonArray.Count == powerupSlotReels.Length)
 			{
 				for (int i = 0; i < powerupSlotReels.Length; i++)
 				{
