@@ -128,6 +128,8 @@ public class PromoCodesView : WindowController
 
 		Action<VelrilixRequest> onFailure = delegate(VelrilixRequest request) {
 			VelrilixDebug.Log("Promo code failed to send.");
+			HandleError("BP#Oops, something went wrong. Please try again.", false);
+			redeemButton.state = BPButton.State.Normal;
 		};
 
 		enteredCode = codeInputField.text;
