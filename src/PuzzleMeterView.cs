@@ -32,6 +32,8 @@ public class PuzzleMeterView : MonoBehaviour
 	/// </summary>
 	private bool HasInitialized = false;
 
+	private Coroutine meterRoutine;
+
 	/// <summary>
 	/// These split the bar into three segments: 0 to 0.27 for the first tier, 0.27 to 0.613 for the
 	/// second, and 0.613 to 1 for the third.
@@ -110,9 +112,16 @@ public class PuzzleMeterView : MonoBehaviour
 			break;
 		}
 
-		this.StopCoroutine("MeterAnimator");
+		if (this.meterRoutine != null)
+		{
+			this.StopCoroutine(this.meterRoutine);
+			this.meterRoutine = null;
+		}
 		// Animates from whatever fill the bar shows now to the new progress over AnimationLength.
-		this.StartCoroutine(MeterAnimator(this.ProgressBar.fillAmount,progress));
+		if (HasInitialized)
+		{
+			this.meterRoutine = this.StartCoroutine(MeterAnimator(this.ProgressBar.fillAmount,progress));
+		}
 
 		if (!HasInitialized)
 		{
@@ -164,9 +173,12 @@ public class PuzzleMeterView : MonoBehaviour
 					if (dailyBonusItem.ContainsKeyAndValueNotNull("reward_group"))
 					{
 						RewardGroupData dailyBonusGroup = Singleton<BingoPop>.Instance.userController.rewardGroups.GetRewardGroup(dailyBonusItem["reward_group"].ToString());
-						foreach (RewardData dailyBonusRewardData in dailyBonusGroup.Rewards)
+						if (dailyBonusGroup != null)
 						{
-							totalRewards += dailyBonusRewardData.GetQuantity();
+							foreach (RewardData dailyBonusRewardData in dailyBonusGroup.Rewards)
+							{
+								totalRewards += dailyBonusRewardData.GetQuantity();
+							}
 						}
 					}
 					iconPath = InventoryHelper.GetInventoryItemSpritePath("dailybonus");
@@ -213,6 +225,8 @@ public class PuzzleMeterView : MonoBehaviour
 
 			yield return null;
 		}
+
+		this.ProgressBar.fillAmount = Mathf.Lerp(_meterStart,_meterFinal,this.AnimationEase.Evaluate(1f));
 	}
 	#endregion
 }
