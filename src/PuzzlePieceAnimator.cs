@@ -132,7 +132,7 @@ public class PuzzlePieceAnimator : PathAnimator
 			this.timers.Add(timer);
 		}
 
-		if (this.numberOfAnimations > 1)
+		if (this.numberOfAnimations > 0)
 		{
 			BPTimer onFinishTimer = BPTimerController.ScheduleTimer(durationOfEachAnimation, onFinish);
 			this.timers.Add(onFinishTimer);
