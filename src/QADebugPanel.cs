@@ -82,7 +82,7 @@ public class QADebugPanel : MonoBehaviour {
     int cashToSet = 50000;
 
     if (Singleton<BingoPop>.Instance.userController.Inventory.GetItem("xp").Quantity < xpToSet) {
-      Singleton<BingoPop>.Instance.userController.Inventory.Transaction("xp", xpToSet, "debug_panel", "set_to_mid_level_user");
+      Singleton<BingoPop>.Instance.userController.Inventory.Transaction("xp", xpToSet - Singleton<BingoPop>.Instance.userController.Inventory.GetItem("xp").Quantity, "debug_panel", "set_to_mid_level_user");
       GetSomePostcards();
     }
 
@@ -96,7 +96,7 @@ public class QADebugPanel : MonoBehaviour {
     int cashToSet = 500000;
 
     if (Singleton<BingoPop>.Instance.userController.Inventory.GetItem("xp").Quantity < xpToSet) {
-      Singleton<BingoPop>.Instance.userController.Inventory.Transaction("xp", xpToSet, "debug_panel", "set_to_high_level_user");
+      Singleton<BingoPop>.Instance.userController.Inventory.Transaction("xp", xpToSet - Singleton<BingoPop>.Instance.userController.Inventory.GetItem("xp").Quantity, "debug_panel", "set_to_high_level_user");
       GetSomePostcards();
     }
 

@@ -210,7 +210,7 @@ public class Jobs12Tests
 		// Below its xp, the mid-level button gives xp, the postcards of every stage it names, cherries and coins.
 		string log = Play.Log(() => Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "SetToMidLevelUser"));
 		Assert.DoesNotMatch("(?m)^Exception: ", log);
-		int[] expected = { 1608 + 52000, tokens + 1100, cash + 51000, 3, 3, 3, 3, 2, 3, 2 };
+		int[] expected = { 52000, tokens + 1100, cash + 51000, 3, 3, 3, 3, 2, 3, 2 };
 		string[] items = { "xp", "tokens", "cash", "puzzle_stage1_complete", "puzzle_stage2_complete", "puzzle_stage3_complete", "puzzle_stage4_complete", "puzzle_stage14_complete", "puzzle_stage15_complete", "puzzle_stage17_complete" };
 		Assert.Equal(expected, items.Select(inventory.QuantityOfItem).ToArray());
 		Assert.True(Play.Until(() => items.Select(i => Jobs10.ServerQuantity(id, i)).SequenceEqual(expected), 600), "not sent to the server");
