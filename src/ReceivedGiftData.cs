@@ -69,11 +69,11 @@ public class ReceivedGiftData
         string name = description;
         int amount = this.amount;
         // Only an amount above 1 with a pluralized key is formatted: if the key's text is {0}
-        // Coins and the amount is 5000, the result is 5000 Coins. Every other case returns
-        // description.
+        // Coins and the amount is 5000, the result is 5000 Coins. An amount of 1 with a singular
+        // key returns that key's text; every other case returns description.
         if (localized && !descriptionLocalized.IsNullOrEmptyOrTextNull() && amount == 1)
         {
-            name = description;
+            name = LM.Text(descriptionLocalized, description);
         }
         else if (localized && !descriptionLocalizedPluralized.IsNullOrEmptyOrTextNull() && amount > 1)
         {
