@@ -15,12 +15,13 @@ public class RewardData
     public int NumRewardsMax = 0;           // Maximum number of rewards to choose from 'n'
     public float Weight = 0.0f;             // The weight of the likelihood of this reward being selected (0 - 1)
     private bool IsScalable = false;	    // Is this asset awarded in multiples
+    private static readonly System.Random sharedRandom = new System.Random();
 
 	public RewardData () {}
 
     public int GetQuantity()
     {
-        System.Random rnd = new System.Random();
+        System.Random rnd = sharedRandom;
         // The upper bound of Random.Next is exclusive, hence the +1: min 2 and max 5 yield 2 to 5,
         // and min 0 with max 0 always yields 0.
         return rnd.Next(QuantityMin, QuantityMax+1);
@@ -39,7 +40,8 @@ public class RewardData
             QuantityMax = QuantityMax, 
             NumRewardsMin = NumRewardsMin, 
             NumRewardsMax = NumRewardsMax,
-            Weight = Weight
+            Weight = Weight,
+            IsScalable = IsScalable
         };
     }
 
