@@ -415,6 +415,7 @@ public class ScratchCard : WindowController
 
         if (cellScratched)
         {
+            timeSinceScratch = 0f;
             if (IsTouchOverPlayArea() && HasScratchCards() && !prizeScreen.gameObject.activeSelf)
             {
                 if (scratcherSound.enabled == false)
