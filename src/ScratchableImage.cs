@@ -51,6 +51,7 @@ public class ScratchableImage : MonoBehaviour
     {
         // Scratches go into this working copy, never the image's source texture; pixelCount is its
         // width times height.
+        if (texture != null) Destroy(texture);
         texture = new Texture2D(foilImage.mainTexture.width, foilImage.mainTexture.height);
         Color[] array = (foilImage.mainTexture as Texture2D).GetPixels();
         pixelCount = array.Length;
