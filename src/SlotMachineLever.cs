@@ -126,7 +126,7 @@ public class SlotMachineLever : MonoBehaviour
         if (percentAlongSlider > float.Epsilon)
         {
             if (snapBack)
-                percentAlongSlider -= SNAP_SPEED * Time.fixedDeltaTime;
+                percentAlongSlider -= SNAP_SPEED * Time.deltaTime;
             else
                 transform.localPosition += (sliderStartPosition - transform.localPosition) * PULL_DISTANCE_CUT * Time.deltaTime;
         }
