@@ -41,6 +41,17 @@ public class SlotTokensNumberReelView : MonoBehaviour
             this.GetRectTransform().sizeDelta = new Vector2(this.GetRectTransform().sizeDelta.x, highest * numberSpacing);
             textCreated = true;
         }
+        else if (quantity > highest)
+        {
+            for (int i = highest + 1; i <= quantity; i++)
+            {
+                var newNumber = Instantiate(numberGridPrefab);
+                newNumber.GetComponent<BPText>().SetText(i.ToString());
+                newNumber.transform.SetParent(numberGrid.transform, false);
+            }
+            highest = quantity;
+            this.GetRectTransform().sizeDelta = new Vector2(this.GetRectTransform().sizeDelta.x, highest * numberSpacing);
+        }
         var newPos = startPosition.y - (highest - quantity)  * numberSpacing;
         var goal = new Vector2(startPosition.x, newPos);
         this.GetRectTransform().anchoredPositionTo(0.2f, goal, false);
