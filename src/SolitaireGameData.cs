@@ -45,7 +45,7 @@ public class SolitaireGameData
 
 	public int GetCollectiblesPerCardCount()
 	{
-		return (int)Math.Floor(SolitaireConfigValues.collectiblesCountPerCardMultiplier * currentBetPerCard);
+		return Math.Max(1,(int)Math.Floor(SolitaireConfigValues.collectiblesCountPerCardMultiplier * currentBetPerCard));
 	}
 
 	public virtual void RecalculateRewards(SolitaireCardsController cardsController)

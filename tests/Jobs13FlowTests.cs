@@ -201,7 +201,9 @@ public class Jobs13FlowTests
 		Play.Tap("CascadeClassicEndAnimation");
 		Assert.NotNull(Play.Find<BDSolitaireEndGameConfirm>());
 		Play.Tap("BDSolitaireEndGameConfirm");
-		Assert.Equal(tokens - cost + round.earnedToken.value, inventory.Tokens);
+		// At the bet of 1, each cherry card collected adds one cherry.
+		int expectedTokens = tokens - cost + round.earnedToken.value + round.collectedCollectibles.Count(c => c == "tokens");
+		Assert.Equal(expectedTokens, inventory.Tokens);
 
 		GameSummaryViewDefault summary = null;
 		Assert.True(Play.Until(() => (summary = Play.Find<GameSummaryViewDefault>()) != null && summary.continueButton.gameObject.activeSelf), "no summary");
@@ -217,7 +219,7 @@ public class Jobs13FlowTests
 		Play.Tap("BDCloseButton");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
 		Assert.False(Game.gameFlowController.CurrentGameFlowExists());
-		Assert.Equal(tokens - cost + round.earnedToken.value, inventory.Tokens);
+		Assert.Equal(expectedTokens, inventory.Tokens);
 	}
 
 	[Fact]
