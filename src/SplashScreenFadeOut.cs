@@ -22,6 +22,7 @@ public class SplashScreenFadeOut : MonoBehaviour
 		if (Singleton<BingoPop>.Instance != null) 
 		{
 			Singleton<BingoPop>.Instance.splashScreenController.kv.RemoveValueObserver<SplashScreenController.State>(SplashScreenController.KV.State, OnStateChange);
+			Singleton<BingoPop>.Instance.viewStackController.kv.RemoveEventObserver(ViewStackController.Event.LoadComplete, OnLoadComplete);
 		}
 	}
 
