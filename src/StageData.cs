@@ -461,11 +461,22 @@ public class StageData
 		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "reward_bingo_" + type.ToString().ToLower());
 		if (stageModifiers != null)
 		{
+			if (!baseRewardQuantities.ContainsKey(type))
+			{
+				baseRewardQuantities[type] = contextualGameRewardDataElement.quantity;
+			}
 			contextualGameRewardDataElement.quantity = Convert.ToInt32(stageModifiers);
+		}
+		else if (baseRewardQuantities.ContainsKey(type))
+		{
+			contextualGameRewardDataElement.quantity = baseRewardQuantities[type];
+			baseRewardQuantities.Remove(type);
 		}
 
 		return contextualGameRewardDataElement;
 	}
+
+	private Dictionary<BingoRewardType, int> baseRewardQuantities = new Dictionary<BingoRewardType, int>();
 
 	public int CurrentPostcardPieceCount()
 	{
