@@ -275,15 +275,17 @@ public class StageView : ButtonDelegate
             return;
 
         newState = StageState.Unknown;
+        bool lockText = true;
 
         if (!stage.IsStageUnlocked()) {
             newState = StageState.Locked;
         } else if (!Singleton<BingoPop>.Instance.tutorialController.GetIsTutorialStepComplete(TutorialController.TutorialStep.PlayedRiggedGame) && isUnlockedAtLevel1AndNotTutorialStage()) {
             newState = StageState.Locked;
+            lockText = false;
         } 
 
         if (newState == StageState.Locked) {
-            SetState(true, newState);
+            SetState(lockText, newState);
             return;
         }
 
