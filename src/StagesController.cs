@@ -52,6 +52,7 @@ public class StagesController : MonoBehaviour
 				}
 				stageViews = null;
 				InitializeStageViews();
+				UpdateBoosterIcons();
 		}));
 	}
 
@@ -83,7 +84,7 @@ public class StagesController : MonoBehaviour
 	}
 	
 	private void DoCheckForStageChanges(bool onlyIn, Action completion = null) {
-		if(this.stageViews == null || this.stageViews.Count == 0) {
+		if(this.stageViews == null) {
 			return;
 		}
 
