@@ -29,8 +29,8 @@ public class TBRoundStartView : TopBarView
 
 	public override void AnimateIn(float duration, float delay = 0.0f)
 	{
-		label.GetTextComponent().color = new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, 1.0f);
-        Go.to(label, duration, new GoTweenConfig().colorProp("color", baseLabelColor).setEaseType(GoEaseType.QuadOut).setDelay(delay));
+		label.GetTextComponent().color = new Color(baseLabelColor.r, baseLabelColor.g, baseLabelColor.b, TopBarView.AnimationAlpha);
+        Go.to(label.GetTextComponent(), duration, new GoTweenConfig().colorProp("color", baseLabelColor).setEaseType(GoEaseType.QuadOut).setDelay(delay));
         base.AnimateIn(duration, delay);
 	}
 	
