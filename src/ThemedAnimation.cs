@@ -52,6 +52,10 @@ public class ThemedAnimation : MonoBehaviour
             {
                 // The match is by sprite name only, so the first loaded sprite with an equal name
                 // wins.
+                if (sr.sprite == null)
+                {
+                    continue;
+                }
                 string spriteName = sr.sprite.name;
 
                 foreach (Sprite themeSprite in subSprites)
@@ -74,7 +78,8 @@ public class ThemedAnimation : MonoBehaviour
     public void SetSpriteSheetName(string theme)
     {
         // For example, path "Themes/", theme "beach" and sheet "fish" search under
-        // "Themes/beach/fish". Sprites from every theme seen are appended to the same list.
+        // "Themes/beach/fish". Sprites of the previous theme are dropped before loading.
+        subSprites.Clear();
         List<string> spriteSheetThemePaths = ResourceHelper.GetAssetPathsMatching(spriteSheetThemesPath + theme + "/" + spriteSheetName);
 
         foreach (string path in spriteSheetThemePaths)
