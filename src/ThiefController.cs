@@ -198,7 +198,7 @@ public class ThiefController : MonoBehaviour
         if (collectible != null)
         {
             //Derive last known location from the last position of the thief
-            Vector3 toPos = path[path.Count - 1];
+            Vector3 toPos = parent.transform.TransformPoint(path[path.Count - 1]);
             toPos.z -= 0.1f;
             toPos = collectible.transform.parent.worldToLocalMatrix.MultiplyPoint(toPos);
 
@@ -218,7 +218,7 @@ public class ThiefController : MonoBehaviour
 
     /// <summary>
     /// Fills path and pathTimes with flyPoints random points inside the card rect. The rect is
-    /// narrowed by 0.45 on x and widened by 0.45 on y. Each time is the leg length divided by
+    /// narrowed by 0.45 on x and on y. Each time is the leg length divided by
     /// flySpeed. The first leg is measured from the thief's local position, and later legs from the
     /// previous point.
     /// </summary>
@@ -228,9 +228,9 @@ public class ThiefController : MonoBehaviour
         Vector2 max = cardView.GetRectTransform().rect.max;
 
         min.x += thiefEdgePadding;
-        min.y -= thiefEdgePadding;
+        min.y += thiefEdgePadding;
         max.x -= thiefEdgePadding;
-        max.y += thiefEdgePadding;
+        max.y -= thiefEdgePadding;
         
         for (int flySpot = 0; flySpot < flyPoints; flySpot++)
         {
