@@ -114,6 +114,7 @@ public class ToggleHudView : HudView
 		if(isUnlocked) {
 			text.SetText(unlockedText);
 			icon.color = Color.white;
+			SheenAnim.enabled = lobbyKey != "default";
 		} else {
 			text.SetText(lockedText);
 			icon.color = LockedIconColor;
