@@ -113,7 +113,7 @@ public class Tooltip : MonoBehaviour
 
 			if (this.transform.localPosition.x + bubbleWidth / 2 > canvasTransform.sizeDelta.x / 2)
 			{
-				float amountToMove = (this.transform.localPosition.x) - canvasTransform.sizeDelta.x / 2;
+				float amountToMove = (-this.transform.localPosition.x - bubbleWidth / 2) + canvasTransform.sizeDelta.x / 2;
 				this.textAndBackground.GetRectTransform().localPosition = new Vector3(amountToMove, 0, 0);
 				this.textAndBackground.GetRectTransform().anchoredPosition = new Vector2(amountToMove, 0);
 				return;
@@ -123,7 +123,7 @@ public class Tooltip : MonoBehaviour
 		{
 			if (this.transform.localPosition.y - bubbleHeight / 2 < -canvasTransform.sizeDelta.y / 2)
 			{
-				float amountToMove = (this.transform.localPosition.y) - -canvasTransform.sizeDelta.y / 2;
+				float amountToMove = (-this.transform.localPosition.y + bubbleHeight / 2) + -canvasTransform.sizeDelta.y / 2;
 				this.textAndBackground.GetRectTransform().localPosition = new Vector3(0, amountToMove, 0);
 				this.textAndBackground.GetRectTransform().anchoredPosition = new Vector2(0, amountToMove);
 				return;
@@ -131,7 +131,7 @@ public class Tooltip : MonoBehaviour
 
 			if (this.transform.localPosition.y + bubbleHeight / 2 > canvasTransform.sizeDelta.y / 2)
 			{
-				float amountToMove = (this.transform.localPosition.y) - canvasTransform.sizeDelta.y / 2;
+				float amountToMove = (-this.transform.localPosition.y - bubbleHeight / 2) + canvasTransform.sizeDelta.y / 2;
 				this.textAndBackground.GetRectTransform().localPosition = new Vector3(0, amountToMove, 0);
 				this.textAndBackground.GetRectTransform().anchoredPosition = new Vector2(0, amountToMove);
 				return;
