@@ -140,6 +140,10 @@ public class TopBarController : MonoBehaviour
 
                 // The callback dismisses only if the bar is still showing the notification, so a
                 // state entered in the meantime is not replaced.
+                if (offlineNotificationTimer != null)
+                {
+                    offlineNotificationTimer.Cancel();
+                }
                 offlineNotificationTimer = BPTimerController.ScheduleTimer(NotificationDisplayDuration, () =>
                 {
                     if (this.state == State.OfflineNotification)
