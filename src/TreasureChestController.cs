@@ -103,7 +103,7 @@ public class TreasureChestController : MonoBehaviour
     
     private void OpenChest(Action completion = null)
     {
-        if (currentState == AnimationState.shouldAppear)
+        if (currentState == AnimationState.shouldAppear || currentState == AnimationState.shouldClose)
         {
             setAnimationState(AnimationState.shouldOpen, completion);
         }
@@ -177,6 +177,11 @@ public class TreasureChestController : MonoBehaviour
             
             Vector3 endingPosition = endingPos;
             newWell.SetTarget(endingPosition);
+        }
+        
+        if (onComplete != null)
+        {
+            onComplete();
         }
     }
     
