@@ -347,6 +347,7 @@ public class TutorialController : BaseController
 					fs.Close();
 				}
 			}
+			if (storage == null) { storage = new TutorialDataStore(); }
 			data = storage;
 			
 			SaveToFile();
