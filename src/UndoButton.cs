@@ -13,6 +13,10 @@ public class UndoButton : MonoBehaviour
 	{
 		undoCount = SolitaireConfigValues.UndoCount;
 		UpdateUndoText();
+		if(undoCount <= 0)
+		{
+			button.interactable = false;
+		}
     }
 
 	private void UpdateUndoText()
