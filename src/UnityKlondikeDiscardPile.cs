@@ -51,7 +51,7 @@ public class UnityKlondikeDiscardPile : UnitySolitaireCardPile
         Vector3 baseOffset = CalculateCardOffsetForIndex(pile.cards.Count - 1);
         if (drawIndex > 0)
         {
-            baseOffset += multipleDrawOffset;
+            baseOffset += multipleDrawOffset * drawIndex;
         }
         SetDesiredPositionForCard(card, baseOffset);
     }
