@@ -52,7 +52,8 @@ public class UnityKlondikeDrawPile : UnitySolitaireCardPile, IPointerClickHandle
 
     public void DrawCardsFromDeck()
     {
-        if (deckCycleIcon != null && pile.cards.Count < 2 && cardsController.controller.deckCycleCount < SolitaireConfigValues.maxDeckCycles)
+        SolitaireDrawPileHelper.DrawCardsFromDrawPile(cardsController.controller, pile, uDiscardPile.pile);
+        if (deckCycleIcon != null && pile.cards.Count == 0 && cardsController.controller.deckCycleCount < SolitaireConfigValues.maxDeckCycles)
         {
             deckCycleIcon.gameObject.SetActive(true);
         }
@@ -61,7 +62,6 @@ public class UnityKlondikeDrawPile : UnitySolitaireCardPile, IPointerClickHandle
             deckCycleIcon.gameObject.SetActive(false);
         }
 
-        SolitaireDrawPileHelper.DrawCardsFromDrawPile(cardsController.controller, pile, uDiscardPile.pile);
         uDiscardPile.transform.SetAsLastSibling();
         Singleton<BingoPop>.Instance.audioManager.PlayAudio("draw_card", "game_general", string.Empty, "sound_effects");
     }
