@@ -20,6 +20,11 @@ public class UnmergedCount : MonoBehaviour
 	
 	private void OnDestroy()
 	{
+		if (timer != null)
+		{
+			timer.Cancel();
+			timer = null;
+		}
 		if (Singleton<BingoPop>.Instance && this.itemKey != null && Singleton<BingoPop>.Instance.userController != null)
 		{
 			Singleton<BingoPop>.Instance.userController.Inventory.RemoveQuantityObserverForItem(this.itemKey, this.QuantityChanged);
