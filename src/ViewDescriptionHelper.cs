@@ -10,6 +10,7 @@ public class ViewDescription
 	public ViewDescription(string Name, ViewDescriptionClass vClass)
 	{
 		name = Name;
+		viewClass = vClass;
 	}
 }
 
