@@ -22,6 +22,7 @@ public class CardView : MonoBehaviour
 
 	public int cardIndex { get; protected set; }
 	private CardArea cardArea;
+	private CardData cardData;
 
 	public GameObject collectibleHolderTemplate;
 	
@@ -53,6 +54,16 @@ public class CardView : MonoBehaviour
 			{
 				Singleton<BingoPop>.Instance.tutorialController.RemoveArrows(TutorialController.TutorialStep.PressedBingoButton);
 			}
+		}
+	}
+
+	void OnDestroy()
+	{
+		if (this.cardData != null)
+		{
+			this.cardData.kv.RemoveValueObserver<CardData.State>(CardData.KV.State, this.CardStateChanged);
+			this.cardData.kv.RemoveValueObserver<int>(CardData.KV.Rank, this.CardRankChanged);
+			this.cardData.kv.RemoveValueObserver<int>(CardData.KV.NumBingos, this.NumBingosChanged);
 		}
 	}
 
@@ -122,6 +133,7 @@ public class CardView : MonoBehaviour
 		}
 		
 		var card = Singleton<BingoPop>.Instance.gameController.data.GetCardData(this.cardIndex);
+		this.cardData = card;
 		
 		card.kv.AddValueObserver<CardData.State>(CardData.KV.State, this.CardStateChanged, true);
 		card.kv.AddValueObserver<int>(CardData.KV.Rank, this.CardRankChanged);
