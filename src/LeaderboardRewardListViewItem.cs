@@ -18,7 +18,7 @@ public class LeaderboardRewardListViewItem : ListViewItem
 	{
 		string rankString = string.Empty;
 
-		if(info.rangeUpper == info.rangeLower)
+		if(info.rangeUpper == info.rangeLower && info.rangeUpper <= 3)
 		{
 			if(info.rangeUpper == 1)
 			{
@@ -50,15 +50,6 @@ public class LeaderboardRewardListViewItem : ListViewItem
 				rankText.GetTextComponent().lineSpacing = 0.8f;
 				rankString = LM.Text("BP#3rd");
 			}
-			else
-			{
-				colouredRankBackground.image.sprite = Resources.Load<Sprite>(nthPlaceBackgroundPath);
-				rankText.SetOutlineColor(BPColor.DarkRed);
-				rankText.GetTextComponent().font = Resources.Load<Font>("Fonts/HammersmithOne");
-				rankText.GetTextComponent().lineSpacing = 1f;
-				rankText.GetTextComponent().fontSize = 32;
-				rankString = info.rangeLower.ToString();
-			}
 		}
 		else
 		{
@@ -67,7 +58,7 @@ public class LeaderboardRewardListViewItem : ListViewItem
 			rankText.GetTextComponent().font = Resources.Load<Font>("Fonts/HammersmithOne");
 			rankText.GetTextComponent().lineSpacing = 1f;
 			rankText.GetTextComponent().fontSize = 32;
-			rankString = info.rangeLower + "-" + info.rangeUpper;
+			rankString = info.rangeLower == info.rangeUpper ? info.rangeLower.ToString() : info.rangeLower + "-" + info.rangeUpper;
 		}
 		rankText.SetText(rankString);
 		
