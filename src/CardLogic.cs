@@ -450,7 +450,7 @@ public class CardLogic
 	{
 		CardData cardData = Singleton<BingoPop>.Instance.gameController.data.GetCardData(cardIndex);
 
-		if (cardData.state != default(CardData.State))
+		if (cardData.state != CardData.State.Active)
 		{
 			return;
 		}
@@ -588,7 +588,7 @@ public class CardLogic
 				{
 					RewardVisualizer.VisualizeReward(cellView.gameObject, element);
 				});
-				num += 0.6f;
+				num += RewardVisualizationSpacing;
 			}
 		}
 	}

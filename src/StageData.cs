@@ -935,7 +935,7 @@ public class StageData
 	{
 		if (extraCallsCost > 0)
 		{
-			return 3;
+			return numberOfExtraCalls;
 		}
 		return 0;
 	}
