@@ -572,12 +572,10 @@ public class CardLogic
 	{
 		ContextualGameRewardData[] array = cellView.cellData.GetRewardsToVisualize();
 		float num = 0f;
-		ContextualGameRewardData[] array2 = array;
-		foreach (ContextualGameRewardData contextualGameRewardData in array2)
+		foreach (ContextualGameRewardData contextualGameRewardData in array)
 		{
-			foreach (ContextualGameRewardDataElement item5 in contextualGameRewardData.bundle)
+			foreach (ContextualGameRewardDataElement element in contextualGameRewardData.bundle)
 			{
-				ContextualGameRewardDataElement element = item5;
 				if (element.context == RewardConstants.Context.HiddenObject || element.context == RewardConstants.Context.NoHiddenObject || element.context == RewardConstants.Context.HiddenObjectThief)
 				{
 					RewardVisualizer.VisualizeReward(cellView.gameObject, element);

@@ -709,8 +709,7 @@ public class StageData
 			MapTierData mapTierData = GetMapTierData(i);
 			num += mapTierData.numPieces;
 		}
-		int num2 = num - amount2;
-		return num2;
+		return num - amount2;
 	}
 
 	public string GetDaubSound()
@@ -956,8 +955,7 @@ public class StageData
 
 	public GameObject NotificationIconPrefab()
 	{
-		GameObject item = Resources.Load<GameObject>(notificationIconPrefabPath);
-		return item;
+		return Resources.Load<GameObject>(notificationIconPrefabPath);
 	}
 
 	public bool AreAllBundleDatasValid()
