@@ -23,100 +23,100 @@ public class CardLogic
 	{
 		int numberOfRows = modeData.numberOfRows;
 		int numberOfColumns = modeData.numberOfColumns;
-		int[,] array = new int[numberOfRows, numberOfColumns];
-		int num = 1;
+		int[,] card = new int[numberOfRows, numberOfColumns];
+		int firstBall = 1;
 
 		for (int i = 0; i < numberOfColumns; i++)
 		{
-			int num2 = modeData.NumberOfBallsForColumn(i);
-			int[] array2 = new int[num2];
+			int ballsInColumn = modeData.NumberOfBallsForColumn(i);
+			int[] columnBalls = new int[ballsInColumn];
 
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < ballsInColumn; j++)
 			{
-				array2[j] = num + j;
+				columnBalls[j] = firstBall + j;
 			}
 
-			num += modeData.columnStartBallOffset;
-			ArrayHelper.Shuffle(array2);
+			firstBall += modeData.columnStartBallOffset;
+			ArrayHelper.Shuffle(columnBalls);
 			for (int k = 0; k < numberOfRows; k++)
 			{
-				array[k, i] = array2[k];
+				card[k, i] = columnBalls[k];
 			}
 		}
 
-		return array;
+		return card;
 	}
 
 	public List<int[,]> optimizedCardNumbers(int numCards)
 	{
-		List<int[,]> list = new List<int[,]>();
+		List<int[,]> cards = new List<int[,]>();
 		int numberOfRows = modeData.numberOfRows;
 		int numberOfColumns = modeData.numberOfColumns;
-		List<List<int>> list2 = new List<List<int>>();
+		List<List<int>> columnPools = new List<List<int>>();
 
 		for (int i = 0; i < numberOfColumns; i++)
 		{
-			List<int> item = fillColumn(i, numCards);
-			list2.Add(item);
+			List<int> pool = fillColumn(i, numCards);
+			columnPools.Add(pool);
 		}
 
 		for (int j = 0; j < numCards; j++)
 		{
-			int[,] array = new int[numberOfRows, numberOfColumns];
+			int[,] card = new int[numberOfRows, numberOfColumns];
 
 			for (int k = 0; k < numberOfColumns; k++)
 			{
-				List<int> list3 = list2[k];
+				List<int> pool = columnPools[k];
 
 				for (int l = 0; l < numberOfRows; l++)
 				{
-					int[] array2 = list3.ToArray();
+					int[] candidates = pool.ToArray();
 
-					foreach (int item in array2)
+					foreach (int candidate in candidates)
 					{
-						if (!InColumn(array, k, item) || item == 0)
+						if (!InColumn(card, k, candidate) || candidate == 0)
 						{
-							array[l, k] = item;
-							list3.Remove(item);
+							card[l, k] = candidate;
+							pool.Remove(candidate);
 							break;
 						}
 					}
 				}
 			}
 
-			list.Add(array);
+			cards.Add(card);
 		}
 
 		if (numCards > 3)
 		{
-			List<List<int>> list4 = new List<List<int>>();
+			List<List<int>> extraPools = new List<List<int>>();
 
 			for (int m = 0; m < numberOfColumns; m++)
 			{
-				List<int> item2 = fillColumn(m, 3);
-				list4.Add(item2);
+				List<int> extraPool = fillColumn(m, 3);
+				extraPools.Add(extraPool);
 			}
 
 			for (int n = 0; n < numCards; n++)
 			{
-				int[,] array3 = list[n];
+				int[,] card = cards[n];
 
-				for (int num = 0; num < numberOfColumns; num++)
+				for (int column = 0; column < numberOfColumns; column++)
 				{
-					List<int> list5 = list4[num];
+					List<int> extraPool = extraPools[column];
 
-					for (int num2 = 0; num2 < numberOfRows; num2++)
+					for (int row = 0; row < numberOfRows; row++)
 					{
-						if (array3[num2, num] == 0)
+						if (card[row, column] == 0)
 						{
-							int[] array4 = list5.ToArray();
+							int[] candidates = extraPool.ToArray();
 
-							foreach (int item3 in array4)
+							foreach (int candidate in candidates)
 							{
-								if (!InColumn(array3, num, item3))
+								if (!InColumn(card, column, candidate))
 								{
-									array3[num2, num] = item3;
-									list5.Remove(item3);
+									card[row, column] = candidate;
+									extraPool.Remove(candidate);
 									break;
 								}
 							}
@@ -124,11 +124,11 @@ public class CardLogic
 					}
 				}
 
-				list[n] = array3;
+				cards[n] = card;
 			}
 		}
 
-		return list;
+		return cards;
 	}
 
 	public bool InColumn(int[,] array, int column, int number)
@@ -148,21 +148,21 @@ public class CardLogic
 
 	public List<int> fillColumn(int column, int numCards)
 	{
-		int num = modeData.NumberOfBallsForColumn(column);
-		int num2 = modeData.numberOfRows;
-		int num3 = numCards * num2;
-		int num4 = column * num + 1;
-		int num5 = num4 + num;
+		int ballsInColumn = modeData.NumberOfBallsForColumn(column);
+		int rows = modeData.numberOfRows;
+		int cellCount = numCards * rows;
+		int firstBall = column * ballsInColumn + 1;
+		int endBall = firstBall + ballsInColumn;
 		List<int> listForShuffle = new List<int>();
 
-		for (int i = num4; i < num5; i++)
+		for (int i = firstBall; i < endBall; i++)
 		{
 			listForShuffle.Add(i);
 		}
 
-		int num6 = num3 - listForShuffle.Count;
+		int blanks = cellCount - listForShuffle.Count;
 
-		for (int j = 0; j < num6; j++)
+		for (int j = 0; j < blanks; j++)
 		{
 			listForShuffle.Add(0);
 		}
@@ -209,10 +209,10 @@ public class CardLogic
 	{
 		CardData cardData = Singleton<BingoPop>.Instance.gameController.data.GetCardData(cardIndex);
 		CardCellData cellData = cardData.GetCellData(row, column);
-		bool flag = Singleton<BingoPop>.Instance.gameController.data.NumberCalled(cellData.number);
+		bool numberCalled = Singleton<BingoPop>.Instance.gameController.data.NumberCalled(cellData.number);
 		bool allowIncorrectDaubs = GameController.CurrentStage().Mode().allowIncorrectDaubs;
 		bool allowUndaubing = GameController.CurrentStage().Mode().allowUndaubing;
-		if (cellData.state == CardCellData.State.Blank && (flag || allowIncorrectDaubs))
+		if (cellData.state == CardCellData.State.Blank && (numberCalled || allowIncorrectDaubs))
 		{
 			cellData.state = CardCellData.State.Daub;
 		}
@@ -253,7 +253,7 @@ public class CardLogic
 		else
 		{
 			StageData stageData = GameController.CurrentStage();
-			bool flag = false;
+			bool finishesLater = false;
 			cellView.label.SetActive(false);
 			if (stageData.Mode().showDaubs)
 			{
@@ -279,7 +279,7 @@ public class CardLogic
 
 				if (cellView.cardInitialized)
 				{
-					flag = true;
+					finishesLater = true;
 					BPTimerController.ScheduleTimer(UnityEngine.Random.Range(0f, 0.6f), delegate
 					{
 						PowerUpVisualizer.VisualizePowerUpFreeDaub(cellView.gameObject, delegate
@@ -294,7 +294,7 @@ public class CardLogic
 				}
 			}
 
-			if (!flag && onAnimFinished != null)
+			if (!finishesLater && onAnimFinished != null)
 			{
 				onAnimFinished();
 			}
@@ -345,35 +345,35 @@ public class CardLogic
 
 	protected void HandleBasicPrepareRewardTiles(CardData card)
 	{
-		List<RewardGroupData> list = new List<RewardGroupData>();
-		list.Add(Singleton<BingoPop>.Instance.userController.stages.GetModifiedStageRewardGroup(stageData, stageData.rewardTileGroup));
-		List<ContextualGameRewardData> list2 = ContextualGameRewardData.BuildContextualGameRewardData(stageData, list, RewardConstants.Context.RewardTile);
-		if (list2.Count > 0)
+		List<RewardGroupData> tileGroups = new List<RewardGroupData>();
+		tileGroups.Add(Singleton<BingoPop>.Instance.userController.stages.GetModifiedStageRewardGroup(stageData, stageData.rewardTileGroup));
+		List<ContextualGameRewardData> tiles = ContextualGameRewardData.BuildContextualGameRewardData(stageData, tileGroups, RewardConstants.Context.RewardTile);
+		if (tiles.Count > 0)
 		{
-			PlaceRewardTiles(card, list2, fromPowerUp: false);
+			PlaceRewardTiles(card, tiles, fromPowerUp: false);
 		}
 	}
 
 	public virtual List<ContextualGameRewardData> GetDistributorTiles(CardData card)
 	{
-		List<RewardGroupData> list = new List<RewardGroupData>();
-		list.AddRange(Singleton<BingoPop>.Instance.userController.rewardDistributors.GetStageDistributorRewards(stageData.stageRef, NDRewardDistributors.DistributorType.Global));
-		List<ContextualGameRewardData> list2 = ContextualGameRewardData.BuildContextualGameRewardData(stageData, list, RewardConstants.Context.RewardTile);
-		List<RewardGroupData> list3 = new List<RewardGroupData>();
-		list3.AddRange(Singleton<BingoPop>.Instance.userController.rewardDistributors.GetStageDistributorRewards(stageData.stageRef, NDRewardDistributors.DistributorType.CollectionEvent));
-		List<ContextualGameRewardData> list4 = ContextualGameRewardData.BuildContextualGameRewardData(stageData, list3, RewardConstants.Context.Collectible);
-		list2.AddRange(list4);
-		return list2;
+		List<RewardGroupData> tileGroups = new List<RewardGroupData>();
+		tileGroups.AddRange(Singleton<BingoPop>.Instance.userController.rewardDistributors.GetStageDistributorRewards(stageData.stageRef, NDRewardDistributors.DistributorType.Global));
+		List<ContextualGameRewardData> tiles = ContextualGameRewardData.BuildContextualGameRewardData(stageData, tileGroups, RewardConstants.Context.RewardTile);
+		List<RewardGroupData> collectionGroups = new List<RewardGroupData>();
+		collectionGroups.AddRange(Singleton<BingoPop>.Instance.userController.rewardDistributors.GetStageDistributorRewards(stageData.stageRef, NDRewardDistributors.DistributorType.CollectionEvent));
+		List<ContextualGameRewardData> collectibles = ContextualGameRewardData.BuildContextualGameRewardData(stageData, collectionGroups, RewardConstants.Context.Collectible);
+		tiles.AddRange(collectibles);
+		return tiles;
 	}
 
 	public virtual void AddDaubXpRewards(CardData card, float ratio = 1f)
 	{
-		int num = modeData.numberOfRows / 2;
-		int num2 = modeData.numberOfColumns / 2;
+		int centerRow = modeData.numberOfRows / 2;
+		int centerColumn = modeData.numberOfColumns / 2;
 
 		foreach (CardCellData item in card.AllCells())
 		{
-			if (stageData.baseDaubXpReward <= 0 || (modeData.freeCenterDaub && item.row == num && item.column == num2))
+			if (stageData.baseDaubXpReward <= 0 || (modeData.freeCenterDaub && item.row == centerRow && item.column == centerColumn))
 			{
 				continue;
 			}
@@ -417,7 +417,7 @@ public class CardLogic
 
 	public virtual void PlaceFreeDaubs(CardData card, int freeDaubs)
 	{
-		int num = freeDaubs;
+		int remaining = freeDaubs;
 		float highestPlacementScore = card.GetHighestPlacementScore();
 
 		if (highestPlacementScore == -1)
@@ -437,12 +437,12 @@ public class CardLogic
 			}
 
 			cellsWithPlacementWeight[i].state = CardCellData.State.FreeDaub;
-			num--;
+			remaining--;
 		}
 
-		if (num > 0)
+		if (remaining > 0)
 		{
-			PlaceFreeDaubs(card, num);
+			PlaceFreeDaubs(card, remaining);
 		}
 	}
 
@@ -456,59 +456,59 @@ public class CardLogic
 		}
 
 		StageData stageData = GameController.CurrentStage();
-		List<ContextualGameRewardData> list = new List<ContextualGameRewardData>();
-		int num = 0;
+		List<ContextualGameRewardData> rewardTiles = new List<ContextualGameRewardData>();
+		int freeDaubs = 0;
 		Singleton<BingoPop>.Instance.gameController.data.log.daubLog.PowerupsActivated++;
 
 		switch (powerUp.InventoryKey())
 		{
 			case "bonus_xp_tile":
-				list.Add(stageData.RewardTileForItem("xp"));
+				rewardTiles.Add(stageData.RewardTileForItem("xp"));
 				break;
 			case "bonus_coin_tile":
-				list.Add(stageData.RewardTileForItem("cash"));
+				rewardTiles.Add(stageData.RewardTileForItem("cash"));
 				break;
 			case "bonus_cherry_tile":
-				list.Add(stageData.RewardTileForItem("tokens"));
+				rewardTiles.Add(stageData.RewardTileForItem("tokens"));
 				break;
 			case "instant_bingo":
 				if (stageData.modeKey.Equals("dynamic_pattern"))
 				{
-					num = 3;
+					freeDaubs = 3;
 				}
 				else
 				{
-					ContextualGameRewardData contextualGameRewardData2 = ContextualGameRewardData.NewRewardBundle(RewardConstants.Context.RewardTile);
-					contextualGameRewardData2.bundle.Add(new ContextualGameRewardDataElement(RewardConstants.Context.RewardTile, "game", "instant_bingo", 0));
-					list.Add(contextualGameRewardData2);
+					ContextualGameRewardData instantBingoTile = ContextualGameRewardData.NewRewardBundle(RewardConstants.Context.RewardTile);
+					instantBingoTile.bundle.Add(new ContextualGameRewardDataElement(RewardConstants.Context.RewardTile, "game", "instant_bingo", 0));
+					rewardTiles.Add(instantBingoTile);
 				}
 
 				break;
 			case "extra_daub":
-				num = 1;
+				freeDaubs = 1;
 				break;
 			case "double_daub":
-				num = 2;
+				freeDaubs = 2;
 				break;
 		}
 
-		if (list.Count > 0)
+		if (rewardTiles.Count > 0)
 		{
-			PlaceRewardTiles(cardData, list, fromPowerUp: true);
+			PlaceRewardTiles(cardData, rewardTiles, fromPowerUp: true);
 		}
 
-		if (num > 0)
+		if (freeDaubs > 0)
 		{
-			PlaceFreeDaubs(cardData, num);
+			PlaceFreeDaubs(cardData, freeDaubs);
 		}
 	}
 
 	public virtual List<BingoValidator.BingoData> ValidateBingo(int cardIndex)
 	{
-		List<BingoValidator.BingoData> list = bingoValidator.ValidateBingo(cardIndex);
-		if (list != null)
+		List<BingoValidator.BingoData> bingos = bingoValidator.ValidateBingo(cardIndex);
+		if (bingos != null)
 		{
-			return list;
+			return bingos;
 		}
 
 		return null;
@@ -516,16 +516,16 @@ public class CardLogic
 
 	public virtual bool TryBingo(int cardIndex)
 	{
-		List<BingoValidator.BingoData> list = ValidateBingo(cardIndex);
+		List<BingoValidator.BingoData> bingos = ValidateBingo(cardIndex);
 
-		if (list != null && list.Count > 0)
+		if (bingos != null && bingos.Count > 0)
 		{
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < bingos.Count; i++)
 			{
-				bingoValidator.ClaimBingo(cardIndex, list[i]);
+				bingoValidator.ClaimBingo(cardIndex, bingos[i]);
 			}
 
-			CallBingo(cardIndex, list.Count);
+			CallBingo(cardIndex, bingos.Count);
 			return true;
 		}
 
@@ -570,9 +570,9 @@ public class CardLogic
 
 	protected virtual void RewardDaub(CardCellView cellView, CardCellData.State state)
 	{
-		ContextualGameRewardData[] array = cellView.cellData.GetRewardsToVisualize();
-		float num = 0f;
-		foreach (ContextualGameRewardData contextualGameRewardData in array)
+		ContextualGameRewardData[] rewards = cellView.cellData.GetRewardsToVisualize();
+		float delay = 0f;
+		foreach (ContextualGameRewardData contextualGameRewardData in rewards)
 		{
 			foreach (ContextualGameRewardDataElement element in contextualGameRewardData.bundle)
 			{
@@ -582,11 +582,11 @@ public class CardLogic
 					continue;
 				}
 
-				BPTimerController.ScheduleTimer(num, delegate
+				BPTimerController.ScheduleTimer(delay, delegate
 				{
 					RewardVisualizer.VisualizeReward(cellView.gameObject, element);
 				});
-				num += RewardVisualizationSpacing;
+				delay += RewardVisualizationSpacing;
 			}
 		}
 	}
