@@ -29,10 +29,10 @@ public class BingoValidator
 			_cellList = new List<KeyValuePair<int, int>>();
 			for (int i = 0; i < rows.Count; i++)
 			{
-				char[] array = rows[i].ToCharArray();
-				for (int j = 0; j < array.Length; j++)
+				char[] rowMask = rows[i].ToCharArray();
+				for (int j = 0; j < rowMask.Length; j++)
 				{
-					if (array[j] == 'X')
+					if (rowMask[j] == 'X')
 					{
 						_cellList.Add(new KeyValuePair<int, int>(i, j));
 					}
@@ -77,44 +77,44 @@ public class BingoValidator
 	public static List<BingoData> GetBingoDataForStageKey(string stageKey)
 	{
 		StageData stageData = Singleton<BingoPop>.Instance.userController.stages.GetStageByKey(stageKey);
-		List<BingoData> list = new List<BingoData>();
+		List<BingoData> bingos = new List<BingoData>();
 
 		if (stageData.bingoPatterns != null)
 		{
-			List<string> list2;
+			List<string> patterns;
 
 			if (stageData.Mode().key == "high_stakes" && stageData.highStakesBingoPatterns != null)
 			{
-				list2 = new List<string>(stageData.highStakesBingoPatterns.Split(';'));
+				patterns = new List<string>(stageData.highStakesBingoPatterns.Split(';'));
 			}
 			else
 			{
-				list2 = new List<string>(stageData.bingoPatterns.Split(';'));
+				patterns = new List<string>(stageData.bingoPatterns.Split(';'));
 			}
 
-			foreach (string item in list2)
+			foreach (string pattern in patterns)
 			{
-				string text = item.Trim();
-				if (!text.IsNullOrEmpty())
+				string trimmedPattern = pattern.Trim();
+				if (!trimmedPattern.IsNullOrEmpty())
 				{
 					BingoData bingoData = new BingoData();
 					bingoData.rows = new List<string>();
 
-					foreach (string item2 in new List<string>(text.Split(',')))
+					foreach (string row in new List<string>(trimmedPattern.Split(',')))
 					{
-						string text2 = item2.Trim();
-						if (!text2.IsNullOrEmpty())
+						string trimmedRow = row.Trim();
+						if (!trimmedRow.IsNullOrEmpty())
 						{
-							bingoData.rows.Add(text2);
+							bingoData.rows.Add(trimmedRow);
 						}
 					}
 
-					list.Add(bingoData);
+					bingos.Add(bingoData);
 				}
 			}
 		}
 
-		return list;
+		return bingos;
 	}
 
 	public List<BingoData> GetBingosForCard(int cardIndex)
@@ -144,7 +144,7 @@ public class BingoValidator
 			savedBingos.Add(cardIndex, new List<BingoData>());
 		}
 
-		List<BingoData> list = new List<BingoData>();
+		List<BingoData> newBingos = new List<BingoData>();
 		foreach (BingoData validBingo in validBingos)
 		{
 			if (savedBingos[cardIndex].Contains(validBingo))
@@ -152,45 +152,45 @@ public class BingoValidator
 				continue;
 			}
 
-			bool flag = true;
+			bool matches = true;
 			for (int i = 0; i < validBingo.rows.Count; i++)
 			{
-				if (!flag)
+				if (!matches)
 				{
 					break;
 				}
 
-				char[] array = validBingo.rows[i].ToCharArray();
-				for (int j = 0; j < array.Length; j++)
+				char[] rowMask = validBingo.rows[i].ToCharArray();
+				for (int j = 0; j < rowMask.Length; j++)
 				{
-					bool flag2 = card.IsCellDaubed(i, j);
+					bool daubed = card.IsCellDaubed(i, j);
 					int cellNumber = card.GetCellNumber(i, j);
-					bool flag3 = calledNumbers.Contains(cellNumber);
-					if (!flag3)
+					bool called = calledNumbers.Contains(cellNumber);
+					if (!called)
 					{
-						flag3 = card.IsFreeDaub(i, j);
+						called = card.IsFreeDaub(i, j);
 					}
 
 					if (VelrilixEnvironment<BingoEnvironment>.Instance.DebugNoCallValidation)
 					{
-						flag3 = true;
+						called = true;
 					}
 
-					if (array[j] == 'X' && (!flag3 || !flag2))
+					if (rowMask[j] == 'X' && (!called || !daubed))
 					{
-						flag = false;
+						matches = false;
 						break;
 					}
 				}
 			}
 
-			if (flag)
+			if (matches)
 			{
-				list.Add(validBingo);
+				newBingos.Add(validBingo);
 			}
 		}
 
-		return list;
+		return newBingos;
 	}
 
 	public List<BingoData> ValidateBingo(int cardIndex)
@@ -201,7 +201,7 @@ public class BingoValidator
 			savedBingos.Add(cardIndex, new List<BingoData>());
 		}
 
-		List<BingoData> list = new List<BingoData>();
+		List<BingoData> newBingos = new List<BingoData>();
 		foreach (BingoData validBingo in validBingos)
 		{
 			if (savedBingos[cardIndex].Contains(validBingo))
@@ -209,37 +209,37 @@ public class BingoValidator
 				continue;
 			}
 
-			bool flag = true;
+			bool matches = true;
 			for (int i = 0; i < validBingo.rows.Count; i++)
 			{
-				if (!flag)
+				if (!matches)
 				{
 					break;
 				}
 
-				char[] array = validBingo.rows[i].ToCharArray();
-				for (int j = 0; j < array.Length; j++)
+				char[] rowMask = validBingo.rows[i].ToCharArray();
+				for (int j = 0; j < rowMask.Length; j++)
 				{
-					bool flag2 = Singleton<BingoPop>.Instance.gameController.logic.cardLogic.CellValidDaub(cardData, i, j);
+					bool validDaub = Singleton<BingoPop>.Instance.gameController.logic.cardLogic.CellValidDaub(cardData, i, j);
 					if (VelrilixEnvironment<BingoEnvironment>.Instance.DebugNoCallValidation)
 					{
-						flag2 = Singleton<BingoPop>.Instance.gameController.logic.cardLogic.CellDaubState(cardData, i, j) != CardCellData.State.Blank;
+						validDaub = Singleton<BingoPop>.Instance.gameController.logic.cardLogic.CellDaubState(cardData, i, j) != CardCellData.State.Blank;
 					}
 
-					if (array[j] == 'X' && !flag2)
+					if (rowMask[j] == 'X' && !validDaub)
 					{
-						flag = false;
+						matches = false;
 						break;
 					}
 				}
 			}
 
-			if (flag)
+			if (matches)
 			{
-				list.Add(validBingo);
+				newBingos.Add(validBingo);
 			}
 		}
 
-		return list;
+		return newBingos;
 	}
 }
