@@ -359,8 +359,8 @@ public class StageData
 
 	private int getCost()
 	{
-		string text = ResourceType + id;
-		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(text, "cost");
+		string key = ResourceType + id;
+		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "cost");
 		if (stageModifiers != null)
 		{
 			return Convert.ToInt32(stageModifiers);
@@ -370,8 +370,8 @@ public class StageData
 
 	private int getSortOrder()
 	{
-		string text = ResourceType + id;
-		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(text, "sort_order");
+		string key = ResourceType + id;
+		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "sort_order");
 		if (stageModifiers != null)
 		{
 			return Convert.ToInt32(stageModifiers);
@@ -381,8 +381,8 @@ public class StageData
 
 	private int getBaseDaubXpReward()
 	{
-		string text = ResourceType + id;
-		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(text, "reward_daub_xp");
+		string key = ResourceType + id;
+		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "reward_daub_xp");
 		if (stageModifiers != null)
 		{
 			return Convert.ToInt32(stageModifiers);
@@ -392,8 +392,8 @@ public class StageData
 
 	private int getExtraCallsCost()
 	{
-		string text = ResourceType + id;
-		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(text, "continue_playing_cash_cost");
+		string key = ResourceType + id;
+		string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "continue_playing_cash_cost");
 		if (stageModifiers != null)
 		{
 			return Convert.ToInt32(stageModifiers);
@@ -405,8 +405,8 @@ public class StageData
 	{
 		if (unlockType == "level")
 		{
-			string text = ResourceType + id;
-			string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(text, "unlock_value");
+			string key = ResourceType + id;
+			string stageModifiers = Singleton<BingoPop>.Instance.userController.localModifier.getStageModifiers(key, "unlock_value");
 			if (stageModifiers != null)
 			{
 				return stageModifiers;
@@ -480,16 +480,16 @@ public class StageData
 
 	public int CurrentPostcardPieceCount()
 	{
-		int amount = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.Postcard.Complete(stageRef));
-		PostcardRewardData currentPostcardRewardForCompletion = GetCurrentPostcardRewardForCompletion(amount);
+		int completed = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.Postcard.Complete(stageRef));
+		PostcardRewardData currentPostcardRewardForCompletion = GetCurrentPostcardRewardForCompletion(completed);
 
-		int num = totalPostcardPieces;
+		int pieceCount = totalPostcardPieces;
 		if (currentPostcardRewardForCompletion != null && currentPostcardRewardForCompletion.numPieces > 0)
 		{
-			num = currentPostcardRewardForCompletion.numPieces;
+			pieceCount = currentPostcardRewardForCompletion.numPieces;
 		}
 
-		return num;
+		return pieceCount;
 	}
 
 	public bool IsSpecialObject(string itemName)
@@ -635,12 +635,12 @@ public class StageData
 
 	public BallData GetBallData(int number)
 	{
-		int num = Mode().ColumnForNumber(number);
+		int column = Mode().ColumnForNumber(number);
 		return new BallData
 		{
 			number = number,
-			column = num,
-			title = Mode().TitleForColumn(num),
+			column = column,
+			title = Mode().TitleForColumn(column),
 			label = string.Format("{0}", number)
 		};
 	}
@@ -701,15 +701,15 @@ public class StageData
 
 	public int GetCurrentMapProgress()
 	{
-		int amount = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Complete(stageRef));
-		int amount2 = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Merged(stageRef));
-		int num = 0;
-		for (int i = 0; i <= amount; i++)
+		int completed = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Complete(stageRef));
+		int merged = Singleton<BingoPop>.Instance.userController.Inventory.QuantityOfItem(ItemConstants.TreasureMap.Merged(stageRef));
+		int totalPieces = 0;
+		for (int i = 0; i <= completed; i++)
 		{
 			MapTierData mapTierData = GetMapTierData(i);
-			num += mapTierData.numPieces;
+			totalPieces += mapTierData.numPieces;
 		}
-		return num - amount2;
+		return totalPieces - merged;
 	}
 
 	public string GetDaubSound()
@@ -771,8 +771,8 @@ public class StageData
 	public void PlayCallerSoundForBall(BallData ball)
 	{
 		activeBall = ball;
-		string text = VoicePrefix(ball);
-		string fileName = string.Format("{0}-{1}{2}.mp3", text, ball.title, ball.number);
+		string voicePathPrefix = VoicePrefix(ball);
+		string fileName = string.Format("{0}-{1}{2}.mp3", voicePathPrefix, ball.title, ball.number);
 		string path = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(fileName, "caller");
 		ResourceHelper.LoadAudioClip(path, OnLocalizedCallSoundLoaded);
 	}
@@ -786,8 +786,8 @@ public class StageData
 		else
 		{
 			string path = string.Format("{0}-{1}{2}", fallbackCallerVoice, activeBall.title, activeBall.number);
-			string path2 = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(path, "caller");
-			ResourceHelper.LoadAudioClip(path2, OnLocalizedFallbackSoundLoaded);
+			string localizedFallbackPath = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(path, "caller");
+			ResourceHelper.LoadAudioClip(localizedFallbackPath, OnLocalizedFallbackSoundLoaded);
 		}
 	}
 
@@ -799,8 +799,8 @@ public class StageData
 		}
 		else
 		{
-			string text = VoicePrefix(activeBall);
-			string fileName = string.Format("{0}-{1}{2}.mp3", text, activeBall.title, activeBall.number);
+			string voicePathPrefix = VoicePrefix(activeBall);
+			string fileName = string.Format("{0}-{1}{2}.mp3", voicePathPrefix, activeBall.title, activeBall.number);
 			ResourceHelper.LoadAudioClip(fileName, OnCallSoundLoaded);
 		}
 	}
@@ -826,26 +826,26 @@ public class StageData
 
 	public void PlayTenBingosLeftSound()
 	{
-		string text = VoicePrefix();
-		string text2 = string.Format("{0}-tenBingosLeft", text);
+		string voicePathPrefix = VoicePrefix();
+		string voicePath = string.Format("{0}-tenBingosLeft", voicePathPrefix);
 		string path = string.Format("{0}-tenBingosLeft", fallbackCallerVoice);
-		string text3 = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(text2, "caller");
-		if (ResourceHelper.Exists<AudioClip>(text3))
+		string localizedVoicePath = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(voicePath, "caller");
+		if (ResourceHelper.Exists<AudioClip>(localizedVoicePath))
 		{
-			ResourceHelper.LoadAudioClip(text3, PlayBingoCallerSound);
+			ResourceHelper.LoadAudioClip(localizedVoicePath, PlayBingoCallerSound);
 		}
 		else
 		{
-			string path2 = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(path, "caller");
-			if (ResourceHelper.Exists<AudioClip>(path2))
+			string localizedFallbackPath = Singleton<BingoPop>.Instance.localizationManager.BuildPathWithCulture(path, "caller");
+			if (ResourceHelper.Exists<AudioClip>(localizedFallbackPath))
 			{
-				ResourceHelper.LoadAudioClip(path2, PlayBingoCallerSound);
+				ResourceHelper.LoadAudioClip(localizedFallbackPath, PlayBingoCallerSound);
 			}
 			else
 			{
-				if (ResourceHelper.Exists<AudioClip>(text2))
+				if (ResourceHelper.Exists<AudioClip>(voicePath))
 				{
-					ResourceHelper.LoadAudioClip(text2, PlayBingoCallerSound);
+					ResourceHelper.LoadAudioClip(voicePath, PlayBingoCallerSound);
 				}
 				else if (ResourceHelper.Exists<AudioClip>(path))
 				{
@@ -869,14 +869,14 @@ public class StageData
 
 	public string GetBackgroundMusicPath()
 	{
-		bool flag = (UnityEngine.Random.Range(0, 100) > 50) ? true : false;
+		bool useFirstTrack = (UnityEngine.Random.Range(0, 100) > 50) ? true : false;
 		if (musicTracks.Count > 0)
 		{
 			return "Assets/Resources/Audio/Music/" + FileHelper.RemoveExtension(musicTracks[UnityEngine.Random.Range(0, musicTracks.Count)]);
 		}
 		if (stageRef == "stage1" || stageRef == "stage5")
 		{
-			if (flag)
+			if (useFirstTrack)
 			{
 				return fallbackMusicTrack;
 			}
@@ -884,7 +884,7 @@ public class StageData
 		}
 		if (stageRef == "stage2" || stageRef == "stage6")
 		{
-			if (flag)
+			if (useFirstTrack)
 			{
 				return "Assets/Resources/Audio/Music/RoundBG2";
 			}
@@ -892,7 +892,7 @@ public class StageData
 		}
 		if (stageRef == "stage3" || stageRef == "stage4")
 		{
-			if (flag)
+			if (useFirstTrack)
 			{
 				return "Assets/Resources/Audio/Music/RoundBG1";
 			}
@@ -903,13 +903,13 @@ public class StageData
 
 	public int GetTotalPieceCountAtTier(int completionIndex)
 	{
-		int num = 0;
+		int totalPieces = 0;
 		for (int i = 0; i < completionIndex && i < postcardRewards.Count; i++)
 		{
 			PostcardRewardData currentPostcardRewardForCompletion = GetCurrentPostcardRewardForCompletion(i);
-			num += currentPostcardRewardForCompletion.numPieces;
+			totalPieces += currentPostcardRewardForCompletion.numPieces;
 		}
-		return num;
+		return totalPieces;
 	}
 
 	public PostcardRewardData GetCurrentPostcardRewardForCompletion(int completionIndex)
@@ -1020,16 +1020,16 @@ public class StageData
 			return 1f;
 		}
 
-		float num = 0f;
-		float num2 = 0f;
+		float bundleCount = 0f;
+		float totalProgress = 0f;
 		foreach (AssetBundleData bundleData in bundleDatas)
 		{
 			if (bundleData != null)
 			{
-				num += 1f;
-				num2 += bundleData.downloadProgress;
+				bundleCount += 1f;
+				totalProgress += bundleData.downloadProgress;
 			}
 		}
-		return num2 / num;
+		return totalProgress / bundleCount;
 	}
 }
