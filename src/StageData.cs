@@ -869,7 +869,7 @@ public class StageData
 
 	public string GetBackgroundMusicPath()
 	{
-		bool useFirstTrack = (UnityEngine.Random.Range(0, 100) > 50) ? true : false;
+		bool useFirstTrack = UnityEngine.Random.Range(0, 100) > 50;
 		if (musicTracks.Count > 0)
 		{
 			return "Assets/Resources/Audio/Music/" + FileHelper.RemoveExtension(musicTracks[UnityEngine.Random.Range(0, musicTracks.Count)]);
