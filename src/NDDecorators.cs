@@ -54,7 +54,7 @@ public class NDDecorators : NetworkData
 		// earlier entry.
 		foreach (Dictionary<string, object> item in (List<object>)((Dictionary<string, object>)response)["data"])
 		{
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "decoration_resource_name"))
+			if (item.ContainsKeyAndValueNotNull("decoration_resource_name"))
 			{
 				DecoratorData decoratorData = ParseDecoratorData(item);
 				nDDecoratorsStore.decoratorInfo[decoratorData.decorationResourceName] = decoratorData;
@@ -67,37 +67,37 @@ public class NDDecorators : NetworkData
 		// Every field starts at its default and is overwritten only when its key is present with a
 		// non-null value.
 		DecoratorData decoratorData = DefaultDecorator();
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "decoration_resource_name"))
+		if (node.ContainsKeyAndValueNotNull("decoration_resource_name"))
 		{
 			decoratorData.decorationResourceName = node["decoration_resource_name"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "randomize_colors"))
+		if (node.ContainsKeyAndValueNotNull("randomize_colors"))
 		{
 			decoratorData.bRandomizeColors = Convert.ToBoolean(node["randomize_colors"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "pixel_density"))
+		if (node.ContainsKeyAndValueNotNull("pixel_density"))
 		{
 			// Convert.ToInt32 rounds a fractional number to the nearest even integer at a tie, so
 			// 34.5 becomes 34 and 35.5 becomes 36.
 			decoratorData.pixelDensity = Convert.ToInt32(node["pixel_density"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "position_range"))
+		if (node.ContainsKeyAndValueNotNull("position_range"))
 		{
 			decoratorData.PositionRange = Convert.ToSingle(node["position_range"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "random_scale"))
+		if (node.ContainsKeyAndValueNotNull("random_scale"))
 		{
 			decoratorData.RandomScale = Convert.ToSingle(node["random_scale"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "pulse_scale"))
+		if (node.ContainsKeyAndValueNotNull("pulse_scale"))
 		{
 			decoratorData.PulseScale = Convert.ToSingle(node["pulse_scale"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "rotation_range"))
+		if (node.ContainsKeyAndValueNotNull("rotation_range"))
 		{
 			decoratorData.RotationRange = Convert.ToSingle(node["rotation_range"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "decorated_windows"))
+		if (node.ContainsKeyAndValueNotNull("decorated_windows"))
 		{
 			List<object> list = (List<object>)node["decorated_windows"];
 			foreach (object item in list)
@@ -109,7 +109,7 @@ public class NDDecorators : NetworkData
 				}
 			}
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "source_colors"))
+		if (node.ContainsKeyAndValueNotNull("source_colors"))
 		{
 			List<Color> list2 = new List<Color>();
 			List<object> list3 = (List<object>)node["source_colors"];

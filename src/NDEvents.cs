@@ -122,7 +122,7 @@ public class NDEvents : NetworkData
 		// event_name are skipped.
 		foreach (Dictionary<string, object> item in (List<object>)response)
 		{
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "event_name"))
+			if (item.ContainsKeyAndValueNotNull("event_name"))
 			{
 				EventData eventData = ParseEventData(item);
 				nDEventsStore.eventInfo[eventData.eventName] = eventData;
@@ -140,31 +140,31 @@ public class NDEvents : NetworkData
 		// Starts from a default with an empty name and an empty type list, then overwrites only
 		// the keys present with non-null values.
 		EventData eventData = DefaultEventData();
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "id"))
+		if (node.ContainsKeyAndValueNotNull("id"))
 		{
 			// Convert.ToString works whether the server sends the id as a number or a string, so
 			// 42 and "42" both give "42".
 			eventData.eventID = Convert.ToString(node["id"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_name"))
+		if (node.ContainsKeyAndValueNotNull("event_name"))
 		{
 			// The name must be set before the image paths and the cumulative bonus item name
 			// below, which embed it; parsed later, they would use the empty default name.
 			eventData.eventName = node["event_name"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "force_no_popup"))
+		if (node.ContainsKeyAndValueNotNull("force_no_popup"))
 		{
 			eventData.forceNoPopup = Convert.ToBoolean(node["force_no_popup"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "start_at"))
+		if (node.ContainsKeyAndValueNotNull("start_at"))
 		{
 			eventData.startDate = BingoPop.Instance.time.UnixSecondsSinceEpochToDateTime(Convert.ToDouble(node["start_at"]));
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "end_at"))
+		if (node.ContainsKeyAndValueNotNull("end_at"))
 		{
 			eventData.endDate = BingoPop.Instance.time.UnixSecondsSinceEpochToDateTime(Convert.ToDouble(node["end_at"]));
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_type"))
+		if (node.ContainsKeyAndValueNotNull("event_type"))
 		{
 			List<object> list = (List<object>)node["event_type"];
 			foreach (object item in list)
@@ -174,33 +174,33 @@ public class NDEvents : NetworkData
 				eventData.eventTypes.Add(item.ToString());
 			}
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_title"))
+		if (node.ContainsKeyAndValueNotNull("event_title"))
 		{
 			eventData.eventTitle = node["event_title"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_title_localized"))
+		if (node.ContainsKeyAndValueNotNull("event_title_localized"))
 		{
 			eventData.eventTitleLocalized = node["event_title_localized"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "stage_key"))
+		if (node.ContainsKeyAndValueNotNull("stage_key"))
 		{
 			eventData.stageKey = node["stage_key"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "icon_image_name"))
+		if (node.ContainsKeyAndValueNotNull("icon_image_name"))
 		{
 			eventData.iconImageName = node["icon_image_name"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "alert_popup_image_url"))
+		if (node.ContainsKeyAndValueNotNull("alert_popup_image_url"))
 		{
 			eventData.alertPopupImageUrl = node["alert_popup_image_url"].ToString();
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "no_timer_on_lobby"))
+		if (node.ContainsKeyAndValueNotNull("no_timer_on_lobby"))
 		{
 			// The server flag is negated, so no_timer_on_lobby true gives timerOnLobby false; when
 			// the key is absent, timerOnLobby keeps its EventData starting value.
 			eventData.timerOnLobby = !Convert.ToBoolean(node["no_timer_on_lobby"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "packages"))
+		if (node.ContainsKeyAndValueNotNull("packages"))
 		{
 			// A supplied list replaces any earlier packages list on this event.
 			eventData.packages = new List<string>();
@@ -210,24 +210,24 @@ public class NDEvents : NetworkData
 				observingEventPackages.AddRange(eventData.DownloadPackages());
 			}
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "show_immediately"))
+		if (node.ContainsKeyAndValueNotNull("show_immediately"))
 		{
 			eventData.showImmediately = Convert.ToBoolean(node["show_immediately"]);
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "popup_image_name"))
+		if (node.ContainsKeyAndValueNotNull("popup_image_name"))
 		{
 			// The path is "Sprites/Events/", then the event name and a slash, then the file name
 			// after FileHelper.RemoveExtension; for an event named spring it starts
 			// "Sprites/Events/spring/".
 			eventData.popupImageName = "Sprites/Events/" + eventData.eventName + "/" + FileHelper.RemoveExtension(node["popup_image_name"].ToString());
 		}
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "hide_timer_on_popup"))
+		if (node.ContainsKeyAndValueNotNull("hide_timer_on_popup"))
 		{
 			eventData.hideTimerOnPopup = Convert.ToBoolean(node["hide_timer_on_popup"]);
 		}
 		if (eventData.HasEventType("limited_time_offer"))
 		{
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "limited_time_offer_end_time"))
+			if (node.ContainsKeyAndValueNotNull("limited_time_offer_end_time"))
 			{
 				// For offers, limited_time_offer_end_time wins over end_at because it is read
 				// afterwards and overwrites endDate.
@@ -237,13 +237,13 @@ public class NDEvents : NetworkData
 			// The key decides the offer kind. With product_ref_name, or failing that product_id, a
 			// money offer is made whose productRefName holds that value; with neither key, the
 			// offer is a virtual-currency one.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "product_ref_name"))
+			if (node.ContainsKeyAndValueNotNull("product_ref_name"))
 			{
 				limitedTimeOfferData = new LimitedTimeOfferMoneyData();
 				eventData.limitedTimeOfferMoney = (LimitedTimeOfferMoneyData)limitedTimeOfferData;
 				eventData.limitedTimeOfferMoney.productRefName = node["product_ref_name"].ToString();
 			}
-			else if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "product_id"))
+			else if (node.ContainsKeyAndValueNotNull("product_id"))
 			{
 				limitedTimeOfferData = new LimitedTimeOfferMoneyData();
 				eventData.limitedTimeOfferMoney = (LimitedTimeOfferMoneyData)limitedTimeOfferData;
@@ -253,7 +253,7 @@ public class NDEvents : NetworkData
 			{
 				limitedTimeOfferData = new LimitedTimeOfferVirtualCurrencyData();
 				eventData.limitedTimeOfferVirtualCurrency = (LimitedTimeOfferVirtualCurrencyData)limitedTimeOfferData;
-				if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "rewards"))
+				if (node.ContainsKeyAndValueNotNull("rewards"))
 				{
 					// The rewards value is an object of item names to quantities, like an offer's
 					// obtainables; it is copied pair by pair into a new array.
@@ -268,36 +268,36 @@ public class NDEvents : NetworkData
 			}
 			// These shared fields are written through the base-typed local, so they land on
 			// whichever offer object was created above.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "icon_text"))
+			if (node.ContainsKeyAndValueNotNull("icon_text"))
 			{
 				limitedTimeOfferData.iconText = node["icon_text"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "icon_text_localized"))
+			if (node.ContainsKeyAndValueNotNull("icon_text_localized"))
 			{
 				limitedTimeOfferData.iconTextLocalized = node["icon_text_localized"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "offer_image_name"))
+			if (node.ContainsKeyAndValueNotNull("offer_image_name"))
 			{
 				// Uses the same path scheme as the popup image, inside the event's own folder.
 				limitedTimeOfferData.offerImageName = "Sprites/Events/" + eventData.eventName + "/" + FileHelper.RemoveExtension(node["offer_image_name"].ToString());
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "offer_title_text"))
+			if (node.ContainsKeyAndValueNotNull("offer_title_text"))
 			{
 				limitedTimeOfferData.offerTitleText = node["offer_title_text"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "offer_title_text_localized"))
+			if (node.ContainsKeyAndValueNotNull("offer_title_text_localized"))
 			{
 				limitedTimeOfferData.offerTitleTextLocalized = node["offer_title_text_localized"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "currency"))
+			if (node.ContainsKeyAndValueNotNull("currency"))
 			{
 				limitedTimeOfferData.currency = node["currency"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "show_at_top"))
+			if (node.ContainsKeyAndValueNotNull("show_at_top"))
 			{
 				limitedTimeOfferData.showAtTop = Convert.ToBoolean(node["show_at_top"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "cost"))
+			if (node.ContainsKeyAndValueNotNull("cost"))
 			{
 				limitedTimeOfferData.cost = node["cost"].ToString();
 			}
@@ -306,7 +306,7 @@ public class NDEvents : NetworkData
 		{
 			BoosterEventData boosterEventData = new BoosterEventData();
 			eventData.boosterEvent = boosterEventData;
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "booster_stage_icon"))
+			if (node.ContainsKeyAndValueNotNull("booster_stage_icon"))
 			{
 				// Booster icons sit in one shared folder rather than in the event's folder.
 				boosterEventData.boosterIcon = "Sprites/Events/BoosterIcons/" + FileHelper.RemoveExtension(node["booster_stage_icon"].ToString());
@@ -317,7 +317,7 @@ public class NDEvents : NetworkData
 					eventData.iconImageName = boosterEventData.boosterIcon;
 				}
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "boosted_stages"))
+			if (node.ContainsKeyAndValueNotNull("boosted_stages"))
 			{
 				boosterEventData.boostedStages = new List<string>();
 				// Each entry is cast straight to string, so the server must send these entries as
@@ -327,7 +327,7 @@ public class NDEvents : NetworkData
 					boosterEventData.boostedStages.Add(item4);
 				}
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_reward_groups"))
+			if (node.ContainsKeyAndValueNotNull("event_reward_groups"))
 			{
 				boosterEventData.boostedStagesRewardGroups = new List<string>();
 				foreach (string item5 in (List<object>)node["event_reward_groups"])
@@ -342,23 +342,23 @@ public class NDEvents : NetworkData
 		{
 			GlobalCollectionData globalCollectionData = new GlobalCollectionData();
 			eventData.globalCollection = globalCollectionData;
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "global_collection_rarity"))
+			if (node.ContainsKeyAndValueNotNull("global_collection_rarity"))
 			{
 				globalCollectionData.globalCollectionRarity = Convert.ToSingle(node["global_collection_rarity"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "global_collection_min_per_card"))
+			if (node.ContainsKeyAndValueNotNull("global_collection_min_per_card"))
 			{
 				globalCollectionData.globalCollectionMinPerCard = Convert.ToInt32(node["global_collection_min_per_card"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "global_collection_max_per_card"))
+			if (node.ContainsKeyAndValueNotNull("global_collection_max_per_card"))
 			{
 				globalCollectionData.globalCollectionMaxPerCard = Convert.ToInt32(node["global_collection_max_per_card"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_group"))
+			if (node.ContainsKeyAndValueNotNull("reward_group"))
 			{
 				globalCollectionData.rewardGroup = node["reward_group"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "global_collection_collection_tier"))
+			if (node.ContainsKeyAndValueNotNull("global_collection_collection_tier"))
 			{
 				List<object> list4 = (List<object>)node["global_collection_collection_tier"];
 				// The tier array has one slot per server entry, kept in server order.
@@ -370,7 +370,7 @@ public class NDEvents : NetworkData
 			}
 			// All three parallel lists must be present; otherwise collectionRangesPerStage is not
 			// set here.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "stage_collection_name") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "stage_collection_min_per_card") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "stage_collection_max_per_card"))
+			if (node.ContainsKeyAndValueNotNull("stage_collection_name") && node.ContainsKeyAndValueNotNull("stage_collection_min_per_card") && node.ContainsKeyAndValueNotNull("stage_collection_max_per_card"))
 			{
 				globalCollectionData.collectionRangesPerStage = new Dictionary<string, Dictionary<string, int>>();
 				List<object> list5 = (List<object>)node["stage_collection_name"];
@@ -394,50 +394,50 @@ public class NDEvents : NetworkData
 					};
 				}
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "collection_name"))
+			if (node.ContainsKeyAndValueNotNull("collection_name"))
 			{
 				globalCollectionData.collectionName = node["collection_name"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "game_summary_sound"))
+			if (node.ContainsKeyAndValueNotNull("game_summary_sound"))
 			{
 				globalCollectionData.gameSummarySound = node["game_summary_sound"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "daub_particle_frame_count"))
+			if (node.ContainsKeyAndValueNotNull("daub_particle_frame_count"))
 			{
 				globalCollectionData.daubParticleFrameCount = Convert.ToInt32(node["daub_particle_frame_count"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "daub_particle_animation_name"))
+			if (node.ContainsKeyAndValueNotNull("daub_particle_animation_name"))
 			{
 				globalCollectionData.daubParticleAnimationName = node["daub_particle_animation_name"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_add_button_text"))
+			if (node.ContainsKeyAndValueNotNull("event_add_button_text"))
 			{
 				globalCollectionData.eventAddButtonText = node["event_add_button_text"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "new_mountain_text"))
+			if (node.ContainsKeyAndValueNotNull("new_mountain_text"))
 			{
 				globalCollectionData.newMountainText = node["new_mountain_text"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_help_image_name"))
+			if (node.ContainsKeyAndValueNotNull("event_help_image_name"))
 			{
 				globalCollectionData.eventHelpImageName = node["event_help_image_name"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "bonus_tile_alpha"))
+			if (node.ContainsKeyAndValueNotNull("bonus_tile_alpha"))
 			{
 				globalCollectionData.bonusTileAlpha = Convert.ToSingle(node["bonus_tile_alpha"]);
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "event_add_button_text_localized"))
+			if (node.ContainsKeyAndValueNotNull("event_add_button_text_localized"))
 			{
 				globalCollectionData.eventAddButtonTextLocalized = node["event_add_button_text_localized"].ToString();
 			}
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "good_bingo_image_path"))
+			if (node.ContainsKeyAndValueNotNull("good_bingo_image_path"))
 			{
 				globalCollectionData.goodBingoImagePath = node["good_bingo_image_path"].ToString();
 			}
 		}
 		// The theme object depends only on lobby_extra_prefabs being present, not on the event
 		// listing the theme type.
-		if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "lobby_extra_prefabs"))
+		if (node.ContainsKeyAndValueNotNull("lobby_extra_prefabs"))
 		{
 			EventThemeData themeEvent = new EventThemeData();
 			eventData.themeEvent = themeEvent;
@@ -453,7 +453,7 @@ public class NDEvents : NetworkData
 			eventData.adventCalendar = adventCalendarEventData;
 			// All six parallel lists are required; if any is missing, the calendar gets no rewards
 			// dictionary here.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_names") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_start_ats") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_end_ats") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_quantities") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_obtainable_names") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "reward_gift_names"))
+			if (node.ContainsKeyAndValueNotNull("reward_names") && node.ContainsKeyAndValueNotNull("reward_start_ats") && node.ContainsKeyAndValueNotNull("reward_end_ats") && node.ContainsKeyAndValueNotNull("reward_quantities") && node.ContainsKeyAndValueNotNull("reward_obtainable_names") && node.ContainsKeyAndValueNotNull("reward_gift_names"))
 			{
 				adventCalendarEventData.rewards = new Dictionary<string, Dictionary<string, string>>();
 				List<object> list8 = (List<object>)node["reward_names"];
@@ -503,7 +503,7 @@ public class NDEvents : NetworkData
 			// spring_cumulative_bonus.
 			cumulativeBonusEventData.cumulativeBonusItemName = eventData.eventName + "_cumulative_bonus";
 			// All four parallel lists are required before any bonus rewards are built.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "cumulative_bonus_days") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "cumulative_bonus_quantities") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "cumulative_bonus_obtainable_names") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(node, "cumulative_bonus_gift_names"))
+			if (node.ContainsKeyAndValueNotNull("cumulative_bonus_days") && node.ContainsKeyAndValueNotNull("cumulative_bonus_quantities") && node.ContainsKeyAndValueNotNull("cumulative_bonus_obtainable_names") && node.ContainsKeyAndValueNotNull("cumulative_bonus_gift_names"))
 			{
 				cumulativeBonusEventData.rewards = new Dictionary<string, Dictionary<string, string>>();
 				List<object> list14 = (List<object>)node["cumulative_bonus_days"];

@@ -55,7 +55,7 @@ public class NDFacebookShareImages : NetworkData
 		{
 			// Items lacking either key are skipped. A reference seen twice in one response keeps
 			// the url of its last item.
-			if (DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "reference") && DictionaryExtensions.ContainsKeyAndValueNotNull<string, object>(item, "url"))
+			if (item.ContainsKeyAndValueNotNull("reference") && item.ContainsKeyAndValueNotNull("url"))
 			{
 				nDFacebookShareImagesStore.facebookShareImages[item["reference"].ToString()] = item["url"].ToString();
 			}
