@@ -111,18 +111,18 @@ public class NDDecorators : NetworkData
 		}
 		if (node.ContainsKeyAndValueNotNull("source_colors"))
 		{
-			List<Color> list2 = new List<Color>();
-			List<object> list3 = (List<object>)node["source_colors"];
-			foreach (object item2 in list3)
+			List<Color> colors = new List<Color>();
+			List<object> colorNodes = (List<object>)node["source_colors"];
+			foreach (object colorNode in colorNodes)
 			{
-				if (item2 != null)
+				if (colorNode != null)
 				{
-					list2.Add(ColorHelper.HexToRGB(item2.ToString()));
+					colors.Add(ColorHelper.HexToRGB(colorNode.ToString()));
 				}
 			}
 			// A supplied list replaces the default colors outright; nulls are skipped, so a
 			// three-item list with one null gives a two-element array.
-			decoratorData.sourceColors = list2.ToArray();
+			decoratorData.sourceColors = colors.ToArray();
 		}
 		return decoratorData;
 	}

@@ -204,9 +204,9 @@ public class NDEvents : NetworkData
 		{
 			// A supplied list replaces any earlier packages list on this event.
 			eventData.packages = new List<string>();
-			foreach (object item2 in (List<object>)node["packages"])
+			foreach (object package in (List<object>)node["packages"])
 			{
-				eventData.packages.Add(item2.ToString());
+				eventData.packages.Add(package.ToString());
 				observingEventPackages.AddRange(eventData.DownloadPackages());
 			}
 		}
@@ -257,13 +257,13 @@ public class NDEvents : NetworkData
 				{
 					// The rewards value is an object of item names to quantities, like an offer's
 					// obtainables; it is copied pair by pair into a new array.
-					Dictionary<string, object> list2 = (Dictionary<string, object>)node["rewards"];
-					List<KeyValuePair<string, int>> list3 = new List<KeyValuePair<string, int>>();
-					foreach (KeyValuePair<string, object> item3 in list2)
+					Dictionary<string, object> rewardsNode = (Dictionary<string, object>)node["rewards"];
+					List<KeyValuePair<string, int>> rewards = new List<KeyValuePair<string, int>>();
+					foreach (KeyValuePair<string, object> reward in rewardsNode)
 					{
-						list3.Add(new KeyValuePair<string, int>(item3.Key, Convert.ToInt32(item3.Value)));
+						rewards.Add(new KeyValuePair<string, int>(reward.Key, Convert.ToInt32(reward.Value)));
 					}
-					((LimitedTimeOfferVirtualCurrencyData)limitedTimeOfferData).rewards = list3.ToArray();
+					((LimitedTimeOfferVirtualCurrencyData)limitedTimeOfferData).rewards = rewards.ToArray();
 				}
 			}
 			// These shared fields are written through the base-typed local, so they land on
@@ -322,17 +322,17 @@ public class NDEvents : NetworkData
 				boosterEventData.boostedStages = new List<string>();
 				// Each entry is cast straight to string, so the server must send these entries as
 				// strings.
-				foreach (string item4 in (List<object>)node["boosted_stages"])
+				foreach (string stage in (List<object>)node["boosted_stages"])
 				{
-					boosterEventData.boostedStages.Add(item4);
+					boosterEventData.boostedStages.Add(stage);
 				}
 			}
 			if (node.ContainsKeyAndValueNotNull("event_reward_groups"))
 			{
 				boosterEventData.boostedStagesRewardGroups = new List<string>();
-				foreach (string item5 in (List<object>)node["event_reward_groups"])
+				foreach (string rewardGroup in (List<object>)node["event_reward_groups"])
 				{
-					boosterEventData.boostedStagesRewardGroups.Add(item5);
+					boosterEventData.boostedStagesRewardGroups.Add(rewardGroup);
 				}
 			}
 		}
@@ -360,12 +360,12 @@ public class NDEvents : NetworkData
 			}
 			if (node.ContainsKeyAndValueNotNull("global_collection_collection_tier"))
 			{
-				List<object> list4 = (List<object>)node["global_collection_collection_tier"];
+				List<object> tiers = (List<object>)node["global_collection_collection_tier"];
 				// The tier array has one slot per server entry, kept in server order.
-				globalCollectionData.globalCollectionCollectionTiers = new string[list4.Count];
-				for (int i = 0; i < list4.Count; i++)
+				globalCollectionData.globalCollectionCollectionTiers = new string[tiers.Count];
+				for (int i = 0; i < tiers.Count; i++)
 				{
-					globalCollectionData.globalCollectionCollectionTiers[i] = Convert.ToString(list4[i]);
+					globalCollectionData.globalCollectionCollectionTiers[i] = Convert.ToString(tiers[i]);
 				}
 			}
 			// All three parallel lists must be present; otherwise collectionRangesPerStage is not
@@ -373,23 +373,23 @@ public class NDEvents : NetworkData
 			if (node.ContainsKeyAndValueNotNull("stage_collection_name") && node.ContainsKeyAndValueNotNull("stage_collection_min_per_card") && node.ContainsKeyAndValueNotNull("stage_collection_max_per_card"))
 			{
 				globalCollectionData.collectionRangesPerStage = new Dictionary<string, Dictionary<string, int>>();
-				List<object> list5 = (List<object>)node["stage_collection_name"];
-				List<object> list6 = (List<object>)node["stage_collection_min_per_card"];
-				List<object> list7 = (List<object>)node["stage_collection_max_per_card"];
+				List<object> stageNames = (List<object>)node["stage_collection_name"];
+				List<object> minPerCard = (List<object>)node["stage_collection_min_per_card"];
+				List<object> maxPerCard = (List<object>)node["stage_collection_max_per_card"];
 				// The loop stops at the shortest list. Names [s1,s2,s3], mins [1,2] and maxes
 				// [3,4,5] give s1 {min 1, max 3} and s2 {min 2, max 4}, and s3 is dropped. A
 				// repeated stage name overwrites the earlier range.
-				for (int j = 0; j < list5.Count && j < list6.Count && j < list7.Count; j++)
+				for (int j = 0; j < stageNames.Count && j < minPerCard.Count && j < maxPerCard.Count; j++)
 				{
-					globalCollectionData.collectionRangesPerStage[list5[j].ToString()] = new Dictionary<string, int>
+					globalCollectionData.collectionRangesPerStage[stageNames[j].ToString()] = new Dictionary<string, int>
 					{
 						{
 							"min",
-							Convert.ToInt32(list6[j])
+							Convert.ToInt32(minPerCard[j])
 						},
 						{
 							"max",
-							Convert.ToInt32(list7[j])
+							Convert.ToInt32(maxPerCard[j])
 						}
 					};
 				}
@@ -442,9 +442,9 @@ public class NDEvents : NetworkData
 			EventThemeData themeEvent = new EventThemeData();
 			eventData.themeEvent = themeEvent;
 			eventData.themeEvent.extraPrefabs = new List<string>();
-			foreach (object item6 in (List<object>)node["lobby_extra_prefabs"])
+			foreach (object prefab in (List<object>)node["lobby_extra_prefabs"])
 			{
-				eventData.themeEvent.extraPrefabs.Add(item6.ToString());
+				eventData.themeEvent.extraPrefabs.Add(prefab.ToString());
 			}
 		}
 		if (eventData.HasEventType("advent_calendar"))
@@ -456,40 +456,40 @@ public class NDEvents : NetworkData
 			if (node.ContainsKeyAndValueNotNull("reward_names") && node.ContainsKeyAndValueNotNull("reward_start_ats") && node.ContainsKeyAndValueNotNull("reward_end_ats") && node.ContainsKeyAndValueNotNull("reward_quantities") && node.ContainsKeyAndValueNotNull("reward_obtainable_names") && node.ContainsKeyAndValueNotNull("reward_gift_names"))
 			{
 				adventCalendarEventData.rewards = new Dictionary<string, Dictionary<string, string>>();
-				List<object> list8 = (List<object>)node["reward_names"];
-				List<object> list9 = (List<object>)node["reward_start_ats"];
-				List<object> list10 = (List<object>)node["reward_end_ats"];
-				List<object> list11 = (List<object>)node["reward_quantities"];
-				List<object> list12 = (List<object>)node["reward_obtainable_names"];
-				List<object> list13 = (List<object>)node["reward_gift_names"];
+				List<object> rewardNames = (List<object>)node["reward_names"];
+				List<object> rewardStartAts = (List<object>)node["reward_start_ats"];
+				List<object> rewardEndAts = (List<object>)node["reward_end_ats"];
+				List<object> rewardQuantities = (List<object>)node["reward_quantities"];
+				List<object> rewardObtainableNames = (List<object>)node["reward_obtainable_names"];
+				List<object> rewardGiftNames = (List<object>)node["reward_gift_names"];
 				// Rows stop at the shortest of the six lists. Each row is keyed by its reward
 				// name, so a repeated name keeps only the last row.
-				for (int k = 0; k < list8.Count && k < list9.Count && k < list10.Count && k < list11.Count && k < list12.Count && k < list13.Count; k++)
+				for (int k = 0; k < rewardNames.Count && k < rewardStartAts.Count && k < rewardEndAts.Count && k < rewardQuantities.Count && k < rewardObtainableNames.Count && k < rewardGiftNames.Count; k++)
 				{
 					// The start and end values pass their raw text to the time helper's
 					// UnixSecondsSinceEpoch, and the results are stored back as strings; quantity
 					// and names stay as the server's text.
-					adventCalendarEventData.rewards[list8[k].ToString()] = new Dictionary<string, string>
+					adventCalendarEventData.rewards[rewardNames[k].ToString()] = new Dictionary<string, string>
 					{
 						{
 							"start_at",
-							BingoPop.Instance.time.UnixSecondsSinceEpoch(list9[k].ToString()).ToString()
+							BingoPop.Instance.time.UnixSecondsSinceEpoch(rewardStartAts[k].ToString()).ToString()
 						},
 						{
 							"end_at",
-							BingoPop.Instance.time.UnixSecondsSinceEpoch(list10[k].ToString()).ToString()
+							BingoPop.Instance.time.UnixSecondsSinceEpoch(rewardEndAts[k].ToString()).ToString()
 						},
 						{
 							"quantity",
-							list11[k].ToString()
+							rewardQuantities[k].ToString()
 						},
 						{
 							"obtainable_name",
-							list12[k].ToString()
+							rewardObtainableNames[k].ToString()
 						},
 						{
 							"gift_name",
-							list13[k].ToString()
+							rewardGiftNames[k].ToString()
 						}
 					};
 				}
@@ -506,27 +506,27 @@ public class NDEvents : NetworkData
 			if (node.ContainsKeyAndValueNotNull("cumulative_bonus_days") && node.ContainsKeyAndValueNotNull("cumulative_bonus_quantities") && node.ContainsKeyAndValueNotNull("cumulative_bonus_obtainable_names") && node.ContainsKeyAndValueNotNull("cumulative_bonus_gift_names"))
 			{
 				cumulativeBonusEventData.rewards = new Dictionary<string, Dictionary<string, string>>();
-				List<object> list14 = (List<object>)node["cumulative_bonus_days"];
-				List<object> list15 = (List<object>)node["cumulative_bonus_quantities"];
-				List<object> list16 = (List<object>)node["cumulative_bonus_obtainable_names"];
-				List<object> list17 = (List<object>)node["cumulative_bonus_gift_names"];
+				List<object> days = (List<object>)node["cumulative_bonus_days"];
+				List<object> quantities = (List<object>)node["cumulative_bonus_quantities"];
+				List<object> obtainableNames = (List<object>)node["cumulative_bonus_obtainable_names"];
+				List<object> giftNames = (List<object>)node["cumulative_bonus_gift_names"];
 				// Rows are keyed by the day value as text and stop at the shortest of the four
 				// lists; days [1,2,3] with only two quantities give rows for days 1 and 2.
-				for (int l = 0; l < list14.Count && l < list15.Count && l < list16.Count && l < list17.Count; l++)
+				for (int l = 0; l < days.Count && l < quantities.Count && l < obtainableNames.Count && l < giftNames.Count; l++)
 				{
-					cumulativeBonusEventData.rewards[list14[l].ToString()] = new Dictionary<string, string>
+					cumulativeBonusEventData.rewards[days[l].ToString()] = new Dictionary<string, string>
 					{
 						{
 							"quantity",
-							list15[l].ToString()
+							quantities[l].ToString()
 						},
 						{
 							"obtainable_name",
-							list16[l].ToString()
+							obtainableNames[l].ToString()
 						},
 						{
 							"gift_name",
-							list17[l].ToString()
+							giftNames[l].ToString()
 						}
 					};
 				}
