@@ -48,7 +48,7 @@ public class NDFeatures : NetworkData
         Dictionary<string, object> dict = response as Dictionary<string, object>;
         // A response is accepted only if it is a dictionary holding a "data" entry;
         // ProcessResponse relies on this check.
-        if (dict == (Dictionary<string, object>)null)
+        if (dict == null)
         {
             return false;
         }

@@ -70,7 +70,7 @@ public class NDJackpotEvents : NetworkData
     protected override bool ValidateResponse(ref object response)
     {
         Dictionary<string, object> dict = response as Dictionary<string, object>;
-        if (dict == (Dictionary<string, object>)null)
+        if (dict == null)
         {
             return false;
         }
