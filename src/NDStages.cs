@@ -430,7 +430,7 @@ public class NDStages : NetworkData
 			{
 				if(json.ContainsKeyAndValueNotNull("daub_fill_amount"))
 				{
-					float fill = (float)Convert.ToSingle(json["daub_fill_amount"]) / 100.0f;
+					float fill = Convert.ToSingle(json["daub_fill_amount"]) / 100.0f;
 					stage.powerUpLevels.Add(new PowerUpLevelData(){ uses = useCount, fill = fill});
 				}
 				if(json.ContainsKeyAndValueNotNull("uses_to_next"))
@@ -721,13 +721,13 @@ public class NDStages : NetworkData
 			stage.highStakesStageData.postcardPerBetMin = Convert.ToInt32(stageJSON["postcard_per_bet_min"]);
 
 		if (stageJSON.ContainsKeyAndValueNotNull("postcard_per_bet_increment_value"))
-			stage.highStakesStageData.postcardPerBetIncrementValue = (float)Convert.ToSingle(stageJSON["postcard_per_bet_increment_value"]);
+			stage.highStakesStageData.postcardPerBetIncrementValue = Convert.ToSingle(stageJSON["postcard_per_bet_increment_value"]);
 
 		if (stageJSON.ContainsKeyAndValueNotNull("cherry_per_bet_min"))
 			stage.highStakesStageData.cherryPerBetMin = Convert.ToInt32(stageJSON["cherry_per_bet_min"]);
 
 		if (stageJSON.ContainsKeyAndValueNotNull("cherry_per_bet_increment_value"))
-			stage.highStakesStageData.cherryPerBetIncrementValue = (float)Convert.ToSingle(stageJSON["cherry_per_bet_increment_value"]);
+			stage.highStakesStageData.cherryPerBetIncrementValue = Convert.ToSingle(stageJSON["cherry_per_bet_increment_value"]);
 
 		if (stageJSON.ContainsKeyAndValueNotNull("quadruple_bingo_unlock_cost"))
 			stage.highStakesStageData.quadrupleBingoUnlockCost = Convert.ToInt32(stageJSON["quadruple_bingo_unlock_cost"]);
