@@ -186,23 +186,23 @@ public class ContextualGameRewardDataElement
 		{
 			case RewardConstants.Context.Collectible:
 			{
-				placementValue = 65f;
+				placementValue = CardCellData.CellPlacementWeight.COLLECTION;
 				break;
 			}
 			case RewardConstants.Context.HiddenObject:
 			{
-				placementValue = 66f;
+				placementValue = CardCellData.CellPlacementWeight.HIDDEN_OBJECT;
 				break;
 			}
 			case RewardConstants.Context.RewardTile:
 			{
 				if(item == ItemConstants.Postcard.Unmerged(GameController.CurrentStage().stageRef))
 				{
-					placementValue = 70f;
+					placementValue = CardCellData.CellPlacementWeight.PUZZLE;
 				}
 				else
 				{
-					placementValue = 30f;
+					placementValue = CardCellData.CellPlacementWeight.REWARD;
 				}
 				break;
 			}

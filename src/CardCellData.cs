@@ -77,11 +77,11 @@ public class CardCellData {
 
 	public void UpdateCellPlacementWeight(bool lastNumberCalled = false) {
 		if(this._state != CardCellData.State.Blank) {
-			this.cellPlacementWeight.weight = -1f;
+			this.cellPlacementWeight.weight = CellPlacementWeight.DAUBED;
 			return;
 		}
 		if(lastNumberCalled == true) {
-			this.cellPlacementWeight.weight = 1f;
+			this.cellPlacementWeight.weight = CellPlacementWeight.LAST_NUMBER;
 			return;
 		}
 		int rewardCount = 0;
