@@ -7,26 +7,26 @@ public class KlondikeCardsController : SolitaireCardsController
 
     public List<SolitaireCardPile> FoundationCardPiles
     {
-      get { return this.cardPilesDict[3]; }
-      set { this.cardPilesDict[3] = value; }
+      get { return this.cardPilesDict[PileTypes.FoundationCardPile]; }
+      set { this.cardPilesDict[PileTypes.FoundationCardPile] = value; }
     }
 
     public List<SolitaireCardPile> TableauPiles
     {
-      get { return this.cardPilesDict[2]; }
-      set { this.cardPilesDict[2] = value; }
+      get { return this.cardPilesDict[PileTypes.TableauPile]; }
+      set { this.cardPilesDict[PileTypes.TableauPile] = value; }
     }
 
     public SolitaireCardPile DrawPile
     {
-      get { return this.cardPilesDict[0][0]; }
-      set { this.cardPilesDict[0][0] = value; }
+      get { return this.cardPilesDict[PileTypes.DrawPile][0]; }
+      set { this.cardPilesDict[PileTypes.DrawPile][0] = value; }
     }
 
     public SolitaireCardPile DiscardPile
     {
-      get { return this.cardPilesDict[1][0]; }
-      set { this.cardPilesDict[1][0] = value; }
+      get { return this.cardPilesDict[PileTypes.DiscardPile][0]; }
+      set { this.cardPilesDict[PileTypes.DiscardPile][0] = value; }
     }
 
     public KlondikeCardsController(ISolitaireCardsControllerBehaviour aBehaviour)

@@ -4,7 +4,7 @@ public class KlondikeTableauPile : KlondikeCardPile
 {
     public KlondikeTableauPile(ISolitaireCardPileBehaviour aBehaviour) : base(aBehaviour)
     {
-        pileType = 2;
+        pileType = PileTypes.TableauPile;
         moveValidator = new KlondikeTableauMoveValidator(this);
     }
 
