@@ -7,7 +7,7 @@ public class HighStakesStageData
 {
 	public const int DEFAULT_NUMBER_OF_CALLS = 33;
 
-	public int numberOfCalls = 33;
+	public int numberOfCalls = DEFAULT_NUMBER_OF_CALLS;
 
 	public int parentStageId;
 

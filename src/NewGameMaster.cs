@@ -204,7 +204,7 @@ public class NewGameMaster
         CardData tutorialCardData = Singleton<BingoPop>.Instance.gameController.data.GetCardData(firstPlayerCard);
 
         StageData stage = GameController.CurrentStage();
-        int maxCalls = 33;
+        int maxCalls = HighStakesStageData.DEFAULT_NUMBER_OF_CALLS;
         if (stage.highStakesStageData != null)
         {
             maxCalls = stage.highStakesStageData.NumberOfCalls;
