@@ -35,7 +35,7 @@ public class DisplayValueInt : MonoBehaviour
             this.chain.complete();
           this.chain = new GoTweenChain();
 
-          int bounces = (int)Mathf.Ceil((float)(endScore - startScore) / 5f);
+          int bounces = (int)Mathf.Ceil((float)(endScore - startScore) / BOUNCES);
           int segmentValue = startScore + bounces;
 
           while (segmentValue < endScore)
