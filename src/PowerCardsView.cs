@@ -316,7 +316,7 @@ public class PowerCardsView : WindowController
 			ListHelper.TrySelectRandomWeighted(powerupCardReelData, (slotReelData) => slotReelData.reel3Probability, out selectedData);
 
 		// Slots 0, 1 and 2 become Rank values 3, 4 and 5, while collectibles are numbered from 6.
-		Rank rank = (Rank) (3 + index);
+		Rank rank = Rank.three + index;
 		SolitaireCardRewardData powerupCardReward;
 		// While the ClickedJakesShakes tutorial step is open, the weighted draw is ignored: slot 0
 		// always gives a wild and the other slots a cherry.

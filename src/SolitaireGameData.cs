@@ -37,7 +37,7 @@ public class SolitaireGameData
 
 	public void AddRewardToBePlacedOnCard(SolitaireCardRewardData rewardData)
 	{
-		if((int)rewardData.rank <= 13 && (int)rewardData.rank >= 1)
+		if(rewardData.rank <= Rank.king && rewardData.rank >= Rank.ace)
 		{
 			rewardsToBePlacedOnCards.Add(rewardData);
 		}
