@@ -40,12 +40,12 @@ public class DebugPanelSolitaire : MonoBehaviour
     List<SolitaireCardRewardData> solitaireCardRewardDataList = new List<SolitaireCardRewardData>();
     for (int index = 0; index < this.rewardsForGame.Count; ++index)
     {
-      Dropdown.OptionData optionData1 = this.rewardsForGame[index].types.options[this.rewardsForGame[index].types.value];
-      Dropdown.OptionData optionData2 = this.rewardsForGame[index].ranks.options[this.rewardsForGame[index].ranks.value];
-      if (optionData1.text != "none")
+      Dropdown.OptionData typeOption = this.rewardsForGame[index].types.options[this.rewardsForGame[index].types.value];
+      Dropdown.OptionData rankOption = this.rewardsForGame[index].ranks.options[this.rewardsForGame[index].ranks.value];
+      if (typeOption.text != "none")
       {
-        SolitaireCardRewardType rewardType = (SolitaireCardRewardType) (int) Enum.Parse(typeof (SolitaireCardRewardType), optionData1.text);
-        Rank rank = (Rank) (int) Enum.Parse(typeof (Rank), optionData2.text);
+        SolitaireCardRewardType rewardType = (SolitaireCardRewardType) (int) Enum.Parse(typeof (SolitaireCardRewardType), typeOption.text);
+        Rank rank = (Rank) (int) Enum.Parse(typeof (Rank), rankOption.text);
         solitaireCardRewardDataList.Add(new SolitaireCardRewardData(rank, rewardType));
       }
     }
@@ -89,9 +89,9 @@ public class DebugPanelSolitaire : MonoBehaviour
 
   public void SetHintTime(int value)
   {
-    float num = Convert.ToSingle(this.hintTimeDropdown.options[value].text);
-    PlayerPrefs.SetFloat("hintTime", num);
-    SolitaireConfigValues.hintTime = num;
+    float hintTime = Convert.ToSingle(this.hintTimeDropdown.options[value].text);
+    PlayerPrefs.SetFloat("hintTime", hintTime);
+    SolitaireConfigValues.hintTime = hintTime;
   }
 
   public void ToggleRightHandedMode()

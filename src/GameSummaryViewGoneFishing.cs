@@ -53,12 +53,12 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 		BuildFishWinningsViews();
 		totals["stars"] = 0;
 		int starCount = GoneFishinStarProgressBar.GetStarCount();
-		int num = starCount - current.previousStarCount;
-		totals["stars"] = num;
-		Singleton<BingoPop>.Instance.gameController.data.log.RecordGoneFishingRewards(stage.collectionGroupName, fishWinningsViews.cardViews.Count, num, totalCoinsFromFishForLogs, current.baitType);
+		int newStars = starCount - current.previousStarCount;
+		totals["stars"] = newStars;
+		Singleton<BingoPop>.Instance.gameController.data.log.RecordGoneFishingRewards(stage.collectionGroupName, fishWinningsViews.cardViews.Count, newStars, totalCoinsFromFishForLogs, current.baitType);
 		base.CalculateEarningsAndBuildWinningsViews();
 		ProgressBar.SetPrize(current.previousStarCount);
-		if (num > 0 && ProgressBar.AnimateToTarget(starCount))
+		if (newStars > 0 && ProgressBar.AnimateToTarget(starCount))
 		{
 			OnFinishAnimatingRewardsCalled += ShowMilestoneEarned;
 		}
@@ -93,7 +93,7 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 			foreach (ContextualGameRewardData gameReward in cardData.gameRewards)
 			{
 				GoneFishingCollectionCard goneFishingCollectionCard = null;
-				bool flag = false;
+				bool hasFish = false;
 				foreach (ContextualGameRewardDataElement element in gameReward.bundle)
 				{
 					if (element.context == RewardConstants.Context.HiddenObject)
@@ -109,7 +109,7 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 						Item item = Singleton<BingoPop>.Instance.itemCatalogue.GetItem(element.item);
 						if (item != null)
 						{
-							flag = true;
+							hasFish = true;
 							goneFishingCollectionCard.SetFish(stage, item, element.item, dictionaryOfAllFish[element.item], element.quantity);
 						}
 					}
@@ -126,7 +126,7 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 						goneFishingCollectionCard.AddReward(element, true);
 					}
 				}
-				if (!(goneFishingCollectionCard == null) && flag)
+				if (!(goneFishingCollectionCard == null) && hasFish)
 				{
 					fishWinningsViews.cardViews.Add(goneFishingCollectionCard);
 				}
@@ -198,51 +198,51 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 			iconViews.cardViews[i].transform.SetParent(scrollRectContent, false);
 		}
 		itemScale = 1f;
-		Vector3 localPosition = winningsContainer.transform.localPosition;
-		Vector3 vector = localPosition;
-		float num = iconViews.cardViews[0].Spacing() * itemScale;
-		float num2 = (float)(iconViews.cardViews.Count - 1) * 0.5f * num;
-		scrollRectContent.sizeDelta = new Vector2((float)iconViews.cardViews.Count * num + scrollRect.GetRectTransform().rect.width * 0.3f, scrollRectContent.sizeDelta.y);
+		Vector3 destinationWinningsContainerPosition = winningsContainer.transform.localPosition;
+		Vector3 originWinningsContainerPosition = destinationWinningsContainerPosition;
+		float cardSpacing = iconViews.cardViews[0].Spacing() * itemScale;
+		float explodeAnimationHalfDistance = (float)(iconViews.cardViews.Count - 1) * 0.5f * cardSpacing;
+		scrollRectContent.sizeDelta = new Vector2((float)iconViews.cardViews.Count * cardSpacing + scrollRect.GetRectTransform().rect.width * 0.3f, scrollRectContent.sizeDelta.y);
 		if (iconViews.cardViews.Count > 4)
 		{
-			scrollRectContent.localPosition = new Vector3(scrollRectContent.localPosition.x + num * ((float)iconViews.cardViews.Count * 0.5f) - num * 2f, scrollRectContent.localPosition.y, scrollRectContent.localPosition.z);
+			scrollRectContent.localPosition = new Vector3(scrollRectContent.localPosition.x + cardSpacing * ((float)iconViews.cardViews.Count * 0.5f) - cardSpacing * 2f, scrollRectContent.localPosition.y, scrollRectContent.localPosition.z);
 		}
 		for (int j = 0; j < iconViews.cardViews.Count; j++)
 		{
 			BuildHudAnimations(iconViews.cardViews[j]);
 			iconViews.cardViews[j].transform.localScale = new Vector3(itemScale, itemScale, 1f);
-			vector.x = view.background.image.rectTransform.rect.center.x - num2 + (float)j * num;
-			GoTween goTween = null;
-			GoTween goTween2 = null;
+			originWinningsContainerPosition.x = view.background.image.rectTransform.rect.center.x - explodeAnimationHalfDistance + (float)j * cardSpacing;
+			GoTween openMoveDistance = null;
+			GoTween openSettleDistance = null;
 			if (j > 3)
 			{
-				goTween = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.9f, new GoTweenConfig().localPosition(new Vector3(vector.x, vector.y, vector.z)).setEaseType(GoEaseType.QuadInOut));
-				goTween2 = new GoTween(iconViews.cardViews[j].transform, 0.1f, new GoTweenConfig().localPosition(new Vector3(vector.x, vector.y, vector.z)).setEaseType(GoEaseType.QuadIn));
+				openMoveDistance = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.9f, new GoTweenConfig().localPosition(new Vector3(originWinningsContainerPosition.x, originWinningsContainerPosition.y, originWinningsContainerPosition.z)).setEaseType(GoEaseType.QuadInOut));
+				openSettleDistance = new GoTween(iconViews.cardViews[j].transform, 0.1f, new GoTweenConfig().localPosition(new Vector3(originWinningsContainerPosition.x, originWinningsContainerPosition.y, originWinningsContainerPosition.z)).setEaseType(GoEaseType.QuadIn));
 			}
 			else
 			{
-				goTween = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.86f, new GoTweenConfig().localPosition(new Vector3(vector.x - 0.12f * num, vector.y, vector.z)).setEaseType(GoEaseType.QuadOut));
-				goTween2 = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.14f, new GoTweenConfig().localPosition(new Vector3(vector.x, vector.y, vector.z)).setEaseType(GoEaseType.QuadIn));
+				openMoveDistance = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.86f, new GoTweenConfig().localPosition(new Vector3(originWinningsContainerPosition.x - 0.12f * cardSpacing, originWinningsContainerPosition.y, originWinningsContainerPosition.z)).setEaseType(GoEaseType.QuadOut));
+				openSettleDistance = new GoTween(iconViews.cardViews[j].transform, winningContainerAnimationDuration * 0.14f, new GoTweenConfig().localPosition(new Vector3(originWinningsContainerPosition.x, originWinningsContainerPosition.y, originWinningsContainerPosition.z)).setEaseType(GoEaseType.QuadIn));
 			}
-			GoTweenChain goTweenChain = new GoTweenChain();
+			GoTweenChain containerAnimation = new GoTweenChain();
 			int viewIndex = j;
-			goTween.setOnStartHandler(delegate
+			openMoveDistance.setOnStartHandler(delegate
 			{
 				if (Singleton<BingoPop>.Instance != null)
 				{
 					Singleton<BingoPop>.Instance.audioManager.PlayRandomSound(GameSummaryView.swooshSounds, "sound_effects");
 				}
 			});
-			goTween.setOnCompleteHandler(delegate
+			openMoveDistance.setOnCompleteHandler(delegate
 			{
 				AnimateRewardCollection(iconViews.cardViews[viewIndex], viewIndex);
 			});
-			goTweenChain.append(goTween);
-			goTweenChain.append(goTween2);
-			goTweenChain.prependDelay((float)j * animationInterval);
+			containerAnimation.append(openMoveDistance);
+			containerAnimation.append(openSettleDistance);
+			containerAnimation.prependDelay((float)j * animationInterval);
 			if (j == iconViews.cardViews.Count - 1)
 			{
-				goTweenChain.setOnCompleteHandler(delegate
+				containerAnimation.setOnCompleteHandler(delegate
 				{
 					isAnimating = false;
 					Singleton<BingoPop>.Instance.rewardWalletController.ForceCloseRewardWallet(1f);
@@ -253,11 +253,11 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 					}
 				});
 			}
-			goTweenChain.play();
-			currentChains.Add(goTweenChain);
+			containerAnimation.play();
+			currentChains.Add(containerAnimation);
 			if (j > 3)
 			{
-				GoTween tween = new GoTween(scrollRectContent, winningContainerAnimationDuration, new GoTweenConfig().localPosition(new Vector3(0f - num, 0f, 0f), isRelative: true).setEaseType(GoEaseType.QuadInOut));
+				GoTween tween = new GoTween(scrollRectContent, winningContainerAnimationDuration, new GoTweenConfig().localPosition(new Vector3(0f - cardSpacing, 0f, 0f), isRelative: true).setEaseType(GoEaseType.QuadInOut));
 				GoTweenChain goTweenChain2 = new GoTweenChain();
 				goTweenChain2.append(tween);
 				goTweenChain2.prependDelay((float)j * animationInterval);

@@ -59,12 +59,12 @@ public class GameSummaryWinningsView : GameSummaryCardView
 	{
 		if (!string.IsNullOrEmpty(_collection))
 		{
-			int num = 0;
+			int points = 0;
 			foreach (ContextualGameRewardDataElement reward in rewards)
 			{
-				num += SolitaireConfigValues.pointsPerCollectible * reward.quantity;
+				points += SolitaireConfigValues.pointsPerCollectible * reward.quantity;
 			}
-			amountTitle.SetText(num.ToString());
+			amountTitle.SetText(points.ToString());
 			title.SetText("Points", useArabicAlphabetConversion: true);
 		}
 		else if (_useCount)

@@ -23,11 +23,11 @@ public class GoneFishinStarProgressBar : MonoBehaviour
         StageData stage = LobbyController.CurrentStage();
         List<int> rewardLevels = stage.goneFishinStageData.starsForReward;
         string spritePath = InventoryHelper.GetInventoryItemSpritePath("dailybonus");
-        string text1 = String.Format("+{0}", 1.ToString());
-        string text2 = "10";
+        string prizeText = String.Format("+{0}", 1.ToString());
+        string goalText = "10";
         for (int i = 0; i < Prizes.Length; i++)
         {
-            text2 = rewardLevels[i].ToString();
+            goalText = rewardLevels[i].ToString();
             if (starCount >= rewardLevels[i])
             {
                 Prizes[i].SetPrizeEarned(true);
@@ -36,7 +36,7 @@ public class GoneFishinStarProgressBar : MonoBehaviour
             {
                 Prizes[i].SetPrizeEarned(false);
             }
-            Prizes[i].SetPrizeState(spritePath, text1, text2);
+            Prizes[i].SetPrizeState(spritePath, prizeText, goalText);
         }
     }
 

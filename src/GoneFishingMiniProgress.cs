@@ -65,16 +65,16 @@ public class GoneFishingMiniProgress : MonoBehaviour
 	{
 		ValueToAnimateTo = _newStarValue;
 		int rewardLevelForStarCount = GoneFishinStarProgressBar.GetRewardLevelForStarCount(_newStarValue);
-		int num = 0;
+		int starOffset = 0;
 		if (rewardLevelForStarCount >= 1)
 		{
-			num = starsForReward[rewardLevelForStarCount - 1];
+			starOffset = starsForReward[rewardLevelForStarCount - 1];
 		}
-		if (StarOffsetValue != num)
+		if (StarOffsetValue != starOffset)
 		{
 			ProgressBarAnimatetarget = 1f;
 			OnFillComplete = (Action)Delegate.Combine(OnFillComplete, new Action(TriggerAnimateAgain));
-			StarOffsetValue = num;
+			StarOffsetValue = starOffset;
 			ValueToAnimateTo -= StarOffsetValue;
 			ActualStarValue = (int)ValueToAnimateTo;
 			nextTargetValue = starsForReward[rewardLevelForStarCount] - StarOffsetValue;
