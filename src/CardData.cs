@@ -171,7 +171,7 @@ public class CardData {
 	}
 	
 	public float GetHighestPlacementScore () {
-		float highestPlacementScore = 0f - 1f;
+		float highestPlacementScore = -1f;
 		for(int row = 0; row < rows; row++) {
 			for(int column = 0; column < columns; column++) {
 				if(this.cells[row, column].state == CardCellData.State.Blank && this.cells[row, column].placementWeight > highestPlacementScore) {

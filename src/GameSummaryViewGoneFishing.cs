@@ -126,7 +126,7 @@ public class GameSummaryViewGoneFishing : GameSummaryView
 						goneFishingCollectionCard.AddReward(element, true);
 					}
 				}
-				if (!(goneFishingCollectionCard == null) && hasFish)
+				if (goneFishingCollectionCard != null && hasFish)
 				{
 					fishWinningsViews.cardViews.Add(goneFishingCollectionCard);
 				}
