@@ -45,8 +45,7 @@ public class GoneFishingMiniProgress : MonoBehaviour
 		}
 		savedTargetValue = starsForReward[rewardLevelForStarCount] - StarOffsetValue;
 		_earned -= StarOffsetValue;
-		float num = (float)_earned / (float)savedTargetValue;
-		ProgressMeter.fillAmount = num;
+		ProgressMeter.fillAmount = (float)_earned / (float)savedTargetValue;
 		ProgressText.SetText(string.Format("{0}/{1}", _earned, savedTargetValue));
 		string inventoryItemSpritePath = InventoryHelper.GetInventoryItemSpritePath("dailybonus");
 		ResourceHelper.LoadSprite(inventoryItemSpritePath, PrizeImageLoaded);
@@ -73,7 +72,7 @@ public class GoneFishingMiniProgress : MonoBehaviour
 		if (StarOffsetValue != starOffset)
 		{
 			ProgressBarAnimatetarget = 1f;
-			OnFillComplete = (Action)Delegate.Combine(OnFillComplete, new Action(TriggerAnimateAgain));
+			OnFillComplete += TriggerAnimateAgain;
 			StarOffsetValue = starOffset;
 			ValueToAnimateTo -= StarOffsetValue;
 			ActualStarValue = (int)ValueToAnimateTo;
@@ -89,7 +88,7 @@ public class GoneFishingMiniProgress : MonoBehaviour
 
 	private void TriggerAnimateAgain()
 	{
-		OnFillComplete = (Action)Delegate.Remove(OnFillComplete, new Action(TriggerAnimateAgain));
+		OnFillComplete -= TriggerAnimateAgain;
 		savedTargetValue = nextTargetValue;
 		ProgressMeter.fillAmount = 0f;
 		StartCoroutine(FillBar(ValueToAnimateTo));

@@ -924,12 +924,8 @@ public class UserController : BaseController, IAlertsProvider
 
     public void ReportCensusInfo()
     {
-        Dictionary<string, object> paradise = new Dictionary<string, object>(); // Header
-        {
-            Dictionary<string, object> paradise2 = new Dictionary<string, object>(); // Body
-            paradise2.Add("game_locale", BingoPop.Instance.localizationManager.CurrentCulture());
-            paradise = paradise2;
-        }
+        Dictionary<string, object> paradise = new Dictionary<string, object>();
+        paradise.Add("game_locale", BingoPop.Instance.localizationManager.CurrentCulture());
         
         if (!BingoPop.Instance.userController.Endpoints.CensusInfo.IsNullOrEmpty())
         {
