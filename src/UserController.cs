@@ -400,46 +400,46 @@ public class UserController : BaseController, IAlertsProvider
 
             BingoPop.Instance.facebookGraph.GetMyUserData("first_name,last_name,email,gender,name,timezone,id,currency,locale,age_range,devices", (FacebookUserInfo userInfo) =>
             {
-                Dictionary<string, string> paradise = new Dictionary<string, string>();
+                Dictionary<string, string> facebookInfo = new Dictionary<string, string>();
                 if (!string.IsNullOrEmpty(userInfo.firstName))
                 {
-                    paradise.Add("fb_first_name", userInfo.firstName);
+                    facebookInfo.Add("fb_first_name", userInfo.firstName);
                 }
                 if (!string.IsNullOrEmpty(userInfo.lastName))
                 {
-                    paradise.Add("fb_last_name", userInfo.lastName);
+                    facebookInfo.Add("fb_last_name", userInfo.lastName);
                 }
                 if (!string.IsNullOrEmpty(userInfo.name))
                 {
-                    paradise.Add("fb_name", userInfo.name);
+                    facebookInfo.Add("fb_name", userInfo.name);
                 }
                 if (!string.IsNullOrEmpty(userInfo.gender))
                 {
-                    paradise.Add("fb_gender", userInfo.gender);
+                    facebookInfo.Add("fb_gender", userInfo.gender);
                 }
                 if (!string.IsNullOrEmpty(userInfo.id))
                 {
-                    paradise.Add("fb_id", userInfo.id);
+                    facebookInfo.Add("fb_id", userInfo.id);
                 }
                 if (!string.IsNullOrEmpty(userInfo.locale))
                 {
-                    paradise.Add("fb_locale", userInfo.locale);
+                    facebookInfo.Add("fb_locale", userInfo.locale);
                 }
                 if (!string.IsNullOrEmpty(userInfo.ageRangeMin))
                 {
-                    paradise.Add("fb_age_range_min", userInfo.ageRangeMin);
+                    facebookInfo.Add("fb_age_range_min", userInfo.ageRangeMin);
                 }
                 if (!string.IsNullOrEmpty(userInfo.ageRangeMax))
                 {
-                    paradise.Add("fb_age_range_max", userInfo.ageRangeMax);
+                    facebookInfo.Add("fb_age_range_max", userInfo.ageRangeMax);
                 }
                 if (!string.IsNullOrEmpty(userInfo.email))
                 {
-                    paradise.Add("fb_email", userInfo.email);
+                    facebookInfo.Add("fb_email", userInfo.email);
                 }
                 if (!string.IsNullOrEmpty(userInfo.timezone))
                 {
-                    paradise.Add("fb_timezone", userInfo.timezone);
+                    facebookInfo.Add("fb_timezone", userInfo.timezone);
                 }
                 if (userInfo.devices != null && userInfo.devices.Count > 0)
                 {
@@ -448,9 +448,9 @@ public class UserController : BaseController, IAlertsProvider
                         if (device.ContainsKeyAndValueNotNull("os"))
                         {
                             string key = "fb_owned_device_" + device["os"].ToString();
-                            if (!paradise.ContainsKey(key))
+                            if (!facebookInfo.ContainsKey(key))
                             {
-                                paradise.Add(key, "1");
+                                facebookInfo.Add(key, "1");
                             }
                         }
                         if (device.ContainsKeyAndValueNotNull("hardware"))
@@ -458,21 +458,21 @@ public class UserController : BaseController, IAlertsProvider
                             float data = 0.0f;
                             float.TryParse((string)device["hardware"], out data);
                             string key = "fb_owned_" + data;
-                            if (!paradise.ContainsKey(key))
+                            if (!facebookInfo.ContainsKey(key))
                             {
-                                paradise.Add(key, "1");
+                                facebookInfo.Add(key, "1");
                             }
                         }
                     }
                 }
 
-                Dictionary<string, object> testString = new Dictionary<string, object>();
-                foreach (var kvp in paradise)
+                Dictionary<string, object> info = new Dictionary<string, object>();
+                foreach (var kvp in facebookInfo)
                 {
-                    testString.Add(kvp.Key, kvp.Value);
+                    info.Add(kvp.Key, kvp.Value);
                 }
                 Dictionary<string, object> args = new Dictionary<string, object>();
-                args.Add("info", testString);
+                args.Add("info", info);
                 VelrilixWeb.MakeRequest(BingoPop.Instance.userController.Endpoints.CensusInfo, VelrilixRequestType.POST, args, null, null, null, null, null, false);
             });
 
@@ -924,16 +924,16 @@ public class UserController : BaseController, IAlertsProvider
 
     public void ReportCensusInfo()
     {
-        Dictionary<string, object> paradise = new Dictionary<string, object>();
-        paradise.Add("game_locale", BingoPop.Instance.localizationManager.CurrentCulture());
+        Dictionary<string, object> censusInfo = new Dictionary<string, object>();
+        censusInfo.Add("game_locale", BingoPop.Instance.localizationManager.CurrentCulture());
         
         if (!BingoPop.Instance.userController.Endpoints.CensusInfo.IsNullOrEmpty())
         {
             string url = BingoPop.Instance.userController.Endpoints.CensusInfo;
             VelrilixRequestType method = VelrilixRequestType.POST;
-            Dictionary<string, object> paradise2 = new Dictionary<string, object>(); // Body
-            paradise2.Add("info", paradise);
-            VelrilixWeb.MakeRequest(url, method, paradise2, null, null, null, null, null,  false);
+            Dictionary<string, object> body = new Dictionary<string, object>(); // Body
+            body.Add("info", censusInfo);
+            VelrilixWeb.MakeRequest(url, method, body, null, null, null, null, null,  false);
         }
     }
 
