@@ -19,7 +19,7 @@ public class DebugPanelPowerupListView : MonoBehaviour
 
     private void SetupNumbers()
     {
-      if (!((Object) this.ranks != (Object) null))
+      if (this.ranks == null)
         return;
       foreach (Rank rank in System.Enum.GetValues(typeof (Rank)))
         this.ranks.options.Add(new Dropdown.OptionData(rank.ToString()));
@@ -28,7 +28,7 @@ public class DebugPanelPowerupListView : MonoBehaviour
 
     private void SetupType()
     {
-      if (!((Object) this.types != (Object) null))
+      if (this.types == null)
         return;
       this.types.options.Add(new Dropdown.OptionData("none"));
       foreach (SolitaireCardRewardType solitaireCardRewardType in System.Enum.GetValues(typeof (SolitaireCardRewardType)))

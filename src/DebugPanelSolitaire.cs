@@ -15,13 +15,13 @@ public class DebugPanelSolitaire : MonoBehaviour
 
   private void Start()
   {
-    if ((UnityEngine.Object) this.validateCardDropToggle != (UnityEngine.Object) null)
+    if (this.validateCardDropToggle != null)
       this.validateCardDropToggle.isOn = !SolitaireConfigValues.DebugNoValidateCardDrop;
-    if ((UnityEngine.Object) this.cardsPerDrawDropdown != (UnityEngine.Object) null)
+    if (this.cardsPerDrawDropdown != null)
       this.cardsPerDrawDropdown.value = Mathf.Clamp(SolitaireConfigValues.cardsPerDraw, 1, this.cardsPerDrawDropdown.options.Count) - 1;
-    if ((UnityEngine.Object) this.hintTimeDropdown != (UnityEngine.Object) null)
+    if (this.hintTimeDropdown != null)
       this.SetHintTimeBasedOnConfig();
-    if (!((UnityEngine.Object) this.showCardAnimations != (UnityEngine.Object) null))
+    if (this.showCardAnimations == null)
       return;
     this.SetCardAnimationsBasedOnConfig();
   }
@@ -60,7 +60,7 @@ public class DebugPanelSolitaire : MonoBehaviour
 
   public void NewGame()
   {
-    if (!((UnityEngine.Object) this.cardsController != (UnityEngine.Object) null))
+    if (this.cardsController == null)
       return;
     SolitaireGameData gameData;
     if (this.gameController.gameData != null)
@@ -112,7 +112,7 @@ public class DebugPanelSolitaire : MonoBehaviour
 
   protected void SetCardAnimationsBasedOnConfig()
   {
-    if (!((UnityEngine.Object) this.showCardAnimations != (UnityEngine.Object) null))
+    if (this.showCardAnimations == null)
       return;
     this.showCardAnimations.isOn = SolitaireConfigValues.ShowCardAnimations;
   }

@@ -13,7 +13,7 @@ public class EnableByFeature : MonoBehaviour
 
     public void EnableObjectBasedOnFeature()
     {
-      if ((UnityEngine.Object) this.objectToEnable == (UnityEngine.Object) null)
+      if (this.objectToEnable == null)
         return;
       if (string.IsNullOrEmpty(this.featureName))
       {
