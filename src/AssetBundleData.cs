@@ -147,7 +147,7 @@ public class AssetBundleData
     
     public string GetRemoteDownloadURL()
     {
-        string url= VelrilixEnvironment<BingoEnvironment>.Instance.assetDeliveryUrl + "/bingo/asset_bundles/" + version + "/" + bundlePlatform + "/" + (string)bundleName;        
+        string url= VelrilixEnvironment<BingoEnvironment>.Instance.assetDeliveryUrl + "/bingo/asset_bundles/" + version + "/" + bundlePlatform + "/" + bundleName;        
         return url;        
     }
 

@@ -3,7 +3,7 @@ public class CollectibleSolitaireCardRewardData : SolitaireCardRewardData
   public string collectibleRef;
 
   private CollectibleSolitaireCardRewardData(CollectibleSolitaireCardRewardData data)
-    : base((SolitaireCardRewardData) data)
+    : base(data)
   {
     this.collectibleRef = data.collectibleRef;
   }
@@ -16,7 +16,7 @@ public class CollectibleSolitaireCardRewardData : SolitaireCardRewardData
 
   public override SolitaireCardRewardData Clone()
   {
-    return (SolitaireCardRewardData) new CollectibleSolitaireCardRewardData(this);
+    return new CollectibleSolitaireCardRewardData(this);
   }
 
   public override string GetItemKey()

@@ -44,8 +44,8 @@ public class DebugPanelSolitaire : MonoBehaviour
       Dropdown.OptionData rankOption = this.rewardsForGame[index].ranks.options[this.rewardsForGame[index].ranks.value];
       if (typeOption.text != "none")
       {
-        SolitaireCardRewardType rewardType = (SolitaireCardRewardType) (int) Enum.Parse(typeof (SolitaireCardRewardType), typeOption.text);
-        Rank rank = (Rank) (int) Enum.Parse(typeof (Rank), rankOption.text);
+        SolitaireCardRewardType rewardType = (SolitaireCardRewardType) Enum.Parse(typeof (SolitaireCardRewardType), typeOption.text);
+        Rank rank = (Rank) Enum.Parse(typeof (Rank), rankOption.text);
         solitaireCardRewardDataList.Add(new SolitaireCardRewardData(rank, rewardType));
       }
     }
@@ -66,7 +66,7 @@ public class DebugPanelSolitaire : MonoBehaviour
     if (this.gameController.gameData != null)
       gameData = this.gameController.gameData;
     else
-      gameData = (SolitaireGameData) new KlondikeGameData();
+      gameData = new KlondikeGameData();
     this.SetupRewardsForGame(gameData);
     this.gameController.NewGame(gameData);
   }

@@ -57,8 +57,8 @@ internal class BouncingCard
 
     public void Cleanup()
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.card.GetComponent<BoxCollider2D>().sharedMaterial);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.card.gameObject);
+      UnityEngine.Object.Destroy(this.card.GetComponent<BoxCollider2D>().sharedMaterial);
+      UnityEngine.Object.Destroy(this.card.gameObject);
     }
 
     public void Update()
@@ -99,7 +99,7 @@ public class CascadeClassic : EndGameAnimation
       base.StartAnimation(aController);
       this.animationPlaying = true;
       this.unlockTouchTime = Time.time + SolitaireConfigValues.minimumEndGameAnimateTime;
-      this.renderTexture.transform.SetParent((Transform) this.controller.EndGameAnimationContainer, true);
+      this.renderTexture.transform.SetParent(this.controller.EndGameAnimationContainer, true);
       this.renderTexture.transform.localScale = Vector3.one;
       this.renderTexture.GetRectTransform().sizeDelta = this.controller.EndGameAnimationContainer.rect.size;
       this.renderTexture.transform.localPosition = Vector3.zero;

@@ -104,7 +104,7 @@ public class GameLogic : BPBehaviour
         powerUpCounter = Singleton<BingoPop>.Instance.gameController.gameSceneController.powerUpCounter.GetComponent<BPText>();
         
         // Disable any KV link for this counter since we want to manage it ourselves
-        BPInventoryKVLabel inventoryKV = (BPInventoryKVLabel)powerUpCounter.GetComponent<BPInventoryKVLabel>();
+        BPInventoryKVLabel inventoryKV = powerUpCounter.GetComponent<BPInventoryKVLabel>();
         if (inventoryKV != null)
         {
             inventoryKV.enabled = false;

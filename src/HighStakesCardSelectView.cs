@@ -53,7 +53,7 @@ public class HighStakesCardSelectView : WindowController
         view.hideObservers += new DialogView.AnimationObserver(view.HideComplete);
         view.SetTheme(LobbyController.CurrentStage().style.theme);
         BingoPop.Instance.lobbyController.cardSelectNotifier.NotifyEventObservers(BingoPop.Instance.lobbyController, LobbyController.Event.ShowCardSelect);
-        ((Graphic)view.headerImage).color = view.stageData.style.mainFrameColor;
+        view.headerImage.color = view.stageData.style.mainFrameColor;
         view.headerText.SetText(view.stageData.name, false, false);
         view.highStakesBiddingController.Initialize();
 

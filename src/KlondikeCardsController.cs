@@ -32,12 +32,12 @@ public class KlondikeCardsController : SolitaireCardsController
     public KlondikeCardsController(ISolitaireCardsControllerBehaviour aBehaviour)
       : base(aBehaviour)
     {
-      this.cardPilesDict.Add((int)PileTypes.DiscardPile, new List<SolitaireCardPile>());
-      this.cardPilesDict.Add((int)PileTypes.DrawPile, new List<SolitaireCardPile>());
-      this.cardPilesDict.Add((int)PileTypes.FoundationCardPile, new List<SolitaireCardPile>());
-      this.cardPilesDict.Add((int)PileTypes.TableauPile, new List<SolitaireCardPile>());
-      this.cardPilesDict[(int)PileTypes.DrawPile].Add((SolitaireCardPile) null);
-      this.cardPilesDict[(int)PileTypes.DiscardPile].Add((SolitaireCardPile) null);
+      this.cardPilesDict.Add(PileTypes.DiscardPile, new List<SolitaireCardPile>());
+      this.cardPilesDict.Add(PileTypes.DrawPile, new List<SolitaireCardPile>());
+      this.cardPilesDict.Add(PileTypes.FoundationCardPile, new List<SolitaireCardPile>());
+      this.cardPilesDict.Add(PileTypes.TableauPile, new List<SolitaireCardPile>());
+      this.cardPilesDict[PileTypes.DrawPile].Add(null);
+      this.cardPilesDict[PileTypes.DiscardPile].Add(null);
     }
 
     public override bool ShouldAutoComplete()
@@ -64,7 +64,7 @@ public class KlondikeCardsController : SolitaireCardsController
 
     public override void PrepareGame(SolitaireGameData aGameData)
     {
-      this.SetWinValidator((SolitaireWinValidator) new KlondikeWinValidator(this));
+      this.SetWinValidator(new KlondikeWinValidator(this));
       base.PrepareGame(aGameData);
     }
   }

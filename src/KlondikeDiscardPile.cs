@@ -3,7 +3,7 @@ public class KlondikeDiscardPile : KlondikeCardPile
     public KlondikeDiscardPile(ISolitaireCardPileBehaviour aBehaviour)
       : base(aBehaviour)
     {
-      this.pileType = (int)PileTypes.DiscardPile;
+      this.pileType = PileTypes.DiscardPile;
     }
 
     public override SolitaireCardMove AddCard(SolitairePlayingCard card, bool bottomCard)

@@ -5,8 +5,8 @@ public class KlondikeDrawPile : KlondikeCardPile
     public KlondikeDrawPile(ISolitaireCardPileBehaviour aBehaviour, KlondikeDiscardPile aDiscardPile)
       : base(aBehaviour)
     {
-      this.pileType = (int)PileTypes.DrawPile;
-      this.discardPile = (SolitaireCardPile) aDiscardPile;
+      this.pileType = PileTypes.DrawPile;
+      this.discardPile = aDiscardPile;
     }
 
     public override SolitaireCardMove AddCard(SolitairePlayingCard card, bool bottomCard)

@@ -196,7 +196,7 @@ public class OptionsWindowView : WindowController
         var languageVertPos = (int)languagesGridViewStartPosition.y;
         var languageButtonHeight = (int)languagesGridLayoutGroup.cellSize.y;
         var languageButtonVertSpacing = (int)languagesGridLayoutGroup.spacing.y;
-        var languageColumnCount = (int)languagesGridLayoutGroup.constraintCount;
+        var languageColumnCount = languagesGridLayoutGroup.constraintCount;
         var languageRowCount = Mathf.CeilToInt((float)languageList.Count / (float)languageColumnCount);
 
         languagesPanel.GetComponent<LayoutElement>().minHeight = 

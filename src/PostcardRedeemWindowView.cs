@@ -111,7 +111,7 @@ public class PostcardRedeemWindowView : WindowController
 			}
 			else
 			{
-				totalReward = (int)postcardReward.GetRewardAmount("tokens");
+				totalReward = postcardReward.GetRewardAmount("tokens");
 				string cherryTypeText = "CHERRIES";
 
 				this.rewardText.SetText(

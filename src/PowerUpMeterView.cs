@@ -95,7 +95,7 @@ public class PowerUpMeterView : ButtonDelegate
 			liquidTween.destroy();
 		}
 
-		liquidTween = (GoTween)liquidScroll.anchoredPositionTo(0.2f, new Vector3 (0, value * fillHeight));
+		liquidTween = liquidScroll.anchoredPositionTo(0.2f, new Vector3 (0, value * fillHeight));
 
 		if (Singleton<BingoPop>.Instance.gameController.data.autoUsePowerup) {
 			UsePowerup();

@@ -31,7 +31,7 @@ public class TopBarView : BPBehaviour
 
 		// Transparent window
 
-		((Image)background.GetComponent<Image>()).color = new Color(1.0f, 1.0f, 1.0f, AnimationAlpha);
+		background.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, AnimationAlpha);
 		Go.to(background.GetComponent<Image>(), duration, new GoTweenConfig().colorProp("color", Color.white).setEaseType(GoEaseType.QuadOut).setDelay(delay));
 	
 		// Animate its position
