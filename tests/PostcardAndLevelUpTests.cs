@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs14RewardsTests
+public class PostcardAndLevelUpTests
 {
 	static BingoPop Game
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs14Tests
+public class SideFeatureTests
 {
 	static InventoryController Inventory
 	{

@@ -2,9 +2,9 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static Jobs15Tests.Jobs15;
+using static BingoRoundTests.Jobs15;
 
-public class Jobs11Tests
+public class LobbyAndStoreTests
 {
 	static UserController User
 	{

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-public class Jobs14LeaderboardTests
+public class StageLeaderboardTests
 {
 	// From the lobby a stage's bet window opens its leaderboards: the world board lists another player and the player
 	// below them (rank 2, from a score the game posted); the friends tab the player alone; the rewards tab the daily

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs15Tests
+public class BingoRoundTests
 {
 	// Steps the tests of the older round share.
 	internal static class Jobs15

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-public class Jobs14SocialTests
+public class GiftingTests
 {
 	// E8: with the social account connected, the HUD's gifts button opens the gifting window on the gifts a friend
 	// sent through the server; opening them credits them and sending back gifts that friend, who is then not offered

@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-public class Jobs10Tests
+public class StartUpAndPlayerDataTests
 {
 	static BingoPop Game
 	{

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Jobs13FlowTests
+public class RoundFlowTests
 {
 	static BingoPop Game
 	{

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Jobs13RoundTests
+public class SolitaireRoundTests
 {
 	[Fact]
 	public void LegalMoveIsMadeAndIllegalOneGoesBack()
@@ -208,11 +208,11 @@ public class Jobs13RoundTests
 		Round.Start();
 		DebugPanelSolitaire panel = Play.Find<DebugPanelSolitaire>();
 		UnityKlondikeCardsController table = (UnityKlondikeCardsController)Round.Game.cardsController;
-		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ClearPowerups");
-		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].types, "value=1");
-		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].ranks, "value=12");
+		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ClearPowerups");
+		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].types, "value=1");
+		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].ranks, "value=12");
 		SolitairePlayingCard old = Round.Cards.DrawPile.cards[0];
-		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "NewGame");
+		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "NewGame");
 		KlondikeCardsController k = Round.Cards;
 		Assert.DoesNotContain(old, k.DrawPile.cards);
 		Assert.Equal(24, k.DrawPile.cards.Count);
@@ -220,16 +220,16 @@ public class Jobs13RoundTests
 		Assert.Equal(4, rewarded.Count);
 		Assert.All(rewarded, c => Assert.True(c.rank == Rank.king && c.rewardData.rewardType == SolitaireCardRewardType.cherry));
 
-		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=2");
+		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=2");
 		Round.DrawCard();
 		Assert.Equal(3, k.DiscardPile.cards.Count);
-		Jobs15Tests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=0");
+		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=0");
 		Assert.Equal(1, SolitaireConfigValues.cardsPerDraw);
 
-		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
 		Assert.Equal(-1f, table.cardPilesParent.transform.localScale.x);
 		Assert.Equal(-1f, ((UnitySolitaireCardPile)k.DrawPile.behaviour).transform.localScale.x);
-		Jobs15Tests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
 		Assert.False(SolitaireConfigValues.rightHandedMode);
 	}
 

@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class Jobs14EventsTests
+public class EventAndJackpotTests
 {
 	static GenericHudView Hud(string identifier)
 	{
@@ -86,7 +86,7 @@ public class Jobs14EventsTests
 		}
 		Play.Tap("BDCardSelectPlayHighStakes");
 		Play.Tap("BDPlayButtonPowerupCard");
-		Jobs15Tests.Jobs15.InBingoRound();
+		BingoRoundTests.Jobs15.InBingoRound();
 		GameDataHighStakes data = (GameDataHighStakes)Singleton<BingoPop>.Instance.gameController.data;
 		Assert.True(data.jackpotAvailable);
 		JackpotEventData jackpot = Singleton<BingoPop>.Instance.userController.jackpotEvents.GetJackpotEventDataByStageKey("stage1");
@@ -96,7 +96,7 @@ public class Jobs14EventsTests
 			EngineHost.Frames(15);
 			foreach (CardCellData cell in first.AllCells().Where(c => c.state == CardCellData.State.Blank && data.NumberCalled(c.number)).ToList())
 			{
-				Jobs15Tests.Jobs15.Daub(0, cell);
+				BingoRoundTests.Jobs15.Daub(0, cell);
 			}
 		}
 		Assert.True(Play.Until(() => Play.Find<JackpotWinningView>() != null, 300), "no jackpot window");
@@ -105,7 +105,7 @@ public class Jobs14EventsTests
 		Assert.InRange(jackpot.GetCurrentJackpotValueAndUpdateJackpotBotWinner(), jackpot.basePayout, jackpot.basePayout + 100);
 
 		Assert.True(Play.Until(() => data.state == GameData.State.RoundOver, 3000), "no round end");
-		Jobs15Tests.Jobs15.TapWhere<BDFinishRoundOver>();
+		BingoRoundTests.Jobs15.TapWhere<BDFinishRoundOver>();
 		Assert.Contains(first.gameRewards.SelectMany(r => r.bundle), e => e.context == RewardConstants.Context.Jackpot && e.item == "tokens" && e.quantity == won);
 		Assert.True(Play.Until(() => Round.Get("/users/" + Singleton<BingoPop>.Instance.userController.id + "/jackpots/human").Contains("\"last_win_name\":\"Guest " + Singleton<BingoPop>.Instance.userController.id + "\""), 100), "win not reported");
 	}
