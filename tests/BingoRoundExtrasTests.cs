@@ -11,8 +11,8 @@ public class BingoRoundExtrasTests
 	[Fact]
 	public void SlotMachineLeverSpinsPaysTheServersPrizesAndLeaves()
 	{
-		BingoRoundTests.Jobs15.ToBingoCardSelect("jobs15m-slots", 2);
-		BingoRoundTests.Jobs15.PlayIntoBingoRound();
+		Steps.ToBingoCardSelect("jobs15m-slots", 2);
+		Steps.PlayIntoBingoRound();
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
 		SlotMachineController machine = SlotMachineController.InstantiateWindowView();
@@ -23,7 +23,7 @@ public class BingoRoundExtrasTests
 		Assert.Equal(1, user.Inventory.QuantityOfItem("slot_tokens"));
 		Assert.True(machine.spinningSlots);
 		EngineHost.Frames(10);
-		BingoRoundTests.Jobs15.TapWhere<BDSlotMachineExit>(b => b.slotMachine == machine);
+		Steps.TapWhere<BDSlotMachineExit>(b => b.slotMachine == machine);
 		Assert.True(machine != null && machine.gameObject.activeInHierarchy, "the slot machine left with a token left");
 		Assert.True(Play.Until(() => !machine.spinningSlots, 300));
 
@@ -49,7 +49,7 @@ public class BingoRoundExtrasTests
 		select.Show();
 		EngineHost.Frames(30);
 		GameDataGoneFishing data = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;
-		BingoRoundTests.Jobs15.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 2);
+		Steps.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 2);
 		Assert.Equal(2, data.numPlayerCards);
 		Assert.True(select == null || !select.gameObject.activeInHierarchy, "the card select stays open");
 
@@ -57,10 +57,10 @@ public class BingoRoundExtrasTests
 		bait.Show();
 		EngineHost.Frames(30);
 		int storeButtons = EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == BPStore.StoreType.Tokens);
-		BingoRoundTests.Jobs15.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitTwo);
+		Steps.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitTwo);
 		Assert.Equal(stage.CostForGame(2) + 10, data.TotalCherryCost(stage));
 		Assert.Equal(storeButtons + 1, EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == BPStore.StoreType.Tokens));
-		BingoRoundTests.Jobs15.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitOne);
+		Steps.TapWhere<GoneFishingBaitButton>(b => b.BaitPanel == bait.BaitOne);
 		Assert.Equal(GameDataGoneFishing.BaitType.standard, data.baitType);
 		Assert.Equal(stage.CostForGame(2), data.TotalCherryCost(stage));
 		Assert.True(bait == null || !bait.gameObject.activeInHierarchy, "the bait screen stays open");
@@ -84,7 +84,7 @@ public class BingoRoundExtrasTests
 		GoneFishingCardSelectView select = GoneFishingCardSelectView.InstantiateWindowView();
 		select.Show();
 		EngineHost.Frames(30);
-		BingoRoundTests.Jobs15.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 1);
+		Steps.TapWhere<BDFishingCardSelect>(b => b.FishCardSelectView == select && b.numberOfCards == 1);
 		GameDataGoneFishing data = (GameDataGoneFishing)Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(3, data.previousStarCount);
 		// The round (its card as the round's scene deals it) and its catch, as its end awards a found fish (the weight
@@ -96,11 +96,11 @@ public class BingoRoundExtrasTests
 		summary.Show();
 		EngineHost.Frames(30);
 		Assert.Equal("5", ((GameSummaryTotalEarnedBarGoneFishing)summary.totalEarnedBar).totalStars.GetTextComponent().text);
-		Assert.True(Play.Until(() => BingoRoundTests.Jobs15.Shown<GoneFishingMilestoneRedeemView>() != null, 900), "no milestone window");
+		Assert.True(Play.Until(() => Steps.Shown<GoneFishingMilestoneRedeemView>() != null, 900), "no milestone window");
 		user.dailyBonusData.baseDailyBonus = 0;
 		Play.Tap("BDRedeemFishingStars");
 		Assert.True(Play.Until(() => user.dailyBonusData.baseDailyBonus == 10), "the daily bonus is not fetched again");
-		Assert.Null(BingoRoundTests.Jobs15.Shown<GoneFishingMilestoneRedeemView>());
+		Assert.Null(Steps.Shown<GoneFishingMilestoneRedeemView>());
 	}
 
 	// F5: the pirates map of the stage (five pieces won, a first tier of four): its button merges the pieces on the map, one stays
@@ -113,13 +113,13 @@ public class BingoRoundExtrasTests
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		PiratesMapView map = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/LobbyView/Pirates/PiratesMapView"))).GetComponent<PiratesMapView>();
 		EngineHost.Frames(30);
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == map);
+		Steps.TapWhere<ClickCall>(c => c.target == map);
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_unmerged"));
 		Assert.Equal(4, inventory.QuantityOfItem("stage1_map_merged"));
 		Assert.False(map.piratesBackButton.interactable);
-		Assert.True(Play.Until(() => BingoRoundTests.Jobs15.Shown<TreasureChestRedeemWindow>() != null, 600), "no treasure chest");
+		Assert.True(Play.Until(() => Steps.Shown<TreasureChestRedeemWindow>() != null, 600), "no treasure chest");
 		int held = inventory.QuantityOfItem("cash") + inventory.QuantityOfItem("tokens");
-		BingoRoundTests.Jobs15.TapWhere<BDTreasureChestRedeem>(b => b.gameObject.activeInHierarchy);
+		Steps.TapWhere<BDTreasureChestRedeem>(b => b.gameObject.activeInHierarchy);
 		Assert.Equal(1, inventory.QuantityOfItem("stage1_map_complete"));
 		Assert.True(inventory.QuantityOfItem("cash") + inventory.QuantityOfItem("tokens") > held, "the chest's reward is not granted");
 		Assert.Equal(6, Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").GetCurrentMapProgress());

@@ -5,121 +5,6 @@ using Xunit;
 
 public class BingoRoundTests
 {
-	// Steps the tests of the older round share.
-	internal static class Jobs15
-	{
-
-		// The open window of that class (not a placeholder some reference got).
-		public static T Shown<T>() where T : Component
-		{
-			return EngineHost.FindAll<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.gameObject.name.EndsWith("(Clone)"));
-		}
-
-		// The open store buttons of that kind (a not-enough dialog adds one).
-		public static int StoreButtons(BPStore.StoreType type)
-		{
-			return EngineHost.FindAll<BDShowStore>().Count(b => b.gameObject.activeInHierarchy && b.storeType == type);
-		}
-
-		// A tap on the first active T that matches (any, with no match given), after setting the given fields.
-		public static void TapWhere<T>(System.Func<T, bool> match = null, params string[] fields) where T : Component
-		{
-			int index = EngineHost.FindAll<T>().Where(c => c.GetType() == typeof(T) && c.gameObject.activeInHierarchy).ToList().FindIndex(c => match == null || match(c));
-			Assert.True(index >= 0, "no " + typeof(T).Name);
-			Play.Tap(typeof(T).Name + "#" + index, fields);
-		}
-
-		// A click on the card's cell, which its button takes on the pointer's down after a short delay (the daubs of a line
-		// come one after another).
-		public static void Daub(int card, CardCellData cell)
-		{
-			int index = EngineHost.FindAll<CardCellView>().Where(c => c.gameObject.activeInHierarchy).ToList().FindIndex(v => v.cardIndex == card && v.row == cell.row && v.column == cell.column);
-			EngineHost.Tap("CardCellView", index);
-			EngineHost.Frames(3);
-		}
-
-		// A row, column or diagonal of the card whose numbers are all called (the free centre counts), or null.
-		public static int[][] CalledLine(GameData data, int card)
-		{
-			CardData cardData = data.GetCardData(card);
-			System.Func<int, int, bool> called = (r, c) => cardData.GetCellData(r, c).state == CardCellData.State.FreeDaub || data.NumberCalled(cardData.GetCellData(r, c).number);
-			for (int i = 0; i < 5; i++)
-			{
-				if (Enumerable.Range(0, 5).All(j => called(i, j)))
-					return Enumerable.Range(0, 5).Select(j => new[] { i, j }).ToArray();
-				if (Enumerable.Range(0, 5).All(j => called(j, i)))
-					return Enumerable.Range(0, 5).Select(j => new[] { j, i }).ToArray();
-			}
-			if (Enumerable.Range(0, 5).All(j => called(j, j)))
-				return Enumerable.Range(0, 5).Select(j => new[] { j, j }).ToArray();
-			if (Enumerable.Range(0, 5).All(j => called(j, 4 - j)))
-				return Enumerable.Range(0, 5).Select(j => new[] { j, 4 - j }).ToArray();
-			return null;
-		}
-
-		public static void SelectCards(int cards)
-		{
-			CardSelectView select = Shown<CardSelectView>();
-			Assert.NotNull(select);
-			TapWhere<BDCardSelect>(b => b.cardSelectView == select && b.numberOfCards == cards);
-		}
-
-		// The lobby's stage into the older round: its scene's root in place of the solitaire one, the classic mode the bingo
-		// round was made for (the client keeps only high-stakes stages), the standard flow's card select with that many cards.
-		public static void ToBingoCardSelect(string data, int cards)
-		{
-			Play.ToLobby(data);
-			EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
-			Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
-			Play.Tap("StageView");
-			SelectCards(cards);
-		}
-
-		// The power cards' play button, then the round's cards.
-		public static CardView[] PlayIntoBingoRound()
-		{
-			PowerCardsView powerCards = Shown<PowerCardsView>();
-			TapWhere<BDPlayButtonPowerupCard>(b => b.powerupCardView == powerCards);
-			return InBingoRound();
-		}
-
-		// The round's scene, once up: its cards in order.
-		public static CardView[] InBingoRound()
-		{
-			Assert.True(Play.Until(() => Play.View is GameSceneController), "no bingo round; view " + Play.View);
-			return EngineHost.FindAll<CardView>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.cardIndex).ToArray();
-		}
-
-		// The coins on the round's cards: the bingo and rank prizes and any coin tile daubed.
-		public static int CoinsWon(GameData data)
-		{
-			return Enumerable.Range(0, data.numPlayerCards).SelectMany(c => data.GetCardData(c).gameRewards).SelectMany(r => r.bundle).Where(e => e.item == "cash").Sum(e => e.quantity);
-		}
-
-		// Calls until a line of a card is all called, then daubs it and claims the bingo; the card's index.
-		public static int ClaimLine(GameData data, CardView[] cards)
-		{
-			int[][] line = null;
-			int lineCard = -1;
-			while (line == null && data.state == GameData.State.InProgress)
-			{
-				EngineHost.Frames(15);
-				for (int c = 0; c < cards.Length && line == null; c++)
-				{
-					line = CalledLine(data, c);
-					lineCard = c;
-				}
-			}
-			Assert.NotNull(line);
-			foreach (int[] cell in line)
-			{
-				Daub(lineCard, data.GetCardData(lineCard).GetCellData(cell[0], cell[1]));
-			}
-			TapWhere<BDBingo>(b => b.bingoCard == cards[lineCard].gameObject);
-			return lineCard;
-		}
-	}
-
 	// F3: a stage whose mode's rule set is not high stakes opens the standard flow's card select; four cards cost more
 	// cherries than the player has (the not-enough dialog leads to the cherry store), one card sets the round's cards and goes on.
 	[Fact]
@@ -127,15 +12,15 @@ public class BingoRoundTests
 	{
 		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
-		Jobs15.SelectCards(4);
-		Assert.Null(Jobs15.Shown<PowerCardsView>());
-		Jobs15.TapWhere<BDShowStore>(b => b.storeType == BPStore.StoreType.Tokens);
-		CurrencyStoreView store = Jobs15.Shown<CurrencyStoreView>();
+		Steps.SelectCards(4);
+		Assert.Null(Steps.Shown<PowerCardsView>());
+		Steps.TapWhere<BDShowStore>(b => b.storeType == BPStore.StoreType.Tokens);
+		CurrencyStoreView store = Steps.Shown<CurrencyStoreView>();
 		Assert.NotNull(store);
 		Assert.Equal("tokens", store.currencyStoreListView.productType);
 
-		Jobs15.SelectCards(1);
-		Assert.NotNull(Jobs15.Shown<PowerCardsView>());
+		Steps.SelectCards(1);
+		Assert.NotNull(Steps.Shown<PowerCardsView>());
 		Assert.Equal(1, Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
 		Assert.Equal("Standard", Singleton<BingoPop>.Instance.gameFlowController.getCurrentFlow());
 	}
@@ -148,7 +33,7 @@ public class BingoRoundTests
 	{
 		Play.ToLobby("jobs15-standard");
 		Play.Tap("StageView");
-		Jobs15.SelectCards(1);
+		Steps.SelectCards(1);
 		Assert.Equal(2, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
@@ -156,17 +41,17 @@ public class BingoRoundTests
 		PowerupsSlotView slot = (PowerupsSlotView)PowerupsSlotView.InstantiateWindowView();
 		slot.Show();
 		EngineHost.Frames(30);
-		Jobs15.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
+		Steps.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
 		Assert.Equal(coins - 3000, user.Inventory.Coins);
 		string[] picked = slot.powerupSlotReels.Select(r => r.selectedPowerUp.InventoryKey()).ToArray();
 		Assert.Equal(3, picked.Length);
 		Assert.Equal("[" + string.Join(",", slot.powerupSlotReels.Select(r => r.selectedPowerUp.Id())) + "]", PlayerPrefs.GetString("stage1_powerup_slot"));
-		int storeButtons = Jobs15.StoreButtons(BPStore.StoreType.Cash);
-		Jobs15.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
+		int storeButtons = Steps.StoreButtons(BPStore.StoreType.Cash);
+		Steps.TapWhere<BDPowerupSlot>(b => b.powerupSlotView == slot);
 		Assert.Equal(coins - 3000, user.Inventory.Coins);
-		Assert.Equal(storeButtons + 1, Jobs15.StoreButtons(BPStore.StoreType.Cash));
+		Assert.Equal(storeButtons + 1, Steps.StoreButtons(BPStore.StoreType.Cash));
 
-		Jobs15.TapWhere<BDPlayButtonPowerupSlot>(b => b.powerupsSlotView == slot);
+		Steps.TapWhere<BDPlayButtonPowerupSlot>(b => b.powerupsSlotView == slot);
 		Assert.Equal(picked, Singleton<BingoPop>.Instance.gameController.data.powerupsForGame.ToArray());
 		Assert.Equal(3, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
 	}
@@ -178,11 +63,11 @@ public class BingoRoundTests
 	{
 		Play.ToLobby("jobs15-oldselect");
 		Play.Tap("StageView");
-		Old_CardSelectView select = Jobs15.Shown<Old_CardSelectView>();
+		Old_CardSelectView select = Steps.Shown<Old_CardSelectView>();
 		Assert.NotNull(select);
-		Jobs15.TapWhere<ClickCall>(c => c.target == select && c.argument == 2);
+		Steps.TapWhere<ClickCall>(c => c.target == select && c.argument == 2);
 		Assert.Equal(2, Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
-		Assert.NotNull(Jobs15.Shown<PowerCardsView>());
+		Assert.NotNull(Steps.Shown<PowerCardsView>());
 	}
 
 	// F1: the bingo round from the arrival of its scene's root (the older GameScene root, GameSceneController): two cards
@@ -191,8 +76,8 @@ public class BingoRoundTests
 	[Fact]
 	public void BingoRoundDealsCallsDaubsAndJudgesBingos()
 	{
-		Jobs15.ToBingoCardSelect("jobs15-standard", 2);
-		CardView[] cards = Jobs15.PlayIntoBingoRound();
+		Steps.ToBingoCardSelect("jobs15-standard", 2);
+		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(GameData.State.InProgress, data.state);
 		Assert.Equal(2, cards.Length);
@@ -210,16 +95,16 @@ public class BingoRoundTests
 		// A daub on a number not called is refused; on a called one it marks the cell.
 		CardData first = data.GetCardData(0);
 		CardCellData blank = Enumerable.Range(0, 25).Select(i => first.GetCellData(i / 5, i % 5)).First(c => c.state == CardCellData.State.Blank && !data.NumberCalled(c.number));
-		Jobs15.Daub(0, blank);
+		Steps.Daub(0, blank);
 		Assert.Equal(CardCellData.State.Blank, blank.state);
 
 		// No line: a bad bingo.
-		Jobs15.TapWhere<BDBingo>(b => b.bingoCard == cards[0].gameObject);
+		Steps.TapWhere<BDBingo>(b => b.bingoCard == cards[0].gameObject);
 		Assert.Equal(1, data.log.daubLog.BadBingos);
 		Assert.Equal(CardData.State.Active, first.state);
 
 		// Calls until a line of one card is all called, then daubs it and claims.
-		int lineCard = Jobs15.ClaimLine(data, cards);
+		int lineCard = Steps.ClaimLine(data, cards);
 		Assert.Equal(CardData.State.GoodBingo, data.GetCardData(lineCard).state);
 	}
 
@@ -233,18 +118,18 @@ public class BingoRoundTests
 		PiratesCardSelectView pirates = PiratesCardSelectView.InstantiateWindowView();
 		pirates.Show();
 		EngineHost.Frames(30);
-		int storeButtons = Jobs15.StoreButtons(BPStore.StoreType.Tokens);
-		Jobs15.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 4);
-		Assert.Equal(storeButtons + 1, Jobs15.StoreButtons(BPStore.StoreType.Tokens));
-		Assert.Null(Jobs15.Shown<PowerCardsView>());
-		Jobs15.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 1);
+		int storeButtons = Steps.StoreButtons(BPStore.StoreType.Tokens);
+		Steps.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 4);
+		Assert.Equal(storeButtons + 1, Steps.StoreButtons(BPStore.StoreType.Tokens));
+		Assert.Null(Steps.Shown<PowerCardsView>());
+		Steps.TapWhere<PiratesCardSelect>(b => b.piratesCardSelectView == pirates && b.numberOfCards == 1);
 		Assert.Equal(1, Singleton<BingoPop>.Instance.gameController.data.numPlayerCards);
-		Assert.NotNull(Jobs15.Shown<PowerCardsView>());
+		Assert.NotNull(Steps.Shown<PowerCardsView>());
 
 		pirates = PiratesCardSelectView.InstantiateWindowView();
 		pirates.Show();
 		EngineHost.Frames(30);
-		Jobs15.TapWhere<PiratesCardSelectBackButton>(b => b.isCardSelectState);
+		Steps.TapWhere<PiratesCardSelectBackButton>(b => b.isCardSelectState);
 		Assert.False(Singleton<BingoPop>.Instance.gameFlowController.CurrentGameFlowExists());
 		Assert.True(pirates == null, "the pirates card select stays open");
 	}
@@ -257,33 +142,33 @@ public class BingoRoundTests
 	[Fact]
 	public void GoodBingoIsPostedRankedAndPaidAfterExtraCallsBoughtForCoins()
 	{
-		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
-		CardView[] cards = Jobs15.PlayIntoBingoRound();
+		Steps.ToBingoCardSelect("jobs15b-round", 2);
+		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
 		Assert.Equal(GameData.Type.Online, data.gameType);
 
-		CardData card = data.GetCardData(Jobs15.ClaimLine(data, cards));
+		CardData card = data.GetCardData(Steps.ClaimLine(data, cards));
 		Assert.Contains("\"winners\":[{\"user_id\":\"" + user.id + "\"}]", Round.Get("/games/" + data.gameId + "/seats/" + user.id));
 		Assert.Equal(2, card.rank);
 		// The second-place group's 600 coins and the stage's cost of 1.
 		Assert.Equal(601, card.gameRewards.Single(r => r.label == "2nd Place!").bundle.Single(e => e.item == "cash").quantity);
 		Assert.Equal(GameData.State.RoundOver, data.state);
 
-		Jobs15.TapWhere<BDFinishRoundOver>();
-		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
+		Steps.TapWhere<BDFinishRoundOver>();
+		ExtraCallsView extraCalls = Steps.Shown<ExtraCallsView>();
 		Assert.NotNull(extraCalls);
 		int ball = data.currentBall;
-		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
+		Steps.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
 		Assert.Equal(GameData.State.ExtraCalls, data.state);
 		Assert.Equal(coins - 50, user.Inventory.Coins);
 		Assert.Equal(ball + 3, data.currentBall);
 
-		Jobs15.TapWhere<BDFinishExtraCalls>();
+		Steps.TapWhere<BDFinishExtraCalls>();
 		Assert.Contains(card.gameRewards, r => r.context == RewardConstants.Context.Bingo && r.bundle.Exists(e => e.item == "cash" && e.quantity == 200));
-		Assert.Equal(coins - 50 + Jobs15.CoinsWon(data), user.Inventory.Coins);
-		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
+		Assert.Equal(coins - 50 + Steps.CoinsWon(data), user.Inventory.Coins);
+		Assert.True(Play.Until(() => Steps.Shown<GameSummaryViewDefault>() != null), "no game summary");
 		Assert.True(Play.View is LobbySceneController);
 	}
 
@@ -292,25 +177,25 @@ public class BingoRoundTests
 	[Fact]
 	public void ExtraCallsWithTooFewCoinsOpenTheStoreAndDecliningEndsTheRound()
 	{
-		Jobs15.ToBingoCardSelect("jobs15b-round", 2);
+		Steps.ToBingoCardSelect("jobs15b-round", 2);
 		GameController.CurrentStage().extraCallsCost = 10000;
-		CardView[] cards = Jobs15.PlayIntoBingoRound();
+		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
-		Jobs15.ClaimLine(data, cards);
+		Steps.ClaimLine(data, cards);
 		Assert.Equal(GameData.State.RoundOver, data.state);
 
-		Assert.True(Play.Until(() => Jobs15.Shown<ExtraCallsView>() != null, 900), "no extra calls offer");
-		ExtraCallsView extraCalls = Jobs15.Shown<ExtraCallsView>();
-		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
-		Assert.Equal("cash", Jobs15.Shown<CurrencyStoreView>().currencyStoreListView.productType);
+		Assert.True(Play.Until(() => Steps.Shown<ExtraCallsView>() != null, 900), "no extra calls offer");
+		ExtraCallsView extraCalls = Steps.Shown<ExtraCallsView>();
+		Steps.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && b.optIn);
+		Assert.Equal("cash", Steps.Shown<CurrencyStoreView>().currencyStoreListView.productType);
 		Assert.Equal(GameData.State.RoundOver, data.state);
 		Assert.Equal(coins, user.Inventory.Coins);
 
-		Jobs15.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && !b.optIn);
-		Assert.Equal(coins + Jobs15.CoinsWon(data), user.Inventory.Coins);
-		Assert.True(Play.Until(() => Jobs15.Shown<GameSummaryViewDefault>() != null), "no game summary");
+		Steps.TapWhere<BDExtraCallsOption>(b => b.view == extraCalls && !b.optIn);
+		Assert.Equal(coins + Steps.CoinsWon(data), user.Inventory.Coins);
+		Assert.True(Play.Until(() => Steps.Shown<GameSummaryViewDefault>() != null), "no game summary");
 	}
 
 	// F1: with a power-up bought for the round (at its price), the power-up meter (on its button in the scene) fills a tenth with each
@@ -319,14 +204,14 @@ public class BingoRoundTests
 	[Fact]
 	public void PowerUpMeterFillsWithTheCallsAndFiresThePowerUp()
 	{
-		Jobs15.ToBingoCardSelect("jobs15b-round", 1);
+		Steps.ToBingoCardSelect("jobs15b-round", 1);
 		HighStakesBuyPowerupsView buy = (HighStakesBuyPowerupsView)HighStakesBuyPowerupsView.InstantiateWindowView();
 		buy.Show();
 		EngineHost.Frames(30);
 		Play.Tap("HighStakesPowerupListViewItem");
-		Jobs15.TapWhere<BDBuyPowerupsHighStakes>(b => b.highStakesBuyPowerupsView == buy);
+		Steps.TapWhere<BDBuyPowerupsHighStakes>(b => b.highStakesBuyPowerupsView == buy);
 		Assert.Equal(buy.CalculatePowerupCost("extra_daub"), Singleton<BingoPop>.Instance.gameController.data.totalPowerupCost);
-		Jobs15.InBingoRound();
+		Steps.InBingoRound();
 		GameSceneController scene = (GameSceneController)Play.View;
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		System.Func<int> freeDaubs = () => data.GetCardData(0).AllCells().Count(c => c.state == CardCellData.State.FreeDaub);

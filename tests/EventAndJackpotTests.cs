@@ -86,7 +86,7 @@ public class EventAndJackpotTests
 		}
 		Play.Tap("BDCardSelectPlayHighStakes");
 		Play.Tap("BDPlayButtonPowerupCard");
-		BingoRoundTests.Jobs15.InBingoRound();
+		Steps.InBingoRound();
 		GameDataHighStakes data = (GameDataHighStakes)Singleton<BingoPop>.Instance.gameController.data;
 		Assert.True(data.jackpotAvailable);
 		JackpotEventData jackpot = Singleton<BingoPop>.Instance.userController.jackpotEvents.GetJackpotEventDataByStageKey("stage1");
@@ -96,7 +96,7 @@ public class EventAndJackpotTests
 			EngineHost.Frames(15);
 			foreach (CardCellData cell in first.AllCells().Where(c => c.state == CardCellData.State.Blank && data.NumberCalled(c.number)).ToList())
 			{
-				BingoRoundTests.Jobs15.Daub(0, cell);
+				Steps.Daub(0, cell);
 			}
 		}
 		Assert.True(Play.Until(() => Play.Find<JackpotWinningView>() != null, 300), "no jackpot window");
@@ -105,7 +105,7 @@ public class EventAndJackpotTests
 		Assert.InRange(jackpot.GetCurrentJackpotValueAndUpdateJackpotBotWinner(), jackpot.basePayout, jackpot.basePayout + 100);
 
 		Assert.True(Play.Until(() => data.state == GameData.State.RoundOver, 3000), "no round end");
-		BingoRoundTests.Jobs15.TapWhere<BDFinishRoundOver>();
+		Steps.TapWhere<BDFinishRoundOver>();
 		Assert.Contains(first.gameRewards.SelectMany(r => r.bundle), e => e.context == RewardConstants.Context.Jackpot && e.item == "tokens" && e.quantity == won);
 		Assert.True(Play.Until(() => Round.Get("/users/" + Singleton<BingoPop>.Instance.userController.id + "/jackpots/human").Contains("\"last_win_name\":\"Guest " + Singleton<BingoPop>.Instance.userController.id + "\""), 100), "win not reported");
 	}

@@ -2,7 +2,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static BingoRoundTests.Jobs15;
+using static Steps;
 
 public class LobbyAndStoreTests
 {

@@ -101,7 +101,7 @@ public class OptionsAndWindowsTests
 	static string Redeem(PromoCodesView promo, string code)
 	{
 		promo.codeInputField.text = code;
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == promo);
+		Steps.TapWhere<ClickCall>(c => c.target == promo);
 		EngineHost.Frames(Commands.SettleFrames);
 		return promo.errorText.gameObject.activeSelf ? promo.errorText.GetTextComponent().text : "";
 	}
@@ -201,20 +201,20 @@ public class OptionsAndWindowsTests
 		int tokens = inventory.QuantityOfItem("tokens");
 		foreach (string button in new[] { "Give1kCoins", "Give10Tokens", "SetToAlmostLevel5" })
 		{
-			BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == button);
+			Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == button);
 		}
 		Assert.Equal(cash + 1000, inventory.QuantityOfItem("cash"));
 		Assert.Equal(tokens + 1000, inventory.QuantityOfItem("tokens"));
 		Assert.Equal(1608, inventory.QuantityOfItem("xp"));
 		string id = Singleton<BingoPop>.Instance.userController.id;
 		// Below its xp, the mid-level button gives xp, the postcards of every stage it names, cherries and coins.
-		string log = Play.Log(() => BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "SetToMidLevelUser"));
+		string log = Play.Log(() => Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "SetToMidLevelUser"));
 		Assert.DoesNotMatch("(?m)^Exception: ", log);
 		int[] expected = { 52000, tokens + 1100, cash + 51000, 3, 3, 3, 3, 2, 3, 2 };
 		string[] items = { "xp", "tokens", "cash", "puzzle_stage1_complete", "puzzle_stage2_complete", "puzzle_stage3_complete", "puzzle_stage4_complete", "puzzle_stage14_complete", "puzzle_stage15_complete", "puzzle_stage17_complete" };
 		Assert.Equal(expected, items.Select(inventory.QuantityOfItem).ToArray());
 		Assert.True(Play.Until(() => items.Select(i => Jobs10.ServerQuantity(id, i)).SequenceEqual(expected), 600), "not sent to the server");
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "WipeUserData");
+		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "WipeUserData");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
 		EngineHost.Quit();
 		Play.Start("lobby", Play.DataPath);
@@ -236,7 +236,7 @@ public class OptionsAndWindowsTests
 		Func<Toggle[]> toggles = () => new[] { panel.FastCalls, panel.AutoDaubing, panel.Force70Calls, panel.FailedPayments, panel.SwapButton };
 		foreach (Toggle toggle in toggles())
 		{
-			BingoRoundTests.Jobs15.TapWhere<Toggle>(t => t == toggle);
+			Steps.TapWhere<Toggle>(t => t == toggle);
 		}
 		Assert.Equal(new[] { true, true, true, true, true }, new[] { settings.DebugUseForcedCallInterval, settings.DebugAutoDaubing, settings.DebugOverrideNumberOfCalls, settings.DebugFailedPayments, settings.DebugSwapButton });
 		Close(options);
@@ -246,7 +246,7 @@ public class OptionsAndWindowsTests
 
 		// The panel's other toggle shows the global crash button, which stays on the view on top.
 		Assert.Null(Play.Find<BDCrashButtonGlobal>());
-		BingoRoundTests.Jobs15.TapWhere<Toggle>(t => t.transform.parent == panel.transform && !toggles().Contains(t));
+		Steps.TapWhere<Toggle>(t => t.transform.parent == panel.transform && !toggles().Contains(t));
 		Close(Play.Find<OptionsWindowView>());
 		Assert.True(Play.View is LobbySceneController);
 		Assert.NotNull(Play.Find<BDCrashButtonGlobal>());
@@ -379,21 +379,21 @@ public class OptionsAndWindowsTests
 
 	// C15: the standard card select's rules tab (a WindowStateButtonDelegate) shows the window's rules state in place of
 	// its first one; the back button shows the first again. (The stage list keeps only high-stakes stages, so the stage
-	// takes the standard mode, as in Jobs15More.ToRound.)
+	// takes the standard mode, as in Steps.ToBingoCardSelect.)
 	[Fact]
 	public void CardSelectTabSwitchesTheStateShown()
 	{
 		Play.ToLobby("jobs15-standard");
 		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 		Play.Tap("StageView");
-		WindowStateController states = BingoRoundTests.Jobs15.Shown<CardSelectView>().windowStateController;
+		WindowStateController states = Steps.Shown<CardSelectView>().windowStateController;
 		WindowState first = states.currentState;
-		BingoRoundTests.Jobs15.TapWhere<WindowStateButtonDelegate>(b => b.stateController == states);
+		Steps.TapWhere<WindowStateButtonDelegate>(b => b.stateController == states);
 		Assert.Equal("rules", states.currentState.stateName);
 		Assert.True(states.currentState.gameObject.activeInHierarchy);
 		Assert.NotNull(states.currentState.windowState);
 		Assert.False(first.gameObject.activeSelf);
-		BingoRoundTests.Jobs15.TapWhere<BDWindowStateControllerBackButton>(b => b.controller == states);
+		Steps.TapWhere<BDWindowStateControllerBackButton>(b => b.controller == states);
 		Assert.Equal(first, states.currentState);
 		Assert.True(first.gameObject.activeSelf);
 	}
@@ -432,8 +432,8 @@ public class OptionsAndWindowsTests
 	[Fact]
 	public void ExitThenQuitConfirmLeavesTheRound()
 	{
-		BingoRoundTests.Jobs15.ToBingoCardSelect("jobs15m-slots", 2);
-		BingoRoundTests.Jobs15.PlayIntoBingoRound();
+		Steps.ToBingoCardSelect("jobs15m-slots", 2);
+		Steps.PlayIntoBingoRound();
 
 		TopBarController topBar = Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController;
 		TopBarController.State before = topBar.state;

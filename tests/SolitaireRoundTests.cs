@@ -208,11 +208,11 @@ public class SolitaireRoundTests
 		Round.Start();
 		DebugPanelSolitaire panel = Play.Find<DebugPanelSolitaire>();
 		UnityKlondikeCardsController table = (UnityKlondikeCardsController)Round.Game.cardsController;
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ClearPowerups");
-		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].types, "value=1");
-		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].ranks, "value=12");
+		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "ClearPowerups");
+		Steps.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].types, "value=1");
+		Steps.TapWhere<Dropdown>(d => d == panel.rewardsForGame[0].ranks, "value=12");
 		SolitairePlayingCard old = Round.Cards.DrawPile.cards[0];
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "NewGame");
+		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "NewGame");
 		KlondikeCardsController k = Round.Cards;
 		Assert.DoesNotContain(old, k.DrawPile.cards);
 		Assert.Equal(24, k.DrawPile.cards.Count);
@@ -220,16 +220,16 @@ public class SolitaireRoundTests
 		Assert.Equal(4, rewarded.Count);
 		Assert.All(rewarded, c => Assert.True(c.rank == Rank.king && c.rewardData.rewardType == SolitaireCardRewardType.cherry));
 
-		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=2");
+		Steps.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=2");
 		Round.DrawCard();
 		Assert.Equal(3, k.DiscardPile.cards.Count);
-		BingoRoundTests.Jobs15.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=0");
+		Steps.TapWhere<Dropdown>(d => d == panel.cardsPerDrawDropdown, "value=0");
 		Assert.Equal(1, SolitaireConfigValues.cardsPerDraw);
 
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
 		Assert.Equal(-1f, table.cardPilesParent.transform.localScale.x);
 		Assert.Equal(-1f, ((UnitySolitaireCardPile)k.DrawPile.behaviour).transform.localScale.x);
-		BingoRoundTests.Jobs15.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
+		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "ToggleRightHandedMode");
 		Assert.False(SolitaireConfigValues.rightHandedMode);
 	}
 
