@@ -213,7 +213,7 @@ public class OptionsAndWindowsTests
 		int[] expected = { 52000, tokens + 1100, cash + 51000, 3, 3, 3, 3, 2, 3, 2 };
 		string[] items = { "xp", "tokens", "cash", "puzzle_stage1_complete", "puzzle_stage2_complete", "puzzle_stage3_complete", "puzzle_stage4_complete", "puzzle_stage14_complete", "puzzle_stage15_complete", "puzzle_stage17_complete" };
 		Assert.Equal(expected, items.Select(inventory.QuantityOfItem).ToArray());
-		Assert.True(Play.Until(() => items.Select(i => Jobs10.ServerQuantity(id, i)).SequenceEqual(expected), 600), "not sent to the server");
+		Assert.True(Play.Until(() => items.Select(i => ServerAndDialogs.ServerQuantity(id, i)).SequenceEqual(expected), 600), "not sent to the server");
 		Steps.TapWhere<ClickCall>(c => c.target == panel && c.method == "WipeUserData");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
 		EngineHost.Quit();
@@ -334,7 +334,7 @@ public class OptionsAndWindowsTests
 		Play.ToLobby();
 		string id = Singleton<BingoPop>.Instance.userController.id;
 		EngineHost.Quit();
-		Jobs10.StartOffline(Play.DataPath);
+		ServerAndDialogs.StartOffline(Play.DataPath);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby offline; view " + Play.View);
 		Authenticator auth = Singleton<BingoPop>.Instance.authenticator;

@@ -129,7 +129,7 @@ public class SideFeatureTests
 			int before = Inventory.Tokens;
 			Click(card.prizeScreen.GetComponentsInChildren<ClickCall>()[0].gameObject);
 			Assert.Equal(before + won, Inventory.Tokens);
-			Assert.True(Play.Until(() => Jobs10.ServerQuantity(Singleton<BingoPop>.Instance.userController.id, "tokens") == before + won, 600));
+			Assert.True(Play.Until(() => ServerAndDialogs.ServerQuantity(Singleton<BingoPop>.Instance.userController.id, "tokens") == before + won, 600));
 			Assert.Equal(scratchers - 1, Inventory.QuantityOfItem("bingo_scratcher") + Inventory.QuantityOfItem("bingo_scratcher_free"));
 			Assert.True(Play.Until(() => !card.prizeScreen.gameObject.activeSelf, 600), "prize screen stays up");
 		}

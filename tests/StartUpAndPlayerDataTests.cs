@@ -34,18 +34,18 @@ public class StartUpAndPlayerDataTests
 	[Fact]
 	public void OfflineStartNeedsTheInternetOnceThenGoesOnFromSavedData()
 	{
-		Jobs10.StartOffline(null);
+		ServerAndDialogs.StartOffline(null);
 		Play.Tap("BDSplashScreen");
-		Assert.True(Jobs10.Showing("EnforceBlockForOldInventory"), "no internet-required dialog");
+		Assert.True(ServerAndDialogs.Showing("EnforceBlockForOldInventory"), "no internet-required dialog");
 		Assert.False(Play.View is LoadingSceneController);
 
 		Play.ToLobby();
 		string id = Game.userController.id;
 		int tokens = Game.userController.Inventory.Tokens;
 		EngineHost.Quit();
-		Jobs10.StartOffline(Play.DataPath);
+		ServerAndDialogs.StartOffline(Play.DataPath);
 		Play.Tap("BDSplashScreen");
-		Assert.False(Jobs10.Showing("EnforceBlockForOldInventory"));
+		Assert.False(ServerAndDialogs.Showing("EnforceBlockForOldInventory"));
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby offline; view " + Play.View);
 		Assert.Equal(id, Game.userController.id);
 		Assert.Equal(tokens, Game.userController.Inventory.Tokens);
@@ -88,7 +88,7 @@ public class StartUpAndPlayerDataTests
 		string id = Game.userController.id;
 		Assert.True(File.Exists(InventoryController.GetFileName(id)), "no saved inventory");
 		Assert.True(File.Exists(Path.Combine(Play.DataPath, "private", "NDStages_" + id + ".json")), "no saved stages");
-		JsonObject server = Jobs10.Get("/users/" + id + "/inventory").AsObject();
+		JsonObject server = ServerAndDialogs.Get("/users/" + id + "/inventory").AsObject();
 		int serverTokens = server["items"].AsArray().Where(i => (string)i["ref"] == "tokens").Select(i => (int)i["quantity"]).First();
 		Assert.Equal(serverTokens, Game.userController.Inventory.Tokens);
 		Assert.NotEmpty(Game.userController.stages.AllCarouselStages("default"));
@@ -122,7 +122,7 @@ public class StartUpAndPlayerDataTests
 		Play.Tap("BDShowNextAnnouncement");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
 		EngineHost.Frames(Commands.SettleFrames);
-		JsonArray acked = Jobs10.Post("/users/" + Game.userController.id + "/announcements/acknowledge", "PUT")["acknowledged"].AsArray();
+		JsonArray acked = ServerAndDialogs.Post("/users/" + Game.userController.id + "/announcements/acknowledge", "PUT")["acknowledged"].AsArray();
 		Assert.Equal(new[] { 1, 2 }, acked.Select(a => (int)a).OrderBy(a => a));
 
 		EngineHost.Quit();
@@ -150,9 +150,9 @@ public class StartUpAndPlayerDataTests
 	public void AnotherDeviceForcesALogout()
 	{
 		Play.ToLobby();
-		Jobs10.Post("/users/login_with_credential", "POST", "{\"user_id\": \"" + Game.userController.id + "\"}");
+		ServerAndDialogs.Post("/users/login_with_credential", "POST", "{\"user_id\": \"" + Game.userController.id + "\"}");
 		Game.commandQueueController.QueryCommands(); // the lobby's query, as on entering it
-		Assert.True(Play.Until(() => Jobs10.Showing("ForcedLogoutView"), 300), "no forced-logout dialog; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Showing("ForcedLogoutView"), 300), "no forced-logout dialog; " + ServerAndDialogs.Windows());
 		Assert.True(Game.deviceMutexController.HasViolatedToken());
 		Play.Tap("BDGoToSplashScreen");
 		Assert.True(Play.Until(() => Play.InScene("SplashScreenView")), "no relaunch");
@@ -166,7 +166,7 @@ public class StartUpAndPlayerDataTests
 		Play.Start("jobs10-forced-update");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Jobs10.Showing("VersionUpdateView")), "no update dialog; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Showing("VersionUpdateView")), "no update dialog; " + ServerAndDialogs.Windows());
 		Assert.True(Game.updatesController.AreForceUpdatesAvailable());
 		Play.Tap("BDUpdateGame");
 		Assert.Equal("market://details?id=com.example.game.forced", EngineHost.LastOpenedUrl);
@@ -174,7 +174,7 @@ public class StartUpAndPlayerDataTests
 		Play.Start("jobs10-maintenance");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Jobs10.Showing("MaintenanceView")), "no maintenance dialog; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Showing("MaintenanceView")), "no maintenance dialog; " + ServerAndDialogs.Windows());
 	}
 
 	// A10: a new player meets the age gate on the splash; continuing opens the age picker, where a submit with no age
@@ -197,19 +197,19 @@ public class StartUpAndPlayerDataTests
 		ConfirmAgeWindowView window = Play.Find<ConfirmAgeWindowView>();
 		Assert.NotNull(window);
 		Assert.Equal(0, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));
-		Jobs10.Tap("BDSubmitAge");
+		ServerAndDialogs.Tap("BDSubmitAge");
 		Assert.True(window.ageScrollContainer.activeSelf);
 		Assert.False(PlayerPrefs.HasKey(AgeGateView.PassedAgeGateKey));
 		Assert.Equal(0, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));
-		Jobs10.Tap("BDSelectAge#20");
+		ServerAndDialogs.Tap("BDSelectAge#20");
 		Assert.False(window.ageScrollContainer.activeSelf);
 		Assert.Equal("21", window.selectedAgeText.GetTextComponent().text);
-		Jobs10.Tap("BDOpenAgeScroll");
+		ServerAndDialogs.Tap("BDOpenAgeScroll");
 		Assert.True(window.ageScrollContainer.activeSelf);
-		Jobs10.Tap("BDSubmitAge");
+		ServerAndDialogs.Tap("BDSubmitAge");
 		Assert.Equal(1, PlayerPrefs.GetInt(AgeGateView.PassedAgeGateKey));
 		Assert.Equal(1, PlayerPrefs.GetInt(AgeGateView.NumberTriesKey));
-		Assert.False(Jobs10.Showing("ConfirmAgeWindow"));
+		Assert.False(ServerAndDialogs.Showing("ConfirmAgeWindow"));
 	}
 
 	// A11: a change to the inventory is saved and reaches the server after the sync delay.
@@ -222,8 +222,8 @@ public class StartUpAndPlayerDataTests
 		Game.userController.Inventory.Transaction("cash", 123, "test", "test");
 		Assert.Equal(coins + 123, Game.userController.Inventory.Coins);
 		EngineHost.Frames(30);
-		Assert.NotEqual(coins + 123, Jobs10.ServerQuantity(id, "cash"));
-		Assert.True(Play.Until(() => Jobs10.ServerQuantity(id, "cash") == coins + 123, 600), "server has " + Jobs10.ServerQuantity(id, "cash"));
+		Assert.NotEqual(coins + 123, ServerAndDialogs.ServerQuantity(id, "cash"));
+		Assert.True(Play.Until(() => ServerAndDialogs.ServerQuantity(id, "cash") == coins + 123, 600), "server has " + ServerAndDialogs.ServerQuantity(id, "cash"));
 	}
 
 	// A12: the lobby queries the command queue; each command takes effect and is acknowledged.
@@ -235,14 +235,14 @@ public class StartUpAndPlayerDataTests
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
 		string id = Game.userController.id;
-		Assert.True(Play.Until(() => Jobs10.Get("/users/" + id + "/commands").AsArray().Count == 1 && Jobs10.Showing("CollectionLeaderboardPrizeView"), 900), "commands left: " + Jobs10.Get("/users/" + id + "/commands").ToJsonString() + "; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Get("/users/" + id + "/commands").AsArray().Count == 1 && ServerAndDialogs.Showing("CollectionLeaderboardPrizeView"), 900), "commands left: " + ServerAndDialogs.Get("/users/" + id + "/commands").ToJsonString() + "; " + ServerAndDialogs.Windows());
 		// The leaderboard's no-prize window (a player with no score): its close button acknowledges the last command.
 		WindowView board = EngineHost.FindAll<WindowView>().Last(w => w.gameObject.activeInHierarchy && w.viewDescription.name == "CollectionLeaderboardPrizeView");
 		board.closeButton.GetComponent<BDCloseButton>().OnClick();
-		Assert.True(Play.Until(() => Jobs10.Get("/users/" + id + "/commands").AsArray().Count == 0, 900), "commands left: " + Jobs10.Get("/users/" + id + "/commands").ToJsonString() + "; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Get("/users/" + id + "/commands").AsArray().Count == 0, 900), "commands left: " + ServerAndDialogs.Get("/users/" + id + "/commands").ToJsonString() + "; " + ServerAndDialogs.Windows());
 		Assert.Equal(25 + 5, Game.userController.Inventory.Tokens);
-		Assert.Equal(25 + 5, Jobs10.ServerQuantity(id, "tokens"));
-		Assert.Equal("True", (string)Jobs10.ServerItem(id, "cardback_classic")["active_dauber"]);
+		Assert.Equal(25 + 5, ServerAndDialogs.ServerQuantity(id, "tokens"));
+		Assert.Equal("True", (string)ServerAndDialogs.ServerItem(id, "cardback_classic")["active_dauber"]);
 	}
 
 	// A13: a round left unfinished by a crash is refunded on the next lobby entry, with its dialog.
@@ -258,14 +258,14 @@ public class StartUpAndPlayerDataTests
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby");
-		Assert.True(Play.Until(() => Jobs10.Showing("CrashView"), 300), "no crash dialog; " + Jobs10.Windows());
+		Assert.True(Play.Until(() => ServerAndDialogs.Showing("CrashView"), 300), "no crash dialog; " + ServerAndDialogs.Windows());
 		Assert.Equal(tokens + 3, Game.userController.Inventory.Tokens);
 		Assert.Equal(1, PlayerPrefs.GetInt("did_finish_round"));
 	}
 }
 
 // The server stand-in's answers and the dialogs on show.
-static class Jobs10
+static class ServerAndDialogs
 {
 	static readonly HttpClient http = new HttpClient();
 
