@@ -1,11 +1,11 @@
-// Issue 15 (jobs F2, F4, F5): the round code that no flow of this version reaches, joined and run where the engine would start it.
+// The round code that no flow of this version reaches, joined and run where the engine would start it.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class BingoRoundExtrasTests
 {
-	// F2: in the bingo round, with two slot tokens, the slot machine's lever spins for the server's prize (250 coins) a
+	// In the bingo round, with two slot tokens, the slot machine's lever spins for the server's prize (250 coins) a
 	// token each; its exit button is refused while a token is left; with no tokens left the machine closes, the round's
 	// prizes are paid and the flow goes back to the lobby.
 	[Fact]
@@ -33,7 +33,7 @@ public class BingoRoundExtrasTests
 		Assert.Equal(coins + 500, user.Inventory.Coins);
 	}
 
-	// F4: the gone-fishing card select, opened for a stage of the fishing mode (whose flow this version does not build):
+	// The gone-fishing card select, opened for a stage of the fishing mode (whose flow this version does not build):
 	// two cards set the round's cards; on the bait screen the better bait (10 cherries) costs more than the player has
 	// (the not-enough dialog), the free standard bait sets the bait and the round's cost.
 	[Fact]
@@ -66,7 +66,7 @@ public class BingoRoundExtrasTests
 		Assert.True(bait == null || !bait.gameObject.activeInHierarchy, "the bait screen stays open");
 	}
 
-	// F4: the gone-fishing summary, opened as the flow opens its summary after a round (this version builds no fishing flow).
+	// The gone-fishing summary, opened as the flow opens its summary after a round (this version builds no fishing flow).
 	// The player held a perch of 3 stars; the round's catch, a pike of 5 stars, makes 8: the summary counts the 5 new
 	// stars, and crossing the stage's first milestone (5 stars) opens the milestone window, whose redeem fetches the
 	// daily bonus again and closes it.
@@ -103,7 +103,7 @@ public class BingoRoundExtrasTests
 		Assert.Null(Steps.Shown<GoneFishingMilestoneRedeemView>());
 	}
 
-	// F5: the pirates map of the stage (five pieces won, a first tier of four): its button merges the pieces on the map, one stays
+	// The pirates map of the stage (five pieces won, a first tier of four): its button merges the pieces on the map, one stays
 	// unmerged; the full tier opens the chest, whose redeem counts the map complete and leads to the next tier.
 	[Fact]
 	public void PiratesMapMergesPiecesAndAFullTierOpensTheChest()

@@ -1,11 +1,11 @@
-// Issue 15 (jobs F1-F6): the round code that no flow of this version reaches, joined and run where the engine would start it.
+// The round code that no flow of this version reaches, joined and run where the engine would start it.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class BingoRoundTests
 {
-	// F3: a stage whose mode's rule set is not high stakes opens the standard flow's card select; four cards cost more
+	// A stage whose mode's rule set is not high stakes opens the standard flow's card select; four cards cost more
 	// cherries than the player has (the not-enough dialog leads to the cherry store), one card sets the round's cards and goes on.
 	[Fact]
 	public void StandardCardSelectSetsTheCardsOrSendsToTheStore()
@@ -25,7 +25,7 @@ public class BingoRoundTests
 		Assert.Equal("Standard", Singleton<BingoPop>.Instance.gameFlowController.getCurrentFlow());
 	}
 
-	// F6: at the standard flow's power-up step, the power-up slot's spin button spins its three reels for the stage's coin
+	// At the standard flow's power-up step, the power-up slot's spin button spins its three reels for the stage's coin
 	// price (a second spin with too few coins warns instead); its play button takes the power-ups the reels picked into the
 	// round and moves the flow on.
 	[Fact]
@@ -56,7 +56,7 @@ public class BingoRoundTests
 		Assert.Equal(3, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
 	}
 
-	// F3: outside the new-postcards A/B group, the stage opens the older card select; its two-card button sets the round's
+	// Outside the new-postcards A/B group, the stage opens the older card select; its two-card button sets the round's
 	// cards and moves on to the power cards.
 	[Fact]
 	public void OldCardSelectButtonSetsTheCards()
@@ -70,7 +70,7 @@ public class BingoRoundTests
 		Assert.NotNull(Steps.Shown<PowerCardsView>());
 	}
 
-	// F1: the bingo round from the arrival of its scene's root (the older GameScene root, GameSceneController): two cards
+	// The bingo round from the arrival of its scene's root (the older GameScene root, GameSceneController): two cards
 	// by the stage's rules, balls called at the mode's interval, a daub on a number not called is refused, a bingo claim
 	// without a line is a bad bingo, one on a daubed line of called numbers is a good bingo.
 	[Fact]
@@ -108,7 +108,7 @@ public class BingoRoundTests
 		Assert.Equal(CardData.State.GoodBingo, data.GetCardData(lineCard).state);
 	}
 
-	// F5: the pirates card select, opened for the stage in place of the standard one: four cards cost more cherries than the
+	// The pirates card select, opened for the stage in place of the standard one: four cards cost more cherries than the
 	// player has, one card sets the round's cards and moves the flow on; its close button leaves the flow.
 	[Fact]
 	public void PiratesCardSelectSetsTheCardsAndItsBackButtonLeaves()
@@ -134,7 +134,7 @@ public class BingoRoundTests
 		Assert.True(pirates == null, "the pirates card select stays open");
 	}
 
-	// F1: online, a good bingo is posted to the game on the server and ranked against the bots (the test data's game has
+	// Online, a good bingo is posted to the game on the server and ranked against the bots (the test data's game has
 	// two bingos, a bot's at two seconds and one late, so the player's is second and the last): the card gets the stage's
 	// second-place prize and the round is over. Its finish button offers three extra calls for coins; bought, three more
 	// balls are called and the extra calls' finish button ends the round, paying the card's bingo and rank prizes, and
@@ -172,7 +172,7 @@ public class BingoRoundTests
 		Assert.True(Play.View is LobbySceneController);
 	}
 
-	// F1: when the round is over and its countdown runs out, extra calls that cost more coins than the player has open
+	// When the round is over and its countdown runs out, extra calls that cost more coins than the player has open
 	// the coin store instead; declining them ends the round, paying the prizes without the extra calls' price.
 	[Fact]
 	public void ExtraCallsWithTooFewCoinsOpenTheStoreAndDecliningEndsTheRound()
@@ -198,7 +198,7 @@ public class BingoRoundTests
 		Assert.True(Play.Until(() => Steps.Shown<GameSummaryViewDefault>() != null), "no game summary");
 	}
 
-	// F1: with a power-up bought for the round (at its price), the power-up meter (on its button in the scene) fills a tenth with each
+	// With a power-up bought for the round (at its price), the power-up meter (on its button in the scene) fills a tenth with each
 	// call (the stage's interval of ten) and, full, fires the power-up by itself: the extra daub marks a cell of the card
 	// and the round's power-up count goes down.
 	[Fact]

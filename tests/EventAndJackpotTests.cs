@@ -1,4 +1,4 @@
-// E10 (events and jackpots), issue 14: the lobby's event HUD with its timers, the booster event's stage icon,
+// Events and jackpots: the lobby's event HUD with its timers, the booster event's stage icon,
 // and the stages' jackpot timers.
 using System.Linq;
 using System.Threading;
@@ -18,7 +18,7 @@ public class EventAndJackpotTests
 		return text.GetTextComponent().text;
 	}
 
-	// E10: the server's offer (half an hour left) and its timed events show on the lobby's HUD, the offer's timer
+	// The server's offer (half an hour left) and its timed events show on the lobby's HUD, the offer's timer
 	// counting down the seconds, an event's showing its days and hours; an event without a lobby timer shows none.
 	// The booster event marks its boosted stage with its icon, and no other.
 	[Fact]
@@ -49,7 +49,7 @@ public class EventAndJackpotTests
 		Assert.Equal("beachBooster", EngineHost.FindAll<StageView>().First(v => v.stageKey == "stage1").stageBoosterIcon.image.sprite.name);
 	}
 
-	// E10: a stage with a jackpot shows it on its lobby button while the server's data is fresh, the pot growing
+	// A stage with a jackpot shows it on its lobby button while the server's data is fresh, the pot growing
 	// with time from the last win (a bot's may just have reset it to its base) up to the stage's top payout; a stage without one shows none.
 	[Fact]
 	public void LobbyJackpotTimerShowsThePotGrowing()
@@ -67,7 +67,7 @@ public class EventAndJackpotTests
 		Assert.False(EngineHost.FindAll<StageView>().First(v => v.gameObject.activeInHierarchy && v.stageKey == "stage2").jackpotTimerController.timerView.gameObject.activeSelf);
 	}
 
-	// E10: a high-stakes bingo round at the top bet on four cards (the stage's data: quadruple bingos from that bet, every
+	// A high-stakes bingo round at the top bet on four cards (the stage's data: quadruple bingos from that bet, every
 	// line a bingo, all balls but one called, slow bots), its jackpot fresh from the server: a quadruple bingo on the first
 	// card wins the pot, shown by the jackpot window; the pot starts again from its base, the round pays the amount won
 	// in cherries, and the server takes the player as the last winner.

@@ -1,4 +1,4 @@
-// E8 (gifting) and E9 (leaderboards), issue 14: from the lobby through taps and the server stand-in.
+// Gifting, from the lobby through taps and the server stand-in.
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -8,7 +8,7 @@ using Xunit;
 
 public class GiftingTests
 {
-	// E8: with the social account connected, the HUD's gifts button opens the gifting window on the gifts a friend
+	// With the social account connected, the HUD's gifts button opens the gifting window on the gifts a friend
 	// sent through the server; opening them credits them and sending back gifts that friend, who is then not offered
 	// again (its row selects nothing); the other friends, chosen one by one or all, are sent gifts through the server.
 	[Fact]

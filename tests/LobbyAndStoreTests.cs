@@ -1,4 +1,4 @@
-// B: the lobby, its stores, offers and ads, from the start through the host's taps and the server stand-in.
+// The lobby, its stores, offers and ads, from the start through the host's taps and the server stand-in.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 12 (part C of the jobs): options, social, feedback, HUD, windows and the debug panel, from the start.
+// Options, social, feedback, HUD, windows and the debug panel, from the start.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -327,7 +327,7 @@ public class OptionsAndWindowsTests
 		Assert.True(Play.Until(() => !hud.offlineBanner.activeSelf, 600));
 	}
 
-	// C14: a player who went on offline from saved data (the login failed) is logged in when the network comes back.
+	// A player who went on offline from saved data (the login failed) is logged in when the network comes back.
 	[Fact]
 	public void ComingBackOnlineLogsIn()
 	{
@@ -364,7 +364,7 @@ public class OptionsAndWindowsTests
 		Assert.True(second.view.dialog.activeSelf);
 	}
 
-	// C15: the back key closes the top window.
+	// The back key closes the top window.
 	[Fact]
 	public void BackKeyClosesTheTopWindow()
 	{
@@ -377,7 +377,7 @@ public class OptionsAndWindowsTests
 		Assert.True(window == null || !window.view.dialog.activeSelf);
 	}
 
-	// C15: the standard card select's rules tab (a WindowStateButtonDelegate) shows the window's rules state in place of
+	// The standard card select's rules tab (a WindowStateButtonDelegate) shows the window's rules state in place of
 	// its first one; the back button shows the first again. (The stage list keeps only high-stakes stages, so the stage
 	// takes the standard mode, as in Steps.ToBingoCardSelect.)
 	[Fact]
@@ -425,7 +425,7 @@ public class OptionsAndWindowsTests
 		return EngineHost.FindAll<GenericWindowView>().Where(g => g != null && g.gameObject.activeInHierarchy && g.view.dialog.activeSelf).Select(g => g.messageLabel.GetTextComponent().text).ToArray();
 	}
 
-	// C12, C13: BDExit, BDTopBarDismiss and BDQuitConfirm reach the round through gameController.gameSceneController,
+	// BDExit, BDTopBarDismiss and BDQuitConfirm reach the round through gameController.gameSceneController,
 	// which only the older bingo round's scene sets (the slots data set has its short call interval): there BDExit
 	// puts the top bar in its quit state, BDTopBarDismiss goes back to the state under it, and BDExit then
 	// BDQuitConfirm leave the round for the lobby.

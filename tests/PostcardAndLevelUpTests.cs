@@ -1,4 +1,4 @@
-// E5, E12 from the start: the postcard redeemed from the lobby's stage and its share window, shown full screen; a level-up.
+// From the start: the postcard redeemed from the lobby's stage and its share window, shown full screen; a level-up.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -32,7 +32,7 @@ public class PostcardAndLevelUpTests
 		Assert.Same(share, Play.Find<BDShare>().shareWindowView);
 	}
 
-	// E5: the postcard window's full-screen button moves the redeemed postcard onto the screen over an overlay;
+	// The postcard window's full-screen button moves the redeemed postcard onto the screen over an overlay;
 	// a tap on the overlay puts it back in the window.
 	[Fact]
 	public void ARedeemedPostcardIsShownFullScreenAndBack()

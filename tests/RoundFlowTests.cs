@@ -1,4 +1,4 @@
-// D1-D3, D12-D15 from the start: a stage's high-stakes bet, the power cards, the deal, the summary,
+// From the start: a stage's high-stakes bet, the power cards, the deal, the summary,
 // the postcard, the first-time tutorial and the help screens.
 using System.Collections.Generic;
 using System.Linq;

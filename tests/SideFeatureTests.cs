@@ -1,4 +1,4 @@
-// E (side features from the lobby), issue 14: each job from the lobby through taps and the server stand-in.
+// Side features, each from the lobby through taps and the server stand-in.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ public class SideFeatureTests
 		get { return Singleton<BingoPop>.Instance.userController.Inventory; }
 	}
 
-	// E2 and E11: the converter opens at the server's starting share of the cherries, the buttons move the amount within
+	// The converter opens at the server's starting share of the cherries, the buttons move the amount within
 	// the cherries, and converting spends them for coins at the server's ratio, credited through the reward wallet, which counts them in.
 	[Fact]
 	public void CherryConverterConvertsTheChosenCherriesAtTheServersRatio()
@@ -38,7 +38,7 @@ public class SideFeatureTests
 		Assert.True(Play.Until(() => wallet.CoinTextCount.GetTextComponent().text == (coins + chosen * 100).ToString(), Commands.SettleFrames), "wallet shows " + wallet.CoinTextCount.GetTextComponent().text);
 	}
 
-	// E2: with the network gone (the status check unanswered), the converter is not opened: the internet-required message is.
+	// With the network gone (the status check unanswered), the converter is not opened: the internet-required message is.
 	[Fact]
 	public void CherryConverterOfflineShowsTheInternetRequiredMessage()
 	{
@@ -68,7 +68,7 @@ public class SideFeatureTests
 		Play.Tap("BDCloseButton#" + open.FindIndex(b => b.dialogView == window.view));
 	}
 
-	// E3: a first converter visit shows the help page, whose closing opens the converter; the power-ups go for
+	// A first converter visit shows the help page, whose closing opens the converter; the power-ups go for
 	// coins at the common rate; with none left, nothing is converted.
 	[Fact]
 	public void PowerupConverterTurnsThePowerupsIntoCoinsOnce()
@@ -97,7 +97,7 @@ public class SideFeatureTests
 		Play.Tap("ClickCall#" + open.FindIndex(c => c.gameObject == button));
 	}
 
-	// E1: the scratch card opens on a bought card, its prize screen hidden; each cell scratched with the pointer is revealed,
+	// The scratch card opens on a bought card, its prize screen hidden; each cell scratched with the pointer is revealed,
 	// and the prize screen then shows what the daubed cells make (stage1's bingo patterns in the default data, the cherry
 	// tile), which collecting pays once into the inventory and the server, spending a scratcher, and closes the screen for
 	// the next card (two cards in one session); buying five more (pressed and confirmed twice, as the card asks) spends the
@@ -144,7 +144,7 @@ public class SideFeatureTests
 		Assert.Equal(bought + 5, Inventory.QuantityOfItem("bingo_scratcher"));
 	}
 
-	// E1: a player short of cherries is sent to the cherry store when buying scratchers, and claims the free
+	// A player short of cherries is sent to the cherry store when buying scratchers, and claims the free
 	// scratchers the server offers.
 	[Fact]
 	public void ScratchersWithTooFewCherriesOpenTheStoreAndFreeOnesAreClaimed()
@@ -164,7 +164,7 @@ public class SideFeatureTests
 		Assert.Equal(3, Inventory.QuantityOfItem("bingo_scratcher_free"));
 	}
 
-	// E6: cooking a recipe whose reagents the player holds spends them and gives its rewards; without them, refused.
+	// Cooking a recipe whose reagents the player holds spends them and gives its rewards; without them, refused.
 	[Fact]
 	public void CookingSpendsTheReagentsForTheRewardsOrIsRefused()
 	{
@@ -182,7 +182,7 @@ public class SideFeatureTests
 		Assert.Equal(coins + 1000, Inventory.QuantityOfItem("cash"));
 	}
 
-	// E4: the collection window of the lobby's event deposits the collectibles into the mountain as points, and
+	// The collection window of the lobby's event deposits the collectibles into the mountain as points, and
 	// redeems the tiers the points reach for their rewards, once.
 	[Fact]
 	public void CollectionDepositsCollectiblesAndRedeemsTheReachedTier()
@@ -203,7 +203,7 @@ public class SideFeatureTests
 		Assert.Equal(coins + 2000, Inventory.QuantityOfItem("cash"));
 	}
 
-	// E10 (part): the lobby's event HUD holds a button for each active button event from the server (collection,
+	// The lobby's event HUD holds a button for each active button event from the server (collection,
 	// booster, offer), and none for the events that have no button (calendar, cumulative bonus).
 	[Fact]
 	public void LobbyEventHudShowsTheServersButtonEvents()

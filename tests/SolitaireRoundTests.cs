@@ -1,4 +1,4 @@
-// D4-D11: the solitaire round in GameScene, reached from the lobby through the high-stakes flow, played with the host's taps and drags.
+// The solitaire round in GameScene, reached from the lobby through the high-stakes flow, played with the host's taps and drags.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,7 +233,7 @@ public class SolitaireRoundTests
 		Assert.False(SolitaireConfigValues.rightHandedMode);
 	}
 
-	// D11: the video ad of a power card shows an ad through the ad stand-in and draws that card's reward.
+	// The video ad of a power card shows an ad through the ad stand-in and draws that card's reward.
 	[Fact]
 	public void VideoAdForAPowerCardShowsAnAdAndDrawsItsReward()
 	{

@@ -1,4 +1,4 @@
-// D4: the Klondike rules of the round, through the game's own piles and validators.
+// The Klondike rules of the round, through the game's own piles and validators.
 using Xunit;
 
 public class SolitaireRulesTests

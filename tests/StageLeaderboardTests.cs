@@ -1,4 +1,4 @@
-// E9 (leaderboards), issue 14: the stage's leaderboard window from the lobby's stage, on the server's boards.
+// Leaderboards: the stage's leaderboard window from the lobby's stage, on the server's boards.
 using System.Linq;
 using System.Net.Http;
 using System.Text;

@@ -1,4 +1,4 @@
-// A1, A2, A3, A5 from the start: StartUp, the splash, loading (login and data from the server stand-in), the lobby.
+// From the start: StartUp, the splash, loading (login and data from the server stand-in), the lobby.
 using System;
 using System.IO;
 using UnityEngine;

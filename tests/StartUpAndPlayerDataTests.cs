@@ -1,4 +1,4 @@
-// Issue 10 (start-up, login and player data): each job from the start through the host's taps and the server stand-in.
+// Start-up, login and player data: each from the start through the host's taps and the server stand-in.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,7 +16,7 @@ public class StartUpAndPlayerDataTests
 		get { return Singleton<BingoPop>.Instance; }
 	}
 
-	// A1: the logout button takes the game to LogoutView, which relaunches it from StartUp with the same player.
+	// The logout button takes the game to LogoutView, which relaunches it from StartUp with the same player.
 	[Fact]
 	public void LogoutRelaunchesTheGameWithTheSamePlayer()
 	{
@@ -29,7 +29,7 @@ public class StartUpAndPlayerDataTests
 		Assert.Equal(id, Game.userController.id);
 	}
 
-	// A2, A3: with the server stand-in down, a player with no saved inventory is told to go online once; a player who
+	// With the server stand-in down, a player with no saved inventory is told to go online once; a player who
 	// has played before logs in from the saved data and goes on to the lobby offline.
 	[Fact]
 	public void OfflineStartNeedsTheInternetOnceThenGoesOnFromSavedData()
@@ -52,7 +52,7 @@ public class StartUpAndPlayerDataTests
 		Assert.DoesNotMatch("(?m)^Exception: ", Play.Log(() => EngineHost.Frames(2 * Commands.SettleFrames)));
 	}
 
-	// A3: a new player gets an id and credential from the server; the next start logs the same player in from it.
+	// A new player gets an id and credential from the server; the next start logs the same player in from it.
 	[Fact]
 	public void SecondStartLogsInTheSavedPlayer()
 	{
@@ -67,7 +67,7 @@ public class StartUpAndPlayerDataTests
 		Assert.Equal(id, Game.userController.id);
 	}
 
-	// A4: loading fills the bar and saves the content and player data it fetched.
+	// Loading fills the bar and saves the content and player data it fetched.
 	[Fact]
 	public void LoadingFetchesAndSavesThePlayersDataAndFillsTheBar()
 	{
@@ -95,7 +95,7 @@ public class StartUpAndPlayerDataTests
 		Assert.NotNull(Game.itemCatalogue.GetItem("tokens"));
 	}
 
-	// A5: a first-time player goes into the tutorial game.
+	// A first-time player goes into the tutorial game.
 	[Fact]
 	public void NewPlayerGoesIntoTheTutorialGame()
 	{
@@ -106,7 +106,7 @@ public class StartUpAndPlayerDataTests
 		Assert.Equal(GameFlowController.GameFlowType.HighStakesTutorial.ToString(), Game.gameFlowController.getCurrentFlow());
 	}
 
-	// A5, A6: announcements are shown in order, moved on by the next button, acknowledged and not shown again; then the lobby.
+	// Announcements are shown in order, moved on by the next button, acknowledged and not shown again; then the lobby.
 	[Fact]
 	public void AnnouncementsAreShownInOrderAcknowledgedThenTheLobby()
 	{
@@ -134,7 +134,7 @@ public class StartUpAndPlayerDataTests
 		Assert.False(shown, "announcements shown again");
 	}
 
-	// A7: the account-changed button reloads the player's data through the loading view, back to the lobby.
+	// The account-changed button reloads the player's data through the loading view, back to the lobby.
 	[Fact]
 	public void UserIdChangedReloadsThroughLoading()
 	{
@@ -144,7 +144,7 @@ public class StartUpAndPlayerDataTests
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby after the reload; view " + Play.View);
 	}
 
-	// A8: another device logs in as the player; the next reply carries the device-mutex header, the forced-logout
+	// Another device logs in as the player; the next reply carries the device-mutex header, the forced-logout
 	// dialog shows, and its button relaunches the game.
 	[Fact]
 	public void AnotherDeviceForcesALogout()
@@ -158,7 +158,7 @@ public class StartUpAndPlayerDataTests
 		Assert.True(Play.Until(() => Play.InScene("SplashScreenView")), "no relaunch");
 	}
 
-	// A9: a forced update notice blocks with a dialog whose button opens the store address; a maintenance notice shows
+	// A forced update notice blocks with a dialog whose button opens the store address; a maintenance notice shows
 	// the maintenance dialog.
 	[Fact]
 	public void UpdateAndMaintenanceNotices()
@@ -177,7 +177,7 @@ public class StartUpAndPlayerDataTests
 		Assert.True(Play.Until(() => ServerAndDialogs.Showing("MaintenanceView")), "no maintenance dialog; " + ServerAndDialogs.Windows());
 	}
 
-	// A10: a new player meets the age gate on the splash; continuing opens the age picker, where a submit with no age
+	// A new player meets the age gate on the splash; continuing opens the age picker, where a submit with no age
 	// chosen opens the age list instead; a chosen age of at least the minimum is submitted, the tries counted, and the
 	// gate passed.
 	[Fact]
@@ -212,7 +212,7 @@ public class StartUpAndPlayerDataTests
 		Assert.False(ServerAndDialogs.Showing("ConfirmAgeWindow"));
 	}
 
-	// A11: a change to the inventory is saved and reaches the server after the sync delay.
+	// A change to the inventory is saved and reaches the server after the sync delay.
 	[Fact]
 	public void InventoryChangesReachTheServerAfterTheSyncDelay()
 	{
@@ -226,7 +226,7 @@ public class StartUpAndPlayerDataTests
 		Assert.True(Play.Until(() => ServerAndDialogs.ServerQuantity(id, "cash") == coins + 123, 600), "server has " + ServerAndDialogs.ServerQuantity(id, "cash"));
 	}
 
-	// A12: the lobby queries the command queue; each command takes effect and is acknowledged.
+	// The lobby queries the command queue; each command takes effect and is acknowledged.
 	[Fact]
 	public void ServerCommandsTakeEffectAndAreAcknowledged()
 	{
@@ -245,7 +245,7 @@ public class StartUpAndPlayerDataTests
 		Assert.Equal("True", (string)ServerAndDialogs.ServerItem(id, "cardback_classic")["active_dauber"]);
 	}
 
-	// A13: a round left unfinished by a crash is refunded on the next lobby entry, with its dialog.
+	// A round left unfinished by a crash is refunded on the next lobby entry, with its dialog.
 	[Fact]
 	public void CrashedRoundIsRefundedOnTheNextLobbyEntry()
 	{
