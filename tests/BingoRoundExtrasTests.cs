@@ -11,7 +11,7 @@ public class BingoRoundExtrasTests
 	[Fact]
 	public void SlotMachineLeverSpinsPaysTheServersPrizesAndLeaves()
 	{
-		Steps.ToBingoCardSelect("jobs15m-slots", 2);
+		Steps.ToBingoCardSelect("slot-tokens", 2);
 		Steps.PlayIntoBingoRound();
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		int coins = user.Inventory.Coins;
@@ -39,7 +39,7 @@ public class BingoRoundExtrasTests
 	[Fact]
 	public void FishingCardSelectAndBaitSetCardsBaitAndCost()
 	{
-		Play.ToLobby("jobs15-standard");
+		Play.ToLobby("standard-mode");
 		StageData stage = Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1");
 		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
 		stage.modeKey = "hidden_object_fish";
@@ -73,7 +73,7 @@ public class BingoRoundExtrasTests
 	[Fact]
 	public void FishingSummaryCountsTheNewStarsAndRedeemsTheMilestone()
 	{
-		Play.ToLobby("jobs15c-fishing");
+		Play.ToLobby("fishing");
 		UserController user = Singleton<BingoPop>.Instance.userController;
 		StageData stage = user.stages.GetStageByKey("stage1");
 		// The client keeps only high-stakes stages; the stage gets the fishing mode and its stage data.
@@ -108,7 +108,7 @@ public class BingoRoundExtrasTests
 	[Fact]
 	public void PiratesMapMergesPiecesAndAFullTierOpensTheChest()
 	{
-		Play.ToLobby("jobs15m-pirates");
+		Play.ToLobby("pirates");
 		Play.Tap("StageView");
 		InventoryController inventory = Singleton<BingoPop>.Instance.userController.Inventory;
 		PiratesMapView map = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/LobbyView/Pirates/PiratesMapView"))).GetComponent<PiratesMapView>();

@@ -10,7 +10,7 @@ public class BingoRoundTests
 	[Fact]
 	public void StandardCardSelectSetsTheCardsOrSendsToTheStore()
 	{
-		Play.ToLobby("jobs15-standard");
+		Play.ToLobby("standard-mode");
 		Play.Tap("StageView");
 		Steps.SelectCards(4);
 		Assert.Null(Steps.Shown<PowerCardsView>());
@@ -31,7 +31,7 @@ public class BingoRoundTests
 	[Fact]
 	public void PowerupSlotSpinsForCoinsAndPlaysThePicksInTheRound()
 	{
-		Play.ToLobby("jobs15-standard");
+		Play.ToLobby("standard-mode");
 		Play.Tap("StageView");
 		Steps.SelectCards(1);
 		Assert.Equal(2, Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex);
@@ -61,7 +61,7 @@ public class BingoRoundTests
 	[Fact]
 	public void OldCardSelectButtonSetsTheCards()
 	{
-		Play.ToLobby("jobs15-oldselect");
+		Play.ToLobby("old-card-select");
 		Play.Tap("StageView");
 		Old_CardSelectView select = Steps.Shown<Old_CardSelectView>();
 		Assert.NotNull(select);
@@ -76,7 +76,7 @@ public class BingoRoundTests
 	[Fact]
 	public void BingoRoundDealsCallsDaubsAndJudgesBingos()
 	{
-		Steps.ToBingoCardSelect("jobs15-standard", 2);
+		Steps.ToBingoCardSelect("standard-mode", 2);
 		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		Assert.Equal(GameData.State.InProgress, data.state);
@@ -113,7 +113,7 @@ public class BingoRoundTests
 	[Fact]
 	public void PiratesCardSelectSetsTheCardsAndItsBackButtonLeaves()
 	{
-		Play.ToLobby("jobs15-standard");
+		Play.ToLobby("standard-mode");
 		Play.Tap("StageView");
 		PiratesCardSelectView pirates = PiratesCardSelectView.InstantiateWindowView();
 		pirates.Show();
@@ -142,7 +142,7 @@ public class BingoRoundTests
 	[Fact]
 	public void GoodBingoIsPostedRankedAndPaidAfterExtraCallsBoughtForCoins()
 	{
-		Steps.ToBingoCardSelect("jobs15b-round", 2);
+		Steps.ToBingoCardSelect("bingo-round", 2);
 		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
 		UserController user = Singleton<BingoPop>.Instance.userController;
@@ -177,7 +177,7 @@ public class BingoRoundTests
 	[Fact]
 	public void ExtraCallsWithTooFewCoinsOpenTheStoreAndDecliningEndsTheRound()
 	{
-		Steps.ToBingoCardSelect("jobs15b-round", 2);
+		Steps.ToBingoCardSelect("bingo-round", 2);
 		GameController.CurrentStage().extraCallsCost = 10000;
 		CardView[] cards = Steps.PlayIntoBingoRound();
 		GameData data = Singleton<BingoPop>.Instance.gameController.data;
@@ -204,7 +204,7 @@ public class BingoRoundTests
 	[Fact]
 	public void PowerUpMeterFillsWithTheCallsAndFiresThePowerUp()
 	{
-		Steps.ToBingoCardSelect("jobs15b-round", 1);
+		Steps.ToBingoCardSelect("bingo-round", 1);
 		HighStakesBuyPowerupsView buy = (HighStakesBuyPowerupsView)HighStakesBuyPowerupsView.InstantiateWindowView();
 		buy.Show();
 		EngineHost.Frames(30);

@@ -24,7 +24,7 @@ public class EventAndJackpotTests
 	[Fact]
 	public void LobbyHudCountsDownTheOffersAndEventsAndTheBoosterMarksItsStage()
 	{
-		Play.Start("jobs14d-hud");
+		Play.Start("event-hud");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController && Hud("cherry_bonanza1") != null, 600), "no offer button");
@@ -74,7 +74,7 @@ public class EventAndJackpotTests
 	[Fact]
 	public void QuadrupleBingoOnTheFirstCardWinsTheJackpot()
 	{
-		Play.ToLobby("jobs14d-jackpot");
+		Play.ToLobby("jackpot");
 		EngineHost.RegisterScene("GameScene", typeof(GameSceneController), RoundPrefabs.BingoTable);
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window");

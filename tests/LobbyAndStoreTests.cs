@@ -29,7 +29,7 @@ public class LobbyAndStoreTests
 		return 0;
 	}
 
-	static void ToRichLobby(string data = "jobs11-rich")
+	static void ToRichLobby(string data = "rich-player")
 	{
 		Play.ToLobby(data);
 	}
@@ -181,7 +181,7 @@ public class LobbyAndStoreTests
 	[Fact]
 	public void AVirtualCurrencyOfferFromTheServerIsBoughtWithCherries()
 	{
-		ToRichLobby("jobs11-events");
+		ToRichLobby("lobby-events");
 		TapWhere<GenericHudView>(h => h.identifier == "cherry_swap");
 		LimitedTimeOfferView offer = Play.Find<LimitedTimeOfferView>();
 		Assert.Equal("40", offer.priceText.GetTextComponent().text);
@@ -213,7 +213,7 @@ public class LobbyAndStoreTests
 	[Fact]
 	public void ALevelUpToANewPurchaseScaleShowsItAndItsButtonOpensTheCherryStore()
 	{
-		ToRichLobby("jobs11-scale");
+		ToRichLobby("purchase-scale");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDCardSelectPlayHighStakes");
@@ -239,7 +239,7 @@ public class LobbyAndStoreTests
 	[Fact]
 	public void AThemeEventFromTheServerDressesTheLobby()
 	{
-		ToRichLobby("jobs11-events");
+		ToRichLobby("lobby-events");
 		LobbySceneController lobby = Play.Find<LobbySceneController>();
 		Assert.True(Play.Until(() => lobby.backgroundSprite.resourcePath == "Sprites/Lobby/theme/autumn/lobbyStatic", 120), "background " + lobby.backgroundSprite.resourcePath);
 		Assert.StartsWith("autumnLeaves", Assert.Single(lobby.eventThemeExtras).name);

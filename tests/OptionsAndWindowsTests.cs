@@ -283,7 +283,7 @@ public class OptionsAndWindowsTests
 	[Fact]
 	public void DailyBonusAndFreeScratchersAreClaimedOnce()
 	{
-		Play.Start("jobs12-dailybonus");
+		Play.Start("daily-bonus");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController));
@@ -383,7 +383,7 @@ public class OptionsAndWindowsTests
 	[Fact]
 	public void CardSelectTabSwitchesTheStateShown()
 	{
-		Play.ToLobby("jobs15-standard");
+		Play.ToLobby("standard-mode");
 		Singleton<BingoPop>.Instance.userController.stages.GetStageByKey("stage1").modeKey = "classic_1";
 		Play.Tap("StageView");
 		WindowStateController states = Steps.Shown<CardSelectView>().windowStateController;
@@ -432,7 +432,7 @@ public class OptionsAndWindowsTests
 	[Fact]
 	public void ExitThenQuitConfirmLeavesTheRound()
 	{
-		Steps.ToBingoCardSelect("jobs15m-slots", 2);
+		Steps.ToBingoCardSelect("slot-tokens", 2);
 		Steps.PlayIntoBingoRound();
 
 		TopBarController topBar = Singleton<BingoPop>.Instance.gameController.gameSceneController.topBarController;

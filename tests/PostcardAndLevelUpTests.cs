@@ -13,7 +13,7 @@ public class PostcardAndLevelUpTests
 	[Fact]
 	public void APostcardFilledFromTheStagesBetWindowIsRedeemedAndShared()
 	{
-		Play.ToLobby("jobs14r-postcard");
+		Play.ToLobby("postcard-one-piece-left-2");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDViewPostcardHighStakes");
@@ -37,7 +37,7 @@ public class PostcardAndLevelUpTests
 	[Fact]
 	public void ARedeemedPostcardIsShownFullScreenAndBack()
 	{
-		Play.ToLobby("jobs14b-postcard");
+		Play.ToLobby("postcard-complete");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		Play.Tap("BDViewPostcardHighStakes");
@@ -56,7 +56,7 @@ public class PostcardAndLevelUpTests
 	[Fact]
 	public void APlayerStartingWithXpHasItsLevelAndALevelUpGrantsOnlyTheNewLevelsBonus()
 	{
-		Play.ToLobby("jobs14r-levelup");
+		Play.ToLobby("near-level-up-2");
 		InventoryController inventory = Game.userController.Inventory;
 		// 249 XP: the lobby's XP bar shows level 2 (100 XP) from the start, not level 1.
 		Assert.Equal("2", Play.Find<XPProgressBar>().xpLabel.GetTextComponent().text);

@@ -74,7 +74,7 @@ public class RoundFlowTests
 	[Fact]
 	public void TooFewCherriesForTheBetOpenTheCherryStore()
 	{
-		Play.ToLobby("jobs13a-poor");
+		Play.ToLobby("no-cherries");
 		ToBet();
 		Play.Tap("BDCardSelectPlayHighStakes");
 		Assert.Null(Play.Find<PowerCardsView>());
@@ -127,7 +127,7 @@ public class RoundFlowTests
 	[Fact]
 	public void LevelUpThatUnlocksAStageLeavesTheSummaryForTheLobby()
 	{
-		Play.ToLobby("jobs13a-levelup");
+		Play.ToLobby("near-level-up");
 		ToBet();
 		ToRound();
 		EndRound();
@@ -147,7 +147,7 @@ public class RoundFlowTests
 	[Fact]
 	public void PostcardShowsItsMeterAndAFullOneIsRedeemed()
 	{
-		Play.ToLobby("jobs13a-postcard");
+		Play.ToLobby("postcard-one-piece-left");
 		ToBet();
 		ToRound();
 		EndRound();

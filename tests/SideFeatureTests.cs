@@ -73,7 +73,7 @@ public class SideFeatureTests
 	[Fact]
 	public void PowerupConverterTurnsThePowerupsIntoCoinsOnce()
 	{
-		Play.ToLobby("jobs14-powerups");
+		Play.ToLobby("powerups");
 		int powerups = Inventory.GetPowerUps().Sum(p => p.Quantity());
 		Assert.True(powerups > 0);
 		int coins = Inventory.QuantityOfItem("cash");
@@ -149,7 +149,7 @@ public class SideFeatureTests
 	[Fact]
 	public void ScratchersWithTooFewCherriesOpenTheStoreAndFreeOnesAreClaimed()
 	{
-		Play.ToLobby("jobs14-poor");
+		Play.ToLobby("few-cherries");
 		Play.Tap("BDScratcherButton");
 		ScratchCard card = Play.Find<ScratchCard>();
 		for (int i = 0; i < 2; i++)
@@ -168,7 +168,7 @@ public class SideFeatureTests
 	[Fact]
 	public void CookingSpendsTheReagentsForTheRewardsOrIsRefused()
 	{
-		Play.ToLobby("jobs14-pantry");
+		Play.ToLobby("pantry");
 		int cherries = Inventory.Tokens;
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_apple"));
@@ -187,7 +187,7 @@ public class SideFeatureTests
 	[Fact]
 	public void CollectionDepositsCollectiblesAndRedeemsTheReachedTier()
 	{
-		Play.ToLobby("jobs14-collector");
+		Play.ToLobby("collector");
 		int coins = Inventory.QuantityOfItem("cash");
 		Assert.Equal(3, Inventory.QuantityOfItem("collectible_fruit_pear"));
 		Play.Tap("CollectionHudView", "identifier=fruit");

@@ -15,7 +15,7 @@ public class StageLeaderboardTests
 	[Fact]
 	public void TheStageLeaderboardShowsTheServersBoardsWithThePlayersRankAndPrizes()
 	{
-		Play.ToLobby("jobs14c-leaderboard");
+		Play.ToLobby("leaderboards");
 		Play.Tap("StageView");
 		Assert.True(Play.Until(() => Play.Find<HighStakesCardSelectView>() != null), "no bet window; view " + Play.View);
 		string stage = LobbyController.CurrentStage().stageRef;

@@ -110,7 +110,7 @@ public class StartUpAndPlayerDataTests
 	[Fact]
 	public void AnnouncementsAreShownInOrderAcknowledgedThenTheLobby()
 	{
-		Play.Start("jobs10-announcements");
+		Play.Start("announcements");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is AnnouncementSceneController), "no announcements; view " + Play.View);
@@ -126,7 +126,7 @@ public class StartUpAndPlayerDataTests
 		Assert.Equal(new[] { 1, 2 }, acked.Select(a => (int)a).OrderBy(a => a));
 
 		EngineHost.Quit();
-		Play.Start("jobs10-announcements", Play.DataPath);
+		Play.Start("announcements", Play.DataPath);
 		EngineHost.Frames(Commands.SettleFrames);
 		EngineHost.Tap("BDSplashScreen");
 		bool shown = false;
@@ -163,7 +163,7 @@ public class StartUpAndPlayerDataTests
 	[Fact]
 	public void UpdateAndMaintenanceNotices()
 	{
-		Play.Start("jobs10-forced-update");
+		Play.Start("forced-update");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => ServerAndDialogs.Showing("VersionUpdateView")), "no update dialog; " + ServerAndDialogs.Windows());
@@ -171,7 +171,7 @@ public class StartUpAndPlayerDataTests
 		Play.Tap("BDUpdateGame");
 		Assert.Equal("market://details?id=com.example.game.forced", EngineHost.LastOpenedUrl);
 
-		Play.Start("jobs10-maintenance");
+		Play.Start("maintenance");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => ServerAndDialogs.Showing("MaintenanceView")), "no maintenance dialog; " + ServerAndDialogs.Windows());
@@ -230,7 +230,7 @@ public class StartUpAndPlayerDataTests
 	[Fact]
 	public void ServerCommandsTakeEffectAndAreAcknowledged()
 	{
-		Play.Start("jobs10-commands");
+		Play.Start("command-queue");
 		EngineHost.Frames(Commands.SettleFrames);
 		Play.Tap("BDSplashScreen");
 		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
