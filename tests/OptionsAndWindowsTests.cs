@@ -354,8 +354,8 @@ public class OptionsAndWindowsTests
 		GenericWindowView first = GenericWindowView.InstantiateGenericWindowView("First", ViewDescriptionHelper.GetView("PromptView"));
 		GenericWindowView second = GenericWindowView.InstantiateGenericWindowView("Second", ViewDescriptionHelper.GetView("PromptView"));
 		first.SetAutoCloseOnConfirm(true);
-		DialogController.ShowInQueue(first, "jobs12");
-		DialogController.ShowInQueue(second, "jobs12");
+		DialogController.ShowInQueue(first, "test");
+		DialogController.ShowInQueue(second, "test");
 		EngineHost.Frames(Commands.SettleFrames);
 		Assert.True(first.view.dialog.activeSelf);
 		Assert.False(second.view.dialog.activeSelf);
@@ -370,7 +370,7 @@ public class OptionsAndWindowsTests
 	{
 		Play.ToLobby();
 		GenericWindowView window = GenericWindowView.InstantiateGenericWindowView("Back", ViewDescriptionHelper.GetView("PromptView"));
-		DialogController.ShowInQueue(window, "jobs12");
+		DialogController.ShowInQueue(window, "test");
 		EngineHost.Frames(Commands.SettleFrames);
 		Assert.True(window.view.dialog.activeSelf);
 		Commands.Run("key Escape");
