@@ -97,7 +97,7 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		// On a placeholder, a missing concrete component is added blank (PLAN.md), unless a component it requires is
+		// On a placeholder, a missing concrete component is added blank, unless a component it requires is
 		// already there as a subclass of its own (a button of another kind): the object is that other kind's.
 		public Component GetComponent(Type type)
 		{
