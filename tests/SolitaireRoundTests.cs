@@ -194,7 +194,7 @@ public class SolitaireRoundTests
 		Assert.Equal(xp + data.earnedXP.value, user.Xp);
 		Assert.True(Play.Until(() => !(Play.View is SolitaireGameSceneController)), "still in the round");
 		Assert.True(Singleton<BingoPop>.Instance.gameFlowController.currentStepIndex >= 5);
-		EngineHost.Frames(150);
+		EngineHost.Frames(Commands.SettleFrames);
 		System.Text.Json.JsonElement items = System.Text.Json.JsonDocument.Parse(Round.Get("/users/" + user.id + "/inventory")).RootElement.GetProperty("items");
 		Assert.Equal(user.Inventory.Tokens, items.EnumerateArray().First(i => i.GetProperty("ref").GetString() == "tokens").GetProperty("quantity").GetInt32());
 		string board = Round.Get("/users/" + user.id + "/stage_leaderboards?leaderboard=" + stage);

@@ -281,7 +281,7 @@ static class ServerAndDialogs
 		return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	// A tap with a few frames after it (the host's tap runs 150).
+	// A tap with a few frames after it (the host's tap runs Commands.SettleFrames).
 	public static void Tap(string target)
 	{
 		string[] parts = target.Split('#');
