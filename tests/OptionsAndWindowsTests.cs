@@ -370,7 +370,7 @@ public class OptionsAndWindowsTests
 	{
 		Play.ToLobby();
 		GenericWindowView window = GenericWindowView.InstantiateGenericWindowView("Back", ViewDescriptionHelper.GetView("PromptView"));
-		DialogController.ShowInQueue(window, "test");
+		DialogController.ShowInQueue(window, "back-key");
 		EngineHost.Frames(Commands.SettleFrames);
 		Assert.True(window.view.dialog.activeSelf);
 		Commands.Run("key Escape");
