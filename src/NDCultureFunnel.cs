@@ -88,8 +88,7 @@ public class NDCultureFunnel : NetworkData
 
 	protected override NetworkDataStore GenerateEmptyData()
 	{
-		NDCultureFunnelStore ndQuestDataStore = new NDCultureFunnelStore();
-		return ndQuestDataStore;
+		return new NDCultureFunnelStore();
 	}
 			
 	public String CultureFor(String culture, String tag = LocalizationManager.Tag.Default, Int32 recursion = 0)
