@@ -32,28 +32,29 @@ public class SlotTokensNumberReelView : MonoBehaviour
         {
             highest = quantity;
             lastRecordedQuantity = quantity;
-            for (int i = 0; i <= highest; i++)
-            {
-                var newNumber = Instantiate(numberGridPrefab);
-                newNumber.GetComponent<BPText>().SetText(i.ToString());
-                newNumber.transform.SetParent(numberGrid.transform, false);
-            }
-            this.GetRectTransform().sizeDelta = new Vector2(this.GetRectTransform().sizeDelta.x, highest * numberSpacing);
+            AddNumbers(0);
             textCreated = true;
         }
         else if (quantity > highest)
         {
-            for (int i = highest + 1; i <= quantity; i++)
-            {
-                var newNumber = Instantiate(numberGridPrefab);
-                newNumber.GetComponent<BPText>().SetText(i.ToString());
-                newNumber.transform.SetParent(numberGrid.transform, false);
-            }
+            int first = highest + 1;
             highest = quantity;
-            this.GetRectTransform().sizeDelta = new Vector2(this.GetRectTransform().sizeDelta.x, highest * numberSpacing);
+            AddNumbers(first);
         }
         var newPos = startPosition.y - (highest - quantity)  * numberSpacing;
         var goal = new Vector2(startPosition.x, newPos);
         this.GetRectTransform().anchoredPositionTo(0.2f, goal, false);
+    }
+
+    // Adds a number to the reel for each count from first up to highest, and sizes the reel to hold them.
+    void AddNumbers(int first)
+    {
+        for (int i = first; i <= highest; i++)
+        {
+            var newNumber = Instantiate(numberGridPrefab);
+            newNumber.GetComponent<BPText>().SetText(i.ToString());
+            newNumber.transform.SetParent(numberGrid.transform, false);
+        }
+        this.GetRectTransform().sizeDelta = new Vector2(this.GetRectTransform().sizeDelta.x, highest * numberSpacing);
     }
 }
