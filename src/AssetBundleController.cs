@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 //-----------------------------------------------------------------------
 // AssetBundleController
@@ -172,15 +173,7 @@ public class AssetBundleController : BaseController {
                         bool wasQueued = queuedAssetBundleDownloads.Contains(previousData);
                         if (wasQueued)
                         {
-                            Queue<AssetBundleData> remaining = new Queue<AssetBundleData>();
-                            foreach (AssetBundleData queued in queuedAssetBundleDownloads)
-                            {
-                                if (queued != previousData)
-                                {
-                                    remaining.Enqueue(queued);
-                                }
-                            }
-                            queuedAssetBundleDownloads = remaining;
+                            queuedAssetBundleDownloads = new Queue<AssetBundleData>(queuedAssetBundleDownloads.Where(queued => queued != previousData));
                             totalRequestedPackages--;
                         }
                         assetData.SetLocalVersionUpToDate(false);
