@@ -22,10 +22,7 @@ public class StartTests
 		string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		File.WriteAllText(Path.Combine(dataPath, "tutorial.xml"), "<not xml");
-		Play.Start("lobby", dataPath);
-		EngineHost.Frames(Commands.SettleFrames);
-		Play.Tap("BDSplashScreen");
-		Assert.True(Play.Until(() => Play.View is LobbySceneController), "no lobby; view " + Play.View);
+		Play.ToLobby("lobby", dataPath);
 		Assert.False(File.Exists(Path.Combine(dataPath, "tutorial.xml")));
 	}
 }

@@ -128,9 +128,9 @@ public static class Play
 	}
 
 	// From the start to the lobby: splash, tap, loading, lobby (a player past the tutorial).
-	public static void ToLobby(string serverData = "lobby")
+	public static void ToLobby(string serverData = "lobby", string dataPath = null)
 	{
-		Start(serverData);
+		Start(serverData, dataPath);
 		EngineHost.Frames(Commands.SettleFrames);
 		Assert.True(InScene("SplashScreenView"), "no splash");
 		Tap("BDSplashScreen");
