@@ -584,6 +584,7 @@ public class BPAudioManager : BaseController
 		private float fadeInTime;
 		private float fadeOutTime;
 		private float currentTime;
+		private float fullVolume;
 		
 		private bool bFadingOut = false;
 		private bool bFadingIn = false;
@@ -598,6 +599,7 @@ public class BPAudioManager : BaseController
 			bFadingOut = true;
 			currentTime = 0;
 			fadeOutTime = timeToFade;
+			fullVolume = source.volume;
 		}
 		
 		public void FadeIn(float timeToFade)
@@ -607,6 +609,7 @@ public class BPAudioManager : BaseController
 			fadeInTime = timeToFade;
 			if(source != null)
 			{
+				fullVolume = source.volume;
 				source.volume = 0f;
 			}
 		}
@@ -627,12 +630,12 @@ public class BPAudioManager : BaseController
 			
 			if( bFadingOut )
 			{
-				float timeRemaining = currentTime - fadeOutTime;
+				float timeRemaining = fadeOutTime - currentTime;
 				if( timeRemaining > 0 && timeRemaining < fadeOutTime )
 				{
-					source.volume = 1 - timeRemaining/fadeOutTime;
+					source.volume = fullVolume * timeRemaining/fadeOutTime;
 				}
-				else if( timeRemaining > fadeOutTime )
+				else if( timeRemaining < 0 )
 				{
 					GameObject.Destroy(source.gameObject);
 					source = null;
@@ -645,11 +648,11 @@ public class BPAudioManager : BaseController
 				if( timeRemaining > 0 && timeRemaining < fadeInTime)
 				{
 					// We are fading in, set the volume for this source
-					source.volume = 1 - timeRemaining/fadeInTime;    
+					source.volume = fullVolume * (1 - timeRemaining/fadeInTime);    
 				}
-				else if( source.volume != 1 )
+				else
 				{
-					source.volume = 1;
+					source.volume = fullVolume;
 					bFadingIn = false;
 				}
 			}

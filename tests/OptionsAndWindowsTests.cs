@@ -44,6 +44,23 @@ public class OptionsAndWindowsTests
 		Assert.False(Singleton<BingoPop>.Instance.audioManager.options.IsAudioLayerMuted(BPAudioManager.Options.AudioLayer.Music));
 	}
 
+	// A change of music fades the old music out while the new one fades in, both over the fade's duration.
+	[Fact]
+	public void MusicCrossfadesOverTheFadeDuration()
+	{
+		Play.ToLobby();
+		BPAudioManager audio = Singleton<BingoPop>.Instance.audioManager;
+		AudioSource menu = EngineHost.FindAll<AudioSource>().Single(s => s != null && s.gameObject.name.Contains(BPAudioManager.Category.BGM));
+		audio.SetBackgroundMusic("Audio/Music/Victory");
+		AudioSource victory = EngineHost.FindAll<AudioSource>().Single(s => s != null && s != menu && s.gameObject.name.Contains(BPAudioManager.Category.BGM));
+		EngineHost.Frames((int)(audio.DefaultCrossfadeDuration / 2 / EngineHost.FrameStep));
+		Assert.InRange(menu.volume, 0.4f, 0.6f);
+		Assert.InRange(victory.volume, 0.4f, 0.6f);
+		EngineHost.Frames((int)(audio.DefaultCrossfadeDuration / EngineHost.FrameStep));
+		Assert.True(menu == null);
+		Assert.Equal(1f, victory.volume);
+	}
+
 	[Fact]
 	public void FeedbackIsPostedAndBadInputRefused()
 	{
