@@ -250,12 +250,12 @@ public class NDRecipes : NetworkData
     }
 
     /// <summary>
-    /// Nothing changes when CanCookRecipe fails, so a false return means the inventory and rewards
-    /// were left untouched.
+    /// Nothing changes when the recipe is missing or CanCookRecipe fails, so a false return means the
+    /// inventory and rewards were left untouched.
     /// </summary>
     public bool CookRecipe(RecipeData recipe, int times = 1)
     {
-        if (!recipe.CanCookRecipe(times))
+        if (recipe == null || !recipe.CanCookRecipe(times))
         {
             return false;
         }
