@@ -32,6 +32,9 @@ public class WindowState : MonoBehaviour
 	
 	protected virtual void OnDestroy()
 	{
+		if( externalThemeNotifier != null) {
+			externalThemeNotifier.kv.RemoveValueObserver<string>(ThemeNotifier.KV.Theme, ThemeChanged);
+		}
 		DestroyWindowState();
 	}
 
