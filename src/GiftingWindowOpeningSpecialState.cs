@@ -15,6 +15,15 @@ public class GiftingWindowOpeningSpecialState : GiftingWindowState
     state = State.OpeningSpecial;
   }
 
+  protected override void Start()
+  {
+    base.Start();
+    if (stateActive)
+    {
+      InitalizeState();
+    }
+  }
+
   private void InitalizeState()
   {
     loadingText.SetActive(true);

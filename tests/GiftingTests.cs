@@ -60,6 +60,25 @@ public class GiftingTests
 		Authenticator.facebookId = null;
 	}
 
+	// A gift from the game's team is opened as the gifting window opens, credited, and the window goes on to sending.
+	[Fact]
+	public void AGiftFromTheTeamIsOpenedAndCreditedAsTheWindowOpens()
+	{
+		Facebook.Unity.FB.LogOut();
+		Authenticator.facebookId = null;
+		Play.ToLobby();
+		Play.Tap("BDFacebookConnect");
+		SendAs("velrilix", Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
+		int cherries = Singleton<BingoPop>.Instance.userController.Inventory.Tokens;
+		Play.Tap("BDHudGifts");
+		GiftingWindowController window = Play.Find<GiftingWindowController>();
+		Assert.True(Play.Until(() => window.state == GiftingWindowState.State.Sending, 600));
+		Assert.Empty(Singleton<BingoPop>.Instance.userController.gifting.receivedGifts);
+		Assert.Equal(cherries + 1, Singleton<BingoPop>.Instance.userController.Inventory.Tokens);
+		Facebook.Unity.FB.LogOut();
+		Authenticator.facebookId = null;
+	}
+
 	// A friend (logged in under their social id) sends a gift to the given id through the server.
 	static void SendAs(string facebookId, string to)
 	{
