@@ -29,6 +29,7 @@ public class GiftingWindowOpeningSpecialState : GiftingWindowState
     loadingText.SetActive(true);
     controller.OpenSpecialGifts(delegate(List<ReceivedGiftData> acceptedGifts)
     {
+      specialGifts = acceptedGifts;
       if (controller == null)
       {
         AwardAllGifts();
@@ -36,7 +37,6 @@ public class GiftingWindowOpeningSpecialState : GiftingWindowState
       }
 
       loadingText.SetActive(false);
-      specialGifts = acceptedGifts;
       Advance();
     });
   }
